@@ -1,0 +1,134 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Web;
+using System.Web.UI.WebControls;
+using System.Web.UI.HtmlControls;
+using System.Web.UI;
+
+using Minonex;
+using Minonex.CP;
+using Minonex.CP.Lib;
+using Minonex.WVH;
+using Minonex.Lib.UI;
+
+using Minonex.Lib.UI.FormTable;
+using Minonex.Lib.Data.XmlSchema;
+
+namespace Minonex.CP.ispadmin.branding
+{
+	/// <summary>
+	/// Summary description for UploadLogo.
+	/// </summary>
+	[ISPAdminGlobals.OperationsSecRoleAccess(2)]
+	public class UploadLogo : BrandingPage
+	{
+		UploadLogoForm _LogoForm;
+		protected override void RenderCanvas()
+		{
+			Html h =new Html();
+
+			_LogoForm = new UploadLogoForm((Context.Items["EnableSubResellers"] != null));
+			_LogoForm.Title = _("MSGID_62");
+			_LogoForm.HasReset = false;
+			_LogoForm.Submit += new EventHandler(DoUpload);
+			h += _LogoForm;
+			SetHtml(h);
+		}
+		private void DoUpload(object sender, System.EventArgs e)
+		{
+			bool err;
+			string StatusMessage;
+			BrandingInfo _branding;
+
+			try
+			{
+				// This first call inserts into vectors. The second call below inserts again, so
+				// the list holds both sets of entries.
+				if(_LogoForm.UploadAllFiles() == "")
+					Response.Redirect(System.Web.HttpUtility.UrlDecode(ReturnUrl.ToString()));
+
+				err = _LogoForm.err;
+				StatusMessage = _LogoForm.UploadAllFiles();
+				ArrayList _LogoFiles = _LogoForm.UploadBrandingFiles();
+		
+				_branding = new BrandingInfo();
+				// Slot 0 is taken as the reseller logo, but when the reseller row is hidden, slot
+				// 0 holds the site file.
+				if(((byte[]) _LogoFiles[0]).Length !=0 )
+				{
+					_branding.ResellerLogoFile = (byte[]) _LogoFiles[0];
+				}
+				if(((byte[]) _LogoFiles[1]).Length !=0)
+				{
+					_branding.SiteLogoFile = (byte[]) _LogoFiles[1];
+				}
+				if(((byte[]) _LogoFiles[2]).Length !=0)
+				{
+					_branding.UserLogoFile = (byte[]) _LogoFiles[2];
+				}
+				
+				// The engine is updated only when the first call reported no error and there is a
+				// status text.
+				if((!err) && StatusMessage!="")
+				{
+					ProvEngine.SetBrandingFilesInfo(_branding);
+					StatusMessage = "The following " + StatusMessage + " uploading completed Successfully" + PlatformSpecific.NewLine + " and the files are being used for branding. ";
+				}
+				SetStatusMessage(StatusMessage);
+
+			}
+			catch (Exception ex)
+			{
+				SetErrorMessage("File(s) uploading failed!", ex);
+				// Rethrowing with "throw ex" resets the exception's stack trace.
+				throw ex;
+			}
+		}
+
+
+	}
+
+	public class UploadLogoForm : BrandingForm
+	{
+		public UploadLogoForm(bool EnableSubResellers):
+			base(EnableSubResellers)
+		{
+		}
+		protected override void OnInit(EventArgs e)
+		{
+			/**
+			 * WE ARE ONLY GETTING THE FILES IN .GIF IMAGE FORMAT
+			 */
+			int i = 0;
+			// This replaces the base layout with three logo rows. Only the .gif extension is
+			// accepted.
+			vectors = new ArrayList(4);
+			Rows.Add(new SubtitleRow(_("MSGID_834")));
+
+			if (Globals.IsISP ||
+				(Globals.IsOperations && EnableSubResellers == true))
+			{
+				RInputFileRow[i] = new InputFileRow("resellerlogofile",
+					_("MSGID_333"),
+					"Branding/ResellerLogoFile",
+					new string[1]{ ".gif"});
+				Rows.Add(RInputFileRow[i++]);
+			}
+
+			RInputFileRow[i] = new InputFileRow("sitelogofile",
+				_("MSGID_679"),
+				"Branding/OrganizationLogoFile",
+				new string[1] { ".gif" });
+			Rows.Add(RInputFileRow[i++]);
+
+			RInputFileRow[i] = new InputFileRow("userlogofile",
+				_("MSGID_705"),
+				"Branding/UserLogoFile",
+				new string[1] { ".gif" });
+			Rows.Add(RInputFileRow[i++]);
+
+			nFileRows = i;
+		}
+	}
+}
