@@ -11,7 +11,7 @@ namespace EChangeDomainIP
             // Exactly two arguments: domain name, then IP address.
             if (args.Length != 2)
             {
-                Console.Out.WriteLine("Usage: EGetMailURL DomainName IPAddress");
+                Console.Out.WriteLine("Usage: EChangeDomainIP DomainName IPAddress");
                 return 1;
             }
 
