@@ -249,7 +249,8 @@ namespace Minonex.ProvEngineMonitor
 			localmachine = localmachine.OpenSubKey("SOFTWARE\\MINONEX\\Webppliance");
 			var minonexInstallPath = (string)(localmachine.GetValue("InstallPath"));
 
-			return string.Format(@"{0}\pe\ProvEngine\provenginestatus\ProvEngineStatus.exe", minonexInstallPath);
+			// Path.Combine rather than a "\" format, so the path holds on Mono's Unix file system too.
+			return System.IO.Path.Combine(minonexInstallPath, "pe", "ProvEngine", "provenginestatus", "ProvEngineStatus.exe");
 		}
 		#endregion Methods for retrieving registry information
 	}

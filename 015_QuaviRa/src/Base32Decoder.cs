@@ -5,13 +5,7 @@ using System.Management;
 using System.Web.Services;
 using System.Web.Services.Protocols;
 using System.Security.Cryptography;
-using Minonex.CompanyInformation;
 using Minonex;
-using Minonex.Backend;
-using Minonex.Backend.BackEndLicenseFactory;
-using Minonex.Common;
-using Minonex.SysCmd;
-using Minonex.BackEnd;
 
 namespace QuaviRa
 {

@@ -9,11 +9,6 @@ using System.Security.Cryptography;
 using System.Web.Services;
 using System.Xml;
 using Minonex;
-using Minonex.Backend;
-using Minonex.Common;
-using Minonex.CompanyInformation;
-using Minonex.SysCmd;
-using Minonex.Backend.BackEndLicenseFactory;
 using Minonex.Lib;
 using Minonex.Lib.Backend;
 using QuaviRa.ELS ; 
@@ -146,7 +141,7 @@ namespace QuaviRa
             {
                 RegistryKey key = Registry.LocalMachine.OpenSubKey("SOFTWARE\\Minonex\\WEBppliance", false);
                 string path = (string)key.GetValue("CPInstallPath");
-                path += @"bin\QuaviRa.xml";
+                path = System.IO.Path.Combine(path, "bin", "QuaviRa.xml");
                 key.Close();
                 return path;
             }

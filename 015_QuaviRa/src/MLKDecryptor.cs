@@ -7,12 +7,6 @@ using System.Security.Cryptography;
 using System.Web.Services;
 using System.Management;
 using System.Web.Services.Protocols; 
-using Minonex.Backend;
-using Minonex.Common;
-using Minonex.CompanyInformation;
-using Minonex.SysCmd;
-using Minonex.Backend.BackEndLicenseFactory;
-using Minonex.BackEnd;
 
 namespace QuaviRa
 {

@@ -86,7 +86,7 @@ namespace QuaviRa
                         byte[] dataDecrypted = symmetricCrypto.DecryptData(decodedData);
                         dataAfterDecryption = System.Text.Encoding.UTF8.GetString(dataDecrypted);
                         RowLicenseParser(dataAfterDecryption, licenseObj);
-                        StreamWriter testing = new StreamWriter(GetLicensePath() + "\\winlicensing\\quaviRa.enc", false);
+                        StreamWriter testing = new StreamWriter(Path.Combine(GetLicensePath(), "winlicensing", "quaviRa.enc"), false);
                         testing.Write(licenseObj.ResponseData.ToString());
                         testing.Close();
                         testing = null;
@@ -176,7 +176,7 @@ namespace QuaviRa
 
             try
             {
-                StreamReader testing = new StreamReader(GetLicensePath() + "\\winlicensing\\quaviRa.enc");
+                StreamReader testing = new StreamReader(Path.Combine(GetLicensePath(), "winlicensing", "quaviRa.enc"));
                 string text = testing.ReadToEnd();
                 testing.Close();
                 licObj.ResponseData = text;
@@ -269,7 +269,7 @@ namespace QuaviRa
                     byte[] dataDecrypted = symmetricCrypto.DecryptData(decodedData);
                     dataAfterDecryption = System.Text.Encoding.UTF8.GetString(dataDecrypted);
                     RowLicenseParser(dataAfterDecryption, licObj);
-                    StreamWriter testing = new StreamWriter(GetLicensePath() + "\\winlicensing\\quaviRa.enc", false);
+                    StreamWriter testing = new StreamWriter(Path.Combine(GetLicensePath(), "winlicensing", "quaviRa.enc"), false);
                     testing.Write(licObj.ResponseData.ToString(), false);
                     testing.Close();
                     byte[] value0 = lee.DecryptData(base64.DecodeData(licObj.ResponseData.ToString()));
@@ -933,7 +933,7 @@ namespace QuaviRa
         {
             try
             {
-                string dllPath = GetLicensePath() + "cp\\admin\\bin\\cp.dll";
+                string dllPath = Path.Combine(GetLicensePath(), "cp", "admin", "bin", "cp.dll");
                 Assembly assembly = Assembly.LoadFrom(dllPath);
                 string version = assembly.GetName().Version.ToString();
                 int currentPos = version.LastIndexOf(".");

@@ -46,6 +46,13 @@ namespace LogArchiveUtility
                 string sourcePath = "";
 
 
+                // The error log's place and name come first, so that a failure to reach the
+                // database is written under InstallPath too.
+                ErrorLogPath = RegistryManager.GetValue(Registry.LocalMachine, "SOFTWARE\\Minonex\\WEBppliance", "InstallPath");
+                // This is fixed once per run, so every WriteToLogFile call in the run appends to
+                // the same error file. The pattern is month-day-year_hour-minute-second.
+                ErrorLogTime = DateTime.Now.ToString("MMM-dd-yyyy_HH-mm-ss").Replace("/", "-").Replace(":", "-").Replace(" ", "_");
+
                 string connString = "Initial Catalog=Minonex_WVH_Configuration;Data Source=(local);Trusted_Connection=Yes;Pooling=false";
                 Action = NO_ACTION;
                 dbConn = new SqlConnection(connString);
@@ -55,11 +62,6 @@ namespace LogArchiveUtility
                 // Both reads happen before this Close. The DataSet is disconnected, so the site
                 // loop needs no open connection.
                 dbConn.Close();
-
-                ErrorLogPath = RegistryManager.GetValue(Registry.LocalMachine, "SOFTWARE\\Minonex\\WEBppliance", "InstallPath");
-                // This is fixed once per run, so every WriteToLogFile call in the run appends to
-                // the same error file. The pattern is month-day-year_hour-minute-second.
-                ErrorLogTime = DateTime.Now.ToString("MMM-dd-yyyy_HH-mm-ss").Replace("/", "-").Replace(":", "-").Replace(" ", "_");
 
                 // A missing EnableArchive key disables archiving for every site.
                 if (ISPConfig.ContainsKey("EnableArchive"))
@@ -321,12 +323,11 @@ namespace LogArchiveUtility
             {
 
                 StreamWriter streamW;
-                // The install path is joined without a separator, so it must already end with one.
-                string errLogPath = ErrorLogPath + @"Logs\LogArchiveErr";
+                string errLogPath = Path.Combine(ErrorLogPath ?? "", "Logs", "LogArchiveErr");
                 if(!Directory.Exists(errLogPath))
                     Directory.CreateDirectory(errLogPath);
 
-                string ErrFile = errLogPath +"\\" +"Err" + ErrorLogTime;
+                string ErrFile = Path.Combine(errLogPath, "Err" + ErrorLogTime);
                 FileInfo fi1 = new FileInfo(ErrFile);
                 if (fi1.Exists)
                 {

@@ -1,0 +1,67 @@
+using System;
+using System.Collections;
+using System.Globalization;
+using System.Text;
+using System.Xml;
+
+namespace Minonex.Lib.WVH
+{
+	/// <summary>
+	/// A Hashtable kept as text in the database and in config files. The text is an XML fragment,
+	/// one element per entry, typed so that values come back as they went in:
+	///   &lt;item name="EnableArchive" type="System.Boolean"&gt;True&lt;/item&gt;
+	/// Values are strings, other IConvertible values (bool, numbers, DateTime) or null.
+	/// </summary>
+	public class EDictionary : Hashtable
+	{
+		public EDictionary()
+		{
+		}
+
+		/// <summary>Reads what ToString wrote. Text outside item elements is ignored, so "" or "0" give an empty dictionary.</summary>
+		public EDictionary(string text)
+		{
+			if (string.IsNullOrEmpty(text))
+				return;
+			XmlDocument doc = new XmlDocument();
+			doc.XmlResolver = null;
+			doc.LoadXml("<config>" + text + "</config>");
+			foreach (XmlNode node in doc.DocumentElement.ChildNodes)
+			{
+				XmlElement item = node as XmlElement;
+				if (item == null || item.Name != "item")
+					continue;
+				string type = item.GetAttribute("type");
+				object value = null;
+				if (type != "")
+					value = Convert.ChangeType(item.InnerText, Type.GetType(type, true), CultureInfo.InvariantCulture);
+				this[item.GetAttribute("name")] = value;
+			}
+		}
+
+		public override string ToString()
+		{
+			StringBuilder sb = new StringBuilder();
+			XmlWriterSettings settings = new XmlWriterSettings();
+			settings.ConformanceLevel = ConformanceLevel.Fragment;
+			settings.OmitXmlDeclaration = true;
+			using (XmlWriter w = XmlWriter.Create(sb, settings))
+			{
+				foreach (DictionaryEntry e in this)
+				{
+					w.WriteStartElement("item");
+					w.WriteAttributeString("name", e.Key.ToString());
+					if (e.Value != null)
+					{
+						if (!(e.Value is IConvertible))
+							throw new NotSupportedException("EDictionary cannot keep a value of type " + e.Value.GetType());
+						w.WriteAttributeString("type", e.Value.GetType().FullName);
+						w.WriteString(Convert.ToString(e.Value, CultureInfo.InvariantCulture));
+					}
+					w.WriteEndElement();
+				}
+			}
+			return sb.ToString();
+		}
+	}
+}

@@ -1,0 +1,47 @@
+using System;
+using System.Net.Mail;
+using System.Text;
+using Microsoft.Win32;
+using Minonex.Lib.Backend;
+
+namespace Minonex.Lib.WVH
+{
+	/// <summary>
+	/// One plain-text mail, sent by SMTP to the host and port of the registry values SmtpServer and
+	/// SmtpPort under HKLM\SOFTWARE\Minonex\WEBppliance (127.0.0.1:25 without them).
+	/// </summary>
+	public class SendMail
+	{
+		private const string SettingsKey = @"SOFTWARE\Minonex\WEBppliance";
+		private readonly string from, to, subject, body, encoding;
+
+		/// <param name="encoding">A charset name such as "utf-8" or "iso-8859-1"; empty means UTF-8.</param>
+		public SendMail(string from, string to, string subject, string body, string encoding)
+		{
+			this.from = from;
+			this.to = to;
+			this.subject = subject;
+			this.body = body;
+			this.encoding = encoding;
+		}
+
+		public void Send()
+		{
+			Encoding enc = string.IsNullOrEmpty(encoding) ? Encoding.UTF8 : Encoding.GetEncoding(encoding);
+			using (MailMessage message = new MailMessage(new MailAddress(from), new MailAddress(to)))
+			{
+				message.Subject = subject;
+				message.SubjectEncoding = enc;
+				message.Body = body;
+				message.BodyEncoding = enc;
+				string host = RegistryManager.GetValue(Registry.LocalMachine, SettingsKey, "SmtpServer");
+				string port = RegistryManager.GetValue(Registry.LocalMachine, SettingsKey, "SmtpPort");
+				using (SmtpClient client = new SmtpClient(string.IsNullOrEmpty(host) ? "127.0.0.1" : host,
+					string.IsNullOrEmpty(port) ? 25 : int.Parse(port)))
+				{
+					client.Send(message);
+				}
+			}
+		}
+	}
+}

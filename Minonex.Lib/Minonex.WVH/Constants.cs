@@ -1,0 +1,25 @@
+namespace Minonex.WVH
+{
+	/// <summary>
+	/// The product's mode and the names of its registry keys and databases. This is the
+	/// single-box appliance product (registry key WEBppliance), not the Unify product.
+	/// </summary>
+	public static class Constants
+	{
+		public const bool APPLIANCE_MODE = true;
+		public const bool UNIFY_MODE = false;
+
+		/// <summary>HKLM key of the product's settings (InstallPath, ServerFQDN, LicenseKey…).</summary>
+		public const string SDPKEY = @"SOFTWARE\Minonex\WEBppliance";
+		/// <summary>HKLM keys of the registered services and service components, one subkey each.</summary>
+		public const string SVCKEY = SDPKEY + @"\Services";
+		public const string SVCCOMPKEY = SDPKEY + @"\ServiceComponents";
+		/// <summary>Appended to a service's key: its back end's values (assembly, handler).</summary>
+		public const string BACKENDKEY = @"\backend";
+
+		public const string WVHDB = "Minonex_WVH_Configuration";
+		public const string LOGDB = "Minonex_WVH_Log";
+		public const string STATISTICDB = "Minonex_WVH_Statistics";
+		public const string RMDB = "Minonex_ResourceManager";
+	}
+}
