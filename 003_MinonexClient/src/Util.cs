@@ -4,10 +4,6 @@ using System.Security.Principal;
 using Minonex;
 using Minonex.WVH;
 using Minonex.Lib.WVH;
-using Minonex.Interfaces;
-using Minonex.Interfaces.DA;
-using Minonex.Interfaces.DataLayer;
-using Minonex.Interfaces.Business;
 using System.Security;
 namespace Minonex.Client
 {

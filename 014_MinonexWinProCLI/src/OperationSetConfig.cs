@@ -1,4 +1,3 @@
-using Minonex.WinPro.Sdk.Api;
 
 namespace Minonex.WinPro.CLI
 {

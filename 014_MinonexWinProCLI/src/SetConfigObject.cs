@@ -1,5 +1,4 @@
 using System;
-using Minonex.WinPro.Sdk.Api;
 
 namespace Minonex.WinPro.CLI
 {

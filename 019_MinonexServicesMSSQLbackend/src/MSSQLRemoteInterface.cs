@@ -1,7 +1,6 @@
 using System.Collections;
 using Minonex;
 using Minonex.WVH;
-using Minonex.DotNet;
 using Minonex.Services.MSSQL.backend;
 
 namespace Minonex.Services.MSSQL.backend {

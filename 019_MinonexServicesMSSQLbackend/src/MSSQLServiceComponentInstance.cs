@@ -1,6 +1,7 @@
 using System;
 using Minonex.Lib.Backend;
 using Minonex.WVH;
+using ServiceBackendPlugin = Minonex.WVH.ServiceBackendPlugin;
 
 namespace Minonex.Services.MSSQL.backend {
 	/// <summary>

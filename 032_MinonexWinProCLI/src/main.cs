@@ -1,12 +1,8 @@
 using System;
 using System.Xml.Xsl;
 using Minonex.WinPro.CLI;
-using Minonex.Common;
-using Minonex.Interops.Logging;
-using MinonexExceptionFormatter;
 using System.Security.Principal;
 using Microsoft.Win32;
-using Minonex.DB.Constants;
 
 namespace Minonex.WinPro.CLI
 {

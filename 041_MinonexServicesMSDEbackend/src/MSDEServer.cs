@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SqlClient;
 using System.Management; 
 using Minonex.Lib;
-using MinonexBackendLib; 
 using Minonex.Lib.Backend; 
 
 

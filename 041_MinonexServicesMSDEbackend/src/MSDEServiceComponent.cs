@@ -1,6 +1,5 @@
 using Minonex.WVH;
 using Minonex.WVH.ServicePlugin;
-using Minonex.WVH.SCMPlugin;
 using Minonex.WVH.ServiceBackendPlugin;
 
 namespace Minonex.Services.MSDE.backend

@@ -2,7 +2,6 @@ using System;
 
 using Minonex.WVH;
 using Minonex.WVH.ServiceBackendPlugin;
-using Minonex.WVH.SCMPlugin;
 using Minonex.Lib.Backend;  
 using System.ServiceProcess;
 

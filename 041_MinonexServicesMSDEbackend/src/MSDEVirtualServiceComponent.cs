@@ -5,10 +5,8 @@ using System.Data;
 using System.Data.SqlClient;
 
 using Minonex.WVH;
-using Minonex.WVH.DAL;
 using Minonex.WVH.ServicePlugin;
 using Minonex.WVH.ServiceBackendPlugin;
-using Minonex.WVH.SCMPlugin;
 
 using Minonex.Lib; 
 using Minonex.Lib.Backend; 

@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Globalization;
+using System.Runtime.Serialization;
 using System.Text;
 using System.Xml;
 
@@ -12,9 +13,18 @@ namespace Minonex.Lib.WVH
 	///   &lt;item name="EnableArchive" type="System.Boolean"&gt;True&lt;/item&gt;
 	/// Values are strings, other IConvertible values (bool, numbers, DateTime) or null.
 	/// </summary>
+	[Serializable]
 	public class EDictionary : Hashtable
 	{
 		public EDictionary()
+		{
+		}
+
+		public EDictionary(IDictionary entries) : base(entries)
+		{
+		}
+
+		protected EDictionary(SerializationInfo info, StreamingContext context) : base(info, context)
 		{
 		}
 

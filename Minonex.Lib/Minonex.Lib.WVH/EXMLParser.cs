@@ -18,7 +18,17 @@ namespace Minonex.Lib.WVH
 		public string Name { get; private set; }
 
 		/// <summary>The element's text content.</summary>
-		public string Text { get; private set; }
+		public string Text { get; set; }
+
+		public void AddAttribute(string name, string value)
+		{
+			attributes[name] = value;
+		}
+
+		public void AddElement(EXMLNode element)
+		{
+			elements.Add(element);
+		}
 
 		/// <summary>The direct child elements of that name, in document order.</summary>
 		public EXMLNode[] GetElements(string name)
@@ -38,10 +48,10 @@ namespace Minonex.Lib.WVH
 			EXMLNode node = new EXMLNode(element.Name);
 			node.Text = element.InnerText;
 			foreach (XmlAttribute a in element.Attributes)
-				node.attributes[a.Name] = a.Value;
+				node.AddAttribute(a.Name, a.Value);
 			foreach (XmlNode child in element.ChildNodes)
 				if (child is XmlElement)
-					node.elements.Add(From((XmlElement)child));
+					node.AddElement(From((XmlElement)child));
 			return node;
 		}
 	}

@@ -213,7 +213,7 @@ namespace Minonex.Client.MinonexWeb {
         }
         
         public void GetSkinsListForCLIAsync(Minonex.Lib.DataBase.SearchObject search) {
-            this.GetSkinsListForCLIAsync(search);
+            this.BeginGetSkinsListForCLI(search, null, null);
         }
                 
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
@@ -241,7 +241,7 @@ namespace Minonex.Client.MinonexWeb {
         }
         
         public void EditSkinAsync(Minonex.WVH.SkinsData data, string action) {
-            this.EditSkinAsync(data, action);
+            this.BeginEditSkin(data, action, null, null);
         }
                 
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
@@ -261,7 +261,7 @@ namespace Minonex.Client.MinonexWeb {
         }
         
         public void DeleteSkinAsync(string id) {
-            this.DeleteSkinAsync(id);
+            this.BeginDeleteSkin(id, null, null);
         }
                 
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
@@ -296,7 +296,7 @@ namespace Minonex.Client.MinonexWeb {
         }
         
         public void CopySkinFilesAsync(string cssfile, string zipfile, string id) {
-            this.CopySkinFilesAsync(cssfile, zipfile, id);
+            this.BeginCopySkinFiles(cssfile, zipfile, id, null, null);
         }
     }
 }

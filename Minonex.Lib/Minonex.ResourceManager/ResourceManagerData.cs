@@ -1,0 +1,134 @@
+using System;
+
+namespace Minonex.ResourceManager
+{
+	[Serializable]
+	public class PoolData
+	{
+		public long id;
+		public string name;
+		public PoolData() {}
+		public PoolData(long id) { this.id = id; }
+	}
+
+	[Serializable]
+	public class PoolDataList
+	{
+		public PoolData[] items;
+		public int totalCount;
+	}
+
+	[Serializable]
+	public class QuotaGroupData
+	{
+		public string id;
+		public string name;
+		public QuotaGroupData() {}
+		public QuotaGroupData(string id) { this.id = id; }
+	}
+
+	[Serializable]
+	public class QuotaTypeData
+	{
+		public string id;
+		public string name;
+		public QuotaTypeData() {}
+		public QuotaTypeData(string id) { this.id = id; }
+	}
+
+	[Serializable]
+	public class QuotaGroupDetails
+	{
+		public QuotaGroupData quotaGroup;
+		public QuotaTypeData[] quotaTypes;
+	}
+
+	/// <summary>One quota type's limit and use; isFinite false means no limit.</summary>
+	[Serializable]
+	public class QuotaData
+	{
+		public string quotaGroupId;
+		public string quotaTypeId;
+		public QuotaGroupData quotaGroupData;
+		public QuotaTypeData quotaTypeData;
+		public double limit;
+		public double usage;
+		public double allocated;
+		public double subAllocated;
+		public bool isFinite;
+		public QuotaData() {}
+		public QuotaData(QuotaData other)
+		{
+			quotaGroupId = other.quotaGroupId;
+			quotaTypeId = other.quotaTypeId;
+			quotaGroupData = other.quotaGroupData;
+			quotaTypeData = other.quotaTypeData;
+			limit = other.limit;
+			usage = other.usage;
+			allocated = other.allocated;
+			subAllocated = other.subAllocated;
+			isFinite = other.isFinite;
+		}
+	}
+
+	[Serializable]
+	public class ResourceData
+	{
+		public long id;
+		public string name;
+		public long rootId;
+		public long poolId;
+		public PoolData poolData;
+		public int? childId;
+		public string childName;
+		public long numAllocations;
+		public ResourceData() {}
+		public ResourceData(long id) { this.id = id; }
+	}
+
+	[Serializable]
+	public class ResourceDataList
+	{
+		public ResourceData[] items;
+		public int totalCount;
+	}
+
+	[Serializable]
+	public class RoleTypeData
+	{
+		public long id;
+		public string name;
+	}
+
+	[Serializable]
+	public class RoleData
+	{
+		public long id;
+		public string name;
+		public RoleTypeData roleTypeData;
+		public RoleData() {}
+		public RoleData(long id) { this.id = id; }
+	}
+
+	[Serializable]
+	public class CapacityData
+	{
+		public string quotaGroupId;
+		public PoolData pool;
+		public QuotaData[] quotas;
+	}
+
+	[Serializable]
+	public class CapacityDataList
+	{
+		public CapacityData[] items;
+		public int totalCount;
+	}
+}
+
+namespace Minonex.ResourceManager
+{
+	/// <summary>A quota a service asks of the resource it is placed on.</summary>
+	[Serializable]
+	public class ResourceQuotaData : QuotaData {}
+}

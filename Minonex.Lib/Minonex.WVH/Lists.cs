@@ -1,0 +1,86 @@
+using System;
+using Minonex.ResourceManager;
+
+namespace Minonex.WVH
+{
+	[Serializable] public class SiteDataList { public SiteData[] sites; public int totalCount; }
+	[Serializable] public class SiteInfoList { public SiteInfo[] sites; public int totalCount; }
+	[Serializable] public class ResellerDataList { public ResellerData[] resellers; public int totalCount; }
+	[Serializable] public class ResellerInfoList { public ResellerInfo[] resellers; public int totalCount; }
+	[Serializable] public class UserInfoList { public UserInfo[] users; public int totalcount; }
+	[Serializable] public class UserPlanInfoList { public UserPlanInfo[] plans; public int totalCount; }
+	[Serializable] public class SitePlanInfoList { public SitePlanInfo[] plans; public int totalCount; }
+	[Serializable] public class ResellerPlanInfoList { public ResellerPlanInfo[] plans; public int totalCount; }
+	[Serializable] public class SystemServerList { public SystemServerData[] servers; public int totalCount; }
+	[Serializable] public class ActionLogList { public ActionLogEntryData[] entries; public int totalCount; }
+	[Serializable] public class EmailTemplateList { public EmailTemplateData[] entries; public int totalCount; }
+	[Serializable] public class ExportList { public ExportImportData[] entries; public int totalCount; }
+	[Serializable] public class MonitorLogDataList { public MonitorLogData[] monitorlogs; public int totalCount; }
+	[Serializable] public class TemplateTypeDataList { public TemplateTypeData[] template_types; public int totalCount; }
+	[Serializable] public class ResourceDetailsList { public ResourceDetails[] items; public int totalCount; }
+	[Serializable] public class HistoricalStatisticList { public DateTime from; public DateTime to; public StatisticLog[] stats; }
+
+	[Serializable]
+	public class ResourceDetails
+	{
+		public ResourceData Resource;
+		public ServiceData Service;
+		public ServiceComponentData[] ServiceComponents;
+		public QuotaData[] ServiceQuotas;
+	}
+
+	[Serializable]
+	public class CapacityDetails
+	{
+		public CapacityData CapacityData;
+		public ServiceData Service;
+		public QuotaExtData[] CapacityQuotas;
+	}
+
+	[Serializable]
+	public class SiteServiceOptions
+	{
+		public string ServiceName;
+		public string ServiceVersion;
+		public bool ConfigOnly;
+		public int PoolID;
+		public string Server;
+	}
+
+	[Serializable]
+	public class ExportImportOptionsSite
+	{
+		public string SiteName;
+		public string Description;
+		public SiteServiceOptions[] SvcOptions;
+		public bool WithAllServices;
+		public bool WithAllUsers;
+		public ExportImportOptionsSite() {}
+		public ExportImportOptionsSite(string siteName, string description, SiteServiceOptions[] svcOptions, bool withAllServices)
+		{
+			SiteName = siteName;
+			Description = description;
+			SvcOptions = svcOptions;
+			WithAllServices = withAllServices;
+		}
+	}
+
+	[Serializable]
+	public class ExportImportOptionsUser
+	{
+		public string UserName;
+		public string Description;
+		public string UserFolderLocation;
+		public SiteServiceOptions[] SvcOptions;
+		public bool WithAllServices;
+	}
+
+	public enum ReportType { SiteStats, ResellerStats }
+	public enum StatisticInterval { HOUR, DAY, WEEK, MONTH }
+	public enum BandwidthAggregationType { T_all, T_reseller, T_site, T_service }
+
+	public enum SecondaryLoginRole
+	{
+		Invalid, NOROLE, Primary, admin, ResellerAdmin, TopReseller, PlanAdmin, Developer, HELPDESK, ECOMMERCE, RATING, READ
+	}
+}
