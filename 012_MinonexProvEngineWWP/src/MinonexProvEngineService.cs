@@ -5,12 +5,9 @@ using System.Web.Services.Description;
 using System.Web.Services.Protocols;
 using Minonex;
 using Minonex.WVH;
-using Minonex.WVH.EHR;
 using Minonex.Lib;
 using Minonex.Lib.WVH;
 using Minonex.Lib.Security;
-using Minonex.Lib.EventLog;
-using Minonex.Lib.Xml;
 using Minonex.ProvEngine;
 
 namespace Minonex.ProvEngine.WWP
@@ -131,6 +128,7 @@ namespace Minonex.ProvEngine.WWP
 		public void Startup(Object punkProcessControl)
 		{
 			// Runs once when the hosting process starts, before any call is served.
+			ThreadStorage.SetData(Constants.PESERVICEACCOUNT, WindowsIdentity.GetCurrent());
 			MinonexProvengine.EnsureInitEnvironment();
 			LocalLog.Log( "MinonexProvEngine service started" );
 		}

@@ -10,7 +10,7 @@ using Minonex.Lib.WVH;
 
 namespace Minonex.ProvEngine
 {
-	public class ExportImport {
+	public partial class ExportImport {
 
 		private string _( string str ) { return str; }
 

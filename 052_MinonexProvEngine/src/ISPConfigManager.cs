@@ -269,7 +269,7 @@ namespace Minonex.ProvEngine
 			// conditions.
 			search.AddComparison("Type", "Site");
 			list.sites = (SiteData[])listData(OUData.VIEW_NAME, search, 
-				typeof(SiteData), ref list.totalCount, false);
+				typeof(SiteData), out list.totalCount, false);
 			return list;
 		}
 	}

@@ -51,7 +51,7 @@ namespace Minonex.ProvEngine
 						try 
 						{
 							// perform a dummy call that can cast InvalidCast 
-							IADsGroup tempObj = ( IADsGroup )ispGroup.NativeObject;
+							IADsGroup tempObj = ( IADsGroup )ispGroup.NativeObject();
 						}
 						catch( InvalidCastException )
 						{
@@ -76,7 +76,7 @@ namespace Minonex.ProvEngine
 						try 
 						{
 							// perform a dummy call that can cast InvalidCast 
-							IADsGroup tempObj = (IADsGroup)resellerGroup.NativeObject;
+							IADsGroup tempObj = (IADsGroup)resellerGroup.NativeObject();
 						}
 						catch( InvalidCastException )
 						{
@@ -101,7 +101,7 @@ namespace Minonex.ProvEngine
 						try 
 						{
 							// perform a dummy call that can cast InvalidCast 
-							IADsGroup tempObj = ( IADsGroup )orgAdminGroup.NativeObject;
+							IADsGroup tempObj = ( IADsGroup )orgAdminGroup.NativeObject();
 						}
 						catch( InvalidCastException )
 						{
@@ -126,7 +126,7 @@ namespace Minonex.ProvEngine
 						try 
 						{
 							// perform a dummy call that can cast InvalidCast 
-							IADsGroup tempObj = ( IADsGroup )orgUserGroup.NativeObject;
+							IADsGroup tempObj = ( IADsGroup )orgUserGroup.NativeObject();
 						}
 						catch( InvalidCastException )
 						{
@@ -306,9 +306,9 @@ namespace Minonex.ProvEngine
 		{
 			using (HiResTimer timer = new HiResTimer("PAG method: New"))
 			{
-				string loginid = Environment.UserName;
+				string loginid = Minonex.Lib.Security.Logon.CurrentPrincipal.Identity.Name;
 				WindowsIdentity windowsIdentity = WindowsIdentity.GetCurrent();
-				WindowsPrincipal windowsPrincipal = new WindowsPrincipal(windowsIdentity);
+				IPrincipal windowsPrincipal = Minonex.Lib.Security.Logon.CurrentPrincipal;
 
 				timer.Print("Got principal");
 				// If we get here, it is because the user is authenticated and in one of our groups
@@ -506,7 +506,7 @@ namespace Minonex.ProvEngine
 				impersonationContext = MinonexProvengine.ImpersonateServiceAcct();
 
 				DirectoryEntry user = UserUtil.GetUser(userData.UserName);
-				IADsUser IADuser = (IADsUser)user.NativeObject;
+				IADsUser IADuser = (IADsUser)user.NativeObject();
 				IADuser.AccountDisabled = true;
 				IADuser.SetInfo();
 			}
@@ -526,7 +526,7 @@ namespace Minonex.ProvEngine
 				impersonationContext = MinonexProvengine.ImpersonateServiceAcct();
 
 				DirectoryEntry user = UserUtil.GetUser(userData.UserName);
-				IADsUser IADuser = (IADsUser)user.NativeObject;
+				IADsUser IADuser = (IADsUser)user.NativeObject();
 				IADuser.AccountDisabled = false;
 				IADuser.SetInfo();
 			}
@@ -617,7 +617,7 @@ namespace Minonex.ProvEngine
 				{
 					try
 					{
-						group=(IADsGroup)UserUtil.GetSecurityGroup(securityGroup).NativeObject;
+						group=(IADsGroup)UserUtil.GetSecurityGroup(securityGroup).NativeObject();
 					}
 					catch(System.Runtime.InteropServices.COMException e)
 					{
@@ -637,7 +637,7 @@ namespace Minonex.ProvEngine
 					}
 
 					// Remove group
-					UserUtil.RemoveSecurityGroup(new System.DirectoryServices.DirectoryEntry(group));
+					UserUtil.RemoveSecurityGroup(new System.DirectoryServices.DirectoryEntry(group.ADsPath));
 				}
 			}
 			finally
@@ -769,20 +769,20 @@ namespace Minonex.ProvEngine
 				
 				if (IsAdmin)
 				{
-					if(!((bool)orgAdminGroup.Invoke("IsMember", new object[] { userEntry.Path })))
+					if(!(((IADsGroup)orgAdminGroup.NativeObject()).IsMember(userEntry.Path)))
 						UserUtil.AddToSecurityGroup(orgAdminGroup, userEntry);
-					if ((bool)orgUserGroup.Invoke("IsMember", new object[] { userEntry.Path }))
+					if (((IADsGroup)orgUserGroup.NativeObject()).IsMember(userEntry.Path))
 						UserUtil.RemoveFromSecurityGroup(orgUserGroup, userEntry);
-					if(!((bool)resellerGroup.Invoke("IsMember", new object[] { userEntry.Path })))
+					if(!(((IADsGroup)resellerGroup.NativeObject()).IsMember(userEntry.Path)))
 						UserUtil.AddToSecurityGroup(resellerGroup, userEntry);
 				}
 				else
 				{
-					if ((bool)orgAdminGroup.Invoke("IsMember", new object[] { userEntry.Path }))
+					if (((IADsGroup)orgAdminGroup.NativeObject()).IsMember(userEntry.Path))
 						UserUtil.RemoveFromSecurityGroup(orgAdminGroup, userEntry);
-					if(!((bool)orgUserGroup.Invoke("IsMember", new object[] { userEntry.Path })))
+					if(!(((IADsGroup)orgUserGroup.NativeObject()).IsMember(userEntry.Path)))
 						UserUtil.AddToSecurityGroup(orgUserGroup, userEntry);
-					if ((bool)resellerGroup.Invoke("IsMember", new object[] { userEntry.Path }))
+					if (((IADsGroup)resellerGroup.NativeObject()).IsMember(userEntry.Path))
 						UserUtil.RemoveFromSecurityGroup(resellerGroup, userEntry);
 				}
 			}

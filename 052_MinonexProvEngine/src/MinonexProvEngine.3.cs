@@ -13,13 +13,12 @@ namespace Minonex.ProvEngine
     using System.Web.Services.Protocols;
     using System.Net.Sockets;
 	using Minonex.Lib;
-	using Minonex.Lib.XmlRPC;
     using Minonex.Lib.WVH;
 	using Minonex.ResourceManager;
 	using Minonex.Lib.Backend;
 	using Minonex.Lib.DataBase;
-	using Minonex.Lib.Core;
     using Minonex.WVH;
+    using ServiceBackendPlugin = Minonex.WVH.ServiceBackendPlugin;
 
 #region MinonexProvengine
 

@@ -8,11 +8,9 @@ using System.Xml;
 
 using Minonex.Lib.DataBase;
 using Minonex.Lib.Backend;
-using Minonex.Lib.WebService;
 using Minonex.Lib.WVH;
 using Minonex.WVH;
 using QuaviRa;
-using QuaviRa.Common;
 
 namespace Minonex.ProvEngine
 {

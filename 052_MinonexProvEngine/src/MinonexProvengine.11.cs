@@ -9,18 +9,11 @@ using System.Security.Principal;
 using Minonex.Lib;
 using Minonex.Lib.Backend;
 using Minonex.Lib.DataBase;
-using Minonex.Lib.ProvEngine;
-using Minonex.Lib.Transaction;
 using Minonex.Lib.WVH;
 
 using Minonex.WVH;
-using Minonex.WVH.Settings;
-using Minonex.WVH.Backend;
-using Minonex.WVH.Workflow;
-using Minonex.WVH.ServiceHandlers;
 using Microsoft.Win32;
 using QuaviRa;
-using Minonex.Lib.WinBackend;
 
 
 namespace Minonex.ProvEngine

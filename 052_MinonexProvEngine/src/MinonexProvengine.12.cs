@@ -7,12 +7,12 @@ using System.Text;
 
 using Minonex;
 using Minonex.Lib.WVH;
-using Minonex.Lib.FileSystem;
 using Minonex.Lib.Security;
 using Minonex.Lib.Backend;
-using Minonex.Lib.Backend.ConfigManagers;
 using Minonex.ResourceManager;
+using Minonex.Lib.DataBase;
 using Minonex.WVH;
+using ServiceBackendPlugin = Minonex.WVH.ServiceBackendPlugin;
 using Minonex.WVH.ServiceBackendPlugin;
 
 
@@ -182,7 +182,6 @@ namespace Minonex.ProvEngine
         private static bool _initialized = false;
         private static bool _listenersRegistered = false;
 
-        enum StartStopMode { Start, Stop, Restart };
 
     }
 #endregion

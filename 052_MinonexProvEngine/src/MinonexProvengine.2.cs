@@ -126,7 +126,7 @@ namespace Minonex.ProvEngine {
             resellerInfo.Reseller.ADPath = loginContext.AddReseller(
               resellerName,
               userInfo,
-              out gotLogin
+              ref gotLogin
             );
           } catch (ObjectAlreadyExistsException) {
             if (gotLogin) {

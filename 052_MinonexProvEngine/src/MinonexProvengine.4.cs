@@ -6,17 +6,13 @@ namespace Minonex.ProvEngine
 	using System.Security.Principal;
 	using Minonex;
 	using Minonex.Lib.Backend;
-	using Minonex.Lib.Metrics;
 	using Minonex.Lib.WVH;
-	using Minonex.Lib.WVH.AD;
 	using Minonex.Lib.DataBase;
 
 	using Minonex.ResourceManager;
 	using Minonex.WVH;
 	using Minonex.WVH.ServiceBackendPlugin;
 	using log = Minonex.Lib.Backend.ActionLog;
-	using PluginLoader = Minonex.Lib.Backend.PluginLoader;
-	using Minonex.Lib.FileUtils;
 
 	/// <summary>A web hosting provisioning engine built on Microsoft directory services.
 	/// It uses thread-static variables for per-thread state and the using() statement
@@ -78,7 +74,7 @@ namespace Minonex.ProvEngine
 
 			try
 			{
-				siteInfo.Site.ADPath = loginContext.AddSite(name, adminInfo, out addedAD);
+				siteInfo.Site.ADPath = loginContext.AddSite(name, adminInfo, ref addedAD);
 			}
 			catch(ObjectAlreadyExistsException)
 			{
@@ -171,7 +167,7 @@ namespace Minonex.ProvEngine
 			{
 				try
 				{
-					UserPlanDefInfo newUserPlan = _PrepareDefaultUserPlanDefInfo(siteInfo, rcm);
+					UserPlanInfo newUserPlan = (UserPlanInfo)_PrepareDefaultUserPlanDefInfo(siteInfo, rcm);
 					rcm.AddUserPlan(newUserPlan); 
 					log.Info(MsgId.DEFAULT_USER_PLAN_ADDED);
 				}
@@ -243,7 +239,7 @@ namespace Minonex.ProvEngine
 			} // try
 			catch( Exception outer )
 			{
-				Exception ret = SDPException.Wrap(outer);
+				SDPException ret = SDPException.Wrap(outer);
 				log.Info( MsgId.BEGIN_ROLLBACK_NEW_SITE );
 
 				// destroy the site

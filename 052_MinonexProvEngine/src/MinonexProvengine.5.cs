@@ -316,7 +316,7 @@ namespace Minonex.ProvEngine
 					try {
 						if (Constants.UNIFY_MODE)
 							ActionLog.Info(_("MSGID_2E968452"));
-						loginContext.AddUser(userInfo.User, role, out lmUserAdded);
+						loginContext.AddUser(userInfo.User, role, ref lmUserAdded);
 						lmUserAdded = true;
 					}
 					catch(ObjectAlreadyExistsException)

@@ -6,11 +6,7 @@ using System.Xml.Serialization;
 using Minonex.ResourceManager;
 using Minonex.Lib.DataBase;
 using Minonex.Lib.Backend;
-using Minonex.Lib.IO;
-using Minonex.Lib.Reselling;
-using Minonex.Lib.Utilities;
 using Minonex.Lib.WVH;
-using Minonex.Lib.Web;
 
 using Minonex.WVH;
 using ServiceBackendPlugin = Minonex.WVH.ServiceBackendPlugin;

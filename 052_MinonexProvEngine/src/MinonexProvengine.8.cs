@@ -6,7 +6,6 @@ using System.ComponentModel;
 using Minonex;
 using Minonex.WVH;
 using Minonex.WVH.ServiceBackendPlugin;
-using Minonex.Logging;
 using Minonex.Lib.Backend;
 using Minonex.Lib.DataBase;
 using Minonex.Lib.WVH;
@@ -16,7 +15,6 @@ using Microsoft.Win32;
 using System.Security.Cryptography;
 
 using ServiceManager =  Minonex.Lib.Backend.ServiceManager;
-using ReportWrapper = Minonex.ProvEngine.ReportWrapper;
 
 
 namespace Minonex.ProvEngine

@@ -19,7 +19,6 @@ using Minonex.Lib.DataBase;
 
 using Minonex.WVH;
 
-using Minonex.ProvEngine.Unify;
 
 namespace Minonex.ProvEngine {
 	public partial class MinonexProvengine : IProvEngine, IProvEngineInvoker, IDisposable
@@ -292,7 +291,7 @@ public static WindowsImpersonationContext ImpersonateServiceAcct()
 			}
 			else
 			{
-				loginContext = Directory.New(dbconn);
+				throw new NotSupportedException("Unify mode: its Active Directory user managers (Unify/) are not built");
 			}
 				// The role is captured before any child impersonation, so the config manager
 				// receives both the real role and the role of the child being acted for.

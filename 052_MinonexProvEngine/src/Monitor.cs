@@ -9,7 +9,6 @@ using Minonex.Lib.WVH;
 using Minonex.WVH;
 using Minonex.ProvEngine;
 using Minonex.WVH.ServiceBackendPlugin;
-using Minonex.Lib.SM;
 using Microsoft.Win32;
 
 ////////////////////////////////////////////////////////////////////////////////

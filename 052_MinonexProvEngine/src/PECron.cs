@@ -4,7 +4,6 @@ namespace Minonex.ProvEngine
   using System.Web.Configuration;
   using System.Reflection;
   using Minonex.WVH;
-  using Minonex.WVH.ProvXMLTypes;
   using Minonex.Lib;
   using Minonex.Lib.DataBase;
   using Minonex.Lib.Security;

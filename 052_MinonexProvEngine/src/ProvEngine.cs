@@ -3,7 +3,6 @@ using System.Security.Principal;
 using System.Runtime.Remoting;
 
 using Minonex.Lib.Backend;
-using Minonex.Lib.Parameter ;
 using Minonex.Lib.DataBase;
 using Minonex.WVH;
 using Minonex.Lib.WVH ;

@@ -14,20 +14,20 @@ namespace Minonex.ProvEngine
 		public SiteInfo siteinfo;
 		private ConfigManager cm;
 		private ResellerConfigManager rcm;
-		private ResourceManager rm;
+		private ResourceManager.ResourceManager rm;
 		private OUKey oukey;
 		public MinonexProvengine pe = null;
 		private Hashtable users = null;
 		private bool inTxn;
 
 		public SiteManager(SiteInfo info, UpdateMode mode, ConfigManager cm,
-				   ResourceManager rm)
+				   ResourceManager.ResourceManager rm)
 			: this(info, mode, cm, rm, true)
 		{
 		}
 
 		public SiteManager(SiteInfo info, UpdateMode mode, ConfigManager cm,
-				   ResourceManager rm, bool inTxn)
+				   ResourceManager.ResourceManager rm, bool inTxn)
 			: base(mode)
 		{
 			siteinfo = info;

@@ -8,7 +8,6 @@ using System.Web.Services;
 
 using Minonex.Lib.Backend;
 using Minonex.Lib.WVH;
-using Minonex.Provision.Common;
 using Minonex.Lib.DataBase;
 using Minonex.ResourceManager;
 using Minonex.WVH;

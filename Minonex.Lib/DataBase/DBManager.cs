@@ -27,7 +27,7 @@ namespace Minonex.Lib.DataBase
 		/// <summary>Stands for the ID (first column) of the row the last Insert of this DBManager made.</summary>
 		public static readonly DBVar LastInsertID = new DBVar();
 
-		readonly string connectionString;
+		readonly string connectionString, server, database;
 		NpgsqlConnection conn;
 		NpgsqlTransaction tx;
 		int depth;
@@ -46,6 +46,14 @@ namespace Minonex.Lib.DataBase
 			b.Password = Setting("DBPassword");
 			b.Database = database.ToLowerInvariant();
 			connectionString = b.ConnectionString;
+			this.server = server;
+			this.database = database;
+		}
+
+		/// <summary>This connection when it is on the database named, else a new one to it on the same server.</summary>
+		internal DBManager OnDatabase(string name)
+		{
+			return string.Equals(name, database, StringComparison.OrdinalIgnoreCase) ? this : new DBManager(server, name);
 		}
 
 		static string Setting(string name)
@@ -191,6 +199,27 @@ namespace Minonex.Lib.DataBase
 			SQLStatement[] pending = (SQLStatement[])queue.ToArray(typeof(SQLStatement));
 			queue.Clear();
 			ExecuteBatch(pending);
+		}
+
+		static readonly Hashtable columnNames = new Hashtable();
+
+		/// <summary>The (lower-case) column names of a table or view, read once per database.</summary>
+		public string[] columns(string table)
+		{
+			string key = connectionString + "|" + Sql.Name(table);
+			lock (columnNames)
+			{
+				string[] names = (string[])columnNames[key];
+				if (names != null) return names;
+				connect();
+				using (NpgsqlCommand cmd = new NpgsqlCommand("SELECT * FROM " + Sql.Name(table) + " LIMIT 0", conn, tx))
+				using (NpgsqlDataReader r = cmd.ExecuteReader())
+				{
+					names = new string[r.FieldCount];
+					for (int i = 0; i < names.Length; i++) names[i] = r.GetName(i);
+				}
+				return (string[])(columnNames[key] = names);
+			}
 		}
 
 		internal static Hashtable[] Rows(DbDataReader r)

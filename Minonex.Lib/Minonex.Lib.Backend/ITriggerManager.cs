@@ -1,7 +1,8 @@
 namespace Minonex.Lib.Backend
 {
-	/// <summary>Where a service registers for the engine's events (IService.RegisterListeners); the engine's trigger manager implements it.</summary>
+	/// <summary>Raises the engine's events; services get it in IService.RegisterListeners.</summary>
 	public interface ITriggerManager
 	{
+		void invoke(TriggerEvent e, object sender, TriggerEventArgs args);
 	}
 }

@@ -1,3 +1,4 @@
+using System.Collections;
 using Microsoft.Win32;
 
 namespace Minonex.Lib.Backend
@@ -11,6 +12,19 @@ namespace Minonex.Lib.Backend
 			{
 				object value = key == null ? null : key.GetValue(name);
 				return value == null ? null : value.ToString();
+			}
+		}
+
+		/// <summary>The key's values and, as nested tables, its subkeys, by name; null when the key is missing.</summary>
+		public static Hashtable Registry2Hashtable(RegistryKey hive, string subkey)
+		{
+			using (RegistryKey key = hive.OpenSubKey(subkey, false))
+			{
+				if (key == null) return null;
+				Hashtable table = new Hashtable();
+				foreach (string name in key.GetValueNames()) table[name] = key.GetValue(name);
+				foreach (string name in key.GetSubKeyNames()) table[name] = Registry2Hashtable(key, name);
+				return table;
 			}
 		}
 	}

@@ -1,12 +1,50 @@
 using System;
 using System.Collections;
 using System.Diagnostics;
+using System.Security.Cryptography;
+using System.Text;
 using System.Threading.Tasks;
 
 namespace Minonex.Lib.Backend
 {
 	public static class Util
 	{
+		/// <summary>The key of the passwords kept in the databases (User.EPassword, SecretAnswer).</summary>
+		public const string USERPWD_KEY = "Minonex.WVH.UserPassword";
+
+		/// <summary>
+		/// text encrypted with key (AES-256-CBC, key and IV made from the key's SHA-256 and MD5) as
+		/// base64. The same text and key always give the same result, so callers may compare the
+		/// results. null stays null.
+		/// </summary>
+		public static string SimpleEncrypt(string text, string key)
+		{
+			if (text == null) return null;
+			byte[] data = Encoding.UTF8.GetBytes(text);
+			using (SymmetricAlgorithm aes = SimpleCipher(key))
+			using (ICryptoTransform t = aes.CreateEncryptor())
+				return Convert.ToBase64String(t.TransformFinalBlock(data, 0, data.Length));
+		}
+
+		/// <summary>The text SimpleEncrypt made with the same key; null stays null.</summary>
+		public static string SimpleDecrypt(string text, string key)
+		{
+			if (text == null) return null;
+			byte[] data = Convert.FromBase64String(text);
+			using (SymmetricAlgorithm aes = SimpleCipher(key))
+			using (ICryptoTransform t = aes.CreateDecryptor())
+				return Encoding.UTF8.GetString(t.TransformFinalBlock(data, 0, data.Length));
+		}
+
+		static SymmetricAlgorithm SimpleCipher(string key)
+		{
+			byte[] k = Encoding.UTF8.GetBytes(key);
+			Aes aes = Aes.Create();
+			using (SHA256 sha = SHA256.Create()) aes.Key = sha.ComputeHash(k);
+			using (MD5 md5 = MD5.Create()) aes.IV = md5.ComputeHash(k);
+			return aes;
+		}
+
 		public static string Run(string cmd, string args, int timeout)
 		{
 			return Run(cmd, args, null, null, timeout);

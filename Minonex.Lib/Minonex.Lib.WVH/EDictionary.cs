@@ -49,6 +49,33 @@ namespace Minonex.Lib.WVH
 			}
 		}
 
+		/// <summary>The text form (as ToString).</summary>
+		public string xml { get { return ToString(); } }
+
+		/// <summary>The dictionary is stored whole (xml), so there is no per-entry change state to clear.</summary>
+		public void MarkClean()
+		{
+		}
+
+		/// <summary>An object's public fields by name.</summary>
+		public static Hashtable Class2Hashtable(object obj)
+		{
+			Hashtable table = new Hashtable();
+			foreach (System.Reflection.FieldInfo f in obj.GetType().GetFields())
+				table[f.Name] = f.GetValue(obj);
+			return table;
+		}
+
+		/// <summary>Sets the object's public fields named in the table.</summary>
+		public static void Hashtable2Class(Hashtable table, object obj)
+		{
+			foreach (DictionaryEntry e in table)
+			{
+				System.Reflection.FieldInfo f = obj.GetType().GetField((string)e.Key);
+				if (f != null) f.SetValue(obj, e.Value);
+			}
+		}
+
 		public override string ToString()
 		{
 			StringBuilder sb = new StringBuilder();

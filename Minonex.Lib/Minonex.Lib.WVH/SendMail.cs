@@ -14,6 +14,7 @@ namespace Minonex.Lib.WVH
 	{
 		private const string SettingsKey = @"SOFTWARE\Minonex\WEBppliance";
 		private readonly string from, to, subject, body, encoding;
+		private string cc;
 
 		/// <param name="encoding">A charset name such as "utf-8" or "iso-8859-1"; empty means UTF-8.</param>
 		public SendMail(string from, string to, string subject, string body, string encoding)
@@ -25,11 +26,19 @@ namespace Minonex.Lib.WVH
 			this.encoding = encoding;
 		}
 
+		/// <summary>Copies go to these addresses too (comma-separated).</summary>
+		public void SetCC(string addresses)
+		{
+			cc = addresses;
+		}
+
 		public void Send()
 		{
 			Encoding enc = string.IsNullOrEmpty(encoding) ? Encoding.UTF8 : Encoding.GetEncoding(encoding);
 			using (MailMessage message = new MailMessage(new MailAddress(from), new MailAddress(to)))
 			{
+				if (!string.IsNullOrEmpty(cc))
+					message.CC.Add(cc);
 				message.Subject = subject;
 				message.SubjectEncoding = enc;
 				message.Body = body;

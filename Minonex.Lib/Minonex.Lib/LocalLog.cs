@@ -15,6 +15,30 @@ namespace Minonex.Lib
 	{
 		private static readonly object sync = new object();
 		private static string file;
+		private static string prefix = "";
+		private static LogLevel level = LogLevel.Debug;
+
+		/// <summary>Sets the level above which entries are dropped, and the log file: path, or {InstallPath}Logs/{prefix}{program}.log.</summary>
+		public static void Init(LogLevel maxLevel, string path, string filePrefix)
+		{
+			lock (sync)
+			{
+				level = maxLevel;
+				prefix = filePrefix ?? "";
+				file = path;
+			}
+		}
+
+		public static void Log(LogLevel entryLevel, string message, params object[] args)
+		{
+			if (entryLevel <= level)
+				Write(entryLevel.ToString().ToUpper(), message, args);
+		}
+
+		public static void Error(string message, params object[] args)
+		{
+			Write("ERROR", message, args);
+		}
 
 		public static void Log(string message, params object[] args)
 		{
@@ -23,7 +47,8 @@ namespace Minonex.Lib
 
 		public static void Info(string message, params object[] args)
 		{
-			Write("INFO", message, args);
+			if (level >= LogLevel.Info)
+				Write("INFO", message, args);
 		}
 
 		/// <summary>
@@ -72,7 +97,7 @@ namespace Minonex.Lib
 			string program = AppDomain.CurrentDomain.FriendlyName;
 			if (program.EndsWith(".exe", StringComparison.OrdinalIgnoreCase) || program.EndsWith(".dll", StringComparison.OrdinalIgnoreCase))
 				program = program.Substring(0, program.Length - 4);
-			return Path.Combine(dir, program + ".log");
+			return Path.Combine(dir, prefix + program + ".log");
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System;
+using Minonex.Lib.WVH;
 
 namespace Minonex.ResourceManager
 {
@@ -23,6 +24,7 @@ namespace Minonex.ResourceManager
 	{
 		public string id;
 		public string name;
+		public string description;
 		public QuotaGroupData() {}
 		public QuotaGroupData(string id) { this.id = id; }
 	}
@@ -32,6 +34,8 @@ namespace Minonex.ResourceManager
 	{
 		public string id;
 		public string name;
+		public string description;
+		public string units;
 		public QuotaTypeData() {}
 		public QuotaTypeData(string id) { this.id = id; }
 	}
@@ -74,16 +78,21 @@ namespace Minonex.ResourceManager
 	[Serializable]
 	public class ResourceData
 	{
-		public long id;
+		public int id;
 		public string name;
-		public long rootId;
-		public long poolId;
+		public int rootId;
+		public int poolId;
 		public PoolData poolData;
 		public int? childId;
 		public string childName;
+		public string childRoleName;
 		public long numAllocations;
+		public string quotaGroupId;
+		public QuotaGroupData quotaGroupData;
+		public EDictionary config;
+		public float? warningLevel;
 		public ResourceData() {}
-		public ResourceData(long id) { this.id = id; }
+		public ResourceData(int id) { this.id = id; }
 	}
 
 	[Serializable]
@@ -103,16 +112,18 @@ namespace Minonex.ResourceManager
 	[Serializable]
 	public class RoleData
 	{
-		public long id;
+		public int id;
 		public string name;
 		public RoleTypeData roleTypeData;
 		public RoleData() {}
-		public RoleData(long id) { this.id = id; }
+		public RoleData(int id) { this.id = id; }
 	}
 
 	[Serializable]
 	public class CapacityData
 	{
+		public long id;
+		public RoleData roleData;
 		public string quotaGroupId;
 		public PoolData pool;
 		public QuotaData[] quotas;
@@ -131,4 +142,23 @@ namespace Minonex.ResourceManager
 	/// <summary>A quota a service asks of the resource it is placed on.</summary>
 	[Serializable]
 	public class ResourceQuotaData : QuotaData {}
+}
+
+namespace Minonex.ResourceManager
+{
+	/// <summary>Orders quotas by quota group, then quota type.</summary>
+	public class QuotaDataComparer : System.Collections.IComparer
+	{
+		readonly bool ascending;
+
+		public QuotaDataComparer(bool ascending) { this.ascending = ascending; }
+
+		public int Compare(object x, object y)
+		{
+			QuotaData a = (QuotaData)x, b = (QuotaData)y;
+			int c = string.Compare(a.quotaGroupId, b.quotaGroupId, StringComparison.OrdinalIgnoreCase);
+			if (c == 0) c = string.Compare(a.quotaTypeId, b.quotaTypeId, StringComparison.OrdinalIgnoreCase);
+			return ascending ? c : -c;
+		}
+	}
 }

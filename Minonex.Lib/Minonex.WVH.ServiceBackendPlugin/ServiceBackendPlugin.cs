@@ -84,6 +84,8 @@ namespace Minonex.WVH.ServiceBackendPlugin
 		Hashtable GetBandwidthUsage(DateTime from, DateTime to);
 		void InvokeGetUsageAndAllocations(QuotaData[] quotas);
 		void ChangeMainAdminPassword(string userName, string password);
+		void Export(string path);
+		void Import(string path);
 	}
 
 	public interface IVirtualServiceUser : IComponentContainer
@@ -91,6 +93,7 @@ namespace Minonex.WVH.ServiceBackendPlugin
 		new VirtualServiceUserData Data { get; }
 		void ChangePassword(string password);
 		void Export(string path);
+		void Import(string path);
 	}
 
 	public interface IVirtualServiceComponentUser : IComponent
@@ -98,6 +101,7 @@ namespace Minonex.WVH.ServiceBackendPlugin
 		new VirtualServiceComponentUserData Data { get; }
 		void ChangePassword(string password);
 		void Export(string path);
+		void Import(string path);
 	}
 
 	/// <summary>Creates the plug-ins of a service's components (052 SvcManager).</summary>
@@ -635,6 +639,7 @@ namespace Minonex.WVH.ServiceBackendPlugin
 
 		public virtual void ChangePassword(string password) {}
 		public virtual void Export(string path) {}
+		public virtual void Import(string path) {}
 	}
 
 	public class VirtualServiceComponentUser : ComponentBase, IVirtualServiceComponentUser
@@ -658,6 +663,7 @@ namespace Minonex.WVH.ServiceBackendPlugin
 
 		public virtual void ChangePassword(string password) {}
 		public virtual void Export(string path) {}
+		public virtual void Import(string path) {}
 	}
 
 	#endregion

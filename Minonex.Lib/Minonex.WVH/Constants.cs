@@ -21,5 +21,17 @@ namespace Minonex.WVH
 		public const string LOGDB = "Minonex_WVH_Log";
 		public const string STATISTICDB = "Minonex_WVH_Statistics";
 		public const string RMDB = "Minonex_ResourceManager";
+		/// <summary>Lock hint for reads that must hold the rows until the transaction ends (DBManager: FOR UPDATE).</summary>
+		public const string LOCKHINT = "(UPDLOCK)";
+		/// <summary>Name of the resource manager's quota group of the system quotas (a role's sites and resellers).</summary>
+		public const string SYSTEM_TOP_QUOTA_GROUP_NAME = "System";
+
+		/// <summary>The machine's login groups, one per role (LoginContext reads roles from them).</summary>
+		public const string ISPGROUP = "ISPGroup";
+		public const string RESELLERGROUP = "ResellerGroup";
+		public const string ORGADMINGROUP = "OrgAdminGroup";
+		public const string ORGUSERSGROUP = "OrgUsersGroup";
+		/// <summary>ThreadStorage name of the engine's service identity (a WindowsIdentity).</summary>
+		public const string PESERVICEACCOUNT = "PEServiceAccount";
 	}
 }

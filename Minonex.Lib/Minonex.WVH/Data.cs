@@ -1,5 +1,7 @@
 using System;
+using System.Collections;
 using System.Reflection;
+using Minonex.Lib.DataBase;
 using Minonex.Lib.WVH;
 
 namespace Minonex.WVH
@@ -22,12 +24,106 @@ namespace Minonex.WVH
 					f.SetValue(this, f.FieldType == typeof(string) ? prop.Text : Convert.ChangeType(prop.Text, f.FieldType));
 			}
 		}
+
+		// A row class names its table (TABLE_NAME), the view it is read from (VIEW_NAME, else the
+		// table) and its key column (PRIMARY_KEY). A row is written from the public fields that are
+		// columns of the table (names match in any case); the key column is never written.
+
+		static string Const(Type type, string name)
+		{
+			FieldInfo f = type.GetField(name, BindingFlags.Public | BindingFlags.Static | BindingFlags.FlattenHierarchy);
+			return f == null ? null : (string)f.GetValue(null);
+		}
+
+		public static string TableOf(Type type) { return Const(type, "TABLE_NAME"); }
+		public static string ViewOf(Type type) { return Const(type, "VIEW_NAME") ?? TableOf(type); }
+		public static string PrimaryKeyOf(Type type) { return Const(type, "PRIMARY_KEY"); }
+
+		/// <summary>Inserts the row now (unset fields take the column's default) and sets its key field; returns the new ID.</summary>
+		public int insert(DBManager dbm)
+		{
+			DBManager.SaveInsert s = new DBManager.SaveInsert(TableOf(GetType()), Row(dbm, true));
+			dbm.ExecuteBatch(s);
+			int id = Convert.ToInt32(s.var.Var);
+			FieldInfo pk = PrimaryKeyOf(GetType()) == null ? null
+				: GetType().GetField(PrimaryKeyOf(GetType()), BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+			if (pk != null)
+				pk.SetValue(this, pk.FieldType == typeof(int) ? id : Activator.CreateInstance(pk.FieldType, id));
+			return id;
+		}
+
+		/// <summary>Inserts after the queued requests, so in their order.</summary>
+		public int insertQ(DBManager dbm)
+		{
+			dbm.FlushQueue();
+			return insert(dbm);
+		}
+
+		/// <summary>Writes every column of the row now.</summary>
+		public void set(DBManager dbm) { dbm.ExecuteBatch(Update(dbm)); }
+
+		/// <summary>Queues writing every column of the row.</summary>
+		public void setQ(DBManager dbm) { dbm.QueueRequests(Update(dbm)); }
+
+		DBManager.Update Update(DBManager dbm)
+		{
+			string pk = PrimaryKeyOf(GetType());
+			FieldInfo f = GetType().GetField(pk, BindingFlags.Public | BindingFlags.Instance | BindingFlags.IgnoreCase);
+			return new DBManager.Update(TableOf(GetType()), Row(dbm, false), new object[] { pk, f.GetValue(this) });
+		}
+
+		/// <summary>The table's columns from the fields, and from the properties that name a column
+		/// under another name (ServiceData.Name is ServiceName); arrays and other aliases are no columns.</summary>
+		Hashtable Row(DBManager dbm, bool insert)
+		{
+			string[] columns = dbm.columns(TableOf(GetType()));
+			string pk = PrimaryKeyOf(GetType());
+			Hashtable row = new Hashtable(StringComparer.OrdinalIgnoreCase);
+			ArrayList members = new ArrayList(GetType().GetFields(BindingFlags.Public | BindingFlags.Instance));
+			foreach (PropertyInfo p in GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+				if (p.CanRead && p.CanWrite && p.GetIndexParameters().Length == 0)
+					members.Add(p);
+			foreach (MemberInfo m in members)
+			{
+				if (string.Equals(m.Name, pk, StringComparison.OrdinalIgnoreCase) ||
+					Array.FindIndex(columns, c => string.Equals(c, m.Name, StringComparison.OrdinalIgnoreCase)) < 0)
+					continue;
+				object v = m is FieldInfo ? ((FieldInfo)m).GetValue(this) : ((PropertyInfo)m).GetValue(this, null);
+				if (insert && (v == null || v is DateTime && (DateTime)v == DateTime.MinValue))
+					continue;
+				row[m.Name] = v;
+			}
+			return row;
+		}
+
+		/// <summary>
+		/// Takes over the fields other sets (not null; arrays and the key field are kept) and returns
+		/// the changed ones by name with their new values, or null when nothing changed. Every access
+		/// mode may change every field here.
+		/// </summary>
+		public IDictionary UpdateFrom(Data other, UpdateMode mode)
+		{
+			Hashtable changes = new Hashtable();
+			foreach (FieldInfo f in GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+			{
+				if (f.FieldType.IsArray || !f.DeclaringType.IsInstanceOfType(other) ||
+					string.Equals(f.Name, PrimaryKeyOf(GetType()), StringComparison.OrdinalIgnoreCase))
+					continue;
+				object v = f.GetValue(other), old = f.GetValue(this);
+				if (v == null || Equals(v, old) || v is EDictionary && old != null && v.ToString() == old.ToString())
+					continue;
+				f.SetValue(this, v);
+				changes[f.Name] = v;
+			}
+			return changes.Count == 0 ? null : changes;
+		}
 	}
 
 	[Serializable]
 	public class OUData : Data
 	{
 		public const string TABLE_NAME = "OU";
+		public const string VIEW_NAME = "v_OU";
 		public const string PRIMARY_KEY = "OUID";
 		public OUKey OUID;
 		public OUKey ParentOUID;
@@ -43,8 +139,10 @@ namespace Minonex.WVH
 		public bool IsSuspended;
 		public bool EnableServices;
 		public bool EnableDNSAccess;
+		public string ADPath;
 		public OUData() {}
 		public OUData(EXMLNode node) : base(node) {}
+		public Key PK { get { return OUID; } }
 	}
 
 	[Serializable]
@@ -79,6 +177,7 @@ namespace Minonex.WVH
 		public UserKey UserID;
 		public OUKey OUID;
 		public string UserName;
+		public string OUName;
 		public string Password;
 		public string EPassword;
 		public string Email;
@@ -119,6 +218,7 @@ namespace Minonex.WVH
 		public string Name;
 		public string Type;
 		public string Description;
+		public bool Enabled;
 	}
 
 	[Serializable]

@@ -52,31 +52,39 @@ namespace Minonex.WVH
 	[Serializable]
 	public class PlanDefInfo : ServiceBundle
 	{
-		public ServicePlanConfigInfo[] ServicePlanConfigs;
+		public PlanDefInfo() {}
+		/// <summary>A new plan of the kind (PlanDefData.Type "User", "Site", "Reseller").</summary>
+		protected PlanDefInfo(string type) { Plan = new PlanDefData(); Plan.Type = type; }
+		public ServicePlanConfigInfo[] ServicePlanConfigs { get { return (ServicePlanConfigInfo[])ServiceList; } set { ServiceList = value; } }
 		public PlanDefData Plan { get { return (PlanDefData)Data; } set { Data = value; } }
 	}
 
 	[Serializable]
 	public class UserPlanInfo : PlanDefInfo
 	{
+		public UserPlanInfo() : base("User") {}
 		[XmlIgnore] public PlanDefData UserPlan { get { return Plan; } set { Plan = value; } }
 	}
 
 	[Serializable]
 	public class SitePlanInfo : PlanDefInfo
 	{
+		public SitePlanInfo() : base("Site") {}
 		[XmlIgnore] public PlanDefData SitePlan { get { return Plan; } set { Plan = value; } }
 	}
 
 	[Serializable]
 	public class ResellerPlanInfo : PlanDefInfo
 	{
+		public ResellerPlanInfo() : base("Reseller") {}
 		[XmlIgnore] public PlanDefData ResellerPlan { get { return Plan; } set { Plan = value; } }
 	}
 
 	[Serializable]
 	public class ServicePlanConfigData : GenericServiceData
 	{
+		public const string TABLE_NAME = "ServicePlanConfig";
+		public const string VIEW_NAME = "v_ServicePlanConfig";
 		public string Name;
 		public string Version;
 		public string DisplayName;
@@ -88,6 +96,7 @@ namespace Minonex.WVH
 	[Serializable]
 	public class ServicePlanConfigInfo : ComponentBundle
 	{
+		public ServicePlanConfigInfo() { ServicePlanConfig = new ServicePlanConfigData(); }
 		public ServicePlanConfigData ServicePlanConfig { get { return (ServicePlanConfigData)Data; } set { Data = value; } }
 		public ServiceComponentPlanConfigData[] ServiceComponentPlanConfigs { get { return (ServiceComponentPlanConfigData[])ComponentList; } set { ComponentList = value; } }
 	}
@@ -114,8 +123,17 @@ namespace Minonex.WVH
 		public ServiceKey Service;
 		public PoolData Pool;
 		public QuotaData[] Quotas;
-		public ResourceData[] ResourceDelegates;
+		public ResourcesToDelegateInfo[] ResourceDelegates;
 		public CreateResellerServiceComponentInfo[] ServiceComponents;
+	}
+
+	/// <summary>Resources (servers) a new reseller gets: these, or NumToAutoDelegate picked from the pool for the quota group.</summary>
+	[Serializable]
+	public class ResourcesToDelegateInfo
+	{
+		public ResourceData[] ResourcesToDelegate;
+		public int NumToAutoDelegate;
+		public QuotaGroupData QuotaGroup;
 	}
 
 	[Serializable]
@@ -129,7 +147,7 @@ namespace Minonex.WVH
 	public class ServiceInfo : ComponentBundle
 	{
 		public QuotaGroupDetails[] QuotaGroups;
-		public ServiceInfo() {}
+		public ServiceInfo() { Service = new ServiceData(); }
 		public ServiceInfo(ServiceData service) : this(service, new ServiceComponentData[0]) {}
 		public ServiceInfo(ServiceData service, ServiceComponentData[] components) { Service = service; ServiceComponents = components; }
 		public ServiceData Service { get { return (ServiceData)Data; } set { Data = value; } }

@@ -21,7 +21,12 @@ namespace Minonex.WVH
 		protected virtual string PrimaryKey { get { return "ID"; } }
 		protected virtual string Table { get { return null; } }
 
-		public bool isIDSet() { return IDSet; }
+		/// <summary>A key given its ID (also by assigning ID, as callers that resolved it do) names the row by it.</summary>
+		public bool isIDSet() { return IDSet || ID != 0; }
+
+		/// <summary>The table (or view) of the row the key names, and the column its ID is in.</summary>
+		public string KeyTable { get { return Table; } }
+		public string KeyColumn { get { return PrimaryKey; } }
 
 		protected void Name(params object[] pairs) { Columns = pairs; }
 
@@ -29,7 +34,7 @@ namespace Minonex.WVH
 		{
 			get
 			{
-				if (IDSet || Columns == null) return new object[] { PrimaryKey, ID };
+				if (isIDSet() || Columns == null) return new object[] { PrimaryKey, ID };
 				object[] w = (object[])Columns.Clone();
 				for (int i = 1; i < w.Length; i += 2)
 					if (w[i] is Key) { Key k = (Key)w[i]; w[i] = new DBManager.MultiSubSelect(k.Table, (string)w[i - 1], k.WhereClause); }
@@ -38,7 +43,7 @@ namespace Minonex.WVH
 		}
 
 		/// <summary>The ID, or a sub-select that finds it.</summary>
-		public object GetSql() { return IDSet ? (object)ID : new DBManager.MultiSubSelect(Table, PrimaryKey, WhereClause); }
+		public object GetSql() { return isIDSet() ? (object)ID : new DBManager.MultiSubSelect(Table, PrimaryKey, WhereClause); }
 		public object GetMultiSql() { return GetSql(); }
 
 		public override bool Equals(object obj)
@@ -60,7 +65,7 @@ namespace Minonex.WVH
 			return hash;
 		}
 
-		public override string ToString() { return IDSet ? ID.ToString() : string.Join(",", Array.ConvertAll(WhereClause, o => Convert.ToString(o))); }
+		public override string ToString() { return isIDSet() ? ID.ToString() : string.Join(",", Array.ConvertAll(WhereClause, o => Convert.ToString(o))); }
 	}
 
 	[Serializable]
@@ -72,6 +77,8 @@ namespace Minonex.WVH
 		public OUKey(UserKey user) { Name("OUID", user); }
 		public OUKey(VirtualServiceKey vs) { Name("OUID", vs); }
 		public OUKey(OUKey ou) { ID = ou.ID; IDSet = ou.IDSet; Columns = ou.Columns; }
+		/// <summary>Names the OU that holds the resource manager's role roleID.</summary>
+		public void InitWithRoleID(int roleID) { IDSet = false; Name("RoleID", roleID); }
 		protected override string PrimaryKey { get { return "OUID"; } }
 		protected override string Table { get { return "OU"; } }
 	}
@@ -83,6 +90,7 @@ namespace Minonex.WVH
 		public UserKey(int id) : base(id) {}
 		public UserKey(string userName) { Name("UserName", userName); }
 		public UserKey(VirtualServiceUserKey vsu) { Name("UserID", vsu); }
+		public UserKey(Key key) { ID = key.ID; IDSet = key.IDSet; Columns = key.Columns; }
 		protected override string PrimaryKey { get { return "UserID"; } }
 		protected override string Table { get { return "User"; } }
 	}
@@ -242,7 +250,10 @@ namespace Minonex.WVH
 	{
 		public EmailTemplateKey() {}
 		public EmailTemplateKey(int id) : base(id) {}
+		/// <summary>All of the OU's templates.</summary>
+		public EmailTemplateKey(OUKey ou) { Name("OUID", ou); }
 		protected override string PrimaryKey { get { return "EmailTemplateID"; } }
+		protected override string Table { get { return "EmailTemplate"; } }
 	}
 
 	[Serializable]

@@ -18,20 +18,22 @@ namespace Minonex.WVH
 	[Serializable] public class MonitorLogDataList { public MonitorLogData[] monitorlogs; public int totalCount; }
 	[Serializable] public class TemplateTypeDataList { public TemplateTypeData[] template_types; public int totalCount; }
 	[Serializable] public class ResourceDetailsList { public ResourceDetails[] items; public int totalCount; }
-	[Serializable] public class HistoricalStatisticList { public DateTime from; public DateTime to; public StatisticLog[] stats; }
+	[Serializable] public class HistoricalStatisticList { public DateTime from; public DateTime to; public HistoricalStatisticItem[] stats; }
 
 	[Serializable]
 	public class ResourceDetails
 	{
 		public ResourceData Resource;
 		public ServiceData Service;
-		public ServiceComponentData[] ServiceComponents;
+		public ServiceComponentInstanceData[] ServiceComponents;
 		public QuotaData[] ServiceQuotas;
 	}
 
 	[Serializable]
 	public class CapacityDetails
 	{
+		public CapacityDetails() {}
+		public CapacityDetails(CapacityData capacity) { CapacityData = capacity; }
 		public CapacityData CapacityData;
 		public ServiceData Service;
 		public QuotaExtData[] CapacityQuotas;
@@ -52,14 +54,17 @@ namespace Minonex.WVH
 	{
 		public string SiteName;
 		public string Description;
+		/// <summary>On import, the site's export folder (ExportImport.Location: info.xml, Services\, Users\).</summary>
+		public string SiteFolderLocation;
 		public SiteServiceOptions[] SvcOptions;
 		public bool WithAllServices;
 		public bool WithAllUsers;
 		public ExportImportOptionsSite() {}
-		public ExportImportOptionsSite(string siteName, string description, SiteServiceOptions[] svcOptions, bool withAllServices)
+		/// <summary>As 007 builds it: the second argument is the folder to import from ("" on export).</summary>
+		public ExportImportOptionsSite(string siteName, string siteFolderLocation, SiteServiceOptions[] svcOptions, bool withAllServices)
 		{
 			SiteName = siteName;
-			Description = description;
+			SiteFolderLocation = siteFolderLocation;
 			SvcOptions = svcOptions;
 			WithAllServices = withAllServices;
 		}
@@ -71,8 +76,16 @@ namespace Minonex.WVH
 		public string UserName;
 		public string Description;
 		public string UserFolderLocation;
-		public SiteServiceOptions[] SvcOptions;
+		public UserServiceOptions[] SvcOptions;
 		public bool WithAllServices;
+		public ExportImportOptionsUser() {}
+		public ExportImportOptionsUser(string userName, string userFolderLocation, UserServiceOptions[] svcOptions, bool withAllServices)
+		{
+			UserName = userName;
+			UserFolderLocation = userFolderLocation;
+			SvcOptions = svcOptions;
+			WithAllServices = withAllServices;
+		}
 	}
 
 	public enum ReportType { SiteStats, ResellerStats }

@@ -169,6 +169,7 @@ namespace Minonex.WVH
 	[Serializable]
 	public class ServiceComponentInstanceData : ExtendedComponentData
 	{
+		public const string TABLE_NAME = "ServiceComponentInstance";
 		public const string VIEW_NAME = "v_ServiceComponentInstance";
 		public const string EXTENDED_VIEW_NAME = "v_ServiceComponentInstanceExt";
 		public const string PRIMARY_KEY = "ServiceComponentInstanceID";
@@ -198,8 +199,11 @@ namespace Minonex.WVH
 	public class ResellerServiceComponentData : ExtendedComponentData
 	{
 		public const string TABLE_NAME = "ResellerServiceComponent";
+		public const string VIEW_NAME = "v_ResellerServiceComponent";
+		public const string PRIMARY_KEY = "ResellerServiceComponentID";
 		public Key ResellerServiceComponentID;
 		public ResellerServiceKey ResellerServiceID;
+		public OUKey OUID;
 		public bool IsMandatory;
 		public string QuotaGroupID;
 		public QuotaData[] Quotas;
@@ -211,6 +215,8 @@ namespace Minonex.WVH
 	[Serializable]
 	public class ServiceComponentPlanConfigData : ComponentData
 	{
+		public const string TABLE_NAME = "ServiceComponentPlanConfig";
+		public const string VIEW_NAME = "v_ServiceComponentPlanConfig";
 		public string PlanName;
 
 		public override Key PK { get { return ServiceComponentID; } }
@@ -221,6 +227,7 @@ namespace Minonex.WVH
 	public class VirtualServiceData : GenericServiceData
 	{
 		public const string TABLE_NAME = "VirtualService";
+		public const string VIEW_NAME = "v_VirtualService";
 		public const string PRIMARY_KEY = "VirtualServiceID";
 		public VirtualServiceKey VirtualServiceID;
 		public OUKey OUID;
@@ -275,6 +282,8 @@ namespace Minonex.WVH
 	public class VirtualServiceComponentUserData : ExtendedComponentData
 	{
 		public const string TABLE_NAME = "VirtualServiceComponentUser";
+		public const string VIEW_NAME = "v_VirtualServiceComponentUser";
+		public const string PRIMARY_KEY = "VirtualServiceComponentUserID";
 		public VirtualServiceComponentUserKey VirtualServiceComponentUserID;
 		public VirtualServiceComponentKey VirtualServiceComponentID;
 		public VirtualServiceUserKey VirtualServiceUserID;
@@ -297,6 +306,7 @@ namespace Minonex.WVH
 		public const string VIEW_NAME = "v_SystemServer";
 		public const string PRIMARY_KEY = "SystemServerID";
 		public SystemServerKey SystemServerID;
+		public string ExternalName;
 		public string Name;
 		public string Type;
 		public bool IsEnabled;
@@ -309,6 +319,8 @@ namespace Minonex.WVH
 	{
 		public const string TABLE_NAME = "SystemServerPlugin";
 		public const string VIEW_NAME = "v_SystemServerPlugin";
+		public const string PRIMARY_KEY = "SystemServerPluginID";
+		public int SystemServerPluginID;
 		public string Name;
 		public string ServerName;
 		public int MajorVersion;
