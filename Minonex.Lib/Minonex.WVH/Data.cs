@@ -151,7 +151,7 @@ namespace Minonex.WVH
 		public string AdminUserName;
 		public int SuspendCount;
 		public byte[] ObjectTimestamp;
-		public SiteData() {}
+		public SiteData() { Type = "Site"; }
 		public SiteData(EXMLNode node) : base(node) {}
 	}
 
@@ -159,7 +159,7 @@ namespace Minonex.WVH
 	public class ResellerData : OUData
 	{
 		public bool EnableSubResellers;
-		public ResellerData() {}
+		public ResellerData() { Type = "Reseller"; }
 		public ResellerData(EXMLNode node) : base(node) {}
 	}
 
