@@ -377,12 +377,12 @@ namespace Minonex.PEConnection
     /// </summary>
     public void ImportUsersFromBackup (Minonex.WVH.ExportImportOptionsUser[] exportimportoptions)
     {
-      InvokeMethod ( "ImportUsersFromBackup", exportimportoptions );
+      InvokeMethod ( "ImportUsersFromBackup", (object)exportimportoptions );
     }
 
     public string AsyncImportUsersFromBackup (Minonex.WVH.ExportImportOptionsUser[] exportimportoptions )
     {
-      return InvokeMethodAsync ( "ImportUsersFromBackup", exportimportoptions );
+      return InvokeMethodAsync ( "ImportUsersFromBackup", (object)exportimportoptions );
     }
 
     /// <summary>
@@ -391,12 +391,12 @@ namespace Minonex.PEConnection
     /// </summary>
     public void ExportUsers ( Minonex.WVH.ExportImportOptionsUser[] exportimportoptions )
     {
-      InvokeMethod ( "ExportUsers", exportimportoptions );
+      InvokeMethod ( "ExportUsers", (object)exportimportoptions );
     }
     
     public string AsyncExportUsers ( Minonex.WVH.ExportImportOptionsUser[] exportimportoptions )
     {
-      return InvokeMethodAsync ( "ExportUsers", exportimportoptions );
+      return InvokeMethodAsync ( "ExportUsers", (object)exportimportoptions );
     }
 
     /// <summary>
@@ -405,12 +405,12 @@ namespace Minonex.PEConnection
     /// </summary>
     public void ImportSites (Minonex.WVH.ExportImportOptionsSite[] exportimportoptions)
     {
-      InvokeMethod ( "ImportSites", exportimportoptions );
+      InvokeMethod ( "ImportSites", (object)exportimportoptions );
     }
 
     public string AsyncImportSites (Minonex.WVH.ExportImportOptionsSite[] exportimportoptions )
     {
-      return InvokeMethodAsync ( "ImportSites", exportimportoptions );
+      return InvokeMethodAsync ( "ImportSites", (object)exportimportoptions );
     }
 
     /// <summary>
@@ -419,12 +419,12 @@ namespace Minonex.PEConnection
     /// </summary>
     public void ExportSites ( Minonex.WVH.ExportImportOptionsSite[] exportimportoptions )
     {
-      InvokeMethod ( "ExportSites", exportimportoptions );
+      InvokeMethod ( "ExportSites", (object)exportimportoptions );
     }
     
     public string AsyncExportSites ( Minonex.WVH.ExportImportOptionsSite[] exportimportoptions )
     {
-      return InvokeMethodAsync ( "ExportSites", exportimportoptions );
+      return InvokeMethodAsync ( "ExportSites", (object)exportimportoptions );
     }
 
     public Minonex.WVH.ExportList GetExportList(Minonex.Lib.DataBase.SearchObject search)
@@ -512,19 +512,16 @@ namespace Minonex.PEConnection
     }
 
     /// <summary>
-    /// Because string[] converts to object[], this array becomes the parameter array itself, so
-    /// each IP reaches the back end as a separate argument rather than as one array argument.
-    /// Wrapping it as new object[] { ip } would change the call the back end sees; the async form
-    /// below behaves the same way.
+    /// The array is wrapped so it reaches the engine's DeleteIPs(string[]) as its one argument.
     /// </summary>
     public void DeleteIPs(string[] ip)
     {
-      InvokeMethod("DeleteIPs", ip);
+      InvokeMethod("DeleteIPs", new object[] { ip });
     }
     
     public string AsyncDeleteIPs(string[] ip)
     {
-      return InvokeMethodAsync("DeleteIPs", ip);
+      return InvokeMethodAsync("DeleteIPs", new object[] { ip });
     }
 
     public void ReleaseIP(string ip)

@@ -49,8 +49,8 @@ namespace Minonex.ProvEngine
 								((GenericServiceData)(v.Data)).ServiceVersion == ServiceOptions[index].ServiceVersion && 
 								!ServiceOptions[index].ConfigOnly)
 							{
-								string exportPath = filepath + "\\" + ((GenericServiceData)(v.Data)).ServiceName + 
-									"_" + ((GenericServiceData)(v.Data)).ServiceVersion;
+								string exportPath = System.IO.Path.Combine(filepath, ((GenericServiceData)(v.Data)).ServiceName + 
+									"_" + ((GenericServiceData)(v.Data)).ServiceVersion);
 								// Exports run under plugin impersonation so the files are written
 								// with the plugin's identity.
 								using ( PluginImpersonation impersonation = new PluginImpersonation() )
@@ -64,9 +64,9 @@ namespace Minonex.ProvEngine
 									IVirtualServiceComponentUser u_comp = (IVirtualServiceComponentUser)comp;
 									using ( PluginImpersonation impersonation = new PluginImpersonation() )
 									{	
-										u_comp.Export(exportPath + "\\" + 
+										u_comp.Export(System.IO.Path.Combine(exportPath, 
 											((ExtendedComponentData)(u_comp.Data)).Name + "_" +
-											((ExtendedComponentData)(u_comp.Data)).Version);
+											((ExtendedComponentData)(u_comp.Data)).Version));
 									}
 								}
 							}

@@ -77,7 +77,7 @@ namespace Minonex.ProvEngine
                             TimeStamp = DateTime.Now.ToString("MM-dd-yy HH-mm-ss") + " " + i;
                         }
 
-                        folderloc = exportimportoptions[i].UserFolderLocation + "\\" + UserName + "\\" + TimeStamp;
+                        folderloc = Path.Combine(exportimportoptions[i].UserFolderLocation, UserName, TimeStamp);
                         if (!IsWithinFolder(exportimportoptions[i].UserFolderLocation, folderloc))
                         {
                             throw new Exception(string.Format("Invalid export location: {0}", folderloc));
@@ -95,7 +95,7 @@ namespace Minonex.ProvEngine
                         while (OUID != null)
                         {
                             ist_ou = cm.GetOU(OUID);
-                            relativePath = ist_ou.Type + "\\" + ist_ou.ShortName + "\\" + relativePath;
+                            relativePath = Path.Combine(ist_ou.Type, ist_ou.ShortName, relativePath);
                             OUID = ist_ou.ParentOUID;
                         }
 
@@ -120,7 +120,7 @@ namespace Minonex.ProvEngine
                         }
 
                         string exportBase = folderloc;
-                        folderloc = exportBase + "\\" + relativePath + "User\\" + UserName + "\\" + TimeStamp;
+                        folderloc = Path.Combine(exportBase, relativePath, "User", UserName, TimeStamp);
                         if (!IsWithinFolder(exportBase, folderloc))
                         {
                             throw new Exception(string.Format("Invalid export location: {0}", folderloc));
@@ -139,9 +139,9 @@ namespace Minonex.ProvEngine
 
                     //name of the folder containing service files
                     string svcFolder = "Services";
-                    string svcloc = folderloc + "\\" + svcFolder;
+                    string svcloc = Path.Combine(folderloc, svcFolder);
                     //the full path to the info.xml
-                    string iloc = folderloc + "\\" + infoname;
+                    string iloc = Path.Combine(folderloc, infoname);
 
                     //variables used to store full paths to relevant directories/files.
                     string userSvcLoc = svcloc;
@@ -231,8 +231,8 @@ namespace Minonex.ProvEngine
                                     (vsiu.User.ServiceName == exportimportoptions[i].SvcOptions[j].ServiceName &&
                                      vsiu.User.ServiceVersion == exportimportoptions[i].SvcOptions[j].ServiceVersion))
                                 {
-                                    svcloc = userSvcLoc + "\\" + vsiu.Components[0].ServiceName + "_" + vsiu.Components[0].ServiceVersion;
-                                    string vsiloc = svcloc + "\\" + infoname;
+                                    svcloc = Path.Combine(userSvcLoc, vsiu.Components[0].ServiceName + "_" + vsiu.Components[0].ServiceVersion);
+                                    string vsiloc = Path.Combine(svcloc, infoname);
                                     ActionLog.Info("Exporting service {0} of user {1}", vsiu.User.ServiceDisplayName, UserName);
 
                                     if (!Directory.Exists(svcloc))
@@ -257,7 +257,7 @@ namespace Minonex.ProvEngine
                                     string serverName = "";
                                     foreach (VirtualServiceComponentUserData component in vsiu.Components)
                                     {
-                                        string componentLoc = svcloc + "\\" + component.Name + "_" + component.Version;
+                                        string componentLoc = Path.Combine(svcloc, component.Name + "_" + component.Version);
                                         if (!Directory.Exists(componentLoc))
                                         {
                                             Directory.CreateDirectory(componentLoc);
@@ -356,13 +356,13 @@ namespace Minonex.ProvEngine
                     string infoname = "info.xml";
 
                     //the full path to the info.xml
-                    string iloc = folderloc + "\\" + infoname;
+                    string iloc = Path.Combine(folderloc, infoname);
 
                     //name of the folder containing service files
                     string svcFolder = "Services";
 
                     //variables used to store full paths to relevant directories/files.
-                    string userSvcLoc = folderloc + "\\" + svcFolder;
+                    string userSvcLoc = Path.Combine(folderloc, svcFolder);
 
                     ActionLog.Info("Loading import info of user {0}", Username);
 
@@ -447,7 +447,7 @@ namespace Minonex.ProvEngine
                                         usvcoptions[j].ConfigOnly = exportimportoptions[i].SvcOptions[0].ConfigOnly;
                                     }
                                     string spath = ss[j].Substring(0, position);
-                                    int position2 = spath.LastIndexOf("\\");
+                                    int position2 = spath.LastIndexOf(Path.DirectorySeparatorChar);
                                     usvcoptions[j].ServiceName = spath.Substring(position2 + 1);
                                     usvcoptions[j].ServiceVersion = ss[j].Substring(position + 1);
                                 }
@@ -575,7 +575,7 @@ namespace Minonex.ProvEngine
             //the name of the folder containing the service info files
             string svcFolder = "Services";
 
-            string iloc = OrgPath + "\\" + svcFolder + "\\" + SvcName + "_" + SvcVersion + "\\" + infoname;
+            string iloc = Path.Combine(OrgPath, svcFolder, SvcName + "_" + SvcVersion, infoname);
 
             XmlDocument xmlDoc = new XmlDocument();
             try

@@ -31,7 +31,7 @@ namespace Minonex.ProvEngine
 		{
 			string infoFile = "info.xml";
 			string servicesdir = "Services";
-			string servicesXmlFile = UserPath + "\\" + servicesdir + "\\" + SvcName + "_" + SvcVersion + "\\" + infoFile;
+			string servicesXmlFile = Path.Combine(UserPath, servicesdir, SvcName + "_" + SvcVersion, infoFile);
 			XmlDocument doc = new XmlDocument();
 			try
 			{

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Data;
 using System.IO;
-using System.Net;
 using System.Security.Principal;
 using System.Xml;
 
@@ -167,7 +166,8 @@ namespace Minonex.ProvEngine
 						site.Suspend();
 					else
 						site.Resume();
-					site.Save();
+					// The count is written as it changes; the loaded site data is not saved over it.
+					site.Commit();
 				}
 				finally
 				{
@@ -295,8 +295,8 @@ namespace Minonex.ProvEngine
 		private void _ImportSite(ExportImportOptionsSite options)
 		{
 			string folder = options.SiteFolderLocation;
-			string infofile = folder + "\\" + "info.xml";
-			string servicesfolder = folder + "\\" + "Services";
+			string infofile = Path.Combine(folder, "info.xml");
+			string servicesfolder = Path.Combine(folder, "Services");
 
 			ActionLog.Info("Loading import info of organization {0}", options.SiteName);
 			XmlDocument doc = new XmlDocument();
@@ -388,7 +388,7 @@ namespace Minonex.ProvEngine
 			if (options.WithAllUsers)
 			{
 				// ExportSites put each user under Users\<user name>\<the export's time stamp>.
-				string usersfolder = folder + "\\" + "Users";
+				string usersfolder = Path.Combine(folder, "Users");
 				ArrayList users = new ArrayList();
 				if (Directory.Exists(usersfolder))
 				{
@@ -432,14 +432,14 @@ namespace Minonex.ProvEngine
 						{
 							continue;
 						}
-						string servicefolder = servicesfolder + "\\" + vsd.ServiceName + "_" + vsd.ServiceVersion;
+						string servicefolder = Path.Combine(servicesfolder, vsd.ServiceName + "_" + vsd.ServiceVersion);
 						foreach (IComponent comp in vs.ComponentList(true))
 						{
 							VirtualServiceComponent vsc = (VirtualServiceComponent)comp;
 							ActionLog.Info("Importing data of {0} {1}", vsd.ServiceName, vsc.Data.Name);
 							using (PluginImpersonation impersonation = new PluginImpersonation())
 							{
-								vsc.Import(servicefolder + "\\" + vsc.Data.Name + "_" + vsc.Data.Version);
+								vsc.Import(Path.Combine(servicefolder, vsc.Data.Name + "_" + vsc.Data.Version));
 							}
 						}
 					}
@@ -692,58 +692,43 @@ namespace Minonex.ProvEngine
 		#region Product updates
 
 		/// <summary>
-		/// Reads the update list at the ISP's "Settings" value UpdatesURL (an http:// or file:// address)
-		/// and records the updates it names that are not recorded yet. The list is
-		/// &lt;Updates&gt;&lt;Update&gt;&lt;Name/&gt;&lt;Version/&gt;&lt;Type/&gt;&lt;Description/&gt;&lt;ReleaseDate/&gt;&lt;Location/&gt;&lt;/Update&gt;…&lt;/Updates&gt;.
+		/// Records the updates of the update list in the install folder (updates.xml:
+		/// &lt;Updates&gt;&lt;Update&gt;&lt;Name/&gt;&lt;Version/&gt;&lt;Type/&gt;&lt;Description/&gt;&lt;ReleaseDate/&gt;&lt;Location/&gt;&lt;/Update&gt;…)
+		/// that are not recorded yet; without a list there is nothing new.
 		/// </summary>
 		[ActionLog("Downloading the list of updates")]
 		public void DownloadUpdatesList()
 		{
 			AsISPConfigManager();
-			EDictionary settings = _Settings(new OUKey(1));
-			string url = settings.ContainsKey("UpdatesURL") ? settings["UpdatesURL"].ToString() : "";
-			if (url == "")
+			Microsoft.Win32.RegistryKey productKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(Constants.SDPKEY, false);
+			string list = Path.Combine((string)productKey.GetValue("InstallPath"), "updates.xml");
+			productKey.Close();
+			if (!File.Exists(list))
 			{
-				throw new Exception("update list location not specified");
+				return;
 			}
-
-			ActionLog.Info("Downloading the list of updates from {0}", url);
 			XmlDocument doc = new XmlDocument();
-			using (WebClient client = new WebClient())
+			doc.Load(list);
+			foreach (XmlNode update in doc.SelectNodes("/Updates/Update"))
 			{
-				doc.LoadXml(client.DownloadString(url));
-			}
-
-			dbconn.beginTransaction();
-			try
-			{
-				foreach (XmlNode update in doc.SelectNodes("/Updates/Update"))
+				Hashtable values = new Hashtable();
+				values["Version"] = "";
+				foreach (string name in new string[] { "Name", "Version", "Type", "Description", "ReleaseDate", "Location" })
 				{
-					Hashtable values = new Hashtable();
-					values["Version"] = "";
-					foreach (string name in new string[] { "Name", "Version", "Type", "Description", "ReleaseDate", "Location" })
+					XmlNode field = update.SelectSingleNode(name);
+					if (field != null)
 					{
-						XmlNode field = update.SelectSingleNode(name);
-						if (field != null)
-						{
-							values[name] = field.InnerText;
-						}
-					}
-					DBManager.CountSelect known = new DBManager.CountSelect(UpdatesInfoData.TABLE_NAME,
-						new object[] { "Name", values["Name"], "Version", values["Version"] });
-					dbconn.ExecuteBatch(known);
-					if (known.count == 0)
-					{
-						ActionLog.Info("New update {0} {1}", values["Name"], values["Version"]);
-						dbconn.ExecuteBatch(new DBManager.Insert(UpdatesInfoData.TABLE_NAME, values));
+						values[name] = field.InnerText;
 					}
 				}
-				dbconn.commitTransaction();
-			}
-			catch
-			{
-				dbconn.rollbackTransaction();
-				throw;
+				DBManager.CountSelect known = new DBManager.CountSelect(UpdatesInfoData.TABLE_NAME,
+					new object[] { "Name", values["Name"], "Version", values["Version"] });
+				dbconn.ExecuteBatch(known);
+				if (known.count == 0)
+				{
+					ActionLog.Info("New update {0} {1}", values["Name"], values["Version"]);
+					dbconn.ExecuteBatch(new DBManager.Insert(UpdatesInfoData.TABLE_NAME, values));
+				}
 			}
 		}
 

@@ -155,6 +155,7 @@ namespace Minonex.ProvEngine
 			UserData user_data = new UserData();
 			user_data.UserName		= csv_values[0].Trim();
 			user_data.Password		= csv_values[1].Trim();
+			user_data.OUID			= oukey;
 
 			string mypack			= csv_values.Length >= 3 ? csv_values[2].Trim() : "";
 

@@ -61,7 +61,7 @@ namespace Minonex.ProvEngine
 						while(parentoukey != null)
 						{
 							ouparentdata = this.cm.GetOU(parentoukey);
-							tree = ouparentdata.Type + "\\" + ouparentdata.ShortName + "\\" + tree;
+							tree = Path.Combine(ouparentdata.Type, ouparentdata.ShortName, tree);
 							parentoukey = ouparentdata.ParentOUID;
 						}
 						
@@ -78,14 +78,14 @@ namespace Minonex.ProvEngine
 							throw new Exception("export location not specified") ;
 						}
 						string datetime = DateTime.Now.ToString("MM-dd-yy HH-mm-ss")+" "+counter;
-						pathname = pathname + "\\" + tree +"Site\\" + siteName + "\\" + datetime;
+						pathname = Path.Combine(pathname, tree, "Site", siteName, datetime);
 					
 						string infofilename = "info.xml";
 						string serviceheader = "Services";
 						string site_foldername = pathname ;
 						//Foldername where the services are placed.
-						string complete_foldername = site_foldername +  "\\" + serviceheader; 
-						string completefilename    = site_foldername +  "\\" + infofilename; 
+						string complete_foldername = Path.Combine(site_foldername, serviceheader); 
+						string completefilename    = Path.Combine(site_foldername, infofilename); 
 						string servicefoldername = "";
 						StringBuilder sb = new StringBuilder();
 						UserInfo userinfo = null;
@@ -178,11 +178,11 @@ namespace Minonex.ProvEngine
 										)
 										)
 									{
-										servicefoldername = complete_foldername+ 
-											"\\"+ vsi.VirtualService.ServiceName+"_"+
-											vsi.VirtualService.ServiceVersion;
+										servicefoldername = Path.Combine(complete_foldername, 
+											vsi.VirtualService.ServiceName+"_"+
+											vsi.VirtualService.ServiceVersion);
 
-										string servicefilename = servicefoldername + "\\"+infofilename;
+										string servicefilename = Path.Combine(servicefoldername, infofilename);
 
 										ActionLog.Info("Exporting service {0} of organization {1}",vsi.VirtualService.ServiceName,siteName);
 
@@ -209,8 +209,8 @@ namespace Minonex.ProvEngine
 										string serverName = "";
 										foreach(VirtualServiceComponentData vscd in vsi.VirtualServiceComponents)
 										{
-											string vscdfoldername = servicefoldername + "\\"+
-												vscd.Name +"_"+vscd.Version;
+											string vscdfoldername = Path.Combine(servicefoldername,
+												vscd.Name +"_"+vscd.Version);
 
 											if(!Directory.Exists(vscdfoldername))
 												Directory.CreateDirectory(vscdfoldername);
@@ -332,7 +332,7 @@ namespace Minonex.ProvEngine
                                 if (usersinfolist.users[j2].User.UserName != siteinfo.Site.AdminUserName)
                                 {
                                     exportimport[j3++] = new ExportImportOptionsUser(usersinfolist.users[j2].User.UserName,
-                                        site_foldername + @"\Users", userServiceOptions, exportimportoptions[counter].WithAllServices);
+                                        Path.Combine(site_foldername, "Users"), userServiceOptions, exportimportoptions[counter].WithAllServices);
                                 }
                             }
                             

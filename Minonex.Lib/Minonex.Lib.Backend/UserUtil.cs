@@ -43,9 +43,32 @@ namespace Minonex.Lib.Backend
 			return path.Substring(path.IndexOf('/', path.IndexOf("//") + 2) + 1);
 		}
 
+		// Mono's LDAP client now and then trips over its own reader thread when it disconnects
+		// (NullReferenceException in Novell's Connection.shutdown) as an entry or a search is
+		// disposed; the work is done by then, so the closing lets that pass.
+		sealed class LdapEntry : DirectoryEntry
+		{
+			internal LdapEntry(string path, string user, string password, AuthenticationTypes type) : base(path, user, password, type) {}
+			protected override void Dispose(bool disposing)
+			{
+				try { base.Dispose(disposing); }
+				catch (NullReferenceException) { }
+			}
+		}
+
+		sealed class LdapSearcher : DirectorySearcher
+		{
+			internal LdapSearcher(DirectoryEntry root, string filter, string[] properties, SearchScope scope) : base(root, filter, properties, scope) {}
+			protected override void Dispose(bool disposing)
+			{
+				try { base.Dispose(disposing); }
+				catch (NullReferenceException) { }
+			}
+		}
+
 		static DirectoryEntry Entry(string dn)
 		{
-			return new DirectoryEntry("LDAP://" + Server + "/" + dn, Setting("LdapAdminDN"),
+			return new LdapEntry("LDAP://" + Server + "/" + dn, Setting("LdapAdminDN"),
 				Setting("LdapAdminPassword"), AuthenticationTypes.ServerBind);
 		}
 
@@ -62,6 +85,8 @@ namespace Minonex.Lib.Backend
 		/// <summary>Creates the user with the password and makes it a member of the groups.</summary>
 		public static DirectoryEntry CreateUser(string name, string password, string[] groups)
 		{
+			if (DirectoryEntry.Exists(Entry(UserDN(name)).Path))
+				throw new ObjectAlreadyExistsException(name);
 			DirectoryEntry user = Entry(Users).Children.Add(UserRDN(name), "inetOrgPerson");
 			user.Properties["objectClass"].Add("inetOrgPerson");
 			user.Properties["objectClass"].Add("shadowAccount");
@@ -109,6 +134,8 @@ namespace Minonex.Lib.Backend
 
 		public static DirectoryEntry CreateSecurityGroup(string name)
 		{
+			if (DirectoryEntry.Exists(Entry(GroupDN(name)).Path))
+				throw new ObjectAlreadyExistsException(name);
 			DirectoryEntry group = Entry(Groups).Children.Add(GroupRDN(name), "groupOfNames");
 			group.Properties["objectClass"].Add("groupOfNames");
 			group.Properties["cn"].Value = name;
@@ -143,7 +170,7 @@ namespace Minonex.Lib.Backend
 		internal static string[] GetGroups(string name)
 		{
 			using (DirectoryEntry groups = Entry(Groups))
-			using (DirectorySearcher search = new DirectorySearcher(groups, "(member=" + UserDN(name) + ")",
+			using (DirectorySearcher search = new LdapSearcher(groups, "(member=" + UserDN(name) + ")",
 				new string[] { "cn" }, SearchScope.OneLevel))
 			{
 				ArrayList names = new ArrayList();
@@ -155,7 +182,7 @@ namespace Minonex.Lib.Backend
 
 		static bool Bind(string dn, string password)
 		{
-			using (DirectoryEntry e = new DirectoryEntry("LDAP://" + Server + "/" + dn, dn, password,
+			using (DirectoryEntry e = new LdapEntry("LDAP://" + Server + "/" + dn, dn, password,
 				AuthenticationTypes.ServerBind))
 			{
 				try

@@ -52,6 +52,9 @@ namespace Minonex.Lib.WVH
 		/// <summary>The text form (as ToString).</summary>
 		public string xml { get { return ToString(); } }
 
+		/// <summary>An object of the interface type whose properties read and write this dictionary's entries by name (EDictionaryMapper).</summary>
+		public object GetMapper(Type type) { return new EDictionaryMapper(this, type).GetTransparentProxy(); }
+
 		/// <summary>The dictionary is stored whole (xml), so there is no per-entry change state to clear.</summary>
 		public void MarkClean()
 		{

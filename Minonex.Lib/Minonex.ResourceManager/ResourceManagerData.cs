@@ -8,6 +8,7 @@ namespace Minonex.ResourceManager
 	{
 		public long id;
 		public string name;
+		public bool isDefault;
 		public PoolData() {}
 		public PoolData(long id) { this.id = id; }
 	}
@@ -93,6 +94,8 @@ namespace Minonex.ResourceManager
 		public float? warningLevel;
 		public ResourceData() {}
 		public ResourceData(int id) { this.id = id; }
+		/// <summary>The resource as a key: only its id set.</summary>
+		public static ResourceData IDKey(int id) { return new ResourceData(id); }
 	}
 
 	[Serializable]

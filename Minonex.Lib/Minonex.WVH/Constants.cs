@@ -8,6 +8,8 @@ namespace Minonex.WVH
 	{
 		public const bool APPLIANCE_MODE = true;
 		public const bool UNIFY_MODE = false;
+		/// <summary>The skin (common/css/styles/&lt;skin&gt;/) of pages shown before a login chose one.</summary>
+		public const string SYSTEMS_DEFAULT_SKIN = "blue";
 
 		/// <summary>HKLM key of the product's settings (InstallPath, ServerFQDN, LicenseKey…).</summary>
 		public const string SDPKEY = @"SOFTWARE\Minonex\WEBppliance";

@@ -201,6 +201,12 @@ namespace Minonex.WVH
 		public string Zip;
 		public string Country;
 		public string UserDetails;
+		// Password hint (secret question/answer, the answer SimpleEncrypt-ed), alternate e-mail and
+		// the count of password retrievals: kept in the UserDetails blob (MinonexFormatter), not columns.
+		public string AlternateEMail;
+		public string SecretQuestion;
+		public string SecretAnswer;
+		public int PasswordRetrievalAttempts;
 		public string distinguishedName;
 		public string sAMAccountName;
 		public string ADPath;
@@ -242,6 +248,13 @@ namespace Minonex.WVH
 		public SecondaryLoginRole secrole;
 		public string domain;
 		public int OUID;
+
+		public bool IsResAdmin { get { return role == LoginRole.Reseller; } }
+		/// <summary>The primary administrator (secrole Primary) holds every secondary role.</summary>
+		public bool HasRole(SecondaryLoginRole r) { return secrole == SecondaryLoginRole.Primary || secrole == r; }
+		public bool IsOperations { get { return secrole == SecondaryLoginRole.Primary; } }
+		public bool IsSystems { get { return secrole == SecondaryLoginRole.Primary || secrole == SecondaryLoginRole.Developer; } }
+		public bool IsMarketing { get { return secrole == SecondaryLoginRole.Primary; } }
 	}
 
 	public class AuthInfoHeader : System.Web.Services.Protocols.SoapHeader

@@ -7,7 +7,7 @@ namespace Minonex.WVH
 	/// </summary>
 	public enum LoginRole
 	{
-		NoRole = 0, NONE = NoRole, UNKNOWN = NoRole,
+		NoRole = 0, UNKNOWN = NoRole,
 
 		Admin = 1, admin = Admin, Administrator = Admin, LEVEL_ADMINISTRATOR = Admin,
 		ISP = Admin, ISPADMIN = Admin, ISPAdmin = Admin, ISPROLE = Admin, ISPAPPADMIN = Admin,
@@ -19,6 +19,8 @@ namespace Minonex.WVH
 		SiteAdmin = 3, siteadmin = SiteAdmin, SITE = SiteAdmin, Domain = SiteAdmin,
 		ORGANIZATION = SiteAdmin, ORGADMINROLE = SiteAdmin, OrgAdmin = SiteAdmin, ServerAdmin = SiteAdmin,
 
-		User = 4, user = User, USER = User, ORGUSERROLE = User, UserAdmin = User
+		User = 4, user = User, USER = User, ORGUSERROLE = User, UserAdmin = User,
+		// A site's user that is no administrator (MinonexProvengine._AddUser): a plain user.
+		NONE = User
 	}
 }

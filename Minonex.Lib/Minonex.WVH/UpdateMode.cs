@@ -6,7 +6,7 @@ namespace Minonex.WVH
 	/// How an object is loaded or updated. The low byte is an ordered level: SvcManager.InvokeSvcMethod
 	/// refuses a [SvcMethod(required)] method when mode &lt; required, so None (no access) is below
 	/// Read, the lowest level a loaded site, user or service is given, and every other level, every
-	/// manager mode (Create … Canceling) and every combination with the flags above the low byte
+	/// manager mode (Create … UseCommitTransactions) and every combination with the flags above the low byte
 	/// is at least Read. The flags select what an Update call does: OMIT_DELETE and WriteConfig
 	/// only take the new configuration into the plug-in's data; without them the plug-in also
 	/// applies it. All is every kind of change (the PROCESS_* flags and SetAdminPassword).
@@ -21,17 +21,20 @@ namespace Minonex.WVH
 		CHILD = 4,
 		SELF = 5,
 		SELFOWNED = 6,
-		UPDATE = 7,
+		// The provider reaches every OU as one below its own (ISPConfigManager.AccessMode).
+		UPDATE = CHILD,
 		Modify = 8,
 		Create = 9,
 		Edit = 10,
 		Delete = 11,
 		RESTORE = 12,
 		UseCommitTransactions = 13,
-		Queued = 14,
-		Scheduled = 15,
-		InProgress = 16,
-		Canceling = 17,
+		// The levels GetSiteInfo lets read a site, under its names: the site's admin, its
+		// reseller (CHILD, SELF) and the provider (UPDATE).
+		Queued = admin,
+		Scheduled = CHILD,
+		InProgress = SELF,
+		Canceling = UPDATE,
 
 		OMIT_DELETE = 0x100,
 		WriteConfig = 0x200,

@@ -6,7 +6,6 @@ namespace Minonex.CP.login
     using Minonex.Lib;
     using Minonex.WVH;
     using Minonex.Lib.UI;
-    using Minonex.UI.HTML;
     using System.Web;
     using System.Web.UI;
     using System.Web.UI.HtmlControls;
@@ -36,6 +35,7 @@ namespace Minonex.CP.login
 
         private void Page_Load(object sender, EventArgs e)
         {
+            if (Request["messageId"] != null) SetErrorMessage(_(Request["messageId"]));
         }
 
         public override void RenderForm()

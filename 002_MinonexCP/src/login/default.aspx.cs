@@ -7,8 +7,7 @@ namespace Minonex.CP.login
 	using Minonex.Lib.UI.Controls;
 	using Minonex.CP;
 	using Minonex.CP.ispadmin.appliance;
-	using Minonex.Lib.UI.ModulePickList;
-	using Minonex.CP.Lib.ModuleTable;
+	using Minonex.CP.Lib;
 	using System.Data;
 	using Minonex.Lib.WVH;
 	using Minonex.WVH;
@@ -57,7 +56,7 @@ namespace Minonex.CP.login
 		{
 			Html html = new Html();
 			m_EULAform = new ShowEULAForm(Globals.ExactApplicationPath);
-			m_EULAform.Mode = FormTable.FormTableMode.RO;
+			m_EULAform.Mode = Minonex.Lib.UI.FormTable.FormTableMode.RO;
 			m_EULAform.Command += this.OnClick;
 			m_EULAform.Title = _("MSGID_2289F9FD");
 			html+=m_EULAform;

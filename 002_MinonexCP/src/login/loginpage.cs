@@ -17,7 +17,6 @@ namespace Minonex.CP.login
 	using Minonex.Lib.UI.Login;
 	using Minonex.Lib.UI.I18N;
 	using Minonex.Lib.DataBase;
-	using Minonex.Lib.DataBase.Exceptions;
 	using Minonex.Lib.WVH;
 	using Microsoft.Win32;
 	using System.Data;

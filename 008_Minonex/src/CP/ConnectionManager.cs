@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Threading;
 using System.Resources;
 using Minonex.WVH;
-using Minonex.Service;
 using Minonex.Lib.UI.I18N;
 
 
@@ -280,6 +279,14 @@ namespace Minonex.CP
             {
                 return (ProvEngineStack.Count > 1);
             }
+        }
+
+        /// <summary>
+        /// Leaves the current sign-in level: the level below it, if any, is current again.
+        /// </summary>
+        public static void Logout()
+        {
+            pop();
         }
 
         [Serializable]

@@ -4,7 +4,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 using Minonex.Lib.UI.FormTable;
 using Minonex.CP.Lib;
-using Minonex.BackendCPLib;
 
 namespace Minonex.CP
 {

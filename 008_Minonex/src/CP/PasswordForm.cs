@@ -6,7 +6,6 @@ using System.Web.UI.WebControls;
 using System.Web.UI.HtmlControls;
 using System.Collections;
 using Minonex.CP;
-using Minonex.BackendCPLib;
 using Minonex.Lib.UI.FormTable;
 
 namespace Minonex.CP

@@ -6,7 +6,6 @@ using System.Web.UI;
 using System.Web.SessionState;
 using Minonex.Lib.Security;
 using Minonex.WVH;
-using Minonex.Lib.FieldValidation;
 using Minonex.Lib.UI;
 using Minonex.Lib.UI.I18N;
 
@@ -830,7 +829,7 @@ namespace Minonex.CP.Lib
         {
             get
             {
-                return (ServiceKey)LoginLevelData["SelectedServiceID"];
+                return (ServiceKey)LoginLevelData["SelectedService"];
             }
         }
 

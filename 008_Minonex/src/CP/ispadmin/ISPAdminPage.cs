@@ -14,15 +14,10 @@ using Minonex.CP.Lib.Commands;
 using Minonex.CP.Lib.Controls;
 using Minonex.CP.Lib.Pages;
 using Minonex.CP.services;
-using Minonex.Lib.Db;
-using Minonex.Lib.Db.Config;
 using Minonex.Lib.UI;
-using Minonex.Lib.UI.Forms;
 using Minonex.Lib.UI.Navigation;
 using Minonex.Lib.UI.Navigation.UltimatePanelBuilder;
-using Minonex.Lib.UI.Tables;
 using Minonex.Lib.WVH;
-using Minonex.ProvEngine;
 using Minonex.ResourceManager;
 using Minonex.WVH;
 using Minonex.Lib;
@@ -248,7 +243,7 @@ namespace Minonex.CP.ispadmin
 			}
 			catch(System.Exception ex)
 			{
-				Trace.WriteLine("Error building Services Help Menu: " + ex.Message);
+				System.Diagnostics.Trace.WriteLine("Error building Services Help Menu: " + ex.Message);
 			}
 		}
 
@@ -297,7 +292,7 @@ namespace Minonex.CP.ispadmin
 			catch(System.Exception ex)
 			{
 				Globals.ServiceHelpURLMap[serviceID] = string.Empty;
-				Trace.WriteLine("Error getting Services Help Url: " + ex.Message);
+				System.Diagnostics.Trace.WriteLine("Error getting Services Help Url: " + ex.Message);
 				return string.Empty;
 			}
 			finally

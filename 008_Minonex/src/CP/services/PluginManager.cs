@@ -1,5 +1,6 @@
 using System;
 using Minonex.WVH;
+using ServicePlugin = Minonex.WVH.ServicePlugin;
 using System.Diagnostics;
 using System.Collections;
 using System.Reflection;

@@ -1,7 +1,6 @@
 using System;
 using System.Diagnostics;
 using Minonex.WVH;
-using Minonex.WVH.FrontendComponent.Base;
 using Minonex.WVH.ServiceFrontendPlugin;
 
 namespace Minonex.CP.services

@@ -10,7 +10,6 @@ using System.Web.UI.HtmlControls;
 using Minonex.WVH;
 using Minonex.CP.Lib;
 using Minonex.CP.Lib.Pages;
-using Minonex.CP.Lib.SiteMessages;
 using Minonex.CP.Lib.Controls;
 using Minonex.Lib.UI;
 using Minonex.Lib.UI.Navigation;
@@ -121,9 +120,9 @@ public class SiteAdminPage : NavBaseForm {
 					vskey = vsinfo.VirtualService.VirtualServiceID;
 			if (vskey != null)
 				if (status == true)
-					((IProvEngine) this.ConnectionManager.CurrentProvEngine()).ResumeVirtualService(vskey);
+					((IProvEngine) ConnectionManager.CurrentProvEngine()).ResumeVirtualService(vskey);
 				else
-					((IProvEngine) this.ConnectionManager.CurrentProvEngine()).SuspendVirtualService(vskey);
+					((IProvEngine) ConnectionManager.CurrentProvEngine()).SuspendVirtualService(vskey);
 		} catch (Exception e) {
 			SetSessionErrorMessage(_("MSGID_420"), e);
 		}

@@ -19,7 +19,8 @@ namespace Minonex.WVH.ServiceFrontendPlugin
 			OverviewReseller,
 			CreateResellerPlan,
 			EditResellerPlan,
-			OverviewResellerPlan
+			OverviewResellerPlan,
+			CREATE = CreateSite, EDIT = EditSite, OVERVIEW = OverviewSite, CREATESITE = CreateSitePlan, EDITSITE = EditSitePlan, OVERVIEWSITE = OverviewSitePlan
 		};
 	}
 }

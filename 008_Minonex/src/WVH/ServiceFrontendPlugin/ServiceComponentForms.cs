@@ -1,7 +1,6 @@
 using Minonex.WVH;
 using Minonex.WVH.ServicePlugin;
 using Minonex.CP;
-using Minonex.Lib.UI.QuickForm;
 
 namespace Minonex.WVH.ServiceFrontendPlugin
 {

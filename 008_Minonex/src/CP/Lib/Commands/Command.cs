@@ -187,7 +187,7 @@ namespace Minonex.CP.Lib.Commands
 		/// <summary>
 		/// Result keeps the order of ids; unknown IDs leave null entries.
 		/// </summary>
-		public Command[] this[ string[] ids ]
+		public Command[] this[ params string[] ids ]
 		{
 			get
 			{

@@ -43,7 +43,7 @@ namespace Minonex.CP.Lib.Commands
 			cmd.NavigationUrl = cmdISPAdminPath + "sites/add_org.aspx";
 			// Each QueryStatus handler added to a command is one more visibility condition;
 			// commands with no handler carry no role condition of their own.
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsOperations);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsOperations);
 			ISPAdminCommands.Add(cmd);
 
 			cmd = new Command("list_org_templates");
@@ -56,7 +56,7 @@ namespace Minonex.CP.Lib.Commands
 			cmd.Name = _("MSGID_42");
 			cmd.IconPath = cmdImagePath + "Add-Site-Template.gif";
 			cmd.NavigationUrl = cmdISPAdminPath + "site-plans/add_org_template.aspx";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsMarketing);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsMarketing);
 			ISPAdminCommands.Add(cmd);
 
 			cmd = new Command("export_orgs");
@@ -77,30 +77,30 @@ namespace Minonex.CP.Lib.Commands
 			cmd.NavigationUrl = cmdISPAdminPath + "reseller/list.aspx";
 			// Reseller entries are hidden by the sub-reseller check alone; add_reseller and
 			// add_reseller_template also need a role check.
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(ResellerAdminGlobals._SubResellersEnabled);
+			cmd.QueryStatus += new CommandStatusDelegate(ResellerAdminGlobals._SubResellersEnabled);
 			ISPAdminCommands.Add(cmd);
 
 			cmd = new Command("add_reseller");
 			cmd.Name = _("MSGID_18");
 			cmd.IconPath = cmdImagePath + "Resellers-Add-Resellers.gif";
 			cmd.NavigationUrl = cmdISPAdminPath + "reseller/add_reseller.aspx";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(ResellerAdminGlobals._SubResellersEnabled);
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsOperations);
+			cmd.QueryStatus += new CommandStatusDelegate(ResellerAdminGlobals._SubResellersEnabled);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsOperations);
 			ISPAdminCommands.Add(cmd);
 
 			cmd = new Command("list_reseller_templates");
 			cmd.Name = _("MSGID_1DDDB153");
 			cmd.IconPath = cmdImagePath + "Resellers-List-Reseller-temp.gif";
 			cmd.NavigationUrl = cmdISPAdminPath + "reseller-plans/list.aspx";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(ResellerAdminGlobals._SubResellersEnabled);
+			cmd.QueryStatus += new CommandStatusDelegate(ResellerAdminGlobals._SubResellersEnabled);
 			ISPAdminCommands.Add(cmd);
 
 			cmd = new Command("add_reseller_template");
 			cmd.Name = _("MSGID_32");
 			cmd.IconPath = cmdImagePath + "Resellers-Add-Reseller-Temp_LONG.gif";
 			cmd.NavigationUrl = cmdISPAdminPath + "reseller-plans/add_reseller_template.aspx";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(ResellerAdminGlobals._SubResellersEnabled);
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsMarketing);
+			cmd.QueryStatus += new CommandStatusDelegate(ResellerAdminGlobals._SubResellersEnabled);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsMarketing);
 			ISPAdminCommands.Add(cmd);
 
 			// Pool and hosting server commands exist only outside appliance mode, matching the
@@ -111,33 +111,33 @@ namespace Minonex.CP.Lib.Commands
 				cmd.Name = _("MSGID_45");
 				cmd.IconPath = cmdImagePath + "Resources-list-pools.gif";
 				cmd.NavigationUrl = cmdISPAdminPath + "rm/pool/pool_list.aspx";
-				cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsOperations);
-				cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._HasPools);
+				cmd.QueryStatus += new CommandStatusDelegate(Globals._IsOperations);
+				cmd.QueryStatus += new CommandStatusDelegate(Globals._HasPools);
 				ISPAdminCommands.Add(cmd);
 
 				cmd = new Command("add_pool");
 				cmd.Name = _("MSGID_44");
 				cmd.IconPath = cmdImagePath + "Resources-add-pool.gif";
 				cmd.NavigationUrl = cmdISPAdminPath + "rm/pool/pool_add.aspx";
-				cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsSystems);
-				cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._HasPools);
+				cmd.QueryStatus += new CommandStatusDelegate(Globals._IsSystems);
+				cmd.QueryStatus += new CommandStatusDelegate(Globals._HasPools);
 				ISPAdminCommands.Add(cmd);
 
 				cmd = new Command("list_hosting_server");
 				cmd.Name = _("MSGID_51");
 				cmd.IconPath = cmdImagePath + "Resources-list-hosting-serv.gif";
 				cmd.NavigationUrl = cmdISPAdminPath + "rm/server/resource_list.aspx";
-				cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsOperations);
-				cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._HasPools);
+				cmd.QueryStatus += new CommandStatusDelegate(Globals._IsOperations);
+				cmd.QueryStatus += new CommandStatusDelegate(Globals._HasPools);
 				ISPAdminCommands.Add(cmd);
 
 				cmd = new Command("add_hosting_server");
 				cmd.Name = _("MSGID_52");
 				cmd.IconPath = cmdImagePath + "Resources-add-hosting-server.gif";
 				cmd.NavigationUrl = cmdISPAdminPath + "rm/server/register.aspx";
-				cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsISP);
-				cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsSystems);
-				cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._HasPools);
+				cmd.QueryStatus += new CommandStatusDelegate(Globals._IsISP);
+				cmd.QueryStatus += new CommandStatusDelegate(Globals._IsSystems);
+				cmd.QueryStatus += new CommandStatusDelegate(Globals._HasPools);
 				ISPAdminCommands.Add(cmd);
 			}
 
@@ -145,31 +145,31 @@ namespace Minonex.CP.Lib.Commands
 			cmd.Name = _("MSGID_55");
 			cmd.IconPath = cmdImagePath + "Admin-List-Administrators.gif";
 			cmd.NavigationUrl = cmdISPAdminPath + "admins/list.aspx";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsSystems);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsSystems);
 			ISPAdminCommands.Add(cmd);
 
 			cmd = new Command("list_installed_services");
 			cmd.Name = _("MSGID_1014");
 			cmd.IconPath = cmdImagePath + "Admin-list-services.gif";
 			cmd.NavigationUrl = cmdISPAdminPath + "services/list.aspx";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsISP);
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsSystems);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsISP);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsSystems);
 			ISPAdminCommands.Add(cmd);
 
 			cmd = new Command("list_ip_addresses");
 			cmd.Name = _("MSGID_463");
 			cmd.IconPath = cmdImagePath + "Admin-IP-Address-Pool.gif";
 			cmd.NavigationUrl = cmdISPAdminPath + "ip-manager/scope_list.aspx";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsISP);
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsSystems);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsISP);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsSystems);
 			ISPAdminCommands.Add(cmd);
 
 			cmd = new Command("list_platform_servers");
 			cmd.Name = _("MSGID_72");
 			cmd.IconPath = cmdImagePath + "Admin-platform-servers.gif";
 			cmd.NavigationUrl = cmdISPAdminPath + "sdpmgmt/server_list.aspx";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsISP);
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsSystems);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsISP);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsSystems);
 			ISPAdminCommands.Add(cmd);
 
 			// Outside appliance mode a second command with the id "list_platform_servers" is added
@@ -181,8 +181,8 @@ namespace Minonex.CP.Lib.Commands
 				cmd.Name = _("MSGID_72");
 				cmd.IconPath = cmdImagePath + "Web-Serv-List-Virtual-Direc.gif";
 				cmd.NavigationUrl = cmdISPAdminPath + "sdpmgmt/server_list.aspx";
-				cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsISP);
-				cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsSystems);
+				cmd.QueryStatus += new CommandStatusDelegate(Globals._IsISP);
+				cmd.QueryStatus += new CommandStatusDelegate(Globals._IsSystems);
 				ISPAdminCommands.Add(cmd);
 			}
 
@@ -214,22 +214,22 @@ namespace Minonex.CP.Lib.Commands
 			cmd.Name = _("MSGID_80");
 			cmd.IconPath = cmdImagePath + "Reports-Reseller-Usage.gif";
 			cmd.NavigationUrl = cmdISPAdminPath + "usage/reseller.aspx";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(ResellerAdminGlobals._SubResellersEnabled);
+			cmd.QueryStatus += new CommandStatusDelegate(ResellerAdminGlobals._SubResellersEnabled);
 			ISPAdminCommands.Add(cmd);
 
 			cmd = new Command("export_reports");
 			cmd.Name = _("MSGID_82");
 			cmd.IconPath = cmdImagePath + "Reports-Reseller-Usage.gif";
 			cmd.NavigationUrl = cmdISPAdminPath + "usage/csv_options.aspx";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(ResellerAdminGlobals._SubResellersEnabled);
+			cmd.QueryStatus += new CommandStatusDelegate(ResellerAdminGlobals._SubResellersEnabled);
 			ISPAdminCommands.Add(cmd);
 
 			cmd = new Command("hosting_server_status");
 			cmd.Name = _("MSGID_76");
 			cmd.IconPath = cmdImagePath + "Reports-Server-Status.gif";
 			cmd.NavigationUrl = cmdISPAdminPath + "monitor/monitor.aspx";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsSystems);
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._SupportsHostingServers);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsSystems);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._SupportsHostingServers);
 			ISPAdminCommands.Add(cmd);
 
 			cmd = new Command("action_log");
@@ -243,30 +243,30 @@ namespace Minonex.CP.Lib.Commands
 			cmd.IconPath = cmdImagePath + "preferences-change-password.gif";
 			cmd.NavigationUrl = cmdISPAdminPath + "admins/change_own_password.aspx";
 			// Hidden in appliance mode and for auto-logged-in sessions; both handlers apply.
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsNotAppliance);
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(CanChangePassword);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsNotAppliance);
+			cmd.QueryStatus += new CommandStatusDelegate(CanChangePassword);
 			ISPAdminCommands.Add(cmd);
 
 			cmd = new Command("contact_info_overview");
 			cmd.Name = _("MSGID_21");
 			cmd.IconPath = cmdImagePath + "preferences-contact-information.gif";
 			cmd.NavigationUrl = cmdISPAdminPath + "settings/contact_info_overview.aspx";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsNotAppliance);
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsSystems);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsNotAppliance);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsSystems);
 			ISPAdminCommands.Add(cmd);
 
 			cmd = new Command("alerts");
 			cmd.Name = _("MSGID_57");
 			cmd.IconPath = cmdImagePath + "preferences-alerts.gif";
 			cmd.NavigationUrl = cmdISPAdminPath + "reseller-settings/overview.aspx";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsSystems);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsSystems);
 			ISPAdminCommands.Add(cmd);
 
 			cmd = new Command("email_templates");
 			cmd.Name = _("MSGID_58");
 			cmd.IconPath = cmdImagePath + "preferences-email-templates.gif";
 			cmd.NavigationUrl = cmdISPAdminPath + "email_templates/list_templates.aspx";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsSystems);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsSystems);
 			ISPAdminCommands.Add(cmd);
 
 			// Added only in appliance mode; the Administration bar looks it up only in the same
@@ -284,7 +284,7 @@ namespace Minonex.CP.Lib.Commands
 			cmd.Name = _("MSGID_60");
 			cmd.IconPath = cmdImagePath + "Preferences-Branding.gif";
 			cmd.NavigationUrl = cmdISPAdminPath + "branding/branding.aspx";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsSystems);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsSystems);
 			ISPAdminCommands.Add(cmd);
 
 			// These appliance-only commands are looked up only by the Appliance bar, which is
@@ -295,7 +295,7 @@ namespace Minonex.CP.Lib.Commands
 				cmd.Name = _("MSGID_2CC0AA26");
 				cmd.IconPath = cmdImagePath + "Admin-name-based-ip-address.gif";
 				cmd.NavigationUrl = cmdISPAdminPath + "appliance/list_namebasedip.aspx";
-				cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsISP);
+				cmd.QueryStatus += new CommandStatusDelegate(Globals._IsISP);
 				ISPAdminCommands.Add(cmd);
 
 				cmd = new Command("license");
@@ -304,14 +304,14 @@ namespace Minonex.CP.Lib.Commands
 				// is kept as written.
 				cmd.IconPath = cmdImagePath + "Admin-License.gif " ;
 				cmd.NavigationUrl = cmdISPAdminPath + "appliance/view_license.aspx";
-				cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsISP);
+				cmd.QueryStatus += new CommandStatusDelegate(Globals._IsISP);
 				ISPAdminCommands.Add(cmd);
 
 				cmd = new Command("site_data");
 				cmd.Name = _("MSGID_252ADB67");
 				cmd.IconPath = cmdImagePath + "Site-Data-Drives.gif ";
 				cmd.NavigationUrl = cmdISPAdminPath + "appliance/sitedatapath.aspx";
-				cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsISP);
+				cmd.QueryStatus += new CommandStatusDelegate(Globals._IsISP);
 				ISPAdminCommands.Add(cmd);
 
 				cmd = new Command("network_settings");
@@ -330,14 +330,14 @@ namespace Minonex.CP.Lib.Commands
 				cmd.Name = _("MSGID_200E594F");
 				cmd.IconPath = cmdImagePath + "Admin-list-services.gif";
 				cmd.NavigationUrl = cmdISPAdminPath + "appliance/service_components.aspx";
-				cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsISP);
+				cmd.QueryStatus += new CommandStatusDelegate(Globals._IsISP);
 				ISPAdminCommands.Add(cmd);
 
 				cmd = new Command("restart_server");
 				cmd.Name = _("MSGID_90");
 				cmd.IconPath = cmdImagePath + "Admin-Restart-Server.gif";
 				cmd.NavigationUrl = cmdISPAdminPath + "appliance/restart_server.aspx";
-				cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsISP);
+				cmd.QueryStatus += new CommandStatusDelegate(Globals._IsISP);
 				ISPAdminCommands.Add(cmd);
 			}
 
@@ -346,18 +346,18 @@ namespace Minonex.CP.Lib.Commands
 			cmd.Name = _("MSGID_18C4E8E5");
 			// The help URL is produced by a delegate instead of a fixed NavigationUrl, so it is
 			// worked out when the link is requested rather than here.
-			cmd.NavigationUrlDelegate += new Minonex.Lib.UI.Navigation.CommandNavigationUrlDelegate(getISPHelpURL);
+			cmd.NavigationUrlDelegate += new CommandNavigationUrlDelegate(getISPHelpURL);
 			cmd.Target = "_blank";
 			// The provider and reseller help commands share one label; their role checks pick
 			// which one is shown.
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsISP);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsISP);
 			ISPAdminCommands.Add(cmd);
 
 			cmd = new Command("general_help_reseller");
 			cmd.Name = _("MSGID_18C4E8E5");
-			cmd.NavigationUrlDelegate += new Minonex.Lib.UI.Navigation.CommandNavigationUrlDelegate(getResellerHelpURL);
+			cmd.NavigationUrlDelegate += new CommandNavigationUrlDelegate(getResellerHelpURL);
 			cmd.Target = "_blank";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._IsReseller);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._IsReseller);
 			ISPAdminCommands.Add(cmd);
 
 			cmd = new Command("about");
@@ -469,7 +469,7 @@ namespace Minonex.CP.Lib.Commands
 			cmd.Name = _("MSGID_23");
 			cmd.IconPath = cmdImagePath + "Services-List-Services.gif";
 			cmd.NavigationUrl = cmdOrgAdminPath + "services/list.aspx";
-			cmd.QueryStatus += new Minonex.Lib.UI.Navigation.CommandStatusDelegate(Globals._HasServices);
+			cmd.QueryStatus += new CommandStatusDelegate(Globals._HasServices);
 			OrgAdminCommands.Add(cmd);
 
 
@@ -560,7 +560,7 @@ namespace Minonex.CP.Lib.Commands
 
 			cmd = new Command("general_help_org");
 			cmd.Name = _("MSGID_18C4E8E5");
-			cmd.NavigationUrlDelegate += new Minonex.Lib.UI.Navigation.CommandNavigationUrlDelegate(getOrgHelpURL);
+			cmd.NavigationUrlDelegate += new CommandNavigationUrlDelegate(getOrgHelpURL);
 			cmd.Target = "_blank";
 			OrgAdminCommands.Add(cmd);
 
@@ -643,7 +643,7 @@ namespace Minonex.CP.Lib.Commands
 		/// </summary>
 		public static bool CanChangePassword()
 		{
-			return !Lib.Commands.ConnectionManager.IsAutoLoggedIn;
+			return !ConnectionManager.IsAutoLoggedIn;
 		}
 
 		public CommandCollection ISPAdminCommands;

@@ -12,7 +12,6 @@ using Minonex.Lib.UI;
 using Minonex.Lib.UI.Navigation;
 using Minonex.Lib.UI.Controls;
 
-using Minonex.CoreLib;
 
 using Minonex.CP.Lib;
 using Minonex.CP.Lib.Controls;
@@ -94,6 +93,7 @@ namespace Minonex.CP.Lib.Pages
 
         private void NavBaseForm_Page_Load( object sender, EventArgs e )
         {
+            Login = ( (ILogin) ProvEngine ).Login;
         }
 
         public virtual String [ ] GetUserList( )

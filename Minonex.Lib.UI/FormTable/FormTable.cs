@@ -1,0 +1,434 @@
+using System;
+using System.Collections;
+using System.Web;
+using System.Web.UI;
+using System.Web.UI.WebControls;
+using Minonex.Lib.UI.I18N;
+
+namespace Minonex.Lib.UI.FormTable
+{
+	/// <summary>The form's mode; the other spellings the pages use are aliases of the same values.</summary>
+	public enum FormTableMode
+	{
+		Add = 0, ADD = Add, AddNonRepeating = 1,
+		Edit = 2, EDIT = Edit, Modify = Edit,
+		Overview = 3, Display = Overview, RO = Overview
+	}
+
+	[Flags]
+	public enum FormTableFlags
+	{
+		None = 0,
+		Editable = 1,
+		Mandatory = 2, Required = Mandatory, REQUIRED = Mandatory, ValueRequired = Mandatory, NotEmpty = Mandatory
+	}
+
+	public enum FormTableRowStyle
+	{
+		Standard = 0, ViewOnly = 1, Hidden = 2, ClearText = 3
+	}
+
+	/// <summary>
+	/// A two-column form (label, field) built from rows; in Add/Edit modes it ends with Submit and
+	/// Cancel buttons (and any added with AddButton) that raise Command. A button other than Cancel
+	/// raises it only when every mandatory row has a value and confirmation rows match.
+	/// </summary>
+	public class FormTable : WebControl, INamingContainer, IGlobalization
+	{
+		private FormTableRowCollection _rows = new FormTableRowCollection();
+		private ArrayList _buttons = new ArrayList();
+		public FormTableMode Mode = FormTableMode.Edit;
+		public string Title;
+		public bool HasButtons = true;
+		public event CommandEventHandler Command;
+
+		public FormTable() : base(HtmlTextWriterTag.Table)
+		{
+			CssClass = "formtable";
+		}
+
+		public FormTableRowCollection Rows
+		{
+			get { return _rows; }
+			set { _rows = value; }
+		}
+
+		public string _(string str)
+		{
+			return GlobalStrings.GetString(str);
+		}
+
+		public bool ReadOnly
+		{
+			get { return Mode == FormTableMode.Overview; }
+		}
+
+		public void AddButton(string commandName, string text, bool validate)
+		{
+			_buttons.Add(new object[] { commandName, text, validate });
+		}
+
+		public virtual void SetFormProperties(IDictionary properties)
+		{
+			foreach (FormTableRow row in _rows)
+			{
+				if (row.Key != null && properties.Contains(row.Key))
+					row.DataItem = properties[row.Key];
+			}
+		}
+
+		public virtual IDictionary GetFormProperties()
+		{
+			EnsureChildControls();
+			Hashtable result = new Hashtable();
+			foreach (FormTableRow row in _rows)
+			{
+				if (row.Key != null) result[row.Key] = row.DataItem;
+			}
+			return result;
+		}
+
+		internal FormTableRow FindRow(string key)
+		{
+			foreach (FormTableRow row in _rows)
+				if (row.Key == key) return row;
+			return null;
+		}
+
+		protected override void CreateChildControls()
+		{
+			Controls.Clear();
+			if (Title != null && Title != "")
+				Controls.Add(new LiteralControl("<tr><th class=\"formtable-title\" colspan=\"2\">" + HttpUtility.HtmlEncode(Title) + "</th></tr>"));
+			foreach (FormTableRow row in _rows)
+			{
+				row.Build(this);
+			}
+			ArrayList buttons = new ArrayList(_buttons);
+			if (HasButtons && !ReadOnly)
+			{
+				buttons.Add(new object[] { "Submit", _("MSGID_SUBMIT"), true });
+				buttons.Add(new object[] { "Cancel", _("MSGID_CANCEL"), false });
+			}
+			if (buttons.Count > 0)
+			{
+				Controls.Add(new LiteralControl("<tr><td></td><td class=\"formtable-buttons\">"));
+				foreach (object[] b in buttons)
+				{
+					Button button = new Button();
+					button.ID = "btn_" + b[0];
+					button.CommandName = (string)b[0];
+					button.Text = (string)b[1];
+					button.CausesValidation = (bool)b[2];
+					button.CommandArgument = ((bool)b[2]).ToString();
+					button.Command += new CommandEventHandler(ButtonCommand);
+					Controls.Add(button);
+					Controls.Add(new LiteralControl(" "));
+				}
+				Controls.Add(new LiteralControl("</td></tr>"));
+			}
+		}
+
+		private void ButtonCommand(object sender, CommandEventArgs e)
+		{
+			if (e.CommandArgument as string == "True" && !Validate())
+				return;
+			OnCommand(new CommandEventArgs(e.CommandName, null));
+		}
+
+		protected virtual void OnCommand(CommandEventArgs e)
+		{
+			if (Command != null) Command(this, e);
+		}
+
+		/// <summary>Checks every row; the failures go to the page's error messages.</summary>
+		public bool Validate()
+		{
+			bool ok = true;
+			foreach (FormTableRow row in _rows)
+			{
+				string error = row.Validate(this);
+				if (error != null)
+				{
+					ok = false;
+					BaseWebForm page = Page as BaseWebForm;
+					if (page != null) page.SetErrorMessage(error);
+				}
+			}
+			return ok;
+		}
+	}
+
+	public class FormTableRowCollection : CollectionBase
+	{
+		public virtual void Add(FormTableRow row)
+		{
+			List.Add(row);
+		}
+
+		public FormTableRow this[int index]
+		{
+			get { return (FormTableRow)List[index]; }
+		}
+	}
+
+	/// <summary>One labelled row of a FormTable; its value is DataItem.</summary>
+	public class FormTableRow
+	{
+		public string Key;
+		public string Label;
+		public FormTableFlags Flags;
+		public FormTableRowStyle EditStyle = FormTableRowStyle.Standard;
+		public FormTableRowStyle AddStyle = FormTableRowStyle.Standard;
+		public string EmbeddedHelpMsg;
+		protected object _dataItem;
+		protected Control _field;
+
+		public FormTableRow(string key, string label, FormTableFlags flags)
+		{
+			Key = key;
+			Label = label;
+			Flags = flags;
+		}
+
+		public bool Required
+		{
+			get { return (Flags & FormTableFlags.Mandatory) != 0; }
+			set { Flags = value ? Flags | FormTableFlags.Mandatory : Flags & ~FormTableFlags.Mandatory; }
+		}
+
+		public virtual object DataItem
+		{
+			get { return _field == null ? _dataItem : GetDataItem(); }
+			set { _dataItem = value; if (_field != null) OnDataItem(value); }
+		}
+
+		protected FormTableRowStyle StyleIn(FormTable table)
+		{
+			if (table.ReadOnly) return FormTableRowStyle.ViewOnly;
+			return table.Mode == FormTableMode.Add || table.Mode == FormTableMode.AddNonRepeating ? AddStyle : EditStyle;
+		}
+
+		internal virtual void Build(FormTable table)
+		{
+			FormTableRowStyle style = StyleIn(table);
+			if (style == FormTableRowStyle.Hidden) return;
+			table.Controls.Add(new LiteralControl("<tr><td class=\"formtable-label\">" + HttpUtility.HtmlEncode(Label)
+				+ (Required && style != FormTableRowStyle.ViewOnly ? " *" : "") + "</td><td class=\"formtable-field\">"));
+			_field = style == FormTableRowStyle.ViewOnly ? CreateViewControl() : CreateEditControl();
+			_field.ID = "f_" + Key;
+			table.Controls.Add(_field);
+			OnDataItem(_dataItem);
+			if (EmbeddedHelpMsg != null && style != FormTableRowStyle.ViewOnly)
+				table.Controls.Add(new LiteralControl("<div class=\"formtable-help\">" + HttpUtility.HtmlEncode(EmbeddedHelpMsg) + "</div>"));
+			table.Controls.Add(new LiteralControl("</td></tr>"));
+		}
+
+		protected virtual Control CreateViewControl()
+		{
+			return new EncLabel();
+		}
+
+		protected virtual Control CreateEditControl()
+		{
+			return new TextBox();
+		}
+
+		/// <summary>Shows value in the field.</summary>
+		protected virtual void OnDataItem(object value)
+		{
+			if (_field is Label) ((Label)_field).Text = value == null ? "" : value.ToString();
+			else if (_field is TextBox && (_field.Page == null || !_field.Page.IsPostBack)) ((TextBox)_field).Text = value == null ? "" : value.ToString();
+		}
+
+		/// <summary>The value in the field.</summary>
+		protected virtual object GetDataItem()
+		{
+			if (_field is TextBox) return ((TextBox)_field).Text;
+			return _dataItem;
+		}
+
+		/// <summary>Null when the row's value is acceptable, else the message.</summary>
+		internal virtual string Validate(FormTable table)
+		{
+			if (Required && _field != null && !(_field is Label))
+			{
+				object v = DataItem;
+				if (v == null || v.ToString().Trim() == "")
+					return String.Format(table._("MSGID_FIELD_REQUIRED") + ": {0}", Label);
+			}
+			return null;
+		}
+	}
+
+	public class TextBoxRow : FormTableRow
+	{
+		public bool StringLenValidationRequired;
+		public int StringLenMin;
+		public int StringLenMax;
+
+		public TextBoxRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
+		{
+		}
+
+		internal override string Validate(FormTable table)
+		{
+			string error = base.Validate(table);
+			if (error == null && StringLenValidationRequired && DataItem != null)
+			{
+				int len = DataItem.ToString().Length;
+				if (len < StringLenMin || (StringLenMax > 0 && len > StringLenMax))
+					return String.Format(table._("MSGID_FIELD_LENGTH") + ": {0}", Label);
+			}
+			return error;
+		}
+	}
+
+	public class UsernameRow : TextBoxRow
+	{
+		public UsernameRow(string key, string label) : base(key, label, FormTableFlags.Editable)
+		{
+		}
+
+		public UsernameRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
+		{
+		}
+	}
+
+	public class EmailRow : TextBoxRow
+	{
+		public EmailRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
+		{
+		}
+	}
+
+	public class PasswordRow : TextBoxRow
+	{
+		public PasswordRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
+		{
+		}
+
+		protected override Control CreateEditControl()
+		{
+			TextBox box = new TextBox();
+			box.TextMode = TextBoxMode.Password;
+			return box;
+		}
+
+		protected override void OnDataItem(object value)
+		{
+			if (_field is Label) ((Label)_field).Text = value == null ? "" : "********";
+		}
+	}
+
+	public class OldPasswordRow : PasswordRow
+	{
+		public OldPasswordRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
+		{
+		}
+	}
+
+	/// <summary>Repeats a password; its value must equal the row named by matchKey.</summary>
+	public class ConfirmPWRow : PasswordRow
+	{
+		private string _matchKey;
+		private string _oldKey;
+
+		public ConfirmPWRow(string key, string label, string matchKey, FormTableFlags flags) : this(key, label, matchKey, flags, null)
+		{
+		}
+
+		public ConfirmPWRow(string key, string label, string matchKey, FormTableFlags flags, string oldKey) : base(key, label, flags)
+		{
+			_matchKey = matchKey;
+			_oldKey = oldKey;
+		}
+
+		internal override string Validate(FormTable table)
+		{
+			string error = base.Validate(table);
+			if (error != null) return error;
+			FormTableRow match = table.FindRow(_matchKey);
+			if (match != null && (string)match.DataItem != (string)DataItem)
+				return table._("MSGID_PASSWORDS_DIFFER");
+			FormTableRow old = _oldKey == null ? null : table.FindRow(_oldKey);
+			if (old != null && (string)old.DataItem == (string)DataItem && (string)DataItem != "")
+				return table._("MSGID_PASSWORD_UNCHANGED");
+			return null;
+		}
+	}
+
+	public class SubtitleRow : FormTableRow
+	{
+		public SubtitleRow(string text) : base(null, text, FormTableFlags.None)
+		{
+		}
+
+		internal override void Build(FormTable table)
+		{
+			table.Controls.Add(new LiteralControl("<tr><td class=\"formtable-subtitle\" colspan=\"2\">" + HttpUtility.HtmlEncode(Label) + "</td></tr>"));
+		}
+	}
+
+	public class DropDownListRow : FormTableRow
+	{
+		private ListItemCollection _items = new ListItemCollection();
+
+		public DropDownListRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
+		{
+		}
+
+		public void AddItem(string text)
+		{
+			AddItem(text, text);
+		}
+
+		public void AddItem(string text, string value)
+		{
+			_items.Add(new ListItem(text, value));
+		}
+
+		protected override Control CreateEditControl()
+		{
+			DropDownList list = new DropDownList();
+			foreach (ListItem item in _items) list.Items.Add(new ListItem(item.Text, item.Value));
+			return list;
+		}
+
+		protected override void OnDataItem(object value)
+		{
+			DropDownList list = _field as DropDownList;
+			if (list == null) { base.OnDataItem(value); return; }
+			if (value != null && list.Items.FindByValue(value.ToString()) != null)
+				list.SelectedValue = value.ToString();
+		}
+
+		protected override object GetDataItem()
+		{
+			DropDownList list = _field as DropDownList;
+			return list == null ? _dataItem : list.SelectedValue;
+		}
+	}
+
+	public class InputFileRow : FormTableRow
+	{
+		public string[] Extensions;
+		public string FileName = "";
+
+		public InputFileRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
+		{
+		}
+
+		protected override Control CreateEditControl()
+		{
+			return new FileUpload();
+		}
+
+		/// <summary>The posted file (HttpPostedFile), or null when none was sent.</summary>
+		protected override object GetDataItem()
+		{
+			FileUpload upload = _field as FileUpload;
+			return upload == null || !upload.HasFile ? null : upload.PostedFile;
+		}
+	}
+}

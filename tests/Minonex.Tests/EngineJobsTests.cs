@@ -1,0 +1,249 @@
+using System;
+using System.Collections;
+using System.Data;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Microsoft.Win32;
+using Minonex.Lib.DataBase;
+using Minonex.Lib.WVH;
+using Minonex.PEConnection;
+using Minonex.ProvEngine;
+using Minonex.ProvEngine.WWP;
+using Minonex.ResourceManager;
+using Minonex.WVH;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The engine's other jobs (issue 8) through 004 ProvEngineConn, signed in as the ISP administrator.
+	public class EngineJobsTests
+	{
+		static readonly string admin, password;
+
+		static EngineJobsTests()
+		{
+			new MinonexProvEngineService().Startup(null);
+			RegistryKey k = Registry.LocalMachine.OpenSubKey(Constants.SDPKEY);
+			admin = (string)k.GetValue("AdminUser");
+			password = (string)k.GetValue("AdminPassword");
+		}
+
+		static ProvEngineConn Admin()
+		{
+			ProvEngineConn conn = new ProvEngineConn();
+			conn.SetLoginInfo(admin, password, null, true);
+			return conn;
+		}
+
+		static void WithSite(ProvEngineConn conn, string name, Action body)
+		{
+			SiteData site = new SiteData { Name = name, ShortName = name, DisplayName = name, ContactEmail = "a@" + name, EnableServices = true, AdministrativeAccess = true };
+			conn.AddSite(new SiteInfo(site), new UserData { UserName = "sa", Password = "Secret123", FullName = "S A", Email = "a@" + name, Enabled = true, IsAdmin = true });
+			try { body(); }
+			finally { conn.DeleteSite(new OUKey(name), true); }
+		}
+
+		[Fact]
+		public void StatisticsAndUsageAreCollectedAndReported()
+		{
+			ProvEngineConn conn = Admin();
+			WithSite(conn, "usage.test", () =>
+			{
+				conn.CollectStatistic(null);
+				conn.CollectUsage();
+				// One row a quota of each service of a site: this site has no services (none is installed yet).
+				Assert.StartsWith("Name,Domain Name,Service,Service Component,Quota", conn.GetCSVReport(ReportType.SiteStats));
+				Assert.NotNull(conn.GetOUBandwidthData(new OUKey("usage.test"), BandwidthAggregationType.T_all, DateTime.Today.AddDays(-1), DateTime.Now));
+			});
+		}
+
+		[Fact]
+		public void AServerIsRegisteredAndItsStatusUpdated()
+		{
+			ProvEngineConn conn = Admin();
+			ResourceData server = conn.RegisterServer(new ResourceData { name = "jobs-server", poolId = 1, quotaGroupId = "6c1f3a52-1d2e-4f53-9b7a-0d5c3e9a1f01" },
+				new ServiceComponentKey[0], new EDictionary[0], new QuotaData[0]);
+			try
+			{
+				conn.UpdateServersStatus();
+				Assert.NotNull(conn.GetServerStatusLogs(new SearchObject()));
+				Assert.NotNull(conn.GetCurrentServerStatus(new SearchObject()));
+			}
+			finally
+			{
+				conn.UnregisterServer(new ResourceData(server.id));
+			}
+			// The platform server setup registers (this machine, the control-panel server) is edited and resumed.
+			SystemServerData cp = conn.GetSystemServerList(new SearchObject()).servers.Single(s => s.Type == "CP");
+			string external = cp.ExternalName;
+			cp.ExternalName = "cp.jobs.test";
+			conn.SetSystemServerData(cp);
+			Assert.Equal("cp.jobs.test", conn.GetSystemServer(cp.SystemServerID).ExternalName);
+			cp.ExternalName = external;
+			conn.SetSystemServerData(cp);
+			conn.ResumeSystemServer(cp.SystemServerID);
+		}
+
+		[Fact]
+		public void ActionLogEntriesAreReadBackFiltered()
+		{
+			ProvEngineConn conn = Admin();
+			conn.GetSkinsList(null);
+			SearchObject search = new SearchObject();
+			search.AddComparison("UserName", admin);
+			ActionLogList log = conn.GetActionLogList(search);
+			Assert.True(log.totalCount > 0);
+		}
+
+		[Fact]
+		public void ASkinAndADatabaseToolAreAddedListedEditedAndDeleted()
+		{
+			ProvEngineConn conn = Admin();
+			SkinsData skin = new SkinsData { OUID = 1, SkinName = "jobs-skin" };
+			Assert.True(conn.ValidateSkinName(skin));
+			int id = conn.EditSkin(skin, "add");
+			Assert.False(conn.ValidateSkinName(skin));
+			skin.ID = new SkinsKey(id);
+			skin.SkinName = "jobs-skin2";
+			conn.EditSkin(skin, "edit");
+			Assert.Contains(conn.GetSkinsListConfig(null).Rows.Cast<DataRow>(), r => (string)r["SkinName"] == "jobs-skin2");
+			conn.DeleteSkin(id.ToString());
+			Assert.DoesNotContain(conn.GetSkinsList(null).Rows.Cast<DataRow>(), r => (string)r["SkinName"] == "jobs-skin2");
+
+			conn.EditDatabaseTool(new DatabaseToolsData { ToolName = "jobs-tool", ToolType = "MySQL", Target = "http://127.0.0.1/t" }, "add");
+			DatabaseToolsData tool = conn.GetDBToolsListForCLI("MySQL", null).Single(t => t.ToolName == "jobs-tool");
+			tool.Target = "http://127.0.0.1/u";
+			conn.EditDatabaseTool(tool, "edit");
+			Assert.Contains(conn.GetDBToolsList("", null).Rows.Cast<DataRow>(), r => (string)r["Target"] == "http://127.0.0.1/u");
+			conn.DeleteDatabaseTool(tool.ID.ID.ToString());
+			Assert.DoesNotContain(conn.GetDBToolsListForCLI(null, null), t => t.ToolName == "jobs-tool");
+		}
+
+		[Fact]
+		public void ASiteAndItsUsersAreExportedToAFolderAndImportedBack()
+		{
+			ProvEngineConn conn = Admin();
+			string folder = Path.Combine(Path.GetTempPath(), "minonex-export-" + Guid.NewGuid().ToString("N"));
+			EDictionary settings = conn.GetOUConfig("Settings", "None");
+			EDictionary withLocation = new EDictionary(settings.xml);
+			withLocation["Location"] = folder;
+			conn.SetOUConfig("Settings", "None", withLocation);
+			try
+			{
+				string location = null;
+				WithSite(conn, "exp.test", () =>
+				{
+					conn.ExportSites(new[] { new ExportImportOptionsSite { SiteName = "exp.test", Description = "jobs", WithAllUsers = true } });
+					location = conn.GetExportList(new SearchObject()).entries.Single(e => e.OUName == "exp.test").Location;
+					Assert.True(File.Exists(Path.Combine(location, "info.xml")));
+				});
+				conn.ImportSites(new[] { new ExportImportOptionsSite { SiteName = "exp.test", SiteFolderLocation = location, WithAllUsers = true } });
+				try
+				{
+					Assert.Equal("exp.test", conn.GetSiteInfo(new OUKey("exp.test")).Site.DisplayName);
+					// The site's administrator comes back with its password.
+					new ProvEngineConn().SetLoginInfo("sa@exp.test", "Secret123", null, true);
+				}
+				finally
+				{
+					conn.DeleteSite(new OUKey("exp.test"), true);
+				}
+			}
+			finally
+			{
+				conn.SetOUConfig("Settings", "None", settings);
+				using (DBManager db = new DBManager(MinonexProvengine.sqlserver, Constants.WVHDB))
+				{
+					db.connect();
+					db.delete("ExportImport", new object[] { "OUName", "exp.test" });
+				}
+				if (Directory.Exists(folder)) Directory.Delete(folder, true);
+			}
+		}
+
+		[Fact]
+		public void TheMethodsTheClientsNameAnswer()
+		{
+			ProvEngineConn conn = Admin();
+			WithSite(conn, "m29.test", () =>
+			{
+				OUKey key = new OUKey("m29.test");
+				Assert.Equal("Site", conn.GetOUData(key).Type);
+				SiteData site = conn.GetSiteInfo(key).Site;
+				site.DisplayName = "M29";
+				conn.SetSiteData(key, site);
+				Assert.Equal("M29", conn.GetOUData(key).DisplayName);
+				conn.SuspendSiteServicesForCLI(key, 2, true);
+				Assert.Equal(1, conn.GetSiteInfo(key).Site.SuspendCount);
+				conn.SuspendSiteServicesForCLI(key, 2, false);
+				Assert.Equal(0, conn.GetSiteInfo(key).Site.SuspendCount);
+				UserKey sa = new UserKey("sa@m29.test");
+				conn.ChangePasswordHintData(new UserData { UserName = "sa@m29.test", UserDetails = "hint" });
+				Assert.Equal("hint", conn.GetUserInfo(sa).User.UserDetails);
+				Assert.Contains("CannotDeleteDefaultAdminException", Assert.ThrowsAny<Exception>(() => conn.DeleteUser(sa, false)).Message);
+			});
+			Assert.Equal(0, conn.GetParentSkinConfig());
+			Assert.Equal(0, conn.GetUsersParentsDefaultSkin());
+			Assert.NotNull((SkinsData[])conn.InvokeMethod("GetSkinsListForCLI", new object[] { null }));
+			Assert.NotNull(conn.GetPowertoolsListForCLI(""));
+			conn.DownloadUpdatesList();
+			Assert.Equal(conn.GetUpdatesInfoList(new SearchObject()).totalCount, conn.GetTotalUpdateCount()["Total"]);
+			// The licence checks stay in force against the refusing licence server.
+			conn.ValidateLicenseForCLI();
+			Assert.Equal(1, conn.SetLicenseInformationForRegister("AAAA-BBBB-CCCC").ResponseCode);
+			Assert.StartsWith("License data not valid", Assert.ThrowsAny<Exception>(() => conn.RenewLicense()).Message);
+		}
+
+		[Fact]
+		public void AnAdminUserAndABrandingFileAreAddedReadAndRemoved()
+		{
+			ProvEngineConn conn = Admin();
+			conn.AddAdminUser(new UserInfo(new UserData { UserName = "jobadmin", Password = "Secret123", FullName = "J A", Email = "j@jobs.test", Enabled = true }));
+			try
+			{
+				UserData user = conn.GetAdminUserInfo(new UserKey("jobadmin")).User;
+				user.Email = "k@jobs.test";
+				conn.SetAdminUserData(user, null);
+				Assert.Equal("k@jobs.test", conn.GetAdminUserInfo(new UserKey("jobadmin")).User.Email);
+			}
+			finally
+			{
+				conn.DeleteAdminUser(new UserKey("jobadmin"));
+			}
+			conn.UploadBrandingBlob("logo.gif", 1, "jobslogo", new byte[] { 1, 2, 3 });
+			Assert.Equal(new byte[] { 1, 2, 3 }, conn.DownloadBrandingBlob("jobslogo"));
+			Assert.Equal("logo.gif", conn.DownloadBrandingConfig("jobslogo")["value"]);
+			conn.DeleteBrandingBlob("jobslogo");
+		}
+
+		[Fact]
+		public void ACronJobDueInAMinuteFires()
+		{
+			using (DBManager db = new DBManager(MinonexProvengine.sqlserver, Constants.WVHDB))
+			{
+				db.connect();
+				DBManager.SaveInsert insert = new DBManager.SaveInsert("CronJob", new Hashtable { { "Name", "ServerMonitor" }, { "Interval", 60 }, { "LastRun", db.getDBTime().AddMinutes(-1) } });
+				db.ExecuteBatch(insert);
+				object id = insert.var.Var;
+				try
+				{
+					DateTime before = db.getDBTime();
+					PECron.Init();
+					DateTime lastRun = DateTime.MinValue;
+					for (int i = 0; i < 50 && lastRun < before; i++)
+					{
+						Thread.Sleep(200);
+						lastRun = (DateTime)db.singleSelect("CronJob", "LastRun", new object[] { "CronJobID", id });
+					}
+					Assert.True(lastRun >= before);
+				}
+				finally
+				{
+					db.delete("CronJob", new object[] { "CronJobID", id });
+					PECron.Init();
+				}
+			}
+		}
+	}
+}

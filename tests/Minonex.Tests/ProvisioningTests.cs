@@ -1,0 +1,290 @@
+using System;
+using System.Linq;
+using Microsoft.Win32;
+using Minonex.Lib.WVH;
+using Minonex.PEConnection;
+using Minonex.ProvEngine.WWP;
+using Minonex.ResourceManager;
+using Minonex.WVH;
+using Xunit;
+
+namespace Minonex.Tests
+{
+	// The engine's provisioning jobs through 004 ProvEngineConn as the ISP administrator, on the
+	// database, slapd, registry and installed services (the "Plain" service, run by the default
+	// plug-in classes) that scripts/setup makes. Each test removes what it made.
+	public class ProvisioningTests
+	{
+		static readonly string admin, password;
+		const string PlainGroup = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e11", PlainInstances = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e12",
+			PlainSpace = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e13";
+
+		static ProvisioningTests()
+		{
+			new MinonexProvEngineService().Startup(null);
+			RegistryKey k = Registry.LocalMachine.OpenSubKey(Constants.SDPKEY);
+			admin = (string)k.GetValue("AdminUser");
+			password = (string)k.GetValue("AdminPassword");
+		}
+
+		static ProvEngineConn SignIn(string user, string pw, string child = null)
+		{
+			ProvEngineConn conn = new ProvEngineConn();
+			conn.SetLoginInfo(user, pw, child, true);
+			return conn;
+		}
+
+		static string Refusal(Action call)
+		{
+			return Assert.ThrowsAny<Exception>(call).Message;
+		}
+
+		static QuotaData Quota(string type, double limit)
+		{
+			return new QuotaData { quotaGroupId = PlainGroup, quotaTypeId = type, limit = limit, isFinite = true };
+		}
+
+		static void AddReseller(ProvEngineConn c, string name, params CreateResellerServiceInfo[] services)
+		{
+			c.AddReseller(new CreateResellerInfo { Reseller = new ResellerData { Name = name, ShortName = name, DisplayName = name, ContactEmail = "a@" + name, EnableServices = true, AdministrativeAccess = true }, Services = services },
+				new UserData { UserName = "admin", Password = "Secret123", FullName = "Admin", Email = "a@" + name, Enabled = true, IsAdmin = true });
+		}
+
+		static void AddSite(ProvEngineConn c, string name, string reseller, params VirtualServiceInfo[] services)
+		{
+			c.AddSite(new SiteInfo(new SiteData { Name = name, ShortName = name, DisplayName = name, ParentOUID = new OUKey(reseller), ContactEmail = "a@" + name, EnableServices = true, AdministrativeAccess = true }, services),
+				new UserData { UserName = "admin", Password = "Secret123", FullName = "Site Admin", Email = "a@" + name, Enabled = true });
+		}
+
+		static UserKey AddUser(ProvEngineConn site, string name, string siteName)
+		{
+			return site.AddUser(new UserInfo(new UserData { UserName = name, OUID = new OUKey(siteName), Password = "Secret123", FullName = name, Email = name + "@" + siteName, Enabled = true }));
+		}
+
+		// DeleteReseller finds the reseller's sites by its key's ID (ResellerConfigManager.ListSiteData),
+		// so the key is given as the control panel has it, with its ID.
+		static void DeleteReseller(ProvEngineConn c, string name)
+		{
+			c.DeleteReseller(c.GetResellerInfo(new OUKey(name)).Reseller.OUID, true);
+		}
+
+		static ServiceInfo Plain(ProvEngineConn c)
+		{
+			return c.GetServiceInfoList().Single(s => s.Service.Name == "Plain");
+		}
+
+		static ResourceData RegisterPlainServer(ProvEngineConn c, ServiceInfo plain)
+		{
+			return c.RegisterServer(new ResourceData { name = "vm", poolId = 1, quotaGroupId = PlainGroup }, new[] { plain.ServiceComponents[0].ServiceComponentID },
+				new[] { new EDictionary() }, new[] { Quota(PlainInstances, 10), Quota(PlainSpace, 100) });
+		}
+
+		[Fact]
+		public void ResellersAreAddedReadEditedSuspendedAndDeleted()
+		{
+			ProvEngineConn c = SignIn(admin, password);
+			AddReseller(c, "pr1.test");
+			AddReseller(c, "pr2.test");
+			try
+			{
+				Assert.Equal(2, c.GetResellerDataList(null).resellers.Count(r => r.Name.StartsWith("pr")));
+				ResellerData data = c.GetResellerInfo(new OUKey("pr1.test")).Reseller;
+				data.DisplayName = "Edited";
+				c.SetResellerData(data.OUID, data);
+				Assert.Equal("Edited", c.GetResellerInfo(new OUKey("pr1.test")).Reseller.DisplayName);
+				c.SuspendReseller(new OUKey("pr1.test"));
+				Assert.StartsWith("OUDisabledException", Refusal(() => SignIn("admin@pr1.test", "Secret123")));
+				c.ResumeReseller(new OUKey("pr1.test"));
+				Assert.Equal(LoginRole.Reseller, SignIn("admin@pr1.test", "Secret123").Login.role);
+			}
+			finally
+			{
+				c.DeleteReseller(new OUKey("pr1.test"), false);
+				c.DeleteReseller(new OUKey("pr2.test"), true);
+			}
+			Assert.Equal(0, c.GetResellerDataList(null).resellers.Count(r => r.Name.StartsWith("pr")));
+			Assert.Equal("BadUserPasswordException", Refusal(() => SignIn("admin@pr1.test", "Secret123")));
+			Assert.Equal("No row matches.", Refusal(() => c.DeleteReseller(new OUKey("pr1.test"), false)));
+		}
+
+		[Fact]
+		public void ASiteOnAServiceIsAddedReadEditedSuspendedAndDeleted()
+		{
+			ProvEngineConn c = SignIn(admin, password);
+			ServiceInfo plain = Plain(c);
+			ServiceComponentKey component = plain.ServiceComponents[0].ServiceComponentID;
+			ResourceData server = RegisterPlainServer(c, plain);
+			try
+			{
+				AddReseller(c, "ps.test", new CreateResellerServiceInfo { Service = plain.Service.ServiceID, Pool = new PoolData(1), Quotas = new[] { Quota(PlainInstances, 5), Quota(PlainSpace, 20) },
+					ResourceDelegates = new ResourcesToDelegateInfo[0], ServiceComponents = new[] { new CreateResellerServiceComponentInfo { ServiceComponent = component, Quotas = new QuotaData[0] } } });
+				try
+				{
+					VirtualServiceInfo service = new VirtualServiceInfo(new VirtualServiceData { ServiceID = plain.Service.ServiceID, PoolID = 1, Status = true, config = new EDictionary() },
+						new[] { new VirtualServiceComponentData { ServiceComponentID = component, Status = true, config = new EDictionary() } });
+					AddSite(c, "s.ps.test", "ps.test", service);
+					SiteInfo site = c.GetSiteInfo(new OUKey("s.ps.test"));
+					Assert.Equal("Plain", site.Services.Single().VirtualService.ServiceName);
+					Assert.Contains(c.GetSiteDataList(null).sites, s => s.Name == "s.ps.test");
+					Assert.Equal(LoginRole.SiteAdmin, SignIn("admin@s.ps.test", "Secret123").Login.role);
+
+					site.Site.DisplayName = "Edited";
+					c.SetSiteData(site.Site.OUID, site.Site);
+					Assert.Equal("Edited", c.GetSiteInfo(new OUKey("s.ps.test")).Site.DisplayName);
+					c.SuspendSiteServices(new OUKey("s.ps.test"));
+					Assert.False(c.GetSiteInfo(new OUKey("s.ps.test")).Services.Single().VirtualService.Status);
+					c.ResumeSiteServices(new OUKey("s.ps.test"));
+					Assert.True(c.GetSiteInfo(new OUKey("s.ps.test")).Services.Single().VirtualService.Status);
+					c.RefreshSiteInfo(new OUKey("s.ps.test"));
+
+					Assert.StartsWith("OrgAlreadyExistsException", Refusal(() => AddSite(c, "s.ps.test", "ps.test")));
+					Assert.Equal("No row of OU matches.", Refusal(() => AddSite(c, "s2.ps.test", "nosuch.test")));
+					c.DeleteSite(new OUKey("s.ps.test"), false);
+					Assert.DoesNotContain(c.GetSiteDataList(null).sites, s => s.Name == "s.ps.test");
+					Assert.Equal("BadUserPasswordException", Refusal(() => SignIn("admin@s.ps.test", "Secret123")));
+				}
+				finally
+				{
+					DeleteReseller(c, "ps.test");
+				}
+			}
+			finally
+			{
+				c.UnregisterServer(server);
+			}
+		}
+
+		[Fact]
+		public void UsersAreAddedReadEditedSuspendedImportedAndDeleted()
+		{
+			ProvEngineConn c = SignIn(admin, password);
+			AddReseller(c, "pu.test");
+			try
+			{
+				AddSite(c, "s.pu.test", "pu.test");
+				ProvEngineConn site = SignIn(admin, password, "s.pu.test");
+				AddUser(site, "u1", "s.pu.test");
+				AddUser(site, "u2", "s.pu.test");
+				Assert.Equal(3, site.GetUserInfoList(null, false).totalcount);
+
+				UserData user = site.GetUserInfo(new UserKey("u1@s.pu.test")).User;
+				user.FullName = "Edited";
+				user.Password = null;
+				site.SetUserData(user, null);
+				Assert.Equal("Edited", site.GetUserInfo(new UserKey("u1@s.pu.test")).User.FullName);
+
+				site.ChangeUserPassword(new UserKey("u1@s.pu.test"), "Secret123", "Other456");
+				Assert.Equal(LoginRole.User, SignIn("u1@s.pu.test", "Other456").Login.role);
+				Assert.Equal("BadUserPasswordException", Refusal(() => SignIn("u1@s.pu.test", "Secret123")));
+
+				site.SuspendUser(new UserKey("u2@s.pu.test"));
+				Assert.Equal("UserLoginDisabledException", Refusal(() => SignIn("u2@s.pu.test", "Secret123")));
+				site.ResumeUser(new UserKey("u2@s.pu.test"));
+				SignIn("u2@s.pu.test", "Secret123");
+
+				site.ImportUsers(new[] { "u3,Secret123,,U,,Three,,u3@s.pu.test", "no password" }, new OUKey("s.pu.test"));
+				Assert.Equal(4, site.GetUserInfoList(null, false).totalcount);
+
+				site.DeleteUser(new UserKey("u2@s.pu.test"), false);
+				Assert.Equal(3, site.GetUserInfoList(null, false).totalcount);
+				Assert.Equal("BadUserPasswordException", Refusal(() => SignIn("u2@s.pu.test", "Secret123")));
+			}
+			finally
+			{
+				DeleteReseller(c, "pu.test");
+			}
+		}
+
+		[Fact]
+		public void PlansAreAddedReadEditedAndDeleted()
+		{
+			ProvEngineConn c = SignIn(admin, password);
+			SitePlanInfo sitePlan = new SitePlanInfo { ServicePlanConfigs = new ServicePlanConfigInfo[0] };
+			sitePlan.Plan.Name = "basic";
+			sitePlan.Plan.Enabled = true;
+			PlanDefKey key = c.AddSiteTemplate(sitePlan);
+			try
+			{
+				sitePlan = c.GetSiteTemplateInfo(key);
+				sitePlan.Plan.Description = "Edited";
+				c.SetSiteTemplateInfo(sitePlan);
+				Assert.Equal("Edited", c.GetSiteTemplateInfo(key).Plan.Description);
+				Assert.Contains(c.GetSiteTemplateInfoList(null).plans, p => p.Plan.Name == "basic");
+			}
+			finally
+			{
+				c.DeleteSiteTemplate(key);
+			}
+			Assert.DoesNotContain(c.GetSiteTemplateInfoList(null).plans, p => p.Plan.Name == "basic");
+
+			ResellerPlanInfo resellerPlan = new ResellerPlanInfo { ServicePlanConfigs = new ServicePlanConfigInfo[0] };
+			resellerPlan.Plan.Name = "rbasic";
+			key = c.AddResellerTemplate(resellerPlan);
+			Assert.Equal("rbasic", c.GetResellerTemplateInfo(key).Plan.Name);
+			c.DeleteResellerTemplate(key);
+
+			AddReseller(c, "pp.test");
+			try
+			{
+				AddSite(c, "s.pp.test", "pp.test");
+				ProvEngineConn site = SignIn(admin, password, "s.pp.test");
+				UserPlanInfo userPlan = new UserPlanInfo { ServicePlanConfigs = new ServicePlanConfigInfo[0] };
+				userPlan.Plan.Name = "ubasic";
+				key = site.AddUserTemplate(userPlan);
+				Assert.Contains(site.GetUserTemplateInfoList(null).plans, p => p.Plan.Name == "ubasic");
+				site.DeleteUserTemplate(key);
+				Assert.DoesNotContain(site.GetUserTemplateInfoList(null).plans, p => p.Plan.Name == "ubasic");
+			}
+			finally
+			{
+				DeleteReseller(c, "pp.test");
+			}
+		}
+
+		[Fact]
+		public void InstalledServicesRunOnARegisteredServer()
+		{
+			ProvEngineConn c = SignIn(admin, password);
+			Assert.Contains(c.GetServiceInfoList(), s => s.Service.Name == "MSDE");
+			ServiceInfo plain = Plain(c);
+			ServiceComponentKey component = plain.ServiceComponents[0].ServiceComponentID;
+			ResourceData server = RegisterPlainServer(c, plain);
+			try
+			{
+				Assert.Contains(c.ListDelegatableResources(null, new QuotaGroupData(PlainGroup), new PoolData(1)).items, r => r.id == server.id);
+				Assert.Equal(component.ID, c.GetServiceComponentInstanceList(server).Single().ServiceComponentID.ID);
+				c.StopServiceComponentInstance(server, component);
+				c.StartServiceComponentInstance(server, component);
+				Assert.NotEmpty(Refusal(() => c.InvokeSvcMethodOnServer(server, component, "Restart", new object[0])));
+			}
+			finally
+			{
+				c.UnregisterServer(server);
+			}
+			Assert.DoesNotContain(c.ListDelegatableResources(null, new QuotaGroupData(PlainGroup), new PoolData(1)).items, r => r.id == server.id);
+		}
+
+		[Fact]
+		public void IPAddressesAreAllocatedReleasedReservedAndDeleted()
+		{
+			ProvEngineConn c = SignIn(admin, password);
+			c.AddScope(new ScopeInfo { scope = new ScopeData { Name = "loopback", SubnetMaskIPAddress = "255.255.255.255", StartIPAddress = "127.0.0.1", EndIPAddress = "127.0.0.1" } }, true, true);
+			ScopeKey scope = new ScopeKey(c.GetScopeInfoList(null, false).scopes.Single(s => s.scope.Name == "loopback").scope.ID);
+			try
+			{
+				Assert.Equal("s.test", c.AllocateIP("255.255.255.255", "127.0.0.1", "s.test").Description);
+				Assert.StartsWith("No free IP address", Refusal(() => c.AllocateIP("255.255.255.255", "127.0.0.1", "other")));
+				c.ReleaseIP("127.0.0.1");
+				c.ReserveIPAddresses(new[] { "127.0.0.1" }, "kept");
+				Assert.StartsWith("No free IP address", Refusal(() => c.AllocateIP("255.255.255.255", "127.0.0.1", "other")));
+				c.UnReserveIPAddresses(new[] { "127.0.0.1" }, "kept");
+				c.DeleteIPs(new[] { "127.0.0.1" });
+				Assert.Equal(0, c.GetScopeInfoArray(scope).Single().scope.TotalIPAddresses);
+			}
+			finally
+			{
+				c.DeleteScope(scope);
+			}
+		}
+	}
+}
