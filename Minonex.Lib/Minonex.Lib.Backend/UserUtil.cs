@@ -85,8 +85,9 @@ namespace Minonex.Lib.Backend
 		/// <summary>Creates the user with the password and makes it a member of the groups.</summary>
 		public static DirectoryEntry CreateUser(string name, string password, string[] groups)
 		{
-			if (DirectoryEntry.Exists(Entry(UserDN(name)).Path))
-				throw new ObjectAlreadyExistsException(name);
+			using (DirectoryEntry old = Entry(UserDN(name)))
+				if (DirectoryEntry.Exists(old.Path))
+					throw new ObjectAlreadyExistsException(name);
 			DirectoryEntry user = Entry(Users).Children.Add(UserRDN(name), "inetOrgPerson");
 			user.Properties["objectClass"].Add("inetOrgPerson");
 			user.Properties["objectClass"].Add("shadowAccount");
@@ -134,8 +135,9 @@ namespace Minonex.Lib.Backend
 
 		public static DirectoryEntry CreateSecurityGroup(string name)
 		{
-			if (DirectoryEntry.Exists(Entry(GroupDN(name)).Path))
-				throw new ObjectAlreadyExistsException(name);
+			using (DirectoryEntry old = Entry(GroupDN(name)))
+				if (DirectoryEntry.Exists(old.Path))
+					throw new ObjectAlreadyExistsException(name);
 			DirectoryEntry group = Entry(Groups).Children.Add(GroupRDN(name), "groupOfNames");
 			group.Properties["objectClass"].Add("groupOfNames");
 			group.Properties["cn"].Value = name;

@@ -36,10 +36,35 @@ namespace Minonex.Tests
 			return conn;
 		}
 
-		static void WithSite(ProvEngineConn conn, string name, Action body)
+		// The "Plain" service setup installs, with its quota group and types.
+		const string PlainGroup = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e11";
+
+		static ServiceInfo Plain(ProvEngineConn conn)
+		{
+			return conn.GetServiceInfoList().Single(s => s.Service.Name == "Plain");
+		}
+
+		static VirtualServiceInfo PlainService(ProvEngineConn conn)
+		{
+			ServiceInfo plain = Plain(conn);
+			return new VirtualServiceInfo(new VirtualServiceData { ServiceID = plain.Service.ServiceID, PoolID = 1, Status = true, config = new EDictionary() },
+				new[] { new VirtualServiceComponentData { ServiceComponentID = plain.ServiceComponents[0].ServiceComponentID, Status = true, config = new EDictionary() } });
+		}
+
+		static void WithPlainServer(ProvEngineConn conn, Action body)
+		{
+			ResourceData server = conn.RegisterServer(new ResourceData { name = "jobs-server", poolId = 1, quotaGroupId = PlainGroup },
+				new[] { Plain(conn).ServiceComponents[0].ServiceComponentID }, new[] { new EDictionary() },
+				new[] { new QuotaData { quotaGroupId = PlainGroup, quotaTypeId = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e12", limit = 10, isFinite = true },
+					new QuotaData { quotaGroupId = PlainGroup, quotaTypeId = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e13", limit = 100, isFinite = true } });
+			try { body(); }
+			finally { conn.UnregisterServer(new ResourceData(server.id)); }
+		}
+
+		static void WithSite(ProvEngineConn conn, string name, Action body, params VirtualServiceInfo[] services)
 		{
 			SiteData site = new SiteData { Name = name, ShortName = name, DisplayName = name, ContactEmail = "a@" + name, EnableServices = true, AdministrativeAccess = true };
-			conn.AddSite(new SiteInfo(site), new UserData { UserName = "sa", Password = "Secret123", FullName = "S A", Email = "a@" + name, Enabled = true, IsAdmin = true });
+			conn.AddSite(new SiteInfo(site, services), new UserData { UserName = "sa", Password = "Secret123", FullName = "S A", Email = "a@" + name, Enabled = true, IsAdmin = true });
 			try { body(); }
 			finally { conn.DeleteSite(new OUKey(name), true); }
 		}
@@ -48,13 +73,15 @@ namespace Minonex.Tests
 		public void StatisticsAndUsageAreCollectedAndReported()
 		{
 			ProvEngineConn conn = Admin();
-			WithSite(conn, "usage.test", () =>
+			WithPlainServer(conn, () =>
 			{
-				conn.CollectStatistic(null);
-				conn.CollectUsage();
-				// One row a quota of each service of a site: this site has no services (none is installed yet).
-				Assert.StartsWith("Name,Domain Name,Service,Service Component,Quota", conn.GetCSVReport(ReportType.SiteStats));
-				Assert.NotNull(conn.GetOUBandwidthData(new OUKey("usage.test"), BandwidthAggregationType.T_all, DateTime.Today.AddDays(-1), DateTime.Now));
+				WithSite(conn, "usage.test", () =>
+				{
+					conn.CollectStatistic(null);
+					conn.CollectUsage();
+					Assert.Contains("usage.test,Plain,", conn.GetCSVReport(ReportType.SiteStats));
+					Assert.NotNull(conn.GetOUBandwidthData(new OUKey("usage.test"), BandwidthAggregationType.T_all, DateTime.Today.AddDays(-1), DateTime.Now));
+				}, PlainService(conn));
 			});
 		}
 
@@ -62,18 +89,12 @@ namespace Minonex.Tests
 		public void AServerIsRegisteredAndItsStatusUpdated()
 		{
 			ProvEngineConn conn = Admin();
-			ResourceData server = conn.RegisterServer(new ResourceData { name = "jobs-server", poolId = 1, quotaGroupId = "6c1f3a52-1d2e-4f53-9b7a-0d5c3e9a1f01" },
-				new ServiceComponentKey[0], new EDictionary[0], new QuotaData[0]);
-			try
+			WithPlainServer(conn, () =>
 			{
 				conn.UpdateServersStatus();
 				Assert.NotNull(conn.GetServerStatusLogs(new SearchObject()));
 				Assert.NotNull(conn.GetCurrentServerStatus(new SearchObject()));
-			}
-			finally
-			{
-				conn.UnregisterServer(new ResourceData(server.id));
-			}
+			});
 			// The platform server setup registers (this machine, the control-panel server) is edited and resumed.
 			SystemServerData cp = conn.GetSystemServerList(new SearchObject()).servers.Single(s => s.Type == "CP");
 			string external = cp.ExternalName;
@@ -131,24 +152,27 @@ namespace Minonex.Tests
 			conn.SetOUConfig("Settings", "None", withLocation);
 			try
 			{
-				string location = null;
-				WithSite(conn, "exp.test", () =>
+				WithPlainServer(conn, () =>
 				{
-					conn.ExportSites(new[] { new ExportImportOptionsSite { SiteName = "exp.test", Description = "jobs", WithAllUsers = true } });
-					location = conn.GetExportList(new SearchObject()).entries.Single(e => e.OUName == "exp.test").Location;
-					Assert.True(File.Exists(Path.Combine(location, "info.xml")));
+					string location = null;
+					WithSite(conn, "exp.test", () =>
+					{
+						conn.ExportSites(new[] { new ExportImportOptionsSite { SiteName = "exp.test", Description = "jobs", WithAllServices = true, WithAllUsers = true } });
+						location = conn.GetExportList(new SearchObject()).entries.Single(e => e.OUName == "exp.test").Location;
+						Assert.True(File.Exists(Path.Combine(location, "Services", "Plain_1.0", "info.xml")));
+					}, PlainService(conn));
+					conn.ImportSites(new[] { new ExportImportOptionsSite { SiteName = "exp.test", SiteFolderLocation = location, WithAllServices = true, WithAllUsers = true } });
+					try
+					{
+						Assert.Equal("Plain", conn.GetSiteInfo(new OUKey("exp.test")).Services.Single().VirtualService.ServiceName);
+						// The site's administrator comes back with its password.
+						new ProvEngineConn().SetLoginInfo("sa@exp.test", "Secret123", null, true);
+					}
+					finally
+					{
+						conn.DeleteSite(new OUKey("exp.test"), true);
+					}
 				});
-				conn.ImportSites(new[] { new ExportImportOptionsSite { SiteName = "exp.test", SiteFolderLocation = location, WithAllUsers = true } });
-				try
-				{
-					Assert.Equal("exp.test", conn.GetSiteInfo(new OUKey("exp.test")).Site.DisplayName);
-					// The site's administrator comes back with its password.
-					new ProvEngineConn().SetLoginInfo("sa@exp.test", "Secret123", null, true);
-				}
-				finally
-				{
-					conn.DeleteSite(new OUKey("exp.test"), true);
-				}
 			}
 			finally
 			{

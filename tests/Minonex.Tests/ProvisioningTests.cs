@@ -1,5 +1,7 @@
 using System;
+using System.IO;
 using System.Linq;
+using System.Threading;
 using Microsoft.Win32;
 using Minonex.Lib.WVH;
 using Minonex.PEConnection;
@@ -27,6 +29,19 @@ namespace Minonex.Tests
 			password = (string)k.GetValue("AdminPassword");
 		}
 
+		// Mono's LDAP client can break a live connection while it finalizes an abandoned one (see
+		// scripts/test); what earlier tests left is finalized before each test's engine calls. Mono
+		// keeps the registry in files that a writer (another test, the web app) rewrites in place: a
+		// key read meanwhile lacks its values, so each test starts once the product key's file is still.
+		public ProvisioningTests()
+		{
+			GC.Collect();
+			GC.WaitForPendingFinalizers();
+			string values = "/etc/mono/registry/LocalMachine/" + Constants.SDPKEY.ToLower().Replace('\\', '/') + "/values.xml";
+			for (int i = 0; i < 50 && File.Exists(values) && DateTime.Now - File.GetLastWriteTime(values) < TimeSpan.FromSeconds(1); i++)
+				Thread.Sleep(100);
+		}
+
 		static ProvEngineConn SignIn(string user, string pw, string child = null)
 		{
 			ProvEngineConn conn = new ProvEngineConn();
@@ -50,9 +65,10 @@ namespace Minonex.Tests
 				new UserData { UserName = "admin", Password = "Secret123", FullName = "Admin", Email = "a@" + name, Enabled = true, IsAdmin = true });
 		}
 
-		static void AddSite(ProvEngineConn c, string name, string reseller, params VirtualServiceInfo[] services)
+		// A site is added under the OU signed in to: the administrator enters the reseller (child login).
+		static void AddSite(string name, string reseller, params VirtualServiceInfo[] services)
 		{
-			c.AddSite(new SiteInfo(new SiteData { Name = name, ShortName = name, DisplayName = name, ParentOUID = new OUKey(reseller), ContactEmail = "a@" + name, EnableServices = true, AdministrativeAccess = true }, services),
+			SignIn(admin, password, reseller).AddSite(new SiteInfo(new SiteData { Name = name, ShortName = name, DisplayName = name, ParentOUID = new OUKey(reseller), ContactEmail = "a@" + name, EnableServices = true, AdministrativeAccess = true }, services),
 				new UserData { UserName = "admin", Password = "Secret123", FullName = "Site Admin", Email = "a@" + name, Enabled = true });
 		}
 
@@ -122,10 +138,11 @@ namespace Minonex.Tests
 				{
 					VirtualServiceInfo service = new VirtualServiceInfo(new VirtualServiceData { ServiceID = plain.Service.ServiceID, PoolID = 1, Status = true, config = new EDictionary() },
 						new[] { new VirtualServiceComponentData { ServiceComponentID = component, Status = true, config = new EDictionary() } });
-					AddSite(c, "s.ps.test", "ps.test", service);
+					AddSite("s.ps.test", "ps.test", service);
 					SiteInfo site = c.GetSiteInfo(new OUKey("s.ps.test"));
 					Assert.Equal("Plain", site.Services.Single().VirtualService.ServiceName);
-					Assert.Contains(c.GetSiteDataList(null).sites, s => s.Name == "s.ps.test");
+					ProvEngineConn reseller = SignIn(admin, password, "ps.test");
+					Assert.Contains(reseller.GetSiteDataList(null).sites, s => s.Name == "s.ps.test");
 					Assert.Equal(LoginRole.SiteAdmin, SignIn("admin@s.ps.test", "Secret123").Login.role);
 
 					site.Site.DisplayName = "Edited";
@@ -137,10 +154,11 @@ namespace Minonex.Tests
 					Assert.True(c.GetSiteInfo(new OUKey("s.ps.test")).Services.Single().VirtualService.Status);
 					c.RefreshSiteInfo(new OUKey("s.ps.test"));
 
-					Assert.StartsWith("OrgAlreadyExistsException", Refusal(() => AddSite(c, "s.ps.test", "ps.test")));
-					Assert.Equal("No row of OU matches.", Refusal(() => AddSite(c, "s2.ps.test", "nosuch.test")));
+					Assert.StartsWith("OrgAlreadyExistsException", Refusal(() => AddSite("s.ps.test", "ps.test")));
+					// An unknown reseller can't be entered: the engine's host answers InternalErrorException.
+					Assert.StartsWith("InternalErrorException", Refusal(() => AddSite("s2.ps.test", "nosuch.test")));
 					c.DeleteSite(new OUKey("s.ps.test"), false);
-					Assert.DoesNotContain(c.GetSiteDataList(null).sites, s => s.Name == "s.ps.test");
+					Assert.DoesNotContain(reseller.GetSiteDataList(null).sites, s => s.Name == "s.ps.test");
 					Assert.Equal("BadUserPasswordException", Refusal(() => SignIn("admin@s.ps.test", "Secret123")));
 				}
 				finally
@@ -161,7 +179,7 @@ namespace Minonex.Tests
 			AddReseller(c, "pu.test");
 			try
 			{
-				AddSite(c, "s.pu.test", "pu.test");
+				AddSite("s.pu.test", "pu.test");
 				ProvEngineConn site = SignIn(admin, password, "s.pu.test");
 				AddUser(site, "u1", "s.pu.test");
 				AddUser(site, "u2", "s.pu.test");
@@ -226,7 +244,7 @@ namespace Minonex.Tests
 			AddReseller(c, "pp.test");
 			try
 			{
-				AddSite(c, "s.pp.test", "pp.test");
+				AddSite("s.pp.test", "pp.test");
 				ProvEngineConn site = SignIn(admin, password, "s.pp.test");
 				UserPlanInfo userPlan = new UserPlanInfo { ServicePlanConfigs = new ServicePlanConfigInfo[0] };
 				userPlan.Plan.Name = "ubasic";
