@@ -43,27 +43,40 @@ namespace Minonex.Lib.Backend
 			return path.Substring(path.IndexOf('/', path.IndexOf("//") + 2) + 1);
 		}
 
-		// Mono's LDAP client now and then trips over its own reader thread when it disconnects
-		// (NullReferenceException in Novell's Connection.shutdown) as an entry or a search is
-		// disposed; the work is done by then, so the closing lets that pass.
+		// Mono 6.8's LDAP client faults when it closes a connection: Novell's Connection.shutdown throws
+		// (NullReferenceException), also from a finalizer, and the abort of its reader thread now and then
+		// brings Mono itself down (an assertion creating the ThreadAbortException). So the entries and
+		// searches made here are kept for the life of the process and their connections are never closed.
+		static readonly ArrayList kept = ArrayList.Synchronized(new ArrayList());
+
 		sealed class LdapEntry : DirectoryEntry
 		{
-			internal LdapEntry(string path, string user, string password, AuthenticationTypes type) : base(path, user, password, type) {}
-			protected override void Dispose(bool disposing)
+			internal LdapEntry(string path, string user, string password, AuthenticationTypes type) : base(path, user, password, type)
 			{
-				try { base.Dispose(disposing); }
-				catch (NullReferenceException) { }
+				kept.Add(this);
 			}
+
+			protected override void Dispose(bool disposing) {}
+		}
+
+		/// <summary>
+		/// Whether the entry is there, read over the entry's own connection (Mono's DirectoryEntry.Exists
+		/// opens one of its own that nobody closes, and Mono's LDAP client faults when it is finalized).
+		/// </summary>
+		internal static bool Exists(DirectoryEntry entry)
+		{
+			try { entry.RefreshCache(); return true; }
+			catch (LdapException ex) when (ex.ResultCode == LdapException.NO_SUCH_OBJECT) { return false; }
 		}
 
 		sealed class LdapSearcher : DirectorySearcher
 		{
-			internal LdapSearcher(DirectoryEntry root, string filter, string[] properties, SearchScope scope) : base(root, filter, properties, scope) {}
-			protected override void Dispose(bool disposing)
+			internal LdapSearcher(DirectoryEntry root, string filter, string[] properties, SearchScope scope) : base(root, filter, properties, scope)
 			{
-				try { base.Dispose(disposing); }
-				catch (NullReferenceException) { }
+				kept.Add(this);
 			}
+
+			protected override void Dispose(bool disposing) {}
 		}
 
 		static DirectoryEntry Entry(string dn)
@@ -76,7 +89,7 @@ namespace Minonex.Lib.Backend
 		public static DirectoryEntry GetUser(string name)
 		{
 			DirectoryEntry user = Entry(UserDN(name));
-			if (DirectoryEntry.Exists(user.Path))
+			if (Exists(user))
 				return user;
 			user.Dispose();
 			return null;
@@ -86,7 +99,7 @@ namespace Minonex.Lib.Backend
 		public static DirectoryEntry CreateUser(string name, string password, string[] groups)
 		{
 			using (DirectoryEntry old = Entry(UserDN(name)))
-				if (DirectoryEntry.Exists(old.Path))
+				if (Exists(old))
 					throw new ObjectAlreadyExistsException(name);
 			DirectoryEntry user = Entry(Users).Children.Add(UserRDN(name), "inetOrgPerson");
 			user.Properties["objectClass"].Add("inetOrgPerson");
@@ -136,7 +149,7 @@ namespace Minonex.Lib.Backend
 		public static DirectoryEntry CreateSecurityGroup(string name)
 		{
 			using (DirectoryEntry old = Entry(GroupDN(name)))
-				if (DirectoryEntry.Exists(old.Path))
+				if (Exists(old))
 					throw new ObjectAlreadyExistsException(name);
 			DirectoryEntry group = Entry(Groups).Children.Add(GroupRDN(name), "groupOfNames");
 			group.Properties["objectClass"].Add("groupOfNames");

@@ -37,6 +37,9 @@ namespace ActiveDs
 
 	public static class ADsNativeObject
 	{
+		/// <summary>Entries read here stay referenced: Mono's LDAP client faults when their connections are finalized (see UserUtil).</summary>
+		internal static readonly System.Collections.ArrayList Kept = System.Collections.ArrayList.Synchronized(new System.Collections.ArrayList());
+
 		/// <summary>
 		/// The entry's ADSI object (DirectoryEntry.NativeObject on Windows), read afresh: an
 		/// IADsGroup for a group, else an IADsUser. A missing entry throws COMException 0x800708AC
@@ -44,9 +47,12 @@ namespace ActiveDs
 		/// </summary>
 		public static object NativeObject(this DirectoryEntry entry)
 		{
-			if (!DirectoryEntry.Exists(entry.Path))
+			// Read over the entry's own connection: Mono's DirectoryEntry.Exists opens one that nobody closes.
+			try { entry.RefreshCache(); }
+			catch (Novell.Directory.Ldap.LdapException e) when (e.ResultCode == Novell.Directory.Ldap.LdapException.NO_SUCH_OBJECT)
+			{
 				throw new COMException("The group name could not be found.", unchecked((int)0x800708AC));
-			entry.RefreshCache();
+			}
 			if (entry.Properties["objectClass"].Contains("groupOfNames"))
 				return new ADsGroup(entry);
 			return new ADsUser(entry);
@@ -140,7 +146,9 @@ namespace ActiveDs
 			{
 				if (member.Length == 0)
 					continue;
-				object o = new DirectoryEntry(server + member).NativeObject();
+				DirectoryEntry e = new DirectoryEntry(server + member);
+				ADsNativeObject.Kept.Add(e);
+				object o = e.NativeObject();
 				string cls = o is IADsGroup ? "group" : "user";
 				if (Filter == null || Array.IndexOf((object[])Filter, cls) >= 0)
 					list.Add(o);
