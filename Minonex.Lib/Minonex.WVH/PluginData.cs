@@ -233,7 +233,8 @@ namespace Minonex.WVH
 		public OUKey OUID;
 		public int PoolID;
 		public bool Status;
-		public bool CurrentStatus;
+		/// <summary>Running: a service or component that is added starts running (the column's default).</summary>
+		public bool CurrentStatus = true;
 
 		public override Key PK { get { return VirtualServiceID; } }
 	}
@@ -254,7 +255,7 @@ namespace Minonex.WVH
 		public string ADPath;
 		public int ResourceID;
 		public string ServerName;
-		public bool CurrentStatus;
+		public bool CurrentStatus = true;
 		public bool CurrentServiceStatus;
 
 		public VirtualServiceComponentData() {}
