@@ -768,54 +768,24 @@ namespace Minonex.ProvEngine
 		}
 
 		/// <summary>
-		/// Registers the master licence key given on the login's licence page. As
-		/// SetLicenseInformation, except that a key QuaviRa cannot read is answered with its
-		/// response (ResponseCode 1 and its message), which the page shows.
+		/// Registers the master licence key given on the login's licence page: SetLicenseInformation,
+		/// except that a key QuaviRa cannot read is answered with its response (ResponseCode and
+		/// message), which the page shows.
 		/// </summary>
 		[ActionLog("Registering the license")]
 		public License SetLicenseInformationForRegister(string licenseFile)
 		{
-			License licn = new License();
 			if (Constants.APPLIANCE_MODE)
 			{
 				WindowsImpersonationContext impersonateServiceAcct = ImpersonateServiceAcct();
 				try
 				{
-					LocalLog.Log("Invoking register call to get new license", "");
-					IMinonexLicenseManager newLM = new NewLicenseManager();
-					License keyInfo = newLM.GetMLKDecryptor(licenseFile);
+					License keyInfo = new NewLicenseManager().GetMLKDecryptor(licenseFile);
 					if (keyInfo.ResponseCode != -200)
 					{
 						ActionLog.Err(keyInfo.ResponseMessage, "");
 						LocalLog.Log(keyInfo.ResponseMessage, "");
 						return keyInfo;
-					}
-					int domaincount = GetGlobalOUCount(null);
-					int licensedcount = GetDomainCount(Convert.ToInt32(keyInfo.DomainCount));
-					// A tier code of 0 is unlimited; otherwise existing domains above the limit
-					// refuse the licence, as SetLicenseInformation does.
-					if ((licensedcount < domaincount) & Convert.ToInt32(keyInfo.DomainCount) != 0)
-					{
-						licn.ResponseCode = 1;
-						licn.ResponseMessage = String.Format("MSGID_6311C6B", licensedcount.ToString(), domaincount.ToString());
-						ActionLog.Err("MSGID_6311C6B", licensedcount.ToString(), domaincount.ToString());
-						LocalLog.Log("Domain count are more than applied Domain count", "");
-						return licn;
-					}
-					licn.DomainCount = keyInfo.DomainCount;
-					licn.MasterLicenseKey = licenseFile;
-					licn.CallhomeMethod = "Register";
-					licn.ActualDomainCount = domaincount.ToString();
-					newLM.GetLicense(ref licn);
-					if (licn.ResponseCode == -200)
-					{
-						ActionLog.Info("MSGID_1F9Y77B", "");
-						LocalLog.Log("Done With Register call updated license", "");
-					}
-					else
-					{
-						ActionLog.Err(licn.ResponseMessage, "");
-						LocalLog.Log(licn.ResponseMessage, "");
 					}
 				}
 				finally
@@ -823,7 +793,7 @@ namespace Minonex.ProvEngine
 					impersonateServiceAcct.Undo();
 				}
 			}
-			return licn;
+			return SetLicenseInformation(licenseFile);
 		}
 
 		/// <summary>
