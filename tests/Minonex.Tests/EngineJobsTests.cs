@@ -29,6 +29,11 @@ namespace Minonex.Tests
 			password = (string)k.GetValue("AdminPassword");
 		}
 
+		public EngineJobsTests()
+		{
+			ProvisioningTests.AwaitQuietRegistry();
+		}
+
 		static ProvEngineConn Admin()
 		{
 			ProvEngineConn conn = new ProvEngineConn();

@@ -35,6 +35,11 @@ namespace Minonex.Tests
 		// key read meanwhile lacks its values, so each test starts once the product key's file is still.
 		public ProvisioningTests()
 		{
+			AwaitQuietRegistry();
+		}
+
+		internal static void AwaitQuietRegistry()
+		{
 			GC.Collect();
 			GC.WaitForPendingFinalizers();
 			string values = "/etc/mono/registry/LocalMachine/" + Constants.SDPKEY.ToLower().Replace('\\', '/') + "/values.xml";
