@@ -296,6 +296,9 @@ namespace Minonex.WVH
 		public string ADPath;
 		public bool Enabled;
 
+		/// <summary>Running: a user's component that is added starts running (the Status column's default).</summary>
+		public VirtualServiceComponentUserData() { Status = true; }
+
 		public override Key PK { get { return VirtualServiceComponentUserID; } }
 	}
 

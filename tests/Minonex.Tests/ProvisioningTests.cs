@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using Microsoft.Win32;
+using Minonex.Lib.DataBase;
 using Minonex.Lib.WVH;
 using Minonex.PEConnection;
 using Minonex.ProvEngine.WWP;
@@ -128,53 +129,114 @@ namespace Minonex.Tests
 			Assert.Equal("No row matches.", Refusal(() => c.DeleteReseller(new OUKey("pr1.test"), false)));
 		}
 
-		[Fact]
-		public void ASiteOnAServiceIsAddedReadEditedSuspendedAndDeleted()
+		// A registered "Plain" server and the reseller "ps.test", who sells the service, for the body.
+		static void WithPlainReseller(Action<ProvEngineConn, ServiceInfo> body)
 		{
 			ProvEngineConn c = SignIn(admin, password);
 			ServiceInfo plain = Plain(c);
-			ServiceComponentKey component = plain.ServiceComponents[0].ServiceComponentID;
 			ResourceData server = RegisterPlainServer(c, plain);
 			try
 			{
 				AddReseller(c, "ps.test", new CreateResellerServiceInfo { Service = plain.Service.ServiceID, Pool = new PoolData(1), Quotas = new[] { Quota(PlainInstances, 5), Quota(PlainSpace, 20) },
-					ResourceDelegates = new ResourcesToDelegateInfo[0], ServiceComponents = new[] { new CreateResellerServiceComponentInfo { ServiceComponent = component, Quotas = new QuotaData[0] } } });
-				try
-				{
-					VirtualServiceInfo service = new VirtualServiceInfo(new VirtualServiceData { ServiceID = plain.Service.ServiceID, PoolID = 1, Status = true, config = new EDictionary() },
-						new[] { new VirtualServiceComponentData { ServiceComponentID = component, Status = true, config = new EDictionary() } });
-					AddSite("s.ps.test", "ps.test", service);
-					SiteInfo site = c.GetSiteInfo(new OUKey("s.ps.test"));
-					Assert.Equal("Plain", site.Services.Single().VirtualService.ServiceName);
-					ProvEngineConn reseller = SignIn(admin, password, "ps.test");
-					Assert.Contains(reseller.GetSiteDataList(null).sites, s => s.Name == "s.ps.test");
-					Assert.Equal(LoginRole.SiteAdmin, SignIn("admin@s.ps.test", "Secret123").Login.role);
-
-					site.Site.DisplayName = "Edited";
-					c.SetSiteData(site.Site.OUID, site.Site);
-					Assert.Equal("Edited", c.GetSiteInfo(new OUKey("s.ps.test")).Site.DisplayName);
-					c.SuspendSiteServices(new OUKey("s.ps.test"));
-					Assert.False(c.GetSiteInfo(new OUKey("s.ps.test")).Services.Single().VirtualService.Status);
-					c.ResumeSiteServices(new OUKey("s.ps.test"));
-					Assert.True(c.GetSiteInfo(new OUKey("s.ps.test")).Services.Single().VirtualService.Status);
-					c.RefreshSiteInfo(new OUKey("s.ps.test"));
-
-					Assert.StartsWith("OrgAlreadyExistsException", Refusal(() => AddSite("s.ps.test", "ps.test")));
-					// An unknown reseller can't be entered: the engine's host answers InternalErrorException.
-					Assert.StartsWith("InternalErrorException", Refusal(() => AddSite("s2.ps.test", "nosuch.test")));
-					c.DeleteSite(new OUKey("s.ps.test"), false);
-					Assert.DoesNotContain(reseller.GetSiteDataList(null).sites, s => s.Name == "s.ps.test");
-					Assert.Equal("BadUserPasswordException", Refusal(() => SignIn("admin@s.ps.test", "Secret123")));
-				}
-				finally
-				{
-					DeleteReseller(c, "ps.test");
-				}
+					ResourceDelegates = new ResourcesToDelegateInfo[0], ServiceComponents = new[] { new CreateResellerServiceComponentInfo { ServiceComponent = plain.ServiceComponents[0].ServiceComponentID, Quotas = new QuotaData[0] } } });
+				try { body(c, plain); }
+				finally { DeleteReseller(c, "ps.test"); }
 			}
 			finally
 			{
 				c.UnregisterServer(server);
 			}
+		}
+
+		static T PlanOf<T>(ServiceInfo plain, string name) where T : PlanDefInfo, new()
+		{
+			ServicePlanConfigInfo config = new ServicePlanConfigInfo { ServiceComponentPlanConfigs = new[] { new ServiceComponentPlanConfigData { ServiceComponentID = plain.ServiceComponents[0].ServiceComponentID, config = new EDictionary() } } };
+			config.ServicePlanConfig.ServiceID = plain.Service.ServiceID;
+			config.ServicePlanConfig.config = new EDictionary();
+			T plan = new T { ServicePlanConfigs = new[] { config } };
+			plan.Plan.Name = name;
+			plan.Plan.Enabled = true;
+			return plan;
+		}
+
+		// A site plan is applied as its callers (007 CreateSite, 003) do: each of its services, by name
+		// and version, with its components, in the default pool.
+		static VirtualServiceInfo[] Apply(SitePlanInfo plan)
+		{
+			return plan.ServicePlanConfigs.Select(p => new VirtualServiceInfo(
+				new VirtualServiceData { ServiceID = new ServiceKey(p.ServicePlanConfig.Name, p.ServicePlanConfig.Version), PoolID = 1, Status = true, config = p.ServicePlanConfig.config },
+				p.ServiceComponentPlanConfigs.Select(sc => new VirtualServiceComponentData { ServiceComponentID = new ServiceComponentKey(sc.ComponentName, sc.ComponentVersion, p.ServicePlanConfig.Name, p.ServicePlanConfig.Version), Status = true, config = sc.config }).ToArray())).ToArray();
+		}
+
+		[Fact]
+		public void ASiteOnAPlanIsAddedReadEditedSuspendedAndDeleted()
+		{
+			WithPlainReseller((c, plain) =>
+			{
+				ProvEngineConn reseller = SignIn(admin, password, "ps.test");
+				PlanDefKey plan = reseller.AddSiteTemplate(PlanOf<SitePlanInfo>(plain, "web"));
+				AddSite("s.ps.test", "ps.test", Apply(reseller.GetSiteTemplateInfo(plan)));
+				SiteInfo site = c.GetSiteInfo(new OUKey("s.ps.test"));
+				Assert.Equal("Plain", site.Services.Single().VirtualService.ServiceName);
+				Assert.Contains(reseller.GetSiteDataList(null).sites, s => s.Name == "s.ps.test");
+				Assert.Equal(LoginRole.SiteAdmin, SignIn("admin@s.ps.test", "Secret123").Login.role);
+				SearchObject logged = new SearchObject();
+				logged.AddComparison("Description", MsgId.ADD_ORG_TO_EVENT_LOG_PARAM + ";s.ps.test");
+				Assert.Equal(1, reseller.GetActionLogList(logged).totalCount);
+
+				site.Site.DisplayName = "Edited";
+				c.SetSiteData(site.Site.OUID, site.Site);
+				Assert.Equal("Edited", c.GetSiteInfo(new OUKey("s.ps.test")).Site.DisplayName);
+				c.SuspendSiteServices(new OUKey("s.ps.test"));
+				Assert.False(c.GetSiteInfo(new OUKey("s.ps.test")).Services.Single().VirtualService.Status);
+				c.ResumeSiteServices(new OUKey("s.ps.test"));
+				Assert.True(c.GetSiteInfo(new OUKey("s.ps.test")).Services.Single().VirtualService.Status);
+				c.RefreshSiteInfo(new OUKey("s.ps.test"));
+
+				Assert.StartsWith("OrgAlreadyExistsException", Refusal(() => AddSite("s.ps.test", "ps.test")));
+				// An unknown reseller can't be entered: the engine's host answers InternalErrorException.
+				Assert.StartsWith("InternalErrorException", Refusal(() => AddSite("s2.ps.test", "nosuch.test")));
+				c.DeleteSite(new OUKey("s.ps.test"), false);
+				Assert.DoesNotContain(reseller.GetSiteDataList(null).sites, s => s.Name == "s.ps.test");
+				Assert.Equal("BadUserPasswordException", Refusal(() => SignIn("admin@s.ps.test", "Secret123")));
+			});
+		}
+
+		[Fact]
+		public void ASitesAndAUsersServicesAreAddedUpdatedAndRemoved()
+		{
+			WithPlainReseller((c, plain) =>
+			{
+				AddSite("s.ps.test", "ps.test");
+				// The key with its ID, as the control panel has it (ImportUsers marks the site busy by key ID).
+				OUKey key = c.GetSiteInfo(new OUKey("s.ps.test")).Site.OUID;
+				ProvEngineConn reseller = SignIn(admin, password, "ps.test");
+				c.SiteAddServices(key, Apply(reseller.GetSiteTemplateInfo(reseller.AddSiteTemplate(PlanOf<SitePlanInfo>(plain, "web")))));
+				VirtualServiceInfo service = c.GetSiteInfo(key).Services.Single();
+				c.SiteUpdateServices(key, new[] { service });
+				Assert.StartsWith("ServiceProvisionErrorException", Refusal(() => c.SiteAddServices(key, new[] { service })));
+				// A plug-in method that is not marked [SvcMethod] is refused.
+				Assert.Equal("UnknownSvcMethodException: Start", Refusal(() => c.InvokeSvcMethodOnSite(service.VirtualServiceComponents[0].VirtualServiceComponentID, "Start", new object[0])));
+
+				// A user plan is applied to the users a CSV line names it for.
+				ProvEngineConn site = SignIn(admin, password, "s.ps.test");
+				site.AddUserTemplate(PlanOf<UserPlanInfo>(plain, "mail"));
+				site.ImportUsers(new[] { "u1,Secret123,mail,U,,One,,u1@s.ps.test", "u2,Secret123" }, key);
+				Assert.Equal("Plain", site.GetUserInfo(new UserKey("u1@s.ps.test")).Services.Single().User.ServiceName);
+				UserKey u2 = new UserKey("u2@s.ps.test");
+				VirtualServiceComponentData component = service.VirtualServiceComponents[0];
+				site.UserAddServices(u2, new[] { new VirtualServiceUserInfo(new VirtualServiceUserData { ServiceID = new ServiceKey("Plain", "1.0"), ServiceName = "Plain", ServiceVersion = "1.0", VirtualServiceID = service.VirtualService.VirtualServiceID, config = new EDictionary() },
+					new[] { new VirtualServiceComponentUserData { VirtualServiceComponentID = component.VirtualServiceComponentID, config = new EDictionary() } }) });
+				VirtualServiceUserInfo[] userServices = site.GetUserInfo(u2).Services;
+				site.UserUpdateServices(u2, userServices);
+				Assert.Equal("UnknownSvcMethodException: Start", Refusal(() => site.InvokeSvcMethodOnVirtualServiceComponentUser(userServices[0].Components[0].VirtualServiceComponentUserID, "Start", new object[0])));
+				site.UserRemoveServices(u2, new[] { userServices.Single().User.VirtualServiceUserID });
+				Assert.Empty(site.GetUserInfo(u2).Services);
+
+				c.SiteRemoveServices(key, new[] { service.VirtualService.VirtualServiceID }, true);
+				Assert.Empty(c.GetSiteInfo(key).Services);
+				Assert.Empty(site.GetUserInfo(new UserKey("u1@s.ps.test")).Services);
+			});
 		}
 
 		[Fact]
@@ -205,7 +267,7 @@ namespace Minonex.Tests
 				site.ResumeUser(new UserKey("u2@s.pu.test"));
 				SignIn("u2@s.pu.test", "Secret123");
 
-				site.ImportUsers(new[] { "u3,Secret123,,U,,Three,,u3@s.pu.test", "no password" }, new OUKey("s.pu.test"));
+				site.ImportUsers(new[] { "u3,Secret123,,U,,Three,,u3@s.pu.test", "no password" }, site.GetSiteInfo(new OUKey("s.pu.test")).Site.OUID);
 				Assert.Equal(4, site.GetUserInfoList(null, false).totalcount);
 
 				site.DeleteUser(new UserKey("u2@s.pu.test"), false);
@@ -268,7 +330,11 @@ namespace Minonex.Tests
 		public void InstalledServicesRunOnARegisteredServer()
 		{
 			ProvEngineConn c = SignIn(admin, password);
-			Assert.Contains(c.GetServiceInfoList(), s => s.Service.Name == "MSDE");
+			// MSDE's instance (041) checks SQL Server's Windows service on the server it is registered
+			// with; Mono has no ServiceController, so the registration ends there and is rolled back.
+			ServiceInfo msde = c.GetServiceInfoList().Single(s => s.Service.Name == "MSDE");
+			Assert.Equal("The method or operation is not implemented.", Refusal(() => c.RegisterServer(new ResourceData { name = "sql", poolId = 1, quotaGroupId = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e01" },
+				new[] { msde.ServiceComponents[0].ServiceComponentID }, new[] { new EDictionary() }, new QuotaData[0])));
 			ServiceInfo plain = Plain(c);
 			ServiceComponentKey component = plain.ServiceComponents[0].ServiceComponentID;
 			ResourceData server = RegisterPlainServer(c, plain);
@@ -278,7 +344,7 @@ namespace Minonex.Tests
 				Assert.Equal(component.ID, c.GetServiceComponentInstanceList(server).Single().ServiceComponentID.ID);
 				c.StopServiceComponentInstance(server, component);
 				c.StartServiceComponentInstance(server, component);
-				Assert.NotEmpty(Refusal(() => c.InvokeSvcMethodOnServer(server, component, "Restart", new object[0])));
+				Assert.Equal("UnknownSvcMethodException: Start", Refusal(() => c.InvokeSvcMethodOnServer(server, component, "Start", new object[0])));
 			}
 			finally
 			{
