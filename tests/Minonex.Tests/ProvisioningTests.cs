@@ -215,14 +215,23 @@ namespace Minonex.Tests
 				VirtualServiceInfo service = c.GetSiteInfo(key).Services.Single();
 				c.SiteUpdateServices(key, new[] { service });
 				Assert.StartsWith("ServiceProvisionErrorException", Refusal(() => c.SiteAddServices(key, new[] { service })));
-				// A plug-in method that is not marked [SvcMethod] is refused.
-				Assert.Equal("UnknownSvcMethodException: Start", Refusal(() => c.InvokeSvcMethodOnSite(service.VirtualServiceComponents[0].VirtualServiceComponentID, "Start", new object[0])));
 
 				// A user plan is applied to the users a CSV line names it for.
 				ProvEngineConn site = SignIn(admin, password, "s.ps.test");
 				site.AddUserTemplate(PlanOf<UserPlanInfo>(plain, "mail"));
 				site.ImportUsers(new[] { "u1,Secret123,mail,U,,One,,u1@s.ps.test", "u2,Secret123" }, key);
 				Assert.Equal("Plain", site.GetUserInfo(new UserKey("u1@s.ps.test")).Services.Single().User.ServiceName);
+
+				// A service and a component are suspended with their users and resumed; a suspended
+				// component and a plug-in method that is not marked [SvcMethod] are refused.
+				c.SuspendVirtualService(service.VirtualService.VirtualServiceID);
+				Assert.False(c.GetSiteInfo(key).Services.Single().VirtualService.Status);
+				c.ResumeVirtualService(service.VirtualService.VirtualServiceID);
+				VirtualServiceComponentKey vsc = service.VirtualServiceComponents[0].VirtualServiceComponentID;
+				c.SuspendVirtualServiceComponent(vsc);
+				Assert.StartsWith("ServiceComponentDisabledException", Refusal(() => c.InvokeSvcMethodOnSite(vsc, "Start", new object[0])));
+				c.ResumeVirtualServiceComponent(vsc);
+				Assert.Equal("UnknownSvcMethodException: Start", Refusal(() => c.InvokeSvcMethodOnSite(vsc, "Start", new object[0])));
 				UserKey u2 = new UserKey("u2@s.ps.test");
 				VirtualServiceComponentData component = service.VirtualServiceComponents[0];
 				site.UserAddServices(u2, new[] { new VirtualServiceUserInfo(new VirtualServiceUserData { ServiceID = new ServiceKey("Plain", "1.0"), ServiceName = "Plain", ServiceVersion = "1.0", VirtualServiceID = service.VirtualService.VirtualServiceID, config = new EDictionary() },
@@ -351,6 +360,36 @@ namespace Minonex.Tests
 				c.UnregisterServer(server);
 			}
 			Assert.DoesNotContain(c.ListDelegatableResources(null, new QuotaGroupData(PlainGroup), new PoolData(1)).items, r => r.id == server.id);
+		}
+
+		[Fact]
+		public void PoolsCapacityAndServersAreAddedAndDelegatedToAReseller()
+		{
+			ProvEngineConn c = SignIn(admin, password);
+			PoolData pool = c.AddPool(new PoolData { name = "extra" });
+			pool.name = "extra2";
+			c.UpdatePool(pool);
+			Assert.Equal("extra2", c.GetPool(new PoolData(pool.id)).name);
+			c.DeletePool(pool);
+			Assert.DoesNotContain(c.ListPools(null).items, p => p.id == pool.id);
+
+			WithPlainReseller((isp, plain) =>
+			{
+				OUKey reseller = c.GetResellerInfo(new OUKey("ps.test")).Reseller.OUID;
+				Func<double> instances = () => c.GetResellerCapacity(reseller, new PoolData(1)).Single().Quotas.Single(q => q.quotaTypeId == PlainInstances).limit;
+				Assert.Equal(5, instances());
+				CapacityData more = c.DelegateCapacity(new PoolData(1), new QuotaGroupData(PlainGroup), reseller, new[] { Quota(PlainInstances, 1) });
+				Assert.Equal(6, instances());
+				c.UndelegateCapacity(more, new[] { Quota(PlainInstances, 1) });
+				Assert.Equal(5, instances());
+
+				ResourceData server = c.ListResourcesInPool(null, new PoolData(1), false, false, false).items.Single(r => r.Resource.name == "vm").Resource;
+				Assert.Equal("OperationForbiddenException", Refusal(() => c.UndelegateResource(server)));
+				ResourceData dedicated = c.DelegateResource(server, reseller);
+				Assert.Equal(dedicated.id, c.ListOUResources(null, reseller, false, false, false).items.Single().Resource.id);
+				c.UndelegateResource(dedicated);
+				Assert.Empty(c.ListOUResources(null, reseller, false, false, false).items);
+			});
 		}
 
 		[Fact]
