@@ -245,6 +245,7 @@ namespace Minonex.Tests
 				c.SiteRemoveServices(key, new[] { service.VirtualService.VirtualServiceID }, true);
 				Assert.Empty(c.GetSiteInfo(key).Services);
 				Assert.Empty(site.GetUserInfo(new UserKey("u1@s.ps.test")).Services);
+				Assert.Empty(site.GetUserTemplateInfoList(null).plans.Single(p => p.Plan.Name == "mail").ServicePlanConfigs);
 			});
 		}
 
