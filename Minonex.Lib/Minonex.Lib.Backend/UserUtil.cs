@@ -101,7 +101,10 @@ namespace Minonex.Lib.Backend
 			using (DirectoryEntry old = Entry(UserDN(name)))
 				if (Exists(old))
 					throw new ObjectAlreadyExistsException(name);
+			// The entry Children.Add makes is Mono's own (its Dispose closes the connection): it is kept,
+			// and the caller gets one of ours.
 			DirectoryEntry user = Entry(Users).Children.Add(UserRDN(name), "inetOrgPerson");
+			kept.Add(user);
 			user.Properties["objectClass"].Add("inetOrgPerson");
 			user.Properties["objectClass"].Add("shadowAccount");
 			user.Properties["uid"].Value = name;
@@ -112,7 +115,7 @@ namespace Minonex.Lib.Backend
 			if (groups != null)
 				foreach (string group in groups)
 					SetMember(GroupDN(group), UserDN(name), true);
-			return user;
+			return Entry(UserDN(name));
 		}
 
 		/// <summary>
@@ -152,11 +155,12 @@ namespace Minonex.Lib.Backend
 				if (Exists(old))
 					throw new ObjectAlreadyExistsException(name);
 			DirectoryEntry group = Entry(Groups).Children.Add(GroupRDN(name), "groupOfNames");
+			kept.Add(group);
 			group.Properties["objectClass"].Add("groupOfNames");
 			group.Properties["cn"].Value = name;
 			group.Properties["member"].Add("");
 			group.CommitChanges();
-			return group;
+			return Entry(GroupDN(name));
 		}
 
 		public static void RemoveSecurityGroup(DirectoryEntry group)
