@@ -13,40 +13,16 @@ using Minonex.ProvEngine.WWP;
 using Minonex.ResourceManager;
 using Minonex.WVH;
 using Xunit;
+using static Minonex.Tests.ProvisioningTests;
 
 namespace Minonex.Tests
 {
 	// The engine's other jobs (issue 8) through 004 ProvEngineConn, signed in as the ISP administrator.
 	public class EngineJobsTests
 	{
-		static readonly string admin, password;
-
-		static EngineJobsTests()
-		{
-			new MinonexProvEngineService().Startup(null);
-			RegistryKey k = Registry.LocalMachine.OpenSubKey(Constants.SDPKEY);
-			admin = (string)k.GetValue("AdminUser");
-			password = (string)k.GetValue("AdminPassword");
-		}
-
-		public EngineJobsTests()
-		{
-			ProvisioningTests.AwaitQuietRegistry();
-		}
-
 		static ProvEngineConn Admin()
 		{
-			ProvEngineConn conn = new ProvEngineConn();
-			conn.SetLoginInfo(admin, password, null, true);
-			return conn;
-		}
-
-		// The "Plain" service setup installs, with its quota group and types.
-		const string PlainGroup = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e11";
-
-		static ServiceInfo Plain(ProvEngineConn conn)
-		{
-			return conn.GetServiceInfoList().Single(s => s.Service.Name == "Plain");
+			return SignIn(admin, password);
 		}
 
 		static VirtualServiceInfo PlainService(ProvEngineConn conn)
@@ -60,8 +36,7 @@ namespace Minonex.Tests
 		{
 			ResourceData server = conn.RegisterServer(new ResourceData { name = "jobs-server", poolId = 1, quotaGroupId = PlainGroup },
 				new[] { Plain(conn).ServiceComponents[0].ServiceComponentID }, new[] { new EDictionary() },
-				new[] { new QuotaData { quotaGroupId = PlainGroup, quotaTypeId = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e12", limit = 10, isFinite = true },
-					new QuotaData { quotaGroupId = PlainGroup, quotaTypeId = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e13", limit = 100, isFinite = true } });
+				new[] { Quota(PlainInstances, 10), Quota(PlainSpace, 100) });
 			try { body(); }
 			finally { conn.UnregisterServer(new ResourceData(server.id)); }
 		}

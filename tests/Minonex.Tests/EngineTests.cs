@@ -7,6 +7,7 @@ using Minonex.PEConnection;
 using Minonex.ProvEngine.WWP;
 using Minonex.WVH;
 using Xunit;
+using static Minonex.Tests.ProvisioningTests;
 
 namespace Minonex.Tests
 {
@@ -14,28 +15,6 @@ namespace Minonex.Tests
 	// MinonexProvEngineService → 052 MinonexProvengine, on the database, slapd and registry of scripts/setup.
 	public class EngineTests
 	{
-		static readonly string admin, password;
-
-		static EngineTests()
-		{
-			new MinonexProvEngineService().Startup(null);
-			RegistryKey k = Registry.LocalMachine.OpenSubKey(Constants.SDPKEY);
-			admin = (string)k.GetValue("AdminUser");
-			password = (string)k.GetValue("AdminPassword");
-		}
-
-		static ProvEngineConn SignIn(string user, string pw)
-		{
-			ProvEngineConn conn = new ProvEngineConn();
-			conn.SetLoginInfo(user, pw, null, true);
-			return conn;
-		}
-
-		static string Refusal(Action call)
-		{
-			return Assert.ThrowsAny<Exception>(call).Message;
-		}
-
 		[Fact]
 		public void AdminSignsInAndListsTheInstalledServices()
 		{

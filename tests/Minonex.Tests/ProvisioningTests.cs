@@ -1,7 +1,5 @@
 using System;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using Microsoft.Win32;
 using Minonex.Lib.DataBase;
 using Minonex.Lib.WVH;
@@ -18,8 +16,10 @@ namespace Minonex.Tests
 	// plug-in classes) that scripts/setup makes. Each test removes what it made.
 	public class ProvisioningTests
 	{
-		static readonly string admin, password;
-		const string PlainGroup = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e11", PlainInstances = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e12",
+		// The ISP administrator and the "Plain" service setup installs (its quota group and types),
+		// shared with the other engine tests.
+		internal static readonly string admin, password;
+		internal const string PlainGroup = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e11", PlainInstances = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e12",
 			PlainSpace = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e13";
 
 		static ProvisioningTests()
@@ -30,37 +30,19 @@ namespace Minonex.Tests
 			password = (string)k.GetValue("AdminPassword");
 		}
 
-		// Mono's LDAP client can break a live connection while it finalizes an abandoned one (see
-		// scripts/test); what earlier tests left is finalized before each test's engine calls. Mono
-		// keeps the registry in files that a writer (another test, the web app) rewrites in place: a
-		// key read meanwhile lacks its values, so each test starts once the product key's file is still.
-		public ProvisioningTests()
-		{
-			AwaitQuietRegistry();
-		}
-
-		internal static void AwaitQuietRegistry()
-		{
-			GC.Collect();
-			GC.WaitForPendingFinalizers();
-			string values = "/etc/mono/registry/LocalMachine/" + Constants.SDPKEY.ToLower().Replace('\\', '/') + "/values.xml";
-			for (int i = 0; i < 50 && File.Exists(values) && DateTime.Now - File.GetLastWriteTime(values) < TimeSpan.FromSeconds(1); i++)
-				Thread.Sleep(100);
-		}
-
-		static ProvEngineConn SignIn(string user, string pw, string child = null)
+		internal static ProvEngineConn SignIn(string user, string pw, string child = null)
 		{
 			ProvEngineConn conn = new ProvEngineConn();
 			conn.SetLoginInfo(user, pw, child, true);
 			return conn;
 		}
 
-		static string Refusal(Action call)
+		internal static string Refusal(Action call)
 		{
 			return Assert.ThrowsAny<Exception>(call).Message;
 		}
 
-		static QuotaData Quota(string type, double limit)
+		internal static QuotaData Quota(string type, double limit)
 		{
 			return new QuotaData { quotaGroupId = PlainGroup, quotaTypeId = type, limit = limit, isFinite = true };
 		}
@@ -90,7 +72,7 @@ namespace Minonex.Tests
 			c.DeleteReseller(c.GetResellerInfo(new OUKey(name)).Reseller.OUID, true);
 		}
 
-		static ServiceInfo Plain(ProvEngineConn c)
+		internal static ServiceInfo Plain(ProvEngineConn c)
 		{
 			return c.GetServiceInfoList().Single(s => s.Service.Name == "Plain");
 		}
