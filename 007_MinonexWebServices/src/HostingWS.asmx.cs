@@ -19,7 +19,7 @@ namespace Minonex.WebServices
 {
 	/// <remarks/>
 	[WebService(Namespace="http://hosting.example/Provengine/")]
-	internal class HostingWS : PEConnectionProxyWrapper
+	public class HostingWS : PEConnectionProxyWrapper
 	{
          #region webmethods
 
@@ -937,13 +937,11 @@ namespace Minonex.WebServices
                 for (int i = 0; i < res.Quotas.Length; i++)
                 {
                     // An infinite quota is shown as "Unlimited" instead of its numeric limit.
-                    if (res.Quotas[i].isFinite.ToString() == "False")
-                        res.Quotas[i].limit = "Unlimited";
 
                     // A missing subAllocated value is shown as "0".
-                    if (res.Quotas[i].subAllocated == null) res.Quotas[i].subAllocated = "0";
+                    if (res.Quotas[i].subAllocated == null) res.Quotas[i].subAllocated = 0;
 
-                    MapQuotaValues(ref resl, res.Quotas[i].quotaTypeData.name.ToString(), res.Quotas[i].subAllocated.ToString(), res.Quotas[i].limit.ToString(), res.Quotas[i].usage.ToString());
+                    MapQuotaValues(ref resl, res.Quotas[i].quotaTypeData.name.ToString(), res.Quotas[i].subAllocated.ToString(), (res.Quotas[i].isFinite ? res.Quotas[i].limit.ToString() : "Unlimited"), res.Quotas[i].usage.ToString());
                 }
                 
                 for (int i = 0; i < res.ServiceComponents.Length; i++)
@@ -953,12 +951,10 @@ namespace Minonex.WebServices
                     compHash = (Hashtable)res.ServiceComponents[i].config;
                     for (int j = 0; j < res.ServiceComponents[i].Quotas.Length; j++)
                     {
-                        if (res.ServiceComponents[i].Quotas[j].isFinite.ToString() == "False")
-                            res.ServiceComponents[i].Quotas[j].limit = "Unlimited";
 
-                        if (res.ServiceComponents[i].Quotas[j].subAllocated == null) res.ServiceComponents[i].Quotas[j].subAllocated = "0";
+                        if (res.ServiceComponents[i].Quotas[j].subAllocated == null) res.ServiceComponents[i].Quotas[j].subAllocated = 0;
 
-                        MapQuotaValues(ref resl, res.ServiceComponents[i].Quotas[j].quotaTypeData.name.ToString(), res.ServiceComponents[i].Quotas[j].subAllocated.ToString(), res.ServiceComponents[i].Quotas[j].limit.ToString(), res.ServiceComponents[i].Quotas[j].usage.ToString() );
+                        MapQuotaValues(ref resl, res.ServiceComponents[i].Quotas[j].quotaTypeData.name.ToString(), res.ServiceComponents[i].Quotas[j].subAllocated.ToString(), (res.ServiceComponents[i].Quotas[j].isFinite ? res.ServiceComponents[i].Quotas[j].limit.ToString() : "Unlimited"), res.ServiceComponents[i].Quotas[j].usage.ToString() );
                     }   
 
                 }

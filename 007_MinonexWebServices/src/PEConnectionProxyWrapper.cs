@@ -7,7 +7,7 @@ namespace Minonex.WebServices
 	/// <summary>
 	/// Class to hold a provisioning engine connection and invoke methods on it
 	/// </summary>
-	internal class PEConnectionProxyWrapper
+	public class PEConnectionProxyWrapper
 	{
 		public IProvEngineConnProxy conn = null;
 		/// <summary>

@@ -4,6 +4,8 @@ using System.Globalization;
 using System.Runtime.Serialization;
 using System.Text;
 using System.Xml;
+using System.Xml.Schema;
+using System.Xml.Serialization;
 
 namespace Minonex.Lib.WVH
 {
@@ -12,9 +14,10 @@ namespace Minonex.Lib.WVH
 	/// one element per entry, typed so that values come back as they went in:
 	///   &lt;item name="EnableArchive" type="System.Boolean"&gt;True&lt;/item&gt;
 	/// Values are strings, other IConvertible values (bool, numbers, DateTime) or null.
+	/// Over SOAP (XmlSerializer) the same items are the element's content.
 	/// </summary>
 	[Serializable]
-	public class EDictionary : Hashtable
+	public class EDictionary : Hashtable, IXmlSerializable
 	{
 		public EDictionary()
 		{
@@ -36,10 +39,15 @@ namespace Minonex.Lib.WVH
 			XmlDocument doc = new XmlDocument();
 			doc.XmlResolver = null;
 			doc.LoadXml("<config>" + text + "</config>");
-			foreach (XmlNode node in doc.DocumentElement.ChildNodes)
+			Load(doc.DocumentElement);
+		}
+
+		private void Load(XmlNode parent)
+		{
+			foreach (XmlNode node in parent.ChildNodes)
 			{
 				XmlElement item = node as XmlElement;
-				if (item == null || item.Name != "item")
+				if (item == null || item.LocalName != "item")
 					continue;
 				string type = item.GetAttribute("type");
 				object value = null;
@@ -79,6 +87,21 @@ namespace Minonex.Lib.WVH
 			}
 		}
 
+		XmlSchema IXmlSerializable.GetSchema()
+		{
+			return null;
+		}
+
+		void IXmlSerializable.ReadXml(XmlReader reader)
+		{
+			Load(new XmlDocument().ReadNode(reader));
+		}
+
+		void IXmlSerializable.WriteXml(XmlWriter w)
+		{
+			Write(w);
+		}
+
 		public override string ToString()
 		{
 			StringBuilder sb = new StringBuilder();
@@ -86,22 +109,25 @@ namespace Minonex.Lib.WVH
 			settings.ConformanceLevel = ConformanceLevel.Fragment;
 			settings.OmitXmlDeclaration = true;
 			using (XmlWriter w = XmlWriter.Create(sb, settings))
-			{
-				foreach (DictionaryEntry e in this)
-				{
-					w.WriteStartElement("item");
-					w.WriteAttributeString("name", e.Key.ToString());
-					if (e.Value != null)
-					{
-						if (!(e.Value is IConvertible))
-							throw new NotSupportedException("EDictionary cannot keep a value of type " + e.Value.GetType());
-						w.WriteAttributeString("type", e.Value.GetType().FullName);
-						w.WriteString(Convert.ToString(e.Value, CultureInfo.InvariantCulture));
-					}
-					w.WriteEndElement();
-				}
-			}
+				Write(w);
 			return sb.ToString();
+		}
+
+		private void Write(XmlWriter w)
+		{
+			foreach (DictionaryEntry e in this)
+			{
+				w.WriteStartElement("item");
+				w.WriteAttributeString("name", e.Key.ToString());
+				if (e.Value != null)
+				{
+					if (!(e.Value is IConvertible))
+						throw new NotSupportedException("EDictionary cannot keep a value of type " + e.Value.GetType());
+					w.WriteAttributeString("type", e.Value.GetType().FullName);
+					w.WriteString(Convert.ToString(e.Value, CultureInfo.InvariantCulture));
+				}
+				w.WriteEndElement();
+			}
 		}
 	}
 }

@@ -51,6 +51,6 @@ namespace Minonex.WVH
 		public bool isGracePeriodTimeOver;
 
 		/// <summary>periodN/frequencyN (hours) of the four call-home phases.</summary>
-		public Hashtable PhaseTable;
+		[System.Xml.Serialization.XmlIgnore] public Hashtable PhaseTable;
 	}
 }

@@ -3,11 +3,9 @@ using System.Web.Services;
 using System.Web.Services.Protocols;
 using Minonex.WVH;
 using Minonex.Lib.DataBase;
-using Minonex.License;
 using Minonex.Lib.WVH;
-using Minonex.Server.OS;
-using Minonex.Server.OS.Web;
 using Minonex.ResourceManager;
+using Minonex.WebServices;
 namespace Minonex.ProvEngine 
 {
 	/// <summary>
@@ -18,7 +16,7 @@ namespace Minonex.ProvEngine
 	/// engine operation receives which value.
 	/// </summary>
 	[WebServiceAttribute (Namespace = "http://minonex.com/MinonexProvengine/")]
-		internal class ProvEngineSoap : PEConnectionProxyWrapper
+		public class ProvEngineSoap : PEConnectionProxyWrapper
 	{
 		/// <summary>
 		/// WebMethod(false) sets EnableSession to false, so no ASP.NET session state is available
@@ -71,9 +69,9 @@ namespace Minonex.ProvEngine
 			return license.ResponseMessage;
 		}
 		[WebMethod(false), SoapHeaderAttribute ("AuthInfo")]
-			public LicenseData GetLicenseInformation() 
+			public License GetLicenseInformation() 
 		{
-			return (LicenseData)base.InvokeMethod("GetLicenseInformation");
+			return (License)base.InvokeMethod("GetLicenseInformation");
 		}
 		[WebMethod(false), SoapHeaderAttribute ("AuthInfo")]
 			public SearchDataList GetSearchDataList(SearchObject search) 
