@@ -320,6 +320,7 @@ namespace Minonex.ProvEngine
 					{
 						ActionLog.Err("MSGID_9035A07", "");
 						LocalLog.Log("MSGID_9035A07", "");
+						licn.ResponseMessage = "MSGID_9035A07";
 					}
 				}
 				finally

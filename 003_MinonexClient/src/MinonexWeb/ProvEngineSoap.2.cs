@@ -76,7 +76,7 @@ namespace Minonex.Client.MinonexWeb {
         /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/DeleteIPs", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        public void DeleteIPs(long[] ip) {
+        public void DeleteIPs(string[] ip) {
             // A void operation has no result to read. A fault from the service is still thrown by
             // Invoke, so returning normally only means that no fault was sent back.
             this.Invoke("DeleteIPs", new object[] {
@@ -84,7 +84,7 @@ namespace Minonex.Client.MinonexWeb {
         }
         
         /// <remarks/>
-        public System.IAsyncResult BeginDeleteIPs(long[] ip, System.AsyncCallback callback, object asyncState) {
+        public System.IAsyncResult BeginDeleteIPs(string[] ip, System.AsyncCallback callback, object asyncState) {
             return this.BeginInvoke("DeleteIPs", new object[] {
                         ip}, callback, asyncState);
         }
@@ -99,7 +99,7 @@ namespace Minonex.Client.MinonexWeb {
         /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/ReleaseIP", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        public void ReleaseIP(long ip) {
+        public void ReleaseIP(string ip) {
             // The address travels as a plain long. No conversion or range check happens on the
             // client.
             this.Invoke("ReleaseIP", new object[] {
@@ -107,7 +107,7 @@ namespace Minonex.Client.MinonexWeb {
         }
         
         /// <remarks/>
-        public System.IAsyncResult BeginReleaseIP(long ip, System.AsyncCallback callback, object asyncState) {
+        public System.IAsyncResult BeginReleaseIP(string ip, System.AsyncCallback callback, object asyncState) {
             return this.BeginInvoke("ReleaseIP", new object[] {
                         ip}, callback, asyncState);
         }
@@ -120,8 +120,8 @@ namespace Minonex.Client.MinonexWeb {
         /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/AllocateIP", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        public Minonex.WVH.IPAddressData AllocateIP(long subnetMask, long subnetIP, string description) {
-            // subnetMask and subnetIP are both long, so swapping them still compiles and sends a
+        public Minonex.WVH.IPAddressData AllocateIP(string subnetMask, string subnetIP, string description) {
+            // subnetMask and subnetIP are both strings, so swapping them still compiles and sends a
             // well-formed request. Only the position in this array ties each value to its element.
             object[] results = this.Invoke("AllocateIP", new object[] {
                         subnetMask,
@@ -132,7 +132,7 @@ namespace Minonex.Client.MinonexWeb {
         }
         
         /// <remarks/>
-        public System.IAsyncResult BeginAllocateIP(long subnetMask, long subnetIP, string description, System.AsyncCallback callback, object asyncState) {
+        public System.IAsyncResult BeginAllocateIP(string subnetMask, string subnetIP, string description, System.AsyncCallback callback, object asyncState) {
             // Keep subnetMask before subnetIP, as in AllocateIP.
             return this.BeginInvoke("AllocateIP", new object[] {
                         subnetMask,
@@ -149,8 +149,8 @@ namespace Minonex.Client.MinonexWeb {
         /// <remarks/>
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/AddIPs", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        public void AddIPs(Minonex.WVH.ScopeKey sKey, long startIP, long endIP) {
-            // startIP and endIP are both long and are sent unchanged. Nothing here checks the
+        public void AddIPs(Minonex.WVH.ScopeKey sKey, string startIP, string endIP) {
+            // startIP and endIP are both strings and are sent unchanged. Nothing here checks the
             // range, such as startIP not exceeding endIP, so any such rule is enforced only by the
             // service.
             this.Invoke("AddIPs", new object[] {
@@ -160,7 +160,7 @@ namespace Minonex.Client.MinonexWeb {
         }
         
         /// <remarks/>
-        public System.IAsyncResult BeginAddIPs(Minonex.WVH.ScopeKey sKey, long startIP, long endIP, System.AsyncCallback callback, object asyncState) {
+        public System.IAsyncResult BeginAddIPs(Minonex.WVH.ScopeKey sKey, string startIP, string endIP, System.AsyncCallback callback, object asyncState) {
             // Keep startIP before endIP, as in AddIPs.
             return this.BeginInvoke("AddIPs", new object[] {
                         sKey,

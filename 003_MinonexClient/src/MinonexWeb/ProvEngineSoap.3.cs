@@ -217,13 +217,14 @@ namespace Minonex.Client.MinonexWeb {
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
         [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/RegisterServer", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
-        public Minonex.ResourceManager.ResourceData RegisterServer(Minonex.ResourceManager.ResourceData resourceData, Minonex.WVH.ServiceComponentKey[] serviceComponents, Minonex.ResourceManager.QuotaData[] quotas) {
-            // Three positional values of different types are sent. Changing their order would
+        public Minonex.ResourceManager.ResourceData RegisterServer(Minonex.ResourceManager.ResourceData resourceData, Minonex.WVH.ServiceComponentKey[] serviceComponents, Minonex.Lib.WVH.EDictionary[] configs, Minonex.ResourceManager.QuotaData[] quotas) {
+            // Four positional values of different types are sent. Changing their order would
             // still compile but breaks the request, because each is serialized as the parameter in
             // its position.
             object[] results = this.Invoke("RegisterServer", new object[] {
                         resourceData,
                         serviceComponents,
+                        configs,
                         quotas});
             // The registered server comes back as a new object. The resourceData argument is not
             // modified.
@@ -231,10 +232,11 @@ namespace Minonex.Client.MinonexWeb {
         }
         
         /// <remarks/>
-        public System.IAsyncResult BeginRegisterServer(Minonex.ResourceManager.ResourceData resourceData, Minonex.WVH.ServiceComponentKey[] serviceComponents, Minonex.ResourceManager.QuotaData[] quotas, System.AsyncCallback callback, object asyncState) {
+        public System.IAsyncResult BeginRegisterServer(Minonex.ResourceManager.ResourceData resourceData, Minonex.WVH.ServiceComponentKey[] serviceComponents, Minonex.Lib.WVH.EDictionary[] configs, Minonex.ResourceManager.QuotaData[] quotas, System.AsyncCallback callback, object asyncState) {
             return this.BeginInvoke("RegisterServer", new object[] {
                         resourceData,
                         serviceComponents,
+                        configs,
                         quotas}, callback, asyncState);
         }
         

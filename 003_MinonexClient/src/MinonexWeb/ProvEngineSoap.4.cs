@@ -21,7 +21,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/ListQuotaTypes", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/ListQuotaTypes", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public Minonex.ResourceManager.QuotaTypeData[] ListQuotaTypes(Minonex.Lib.DataBase.SearchObject search) {
             // The name string must equal this method's own name. The framework takes the SOAP
             // action, the namespaces and the AuthInfoHeaderValue header from the method carrying
@@ -53,7 +53,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/InvokeSvcMethodOnVirtualServiceComponentUser", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/InvokeSvcMethodOnVirtualServiceComponentUser", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public object InvokeSvcMethodOnVirtualServiceComponentUser(Minonex.WVH.VirtualServiceComponentUserKey vscuKey, string method, object[] args) {
             // Because args is an object array, each element is written as xs:anyType with an
             // xsi:type. If the serializer for this proxy does not know an element's runtime type,
@@ -89,7 +89,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/InvokeSvcMethodOnVirtualService", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/InvokeSvcMethodOnVirtualService", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public object InvokeSvcMethodOnVirtualService(Minonex.WVH.VirtualServiceKey vsKey, string method, object[] args) {
             // The key travels first, then the method name, then its arguments. The order is
             // positional and must match the engine's operation.
@@ -121,7 +121,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/InvokeSvcMethodOnServiceComponent", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/InvokeSvcMethodOnServiceComponent", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public object InvokeSvcMethodOnServiceComponent(Minonex.WVH.ServiceComponentKey scKey, string method, object[] args) {
             // Only the service component key selects the target. No resource is passed, unlike
             // InvokeSvcMethodOnServer, so the engine chooses where the call runs.
@@ -150,7 +150,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/InvokeSvcMethodOnSite", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/InvokeSvcMethodOnSite", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public object InvokeSvcMethodOnSite(Minonex.WVH.VirtualServiceComponentKey vsc, string method, object[] args) {
             // The parameter is a VirtualServiceComponentKey. The name on the wire is
             // "InvokeSvcMethodOnSite", which is what the engine dispatches on.
@@ -177,7 +177,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/InvokeSvcMethodOnServer", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/InvokeSvcMethodOnServer", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public object InvokeSvcMethodOnServer(Minonex.ResourceManager.ResourceData resource, Minonex.WVH.ServiceComponentKey scKey, string method, object[] args) {
             // resource comes before scKey, the same order as the other per-server instance
             // operations. Swapping them would send each value under the wrong element.
@@ -208,7 +208,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/ResumeVirtualService", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/ResumeVirtualService", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void ResumeVirtualService(Minonex.WVH.VirtualServiceKey vskey) {
             // This is a void operation, so the returned array is ignored. A fault from the engine
             // still surfaces here as a SoapException.
@@ -231,7 +231,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/SuspendVirtualService", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/SuspendVirtualService", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void SuspendVirtualService(Minonex.WVH.VirtualServiceKey vskey) {
             // Only the key is sent. The state change is done by the engine, and repeating the call
             // sends the same request again with no guard on this side.
@@ -253,7 +253,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/MoveVirtualService", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/MoveVirtualService", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void MoveVirtualService(Minonex.WVH.VirtualServiceKey vskey, int resourceId) {
             // resourceId is boxed into the object array and sent as xs:int. Zero, negative or
             // unknown ids are passed on unchecked.
@@ -278,7 +278,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/SetVirtualServiceComponent", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/SetVirtualServiceComponent", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void SetVirtualServiceComponent(Minonex.WVH.VirtualServiceComponentKey vscKey, Minonex.Lib.WVH.EDictionary config) {
             // config is written by XmlSerializer as an EDictionary, so only what that type exposes
             // to XML serialization reaches the engine.
@@ -301,7 +301,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/GetVirtualServiceComponent", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/GetVirtualServiceComponent", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public Minonex.WVH.VirtualServiceComponentData GetVirtualServiceComponent(Minonex.WVH.VirtualServiceComponentKey vscKey) {
             // The same key type is used for Get, Set, Suspend and Resume of a virtual service
             // component. Only the operation name tells them apart.
@@ -327,7 +327,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/ResumeVirtualServiceComponent", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/ResumeVirtualServiceComponent", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void ResumeVirtualServiceComponent(Minonex.WVH.VirtualServiceComponentKey vscompkey) {
             // Resume and Suspend of a component take the same single key as the virtual service
             // operations, but use their own operation names.
@@ -348,7 +348,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/SuspendVirtualServiceComponent", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/SuspendVirtualServiceComponent", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void SuspendVirtualServiceComponent(Minonex.WVH.VirtualServiceComponentKey vscompkey) {
             this.Invoke("SuspendVirtualServiceComponent", new object[] {
                         vscompkey});
@@ -367,7 +367,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/SetServiceComponentInstance", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/SetServiceComponentInstance", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void SetServiceComponentInstance(Minonex.ResourceManager.ResourceData resource, Minonex.WVH.ServiceComponentKey scKey, Minonex.Lib.WVH.EDictionary config) {
             // Set sends the same three values as AddServiceComponentInstance. Only the operation
             // name separates changing an existing instance from adding a new one.
@@ -392,7 +392,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/GetServiceComponentInstance", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/GetServiceComponentInstance", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public Minonex.WVH.ServiceComponentInstanceData GetServiceComponentInstance(Minonex.ResourceManager.ResourceData resource, Minonex.WVH.ServiceComponentKey scKey) {
             // The instance is identified by the pair of resource and service component key.
             // Neither value alone is enough for this operation.
@@ -418,7 +418,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/RestartServiceComponentInstance", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/RestartServiceComponentInstance", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void RestartServiceComponentInstance(Minonex.ResourceManager.ResourceData resource, Minonex.WVH.ServiceComponentKey scKey) {
             // Restart, stop and start are separate requests, and nothing here orders them. Stop
             // and Start issued asynchronously can reach the engine in either order, so wait for
@@ -442,7 +442,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/StopServiceComponentInstance", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/StopServiceComponentInstance", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void StopServiceComponentInstance(Minonex.ResourceManager.ResourceData resource, Minonex.WVH.ServiceComponentKey scKey) {
             // The call returns once the engine answers. Whether the instance has actually stopped
             // by then depends on the engine.
@@ -465,7 +465,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/StartServiceComponentInstance", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/StartServiceComponentInstance", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void StartServiceComponentInstance(Minonex.ResourceManager.ResourceData resource, Minonex.WVH.ServiceComponentKey scKey) {
             // Like Stop and Restart, this sends only the resource and key; no configuration is
             // sent with the start.
@@ -488,7 +488,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/GetServiceComponentInstanceList", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/GetServiceComponentInstanceList", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public Minonex.WVH.ServiceComponentInstanceData[] GetServiceComponentInstanceList(Minonex.ResourceManager.ResourceData resource) {
             // Only the resource is sent, so the list covers every service component instance for
             // that resource.
@@ -513,7 +513,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/AddServiceComponentInstance", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/AddServiceComponentInstance", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void AddServiceComponentInstance(Minonex.ResourceManager.ResourceData resource, Minonex.WVH.ServiceComponentKey scKey, Minonex.Lib.WVH.EDictionary config) {
             // resource, scKey and config are sent in this fixed order. A duplicate add is passed
             // to the engine as is, and its fault, if any, is thrown here.
@@ -538,7 +538,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/SetServiceComponentConfig", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/SetServiceComponentConfig", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public void SetServiceComponentConfig(Minonex.WVH.ServiceComponentKey serviceComponent, Minonex.Lib.WVH.EDictionary config) {
             // This operation takes no resource, unlike the per-instance Set and Add calls.
             this.Invoke("SetServiceComponentConfig", new object[] {
@@ -560,7 +560,7 @@ namespace Minonex.Client.MinonexWeb {
         
         /// <remarks/>
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://provisioning.example/MinonexProvengine/GetServiceInfoList", RequestNamespace="http://provisioning.example/MinonexProvengine/", ResponseNamespace="http://provisioning.example/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/GetServiceInfoList", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
         public Minonex.WVH.ServiceInfo[] GetServiceInfoList() {
             // A zero-length array, not null, is passed for a parameterless operation. Invoke still
             // sends an empty wrapper element.

@@ -173,21 +173,17 @@ namespace Minonex.Client.MinonexWeb {
         }
         
         [System.Web.Services.Protocols.SoapHeaderAttribute("AuthInfoHeaderValue")]
-        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/ChangePasswordHint", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
-        public void ChangePasswordHintData(Minonex.WVH.UserData userData) {
-            // The SOAP action above ends in ChangePasswordHint, while this string names the local
-            // method ChangePasswordHintData. The attribute decides the action sent on the wire,
-            // and this string only selects the proxy method, so the two names are not meant to
-            // match.
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/ChangePasswordHintData", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        public void ChangePasswordHintData(Minonex.WVH.UserData data) {
             this.Invoke("ChangePasswordHintData", new object[] {
-                        userData});
+                        data});
         }
         
-        public System.IAsyncResult BeginChangePasswordHintData(Minonex.WVH.UserData userData, System.AsyncCallback callback, object asyncState) {
+        public System.IAsyncResult BeginChangePasswordHintData(Minonex.WVH.UserData data, System.AsyncCallback callback, object asyncState) {
             // This must use the same local method name as the synchronous call, or the
             // asynchronous request cannot find its method metadata.
             return this.BeginInvoke("ChangePasswordHintData", new object[] {
-                        userData}, callback, asyncState);
+                        data}, callback, asyncState);
         }
         
         public void EndChangePasswordHintData(System.IAsyncResult asyncResult) {

@@ -430,7 +430,7 @@ namespace Minonex.Client.MinonexWeb {
 
 		[SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/UnReserveIPAddresses", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
 		[SoapHeaderAttribute("AuthInfoHeaderValue")]
-		public void UnReserveIPAddresses(long[] ips, string description) {
+		public void UnReserveIPAddresses(string[] ips, string description) {
 			// The array and the description are sent positionally. ReserveIPAddresses takes
 			// exactly the same argument shape, so a wrong method name string here would not be
 			// caught by any type check.
@@ -439,7 +439,7 @@ namespace Minonex.Client.MinonexWeb {
 						description});
 		}
 		
-		public System.IAsyncResult BeginUnReserveIPAddresses(long[] ips, string description, System.AsyncCallback callback, object asyncState) {
+		public System.IAsyncResult BeginUnReserveIPAddresses(string[] ips, string description, System.AsyncCallback callback, object asyncState) {
 			return this.BeginInvoke("UnReserveIPAddresses", new object[] {
 						ips,
 						description}, callback, asyncState);
@@ -451,7 +451,7 @@ namespace Minonex.Client.MinonexWeb {
 		
 		[SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/ReserveIPAddresses", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
 		[SoapHeaderAttribute("AuthInfoHeaderValue")]
-		public void ReserveIPAddresses(long[] ips, string description) {
+		public void ReserveIPAddresses(string[] ips, string description) {
 			// Same argument layout as UnReserveIPAddresses. Only the method name string and the
 			// SOAP action tell the two operations apart.
 			this.Invoke("ReserveIPAddresses", new object[] {
@@ -459,7 +459,7 @@ namespace Minonex.Client.MinonexWeb {
 						description});
 		}
 		
-		public System.IAsyncResult BeginReserveIPAddresses(long[] ips, string description, System.AsyncCallback callback, object asyncState) {
+		public System.IAsyncResult BeginReserveIPAddresses(string[] ips, string description, System.AsyncCallback callback, object asyncState) {
 			return this.BeginInvoke("ReserveIPAddresses", new object[] {
 						ips,
 						description}, callback, asyncState);
@@ -471,7 +471,7 @@ namespace Minonex.Client.MinonexWeb {
 		
 		[SoapDocumentMethodAttribute("http://minonex.com/MinonexProvengine/GetScopeInfoForIPAddress", RequestNamespace="http://minonex.com/MinonexProvengine/", ResponseNamespace="http://minonex.com/MinonexProvengine/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
 		[SoapHeaderAttribute("AuthInfoHeaderValue")]
-		public ScopeInfo GetScopeInfoForIPAddress(long ip) {
+		public ScopeInfo GetScopeInfoForIPAddress(string ip) {
 			// The address is sent as one long value, just as the address arrays in the reserve and
 			// release calls are.
 			object[] results = this.Invoke("GetScopeInfoForIPAddress", new object[] {
@@ -479,7 +479,7 @@ namespace Minonex.Client.MinonexWeb {
 			return ((ScopeInfo)(results[0]));
 		}
 		
-		public System.IAsyncResult BeginGetScopeInfoForIPAddress(long ip, System.AsyncCallback callback, object asyncState) {
+		public System.IAsyncResult BeginGetScopeInfoForIPAddress(string ip, System.AsyncCallback callback, object asyncState) {
 			return this.BeginInvoke("GetScopeInfoForIPAddress", new object[] {
 						ip}, callback, asyncState);
 		}

@@ -1,0 +1,231 @@
+using System;
+using System.Collections;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Web.Services;
+using System.Web.Services.Protocols;
+using Minonex.Client;
+using Minonex.Lib.WVH;
+using Minonex.PEConnection;
+using Minonex.ResourceManager;
+using Minonex.WebServices;
+using Minonex.WVH;
+using Xunit;
+using static Minonex.Tests.ProvisioningTests;
+
+namespace Minonex.Tests
+{
+	// The web app as scripts/start runs it (nginx + fastcgi-mono-server4 on 127.0.0.1), for the tests
+	// that reach the SOAP API over HTTP; stopped when they are done.
+	public class WebApp : IDisposable
+	{
+		public static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
+		public const string Url = "http://127.0.0.1:8088/cp/soapproxy/";
+
+		public WebApp() { Assert.Equal(0, Run("bash", "scripts/start", Root).Item1); }
+		public void Dispose() { Run("bash", "scripts/start --stop", Root); }
+
+		public static Tuple<int, string> Run(string file, string args, string dir)
+		{
+			ProcessStartInfo p = new ProcessStartInfo(file, args) { WorkingDirectory = dir, UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true };
+			using (Process proc = Process.Start(p))
+			{
+				string output = proc.StandardOutput.ReadToEnd() + proc.StandardError.ReadToEnd();
+				proc.WaitForExit();
+				return Tuple.Create(proc.ExitCode, output);
+			}
+		}
+	}
+
+	[CollectionDefinition("web")]
+	public class WebCollection : ICollectionFixture<WebApp> {}
+
+	// The SOAP API (002 ProvEngineSoap at cp/soapproxy/default.asmx, 007 HostingWS beside it), the
+	// client library 003 and the command-line programs 014/030/032 that reach it.
+	[Collection("web")]
+	public class SoapApiTests
+	{
+		const string HostingNs = "http://hosting.example/Provengine/";
+		const string WebHostingGroup = "a053b184-325c-4f0b-9f45-0a3e095667ce", WebHostingInstances = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e22";
+
+		// A client for the HostingWS methods used here, as a SOAP client generated from its WSDL would be.
+		[WebServiceBinding(Namespace = HostingNs)]
+		public class HostingClient : SoapHttpClientProtocol
+		{
+			public HostingClient() { Url = WebApp.Url + "HostingWS.asmx"; }
+			[SoapDocumentMethod(HostingNs + "AddSite", RequestNamespace = HostingNs, ResponseNamespace = HostingNs)]
+			public void AddSite(Site site, string username, string password) { Invoke("AddSite", new object[] { site, username, password }); }
+			[SoapDocumentMethod(HostingNs + "GetSiteInfo", RequestNamespace = HostingNs, ResponseNamespace = HostingNs)]
+			public SiteInformation GetSiteInfo(string siteshortname, string username, string password) { return (SiteInformation)Invoke("GetSiteInfo", new object[] { siteshortname, username, password })[0]; }
+			[SoapDocumentMethod(HostingNs + "DeleteSite", RequestNamespace = HostingNs, ResponseNamespace = HostingNs)]
+			public void DeleteSite(string siteshortname, string username, string password) { Invoke("DeleteSite", new object[] { siteshortname, username, password }); }
+			[SoapDocumentMethod(HostingNs + "AddReseller", RequestNamespace = HostingNs, ResponseNamespace = HostingNs)]
+			public void AddReseller(Reseller reseller, string username, string password) { Invoke("AddReseller", new object[] { reseller, username, password }); }
+			[SoapDocumentMethod(HostingNs + "AddUser", RequestNamespace = HostingNs, ResponseNamespace = HostingNs)]
+			public void AddUser(User user, string username, string password) { Invoke("AddUser", new object[] { user, username, password }); }
+		}
+
+		static string Program(string folder, string exe, string type, string xml, string pw = null)
+		{
+			string file = Path.GetTempFileName() + ".xml";
+			File.WriteAllText(file, xml);
+			Tuple<int, string> r = WebApp.Run("mono", Path.Combine(WebApp.Root, folder, "bin/Debug/net48", exe) + " -t " + type + " -f " + file + " -u " + admin + " -p " + (pw ?? password), WebApp.Root);
+			File.Delete(file);
+			return r.Item1 + " " + r.Item2;
+		}
+
+		static string Props(params string[] pairs)
+		{
+			string xml = "<object>";
+			for (int i = 0; i < pairs.Length; i += 2) xml += "<property name=\"" + pairs[i] + "\">" + pairs[i + 1] + "</property>";
+			return xml + "</object>";
+		}
+
+		[Fact]
+		public void BothServicesDescribeThemselves()
+		{
+			using (WebClient web = new WebClient())
+			{
+				Assert.Contains("SuspendSiteServicesForCLI", web.DownloadString(WebApp.Url + "default.asmx?WSDL"));
+				Assert.Contains("AddSite", web.DownloadString(WebApp.Url + "HostingWS.asmx?WSDL"));
+			}
+		}
+
+		// A registered WebHosting server and a site plan "wh" of the ISP that gives sites WebHosting.
+		static void WithWebHostingPlan(Action<ProvEngineConn> body)
+		{
+			ProvEngineConn c = SignIn(admin, password);
+			ServiceInfo wh = c.GetServiceInfoList().Single(s => s.Service.Name == "WebHosting");
+			ResourceData server = c.RegisterServer(new ResourceData { name = "web1", poolId = 1, quotaGroupId = WebHostingGroup }, new[] { wh.ServiceComponents[0].ServiceComponentID },
+				new[] { new EDictionary() }, new[] { new QuotaData { quotaGroupId = WebHostingGroup, quotaTypeId = WebHostingInstances, limit = 10, isFinite = true } });
+			ServicePlanConfigInfo config = new ServicePlanConfigInfo { ServiceComponentPlanConfigs = new[] { new ServiceComponentPlanConfigData { ServiceComponentID = wh.ServiceComponents[0].ServiceComponentID, config = new EDictionary() } } };
+			config.ServicePlanConfig.ServiceID = wh.Service.ServiceID;
+			config.ServicePlanConfig.config = new EDictionary();
+			SitePlanInfo plan = new SitePlanInfo { ServicePlanConfigs = new[] { config } };
+			plan.Plan.Name = "wh";
+			plan.Plan.Enabled = true;
+			PlanDefKey key = c.AddSiteTemplate(plan);
+			try { body(c); }
+			finally
+			{
+				c.DeleteSiteTemplate(key);
+				c.UnregisterServer(server);
+			}
+		}
+
+		[Fact]
+		public void HostingServiceAddsReadsAndDeletesASiteOnAPlan()
+		{
+			WithWebHostingPlan(c =>
+			{
+				HostingClient ws = new HostingClient();
+				ws.AddSite(new Site { Name = "ws.test", ShortName = "ws.test", DisplayName = "WS", TemplateName = "wh", ContactEmail = "a@ws.test", AdminDisplayName = "Admin",
+					AdminUserName = "admin", AdminPassword = "Secret123", AdminEmail = "a@ws.test", IpBased = false }, admin, password);
+				try
+				{
+					Assert.Equal("WS", ws.GetSiteInfo("ws.test", admin, password).DisplayName);
+					Assert.Equal("WebHosting", c.GetSiteInfo(new OUKey("ws.test")).Services.Single().VirtualService.ServiceName);
+				}
+				finally { ws.DeleteSite("ws.test", admin, password); }
+				Assert.Equal("No row matches.", Refusal(() => c.GetSiteInfo(new OUKey("ws.test"))));
+			});
+		}
+
+		[Fact]
+		public void SuspendobjSuspendsAndResumesASiteAndAReseller()
+		{
+			ProvEngineConn c = SignIn(admin, password);
+			c.AddReseller(new CreateResellerInfo { Reseller = new ResellerData { Name = "cr.test", ShortName = "cr.test", DisplayName = "cr", ContactEmail = "a@cr.test", EnableServices = true, AdministrativeAccess = true }, Services = new CreateResellerServiceInfo[0] },
+				new UserData { UserName = "admin", Password = "Secret123", FullName = "Admin", Email = "a@cr.test", Enabled = true, IsAdmin = true });
+			c.AddSite(new SiteInfo(new SiteData { Name = "cs.test", ShortName = "cs.test", DisplayName = "cs", ContactEmail = "a@cs.test", EnableServices = true, AdministrativeAccess = true }),
+				new UserData { UserName = "admin", Password = "Secret123", FullName = "Admin", Email = "a@cs.test", Enabled = true });
+			try
+			{
+				foreach (bool suspend in new[] { true, false })
+				{
+					Assert.StartsWith("0 ", Program("032_MinonexWinProCLI", "suspendobj.exe", "suspendorg", Props("sitename", "cs.test", "applysettingson", "3", "issuspended", suspend.ToString())));
+					Assert.Equal(suspend, c.GetSiteInfo(new OUKey("cs.test")).Site.SuspendCount > 0);
+					Assert.StartsWith("0 ", Program("032_MinonexWinProCLI", "suspendobj.exe", "suspendreseller", Props("resellername", "cr.test", "applysettingson", "2", "issuspended", suspend.ToString())));
+					Assert.Equal(suspend, c.GetResellerInfo(new OUKey("cr.test")).Reseller.IsSuspended);
+				}
+			}
+			finally
+			{
+				c.DeleteSite(new OUKey("cs.test"), true);
+				c.DeleteReseller(new OUKey("cr.test"), true);
+			}
+		}
+
+		[Fact]
+		public void SetconfigSetsTheSettingsAndAddsADatabaseTool()
+		{
+			ProvEngineConn c = SignIn(admin, password);
+			string output = Program("014_MinonexWinProCLI", "setconfig.exe", "setconfig", Props("encodingType", "iso-8859-2"));
+			Assert.StartsWith("0 ", output);
+			Assert.Contains("encodingType[iso-8859-2]", output);
+			Assert.Equal("iso-8859-2", c.GetOUConfig("Settings", "None")["encodingType"]);
+			Assert.StartsWith("0 ", Program("014_MinonexWinProCLI", "setconfig.exe", "dbtool", Props("toolname", "cliadmin", "tooltype", "MySQL", "target", "http://localhost/cliadmin", "helptarget", "")));
+			DatabaseToolsData tool = c.GetDBToolsListForCLI("", null).Single(t => t.ToolName == "cliadmin");
+			c.DeleteDatabaseTool(tool.ID.ID.ToString());
+		}
+
+		[Fact]
+		public void UpdatelicensePrintsTheRefusalAndAWrongPasswordFails()
+		{
+			string output = Program("030_MinonexWinProCLI", "updatelicense.exe", "updatelicense", Props("licensekey", "not-a-key"));
+			Assert.Contains("MSGID_9035A07", output);
+			output = Program("014_MinonexWinProCLI", "setconfig.exe", "setconfig", Props("encodingType", "utf-8"), "wrong");
+			Assert.StartsWith("1 ", output);
+			Assert.Contains("BadUserPasswordException", output);
+		}
+
+		// 003's objects, signed in through Backend.LogIn as the command-line programs are (whose config
+		// gives the client's URL; here it is set on the client).
+		[Fact]
+		public void ClientObjectsMakeChangeAndRemoveResellersSitesAndUsers()
+		{
+			ProvEngineConn c = SignIn(admin, password);
+			Backend.ProvEngine.Url = WebApp.Url + "default.asmx";
+			Backend.LogIn(admin, password, new[] { LoginRole.Administrator });
+			ResellerObject reseller = new ResellerObject(new ResellerData { Name = "or.test", ShortName = "or.test", DisplayName = "or", ContactEmail = "a@or.test", EnableServices = true, AdministrativeAccess = true },
+				new UserData { UserName = "admin", Password = "Secret123", FullName = "Admin", Email = "a@or.test", Enabled = true, IsAdmin = true });
+			reseller.Save();
+			try
+			{
+				reseller = new ResellerObject("or.test");
+				reseller.EnableReseller = false;
+				reseller.Save();
+				Assert.True(c.GetResellerInfo(new OUKey("or.test")).Reseller.IsSuspended);
+			}
+			finally
+			{
+				reseller.RemoveReseller();
+				reseller.Save();
+			}
+			Assert.Equal("No row matches.", Refusal(() => c.GetResellerInfo(new OUKey("or.test"))));
+
+			new SiteObject(new SiteData { Name = "os.test", ShortName = "os.test", DisplayName = "os", ContactEmail = "a@os.test", EnableServices = true, AdministrativeAccess = true },
+				new UserData { UserName = "admin", Password = "Secret123", FullName = "Admin", Email = "a@os.test", Enabled = true }).Save();
+			try
+			{
+				new UserObject(new UserData { UserName = "bob@os.test", Password = "Secret123", FullName = "Bob", Email = "bob@os.test", Enabled = true, OUID = new OUKey("os.test") }).Save();
+				UserObject user = new UserObject("bob@os.test");
+				user.ChangeUserPassword("Changed123");
+				user.Save();
+				Assert.Equal(LoginRole.NoRole, SignIn("bob@os.test", "Changed123").Login.role);
+				user.RemoveUser();
+				user.Save();
+				Assert.Equal("BadUserPasswordException", Refusal(() => SignIn("bob@os.test", "Changed123")));
+				SiteObject site = new SiteObject("os.test");
+				site.SuspendAllServices();
+				site.Save();
+				site.RemoveSite();
+				site.Save();
+			}
+			finally { Backend.LogOut(); }
+			Assert.Equal("No row matches.", Refusal(() => c.GetSiteInfo(new OUKey("os.test"))));
+		}
+	}
+}
