@@ -109,7 +109,7 @@ namespace Minonex.Services.PowerTools {
 
 					// The temp folder sits under the same wwwroot as the target, so the move below
 					// stays on one volume; Directory.Move cannot cross volumes.
-					string root = Path.Combine(pt.Homedir, @"Inetpub\wwwroot");
+					string root = Path.Combine(pt.Homedir, "Inetpub", "wwwroot");
 					string tempDir = GenerateTempDirectoryPath(root);
 					args = String.Format(" -o -qq \"{0}\" -d \"{1}\"", archive, tempDir);
 					Util.Run("unzip", args, (int)Util.RunOptions.None);
@@ -290,7 +290,7 @@ namespace Minonex.Services.PowerTools {
 		public override void Execute(PowerTool pt) {
 			// The path is built without GetAbsolutePath, so the file name is always taken relative
 			// to the tool folder.
-			string absPath = pt.toolPath + @"\" + _file;
+			string absPath = Path.Combine(pt.toolPath, _file);
 			if (!File.Exists(absPath)) {
 				ActionLog.Warn("File not found: {0}", absPath);
 			}

@@ -265,6 +265,9 @@ namespace Minonex.ProvEngine
 			return user;
 		}
 
+		/// <summary>The call's database connection, which plug-ins import (ConfigGetDBConnection).</summary>
+		public DBManager GetDBConnection() { return dbm; }
+
 		/// <summary>The OU's default administrator: its persistent admin user.</summary>
 		public UserData GetMainAdminData(OUKey ou)
 		{

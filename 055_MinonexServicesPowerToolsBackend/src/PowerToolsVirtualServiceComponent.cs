@@ -6,7 +6,6 @@ namespace Minonex.Services.PowerTools.Backend
 	using Minonex.Lib.Backend;
 	using Minonex.Lib.DataBase;
 	using Minonex.Lib.WVH;
-	using Minonex.ShellLib;
 	using Minonex.WVH;
 	using Minonex.WVH.ServiceBackendPlugin;
 	using Minonex.WVH.ServicePlugin;

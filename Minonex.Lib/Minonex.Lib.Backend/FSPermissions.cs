@@ -11,6 +11,9 @@ namespace Minonex.Lib.Backend
 		}
 	}
 
+	/// <summary>What SetPermission does with the rights: adds them, makes them the only ones, or removes them.</summary>
+	public enum PermissionActionType { ADD, SET, REMOVE }
+
 	/// <summary>File-system rights of accounts, as POSIX ACL entries (setfacl).</summary>
 	public class FSPermissions
 	{
@@ -19,6 +22,19 @@ namespace Minonex.Lib.Backend
 		{
 			foreach (PermissionsInfo p in permissions)
 				Util.Run("setfacl", (recursive ? "-R " : "") + "-m \"u:" + p.Account + ":rwx\" \"" + path + "\"", 60);
+		}
+
+		/// <summary>Makes the accounts' rights the only added ones on path (the others' entries go).</summary>
+		public void SetFSPermissions(string path, bool recursive, PermissionsInfo[] permissions)
+		{
+			Util.Run("setfacl", (recursive ? "-R " : "") + "-b \"" + path + "\"", 60);
+			AddFSPermissions(path, recursive, permissions);
+		}
+
+		public void RemoveFSPermissions(string path, bool recursive, PermissionsInfo[] permissions)
+		{
+			foreach (PermissionsInfo p in permissions)
+				Util.Run("setfacl", (recursive ? "-R " : "") + "-x \"u:" + p.Account + "\" \"" + path + "\"", 60);
 		}
 	}
 }

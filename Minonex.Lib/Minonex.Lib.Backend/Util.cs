@@ -45,6 +45,9 @@ namespace Minonex.Lib.Backend
 			return aes;
 		}
 
+		/// <summary>Run's options, passed as its timeout: None waits without limit.</summary>
+		public enum RunOptions { None = 0 }
+
 		public static string Run(string cmd, string args, int timeout)
 		{
 			return Run(cmd, args, null, null, timeout);

@@ -11,7 +11,9 @@ namespace Minonex.Lib.WVH
 	/// A Hashtable kept as text in the database and in config files. The text is an XML fragment,
 	/// one element per entry, typed so that values come back as they went in:
 	///   &lt;item name="EnableArchive" type="System.Boolean"&gt;True&lt;/item&gt;
-	/// Values are strings, other IConvertible values (bool, numbers, DateTime) or null.
+	/// Values are strings, other IConvertible values (bool, numbers, DateTime), arrays of them (one
+	/// value element per element: &lt;item name="PowerToolList" type="System.Int32[]"&gt;&lt;value&gt;1&lt;/value&gt;&lt;/item&gt;)
+	/// or null.
 	/// </summary>
 	[Serializable]
 	public class EDictionary : Hashtable
@@ -43,8 +45,17 @@ namespace Minonex.Lib.WVH
 					continue;
 				string type = item.GetAttribute("type");
 				object value = null;
-				if (type != "")
-					value = Convert.ChangeType(item.InnerText, Type.GetType(type, true), CultureInfo.InvariantCulture);
+				Type t = type == "" ? null : Type.GetType(type, true);
+				if (t != null && t.IsArray)
+				{
+					XmlNodeList values = item.SelectNodes("value");
+					Array a = Array.CreateInstance(t.GetElementType(), values.Count);
+					for (int i = 0; i < values.Count; i++)
+						a.SetValue(Convert.ChangeType(values[i].InnerText, t.GetElementType(), CultureInfo.InvariantCulture), i);
+					value = a;
+				}
+				else if (t != null)
+					value = Convert.ChangeType(item.InnerText, t, CultureInfo.InvariantCulture);
 				this[item.GetAttribute("name")] = value;
 			}
 		}
@@ -91,7 +102,13 @@ namespace Minonex.Lib.WVH
 				{
 					w.WriteStartElement("item");
 					w.WriteAttributeString("name", e.Key.ToString());
-					if (e.Value != null)
+					Array array = e.Value as Array;
+					if (array != null && typeof(IConvertible).IsAssignableFrom(array.GetType().GetElementType()))
+					{
+						w.WriteAttributeString("type", e.Value.GetType().FullName);
+						foreach (object v in array) w.WriteElementString("value", Convert.ToString(v, CultureInfo.InvariantCulture));
+					}
+					else if (e.Value != null)
 					{
 						if (!(e.Value is IConvertible))
 							throw new NotSupportedException("EDictionary cannot keep a value of type " + e.Value.GetType());

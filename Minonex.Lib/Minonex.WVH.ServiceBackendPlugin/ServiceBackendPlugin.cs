@@ -126,7 +126,8 @@ namespace Minonex.WVH.ServiceBackendPlugin
 	}
 
 	public delegate UserData ConfigGetMainAdminData(OUKey site);
-	// ConfigGetDBConnection comes with the database layer.
+	/// <summary>The engine's database connection of the call (ConfigManager.GetDBConnection).</summary>
+	public delegate Minonex.Lib.DataBase.DBManager ConfigGetDBConnection();
 
 	/// <summary>The method may be called through InvokeSvcMethod* by callers holding at least requiredMode.</summary>
 	[AttributeUsage(AttributeTargets.Method, Inherited = true)]

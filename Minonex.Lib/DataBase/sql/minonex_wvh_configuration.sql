@@ -530,7 +530,7 @@ CREATE VIEW v_PowerTool AS
 	FROM PowerTool p JOIN PowerToolType t ON t.TypeID = p.TypeID;
 
 CREATE VIEW v_PowerToolInstance AS
-	SELECT i.*, t.Name, t.Version, t.DisplayName
+	SELECT i.*, t.Name, t.Version, t.DisplayName, t.Data AS ToolData
 	FROM PowerToolInstance i JOIN PowerToolType t ON t.TypeID = i.TypeID;
 
 -- Seed: the ISP's own OU (scripts/setup names it after this machine, as MinonexProvengine.ISPDomain
