@@ -31,6 +31,7 @@ namespace Minonex.Tests
 				{
 					EDictionary c = new EDictionary();
 					if (n == "powertools") c["PowerToolList"] = tool == 0 ? new int[0] : new[] { tool };
+					if (n == "w3svc") c["Index"] = 1;
 					return new VirtualServiceComponentData { ServiceComponentID = new ServiceComponentKey(n, n == "w3svc" ? "5.0" : "1.0.0", "WebHosting", "2.0.0"), Status = true, config = c };
 				}).ToArray());
 		}
@@ -89,6 +90,17 @@ namespace Minonex.Tests
 
 					c.InvokeSvcMethodOnSite(vsc, "Edit", new object[] { key, site, new Hashtable { { "title", "Visitors" } } });
 					Assert.Contains("$title = 'Visitors';", File.ReadAllText(config));
+
+					// Another site on the same IIS web site (index 1): the guestbook's web dir is taken, so its
+					// install fails after the files were unpacked, and they are rolled back; no instance is kept.
+					string home3 = home + "-3";
+					AddSite("p3.pt.test", "pt.test", WebHosting(home3, guestbook, "w3svc", "powertools"));
+					SiteInfo site3 = c.GetSiteInfo(new OUKey("p3.pt.test"));
+					VirtualServiceComponentKey vsc3 = site3.Services.Single().VirtualServiceComponents.Single(x => x.Name == "powertools").VirtualServiceComponentID;
+					Assert.Contains("Failed to create WebDir: 'guestbook'", Refusal(() => c.InvokeSvcMethodOnSite(vsc3, "Install", new object[] { type, site3, new Hashtable() })));
+					Assert.Empty(Directory.GetFileSystemEntries(Path.Combine(home3, "Inetpub", "wwwroot")));
+					Assert.Empty((Array)c.InvokeSvcMethodOnSite(vsc3, "GetPowerToolInstanceDataList", new object[] { null }));
+					Directory.Delete(home3, true);
 
 					c.InvokeSvcMethodOnSite(vsc, "Uninstall", new object[] { key, site });
 					Assert.False(Directory.Exists(Path.Combine(home, "Inetpub", "wwwroot", "guestbook")));
