@@ -16,8 +16,8 @@ namespace Minonex.Services.PowerTools.Backend
 	/// &lt;options&gt;&lt;option name="…" default="…" /&gt;… and one element per job (install, edit,
 	/// uninstall, changepassword, export, import, aspnet) listing the 038 actions to run in order,
 	/// each &lt;action name="UnpackArchive"&gt; with its constructor's &lt;arg&gt;s: text, or conf="name" (the
-	/// instance's setting; "*": all of them). When an action fails, it and those before it are
-	/// rolled back, last first, and the failure is thrown.
+	/// instance's setting; "*": all of them). A job the tool doesn't list does nothing. When an
+	/// action fails, it and those before it are rolled back, last first, and the failure is thrown.
 	/// The instance's settings are the options' defaults and what the caller gives; install_loc
 	/// becomes the tool's folder: &lt;site home&gt;/Inetpub/wwwroot/&lt;url_path&gt;, where the site's home
 	/// is its web-hosting service's "homedir" and its IIS index the w3svc component's "Index".
@@ -32,6 +32,7 @@ namespace Minonex.Services.PowerTools.Backend
 					throw new Exception("Powertool depends on " + needed.Name + " which is not selected");
 			Run(key, "install", site, conf, null);
 		}
+
 		public void Edit(string key, SiteInfo site, IDictionary conf) { Run(key, "edit", site, conf, null); }
 		public void Uninstall(string key, SiteInfo site, IDictionary conf) { Run(key, "uninstall", site, conf, null); }
 
@@ -87,6 +88,8 @@ namespace Minonex.Services.PowerTools.Backend
 		void Run(string key, string job, SiteInfo site, IDictionary conf, IDictionary vars)
 		{
 			XmlElement descriptor = Descriptor(key);
+			XmlNodeList actions = descriptor.SelectNodes(job + "/action");
+			if (actions.Count == 0) return;
 			PowerTool pt = new PowerTool();
 			foreach (XmlElement o in descriptor.SelectNodes("options/option"))
 			{
@@ -113,7 +116,7 @@ namespace Minonex.Services.PowerTools.Backend
 			Hashtable values = new Hashtable(conf);
 			if (vars != null) foreach (DictionaryEntry e in vars) values[e.Key] = e.Value;
 			ArrayList done = new ArrayList();
-			foreach (XmlElement a in descriptor.SelectNodes(job + "/action"))
+			foreach (XmlElement a in actions)
 			{
 				ArrayList args = new ArrayList();
 				foreach (XmlElement arg in a.SelectNodes("arg"))
