@@ -47,14 +47,14 @@ namespace Minonex.Tests
 			return new QuotaData { quotaGroupId = PlainGroup, quotaTypeId = type, limit = limit, isFinite = true };
 		}
 
-		static void AddReseller(ProvEngineConn c, string name, params CreateResellerServiceInfo[] services)
+		internal static void AddReseller(ProvEngineConn c, string name, params CreateResellerServiceInfo[] services)
 		{
 			c.AddReseller(new CreateResellerInfo { Reseller = new ResellerData { Name = name, ShortName = name, DisplayName = name, ContactEmail = "a@" + name, EnableServices = true, AdministrativeAccess = true }, Services = services },
 				new UserData { UserName = "admin", Password = "Secret123", FullName = "Admin", Email = "a@" + name, Enabled = true, IsAdmin = true });
 		}
 
 		// A site is added under the OU signed in to: the administrator enters the reseller (child login).
-		static void AddSite(string name, string reseller, params VirtualServiceInfo[] services)
+		internal static void AddSite(string name, string reseller, params VirtualServiceInfo[] services)
 		{
 			SignIn(admin, password, reseller).AddSite(new SiteInfo(new SiteData { Name = name, ShortName = name, DisplayName = name, ParentOUID = new OUKey(reseller), ContactEmail = "a@" + name, EnableServices = true, AdministrativeAccess = true }, services),
 				new UserData { UserName = "admin", Password = "Secret123", FullName = "Site Admin", Email = "a@" + name, Enabled = true });
@@ -67,7 +67,7 @@ namespace Minonex.Tests
 
 		// DeleteReseller finds the reseller's sites by its key's ID (ResellerConfigManager.ListSiteData),
 		// so the key is given as the control panel has it, with its ID.
-		static void DeleteReseller(ProvEngineConn c, string name)
+		internal static void DeleteReseller(ProvEngineConn c, string name)
 		{
 			c.DeleteReseller(c.GetResellerInfo(new OUKey(name)).Reseller.OUID, true);
 		}
