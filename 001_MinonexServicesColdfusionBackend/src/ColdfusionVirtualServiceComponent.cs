@@ -26,7 +26,7 @@ namespace Minonex.Services.Coldfusion.Backend
         // Import w3svc service script property
         public delegate Int32 UpdateW3svcConfigDelegate(String ConfigValue, String Operation);
 
-		[Import("UpdateW3svcConfig", PluginType.Cmd, "w3svc")]
+		[Import("UpdateW3svcConfig", PluginType.Cmd, "w3svc", optional=true)]
 		private UpdateW3svcConfigDelegate UpdateW3svcConfig = null;
 
         /// <summary>

@@ -35,22 +35,22 @@ namespace Minonex.Tests
 		}
 
 		// A registered web server of the service and the reseller "pw.test", who sells it; the site
-		// "s.pw.test" gets the service with its components, of the configurations given.
-		static void WithSite(string service, Action<ProvEngineConn, OUKey> body, params EDictionary[] configs)
+		// "s.pw.test" gets the service with its components, of the configurations given (by name).
+		static void WithSite(string service, string component, EDictionary config, Action<ProvEngineConn, OUKey> body)
 		{
 			ProvEngineConn c = SignIn(admin, password);
 			ServiceInfo web = c.GetServiceInfoList().Single(s => s.Service.Name == service);
 			ServiceComponentData[] ours = web.ServiceComponents;
 			ResourceData server = c.RegisterServer(new ResourceData { name = "web", poolId = 1, quotaGroupId = Group }, ours.Select(s => s.ServiceComponentID).ToArray(),
-				ours.Select(s => new EDictionary()).ToArray(), Quotas(web, 100));
+				ours.Select(s => new EDictionary()).ToArray(), Quotas(web, 10000));
 			try
 			{
-				AddReseller(c, "pw.test", new CreateResellerServiceInfo { Service = web.Service.ServiceID, Pool = new PoolData(1), Quotas = Quotas(web, 50), ResourceDelegates = new ResourcesToDelegateInfo[0],
+				AddReseller(c, "pw.test", new CreateResellerServiceInfo { Service = web.Service.ServiceID, Pool = new PoolData(1), Quotas = Quotas(web, 5000), ResourceDelegates = new ResourcesToDelegateInfo[0],
 					ServiceComponents = ours.Select(s => new CreateResellerServiceComponentInfo { ServiceComponent = s.ServiceComponentID, Quotas = new QuotaData[0] }).ToArray() });
 				try
 				{
 					AddSite("s.pw.test", "pw.test", new VirtualServiceInfo(new VirtualServiceData { ServiceID = new ServiceKey(service, web.Service.Version), PoolID = 1, Status = true, config = new EDictionary() },
-						ours.Select((s, i) => new VirtualServiceComponentData { ServiceComponentID = new ServiceComponentKey(s.Name, s.Version, service, web.Service.Version), Status = true, config = configs.ElementAtOrDefault(i) ?? new EDictionary() }).ToArray()));
+						ours.Select(s => new VirtualServiceComponentData { ServiceComponentID = new ServiceComponentKey(s.Name, s.Version, service, web.Service.Version), Status = true, config = s.Name == component ? config : new EDictionary() }).ToArray()));
 					body(c, c.GetSiteInfo(new OUKey("s.pw.test")).Site.OUID);
 				}
 				finally { DeleteReseller(c, "pw.test"); }
@@ -64,7 +64,10 @@ namespace Minonex.Tests
 		[Fact]
 		public void ASiteGivenColdfusionHasItInstalledUntilTheServiceIsRemoved()
 		{
-			WithSite("coldfusion", (c, site) =>
+			// The site's web server has no subdomains: the list its w3svc back end would write.
+			EDictionary w3svc = new EDictionary();
+			w3svc["SubDomainList"] = "";
+			WithSite("coldfusion", "w3svc", w3svc, (c, site) =>
 			{
 				Assert.True(File.Exists(Path.Combine(coldfusion, "s.pw.test")));
 				c.SiteRemoveServices(site, new[] { c.GetSiteInfo(site).Services.Single().VirtualService.VirtualServiceID }, true);
@@ -102,7 +105,7 @@ namespace Minonex.Tests
 		{
 			EDictionary oneSQL = new EDictionary();
 			oneSQL["TotalSQLDSNCount"] = 1;
-			WithSite("odbc", (c, site) =>
+			WithSite("odbc", "odbc", oneSQL, (c, site) =>
 			{
 				ODBCVSCBackend odbc = Backend(c.GetSiteInfo(site).Services.Single().VirtualServiceComponents.Single());
 				try
@@ -135,7 +138,7 @@ namespace Minonex.Tests
 				}
 				c.SiteRemoveServices(site, new[] { c.GetSiteInfo(site).Services.Single().VirtualService.VirtualServiceID }, true);
 				Assert.Null(ODBCINI(@"\shop"));
-			}, oneSQL);
+			});
 		}
 	}
 }
