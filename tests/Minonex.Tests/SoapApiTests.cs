@@ -48,7 +48,7 @@ namespace Minonex.Tests
 	public class SoapApiTests
 	{
 		const string HostingNs = "http://hosting.example/Provengine/";
-		const string WebHostingGroup = "a053b184-325c-4f0b-9f45-0a3e095667ce", WebHostingInstances = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e22";
+		const string WebHostingGroup = "a053b184-325c-4f0b-9f45-0a3e095667ce", WebHostingInstances = "8514373b-846e-4469-9808-8a4e913b1181";
 
 		// A client for the HostingWS methods used here, as a SOAP client generated from its WSDL would be.
 		[WebServiceBinding(Namespace = HostingNs)]
