@@ -48,7 +48,7 @@ namespace Minonex.Tests
 	public class SoapApiTests
 	{
 		const string HostingNs = "http://hosting.example/Provengine/";
-		const string WebHostingGroup = "a053b184-325c-4f0b-9f45-0a3e095667ce", WebHostingInstances = "8514373b-846e-4469-9808-8a4e913b1181";
+		const string WebHostingGroup = "a053b184-325c-4f0b-9f45-0a3e095667ce";
 
 		// A client for the HostingWS methods used here, as a SOAP client generated from its WSDL would be.
 		[WebServiceBinding(Namespace = HostingNs)]
@@ -93,16 +93,17 @@ namespace Minonex.Tests
 			}
 		}
 
-		// A registered WebHosting server and a site plan "wh" of the ISP that gives sites WebHosting.
+		// A registered server for the WebHosting service (its components w3svc and powertools) and a site
+		// plan "wh" of the ISP that gives sites the service.
 		static void WithWebHostingPlan(Action<ProvEngineConn> body)
 		{
 			ProvEngineConn c = SignIn(admin, password);
 			ServiceInfo wh = c.GetServiceInfoList().Single(s => s.Service.Name == "WebHosting");
-			ResourceData server = c.RegisterServer(new ResourceData { name = "web1", poolId = 1, quotaGroupId = WebHostingGroup }, new[] { wh.ServiceComponents[0].ServiceComponentID },
-				new[] { new EDictionary() }, new[] { new QuotaData { quotaGroupId = WebHostingGroup, quotaTypeId = WebHostingInstances, limit = 10, isFinite = true } });
-			ServicePlanConfigInfo config = new ServicePlanConfigInfo { ServiceComponentPlanConfigs = new[] { new ServiceComponentPlanConfigData { ServiceComponentID = wh.ServiceComponents[0].ServiceComponentID, config = new EDictionary() } } };
+			ResourceData server = c.RegisterServer(new ResourceData { name = "web1", poolId = 1, quotaGroupId = WebHostingGroup }, wh.ServiceComponents.Select(s => s.ServiceComponentID).ToArray(),
+				wh.ServiceComponents.Select(s => new EDictionary()).ToArray(), wh.ServiceComponents.Select(s => new QuotaData { quotaGroupId = WebHostingGroup, quotaTypeId = s.InstanceQuotaTypeID, limit = 10, isFinite = true }).ToArray());
+			ServicePlanConfigInfo config = new ServicePlanConfigInfo { ServiceComponentPlanConfigs = wh.ServiceComponents.Select(s => new ServiceComponentPlanConfigData { ServiceComponentID = s.ServiceComponentID, config = new EDictionary() }).ToArray() };
 			config.ServicePlanConfig.ServiceID = wh.Service.ServiceID;
-			config.ServicePlanConfig.config = new EDictionary();
+			config.ServicePlanConfig.config = new EDictionary { { "homedir", Path.Combine(Path.GetTempPath(), "wh-" + Guid.NewGuid().ToString("N")) } };
 			SitePlanInfo plan = new SitePlanInfo { ServicePlanConfigs = new[] { config } };
 			plan.Plan.Name = "wh";
 			plan.Plan.Enabled = true;
@@ -126,7 +127,9 @@ namespace Minonex.Tests
 				try
 				{
 					Assert.Equal("WS", ws.GetSiteInfo("ws.test", admin, password).DisplayName);
-					Assert.Equal("WebHosting", c.GetSiteInfo(new OUKey("ws.test")).Services.Single().VirtualService.ServiceName);
+					VirtualServiceInfo web = c.GetSiteInfo(new OUKey("ws.test")).Services.Single();
+					Assert.Equal("WebHosting", web.VirtualService.ServiceName);
+					Assert.Equal(false, web.VirtualService.config["IsIpbased"]);
 				}
 				finally { ws.DeleteSite("ws.test", admin, password); }
 				Assert.Equal("No row matches.", Refusal(() => c.GetSiteInfo(new OUKey("ws.test"))));
