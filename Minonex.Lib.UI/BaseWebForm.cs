@@ -20,10 +20,6 @@ namespace Minonex.Lib.UI
 
 		public string BrowserTitle = "";
 		public ArrayList CssFiles = new ArrayList();
-		public WebControl TopToolBar = null;
-		public bool HasTopToolBar;
-		public WebControl BottomToolBar = null;
-		public bool HasBottomToolBar;
 
 		private Html _html;
 		private ArrayList _errors = new ArrayList();

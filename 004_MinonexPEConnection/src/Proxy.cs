@@ -371,9 +371,7 @@ namespace Minonex.PEConnection
     }
 
     /// <summary>
-    /// The options array is a reference-type array, so it is passed as the parameter array itself
-    /// and each element arrives as its own argument. An empty array therefore sends no arguments at
-    /// all, and a null array passes null as the whole parameter list.
+    /// The options array, cast to object, reaches the engine as one argument: the whole array.
     /// </summary>
     public void ImportUsersFromBackup (Minonex.WVH.ExportImportOptionsUser[] exportimportoptions)
     {
@@ -386,8 +384,7 @@ namespace Minonex.PEConnection
     }
 
     /// <summary>
-    /// As with the import, this array becomes the parameter array, so each options element is sent
-    /// as a separate argument and an empty array sends none.
+    /// The options array, cast to object, reaches the engine as one argument: the whole array.
     /// </summary>
     public void ExportUsers ( Minonex.WVH.ExportImportOptionsUser[] exportimportoptions )
     {
@@ -400,8 +397,7 @@ namespace Minonex.PEConnection
     }
 
     /// <summary>
-    /// The site options array takes the place of the parameter array, so its elements are sent one
-    /// by one; an empty array sends no arguments.
+    /// The options array, cast to object, reaches the engine as one argument: the whole array.
     /// </summary>
     public void ImportSites (Minonex.WVH.ExportImportOptionsSite[] exportimportoptions)
     {
@@ -414,8 +410,7 @@ namespace Minonex.PEConnection
     }
 
     /// <summary>
-    /// The site options array is passed as the parameter array itself, so each element travels as
-    /// its own argument and an empty array sends none.
+    /// The options array, cast to object, reaches the engine as one argument: the whole array.
     /// </summary>
     public void ExportSites ( Minonex.WVH.ExportImportOptionsSite[] exportimportoptions )
     {
