@@ -414,7 +414,7 @@ namespace Minonex.ProvEngine
 				// get install path of Minonex Pro
 				string installDir = (string)productKey.GetValue("InstallPath");
 				productKey.Close();
-				string lic_path = installDir + "\\winlicensing\\quaviRa.enc";
+				string lic_path = Path.Combine(installDir, "winlicensing", "quaviRa.enc");
 				// Any registry or path failure counts as no license file, so callers fall back to
 				// the registry key.
 				return File.Exists(lic_path) ? true : false;

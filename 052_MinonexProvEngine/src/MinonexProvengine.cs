@@ -252,11 +252,11 @@ public static WindowsImpersonationContext ImpersonateServiceAcct()
                     // The unquoted license path is kept separately for file copies; the other
                     // three are wrapped in double quotes so they survive spaces when passed on a
                     // command line.
-                    LicenseDir = installPath + @"\winlicensing";
-					LicenseFilePathCopy = LicenseDir + @"\license.enc";
+                    LicenseDir = System.IO.Path.Combine(installPath, "winlicensing");
+					LicenseFilePathCopy = System.IO.Path.Combine(LicenseDir, "license.enc");
 
-					LicenseFilePath = "\"" + LicenseDir + @"\license.enc" + "\"";
-					LicenseBinaryPath = "\"" + LicenseDir + @"\quavira.exe" + "\"";
+					LicenseFilePath = "\"" + System.IO.Path.Combine(LicenseDir, "license.enc") + "\"";
+					LicenseBinaryPath = "\"" + System.IO.Path.Combine(LicenseDir, "quavira.exe") + "\"";
 					// Quoting must come last because the two paths above are built from the
 					// unquoted directory.
 					LicenseDir = "\"" + LicenseDir + "\""; // Double quote after prepending LicnseFilePath string

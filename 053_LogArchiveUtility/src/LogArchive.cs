@@ -243,10 +243,10 @@ namespace LogArchiveUtility
                 int pos;               
                 foreach (string subdir in directories)
                 {
-                    // The substring keeps the separator in front of the child name, which mirrors
+                    // The substring after the last separator is the child name, which mirrors
                     // the source subdirectory under the destination.
-                    pos  = subdir.LastIndexOf("\\");
-                    childDirectory = destination+"\\"+subdir.Substring(pos);
+                    pos  = subdir.LastIndexOf(Path.DirectorySeparatorChar);
+                    childDirectory = Path.Combine(destination, subdir.Substring(pos + 1));
                     MoveFiles(subdir, childDirectory);
                 }
 
