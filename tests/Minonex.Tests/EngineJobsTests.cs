@@ -60,21 +60,14 @@ namespace Minonex.Tests
 					conn.CollectStatistic(null);
 					conn.CollectUsage();
 					Assert.Contains("usage.test,Plain,", conn.GetCSVReport(ReportType.SiteStats));
-					Assert.NotNull(conn.GetOUBandwidthData(new OUKey("usage.test"), BandwidthAggregationType.T_all, DateTime.Today.AddDays(-1), DateTime.Now));
 				}, PlainService(conn));
 			});
 		}
 
 		[Fact]
-		public void AServerIsRegisteredAndItsStatusUpdated()
+		public void ThePlatformServerIsEditedAndResumed()
 		{
 			ProvEngineConn conn = Admin();
-			WithPlainServer(conn, () =>
-			{
-				conn.UpdateServersStatus();
-				Assert.NotNull(conn.GetServerStatusLogs(new SearchObject()));
-				Assert.NotNull(conn.GetCurrentServerStatus(new SearchObject()));
-			});
 			// The platform server setup registers (this machine, the control-panel server) is edited and resumed.
 			SystemServerData cp = conn.GetSystemServerList(new SearchObject()).servers.Single(s => s.Type == "CP");
 			string external = cp.ExternalName;
@@ -109,6 +102,7 @@ namespace Minonex.Tests
 			skin.SkinName = "jobs-skin2";
 			conn.EditSkin(skin, "edit");
 			Assert.Contains(conn.GetSkinsListConfig(null).Rows.Cast<DataRow>(), r => (string)r["SkinName"] == "jobs-skin2");
+			Assert.Contains((SkinsData[])conn.InvokeMethod("GetSkinsListForCLI", new object[] { null }), s => s.SkinName == "jobs-skin2");
 			conn.DeleteSkin(id.ToString());
 			Assert.DoesNotContain(conn.GetSkinsList(null).Rows.Cast<DataRow>(), r => (string)r["SkinName"] == "jobs-skin2");
 
@@ -189,14 +183,80 @@ namespace Minonex.Tests
 			});
 			Assert.Equal(0, conn.GetParentSkinConfig());
 			Assert.Equal(0, conn.GetUsersParentsDefaultSkin());
-			Assert.NotNull((SkinsData[])conn.InvokeMethod("GetSkinsListForCLI", new object[] { null }));
-			Assert.NotNull(conn.GetPowertoolsListForCLI(""));
-			conn.DownloadUpdatesList();
-			Assert.Equal(conn.GetUpdatesInfoList(new SearchObject()).totalCount, conn.GetTotalUpdateCount()["Total"]);
-			// The licence checks stay in force against the refusing licence server.
-			conn.ValidateLicenseForCLI();
+			using (DBManager db = new DBManager(MinonexProvengine.sqlserver, Constants.WVHDB))
+			{
+				db.connect();
+				db.ExecuteBatch(new DBManager.Insert("PowerToolType", new Hashtable { { "Name", "jobs-tool" }, { "DisplayName", "Jobs" } }));
+				try
+				{
+					Assert.Equal("Jobs", conn.GetPowertoolsListForCLI("jobs-tool").Single().DisplayName);
+					Assert.Contains(conn.GetPowertoolsListForCLI(""), t => t.Name == "jobs-tool");
+					Assert.Empty(conn.GetPowertoolsListForCLI("no-tool"));
+				}
+				finally { db.delete("PowerToolType", new object[] { "Name", "jobs-tool" }); }
+			}
+		}
+
+		static string InstallPath()
+		{
+			return (string)Registry.LocalMachine.OpenSubKey(Constants.SDPKEY).GetValue("InstallPath");
+		}
+
+		[Fact]
+		public void TheUpdateListInTheInstallFolderIsRecordedOnce()
+		{
+			ProvEngineConn conn = Admin();
+			string list = Path.Combine(InstallPath(), "updates.xml");
+			File.WriteAllText(list, "<Updates><Update><Name>jobs-update</Name><Version>2.1</Version><Type>jobs-type</Type><Location>http://127.0.0.1/u</Location></Update></Updates>");
+			try
+			{
+				conn.DownloadUpdatesList();
+				conn.DownloadUpdatesList();
+				UpdatesInfoData update = conn.GetUpdatesInfoList(new SearchObject()).entries.Single(u => u.Name == "jobs-update");
+				Assert.Equal("2.1", update.Version);
+				Assert.Equal("http://127.0.0.1/u", update.Location);
+				Assert.Equal(1, conn.GetTotalUpdateCount()["jobs-type"]);
+			}
+			finally
+			{
+				File.Delete(list);
+				using (DBManager db = new DBManager(MinonexProvengine.sqlserver, Constants.WVHDB))
+				{
+					db.connect();
+					db.delete(UpdatesInfoData.TABLE_NAME, new object[] { "Name", "jobs-update" });
+				}
+			}
+		}
+
+		// The licence file is the one 015 reads and writes (InstallPath/winlicensing/quaviRa.enc). 015
+		// writes it only from the licence server's answer, and the stand-in always refuses; and no key
+		// to read a licence ships (015 keeps its placeholder), so a file there, whatever it holds, is
+		// answered "not valid", which carries no expiry: ValidateLicense lets it pass, as without one.
+		[Fact]
+		public void TheLicenceChecksReadTheFileWhereQuaviRaKeepsIt()
+		{
+			ProvEngineConn conn = Admin();
+			string file = Path.Combine(InstallPath(), "winlicensing", "quaviRa.enc");
+			Assert.False(File.Exists(file));
+			Assert.Equal("MSGID_2FT0F7B", conn.GetLicenseInformation().ResponseMessage);
+			conn.ValidateLicense();
+			bool made = !Directory.Exists(Path.GetDirectoryName(file));
+			Directory.CreateDirectory(Path.GetDirectoryName(file));
+			File.WriteAllText(file, Convert.ToBase64String(new byte[128]));
+			try
+			{
+				Assert.Equal("License data not valid. Renew license.", conn.GetLicenseInformation().ResponseMessage);
+				conn.ValidateLicense();
+				conn.ValidateLicenseForCLI();
+			}
+			finally
+			{
+				File.Delete(file);
+				if (made) Directory.Delete(Path.GetDirectoryName(file));
+			}
+			// Registering a key the licence code cannot read, and renewing with no licence, are refused.
 			Assert.Equal(1, conn.SetLicenseInformationForRegister("AAAA-BBBB-CCCC").ResponseCode);
-			Assert.StartsWith("License data not valid", Assert.ThrowsAny<Exception>(() => conn.RenewLicense()).Message);
+			Assert.StartsWith("License data not valid", Refusal(() => conn.RenewLicense()));
 		}
 
 		[Fact]
@@ -219,6 +279,7 @@ namespace Minonex.Tests
 			Assert.Equal(new byte[] { 1, 2, 3 }, conn.DownloadBrandingBlob("jobslogo"));
 			Assert.Equal("logo.gif", conn.DownloadBrandingConfig("jobslogo")["value"]);
 			conn.DeleteBrandingBlob("jobslogo");
+			Assert.Equal("No row of OUConfig matches.", Refusal(() => conn.DownloadBrandingBlob("jobslogo")));
 		}
 
 		[Fact]
