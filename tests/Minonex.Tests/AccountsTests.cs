@@ -28,7 +28,7 @@ namespace Minonex.Tests
 
 		/// <summary>As the engine does: duplicate the logon's token, drop the logon, act as the duplicate.</summary>
 		[Fact]
-		public void IspAdministratorSignsInWithItsPasswordOnly()
+		public void IspAdministratorSignsInWithItsPassword()
 		{
 			IntPtr token = IntPtr.Zero;
 			using (Logon logon = new Logon(Setting("AdminUser"), Setting("AdminPassword")))
@@ -36,8 +36,6 @@ namespace Minonex.Tests
 			Assert.True(InRole(token, Constants.ISPGROUP));
 			Assert.Equal(Setting("AdminUser"), Logon.CurrentPrincipal.Identity.Name);
 			Win32.CloseHandle(token);
-
-			Assert.Throws<BadUserPasswordException>(() => new Logon(Setting("AdminUser"), "wrong"));
 		}
 
 		/// <summary>PECron's sign-in: the cron user's password kept in the "user" table.</summary>

@@ -114,42 +114,24 @@ namespace Minonex.Tests
 			Assert.False(settings.ContainsKey("x"));
 			Assert.Throws<DBNoMatchException>(() => siteCM.GetConfigData("Settings", "Other"));
 
+			// The reseller's logo applies to its site, which has none of its own to download.
 			resellerCM.UpdateBrandingFile("logo.gif", 1, "OrganizationLogo", new byte[] { 1, 2, 3 });
 			Assert.Equal(new byte[] { 1, 2, 3 }, siteCM.ReadBrandingBlob("OrganizationLogo"));
-			Assert.Equal("logo.gif", siteCM.ReadBrandingConfig("OrganizationLogo")["value"]);
-			Assert.Equal(new byte[] { 1, 2, 3 }, resellerCM.DownloadBrandingBlob("OrganizationLogo"));
 			Assert.Throws<DBNoMatchException>(() => siteCM.DownloadBrandingBlob("OrganizationLogo"));
 			resellerCM.UpdateBrandingFile("logo.gif", 0, "OrganizationLogo", new byte[] { 1 });
 			Assert.Throws<DBNoMatchException>(() => siteCM.ReadBrandingBlob("OrganizationLogo"));
 		}
 
+		// The plans' jobs are tested through the engine (ProvisioningTests); here the rule that only
+		// the OU that owns a plan removes it.
 		[Fact]
-		public void APlanIsStoredWithItsServicesAndRemovedOnlyByItsOwner()
+		public void APlanIsRemovedOnlyByItsOwner()
 		{
-			ServiceData service = new ServiceData();
-			service.Name = "cmt-svc";
-			service.Version = "1";
-			ServiceComponentData component = new ServiceComponentData();
-			component.Name = "cmt-comp";
-			component.Version = "1";
-			isp.AddService(new ServiceInfo(service, new[] { component }));
 			ResellerConfigManager rcm = (ResellerConfigManager)ConfigManager.New(db, LoginRole.Reseller, "cmt-reseller", LoginRole.Reseller, "cmt-reseller");
-
 			SitePlanInfo plan = new SitePlanInfo();
 			plan.SitePlan.Name = "cmt-plan";
-			ServicePlanConfigInfo config = new ServicePlanConfigInfo();
-			config.ServicePlanConfig.ServiceID = new ServiceKey("cmt-svc", "1");
-			ServiceComponentPlanConfigData componentConfig = new ServiceComponentPlanConfigData();
-			componentConfig.ServiceComponentID = component.ServiceComponentID;
-			config.ServiceComponentPlanConfigs = new[] { componentConfig };
-			plan.ServicePlanConfigs = new[] { config, null };
+			plan.ServicePlanConfigs = new ServicePlanConfigInfo[0];
 			PlanDefKey key = rcm.AddSitePlan(plan);
-
-			SitePlanInfoList list = rcm.ListSitePlans(null);
-			Assert.Equal(1, list.totalCount);
-			Assert.Equal("cmt-plan", list.plans[0].SitePlan.Name);
-			Assert.Equal("cmt-svc", list.plans[0].ServicePlanConfigs[0].ServicePlanConfig.ServiceName);
-			Assert.Equal("cmt-comp", list.plans[0].ServicePlanConfigs[0].ServiceComponentPlanConfigs[0].Name);
 
 			isp.RemovePlan(key);
 			Assert.Equal("cmt-plan", rcm.GetSitePlan(key).SitePlan.Name);

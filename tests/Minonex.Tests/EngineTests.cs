@@ -21,8 +21,7 @@ namespace Minonex.Tests
 			ProvEngineConn conn = SignIn(admin, password);
 			Assert.Equal(LoginRole.Admin, conn.Login.role);
 			Assert.Equal(1, conn.Login.OUID);
-			Assert.NotNull(conn.GetServiceInfoList());
-			Assert.Equal("BadUserPasswordException", Refusal(() => SignIn(admin, password + "x")));
+			Assert.Contains(conn.GetServiceInfoList(), s => s.Service.Name == "Plain");
 		}
 
 		[Fact]

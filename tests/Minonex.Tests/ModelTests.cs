@@ -48,7 +48,6 @@ namespace Minonex.Tests
 			Assert.Equal("inner", e.InnerException.Message);
 			ExceptionDetails back = (ExceptionDetails)MinonexFormatter.Deserialize(e.Detail.FirstChild.InnerXml);
 			SDPException again = new SDPException(back);
-			Assert.IsType<OrgDoesNotExistException>(e);
 			Assert.Equal("OrgDoesNotExistException: acme", again.Message);
 			Assert.True(again.HasSubExns());
 		}

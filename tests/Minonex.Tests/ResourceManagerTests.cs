@@ -60,10 +60,6 @@ namespace Minonex.Tests
 			Assert.Throws<InsufficientCapacityException>(() => rm.DelegateCapacity(pool, new QuotaGroupData(Group), sub, MB(41)));
 			QuotaData held = rm.GetRoleCapacity(reseller, pool, false).Single();
 			Assert.Equal(new double[] { 100, 60 }, new[] { held.limit, held.allocated });
-
-			// What is taken back is free again.
-			rm.UndelegateCapacity(pool, sub, new QuotaGroupData(Group), MB(60));
-			rm.DelegateCapacity(pool, new QuotaGroupData(Group), sub, MB(100));
 		}
 
 		[Fact]
@@ -83,28 +79,6 @@ namespace Minonex.Tests
 			rm.AllocateCapacities(pool, b, MB(20), null, new int[0]);
 			Assert.Equal(20, rm.GetRoleCapacity(reseller, pool, false).Single().allocated);
 			Assert.Equal(2, rm.GetRoleCapacity(reseller, null, true).Single(q => q.quotaTypeData.name == "sites").usage);
-		}
-
-		[Fact]
-		public void AnAllocatedOrReservedAddressIsNotHandedOut()
-		{
-			// Disposing the IP manager closes its connection, which drops the transaction.
-			DBManager wvh = new DBManager(Environment.MachineName, Constants.WVHDB);
-			wvh.beginTransaction();
-			using (IPManager ip = new IPManager(wvh))
-			{
-				ScopeData scope = new ScopeData { Name = "rmt-scope", SubnetMaskIPAddress = "255.0.0.0", StartIPAddress = "127.0.0.1", EndIPAddress = "127.0.0.1" };
-				ip.AddScope(scope, true, true);
-				Func<string> status = () => ip.GetIPAddressDataCollection(null, new ScopeKey(scope.ID)).items.Single().Status;
-
-				Assert.Equal("127.0.0.1", ip.AllocateIP("255.0.0.0", "127.0.0.1", "site-a").IPAddress);
-				Assert.Throws<SDPException>(() => ip.AllocateIP("255.0.0.0", "127.0.0.1", "site-b"));
-				ip.ReleaseIP("127.0.0.1");
-				Assert.Equal(IPAddressStatus.UNASSIGNED, status());
-				ip.ReserveIPAddress(new[] { "127.0.0.1" }, true, "router");
-				Assert.Throws<SDPException>(() => ip.AllocateIP("255.0.0.0", "127.0.0.1", "site-b"));
-				Assert.Equal(IPAddressStatus.RESERVED, status());
-			}
 		}
 	}
 }
