@@ -232,7 +232,8 @@ namespace Minonex.WVH
 		public VirtualServiceKey VirtualServiceID;
 		public OUKey OUID;
 		public int PoolID;
-		public bool Status;
+		/// <summary>Enabled and running: a service that is added starts so (the columns' defaults; 003's and 007's Util set neither).</summary>
+		public bool Status = true;
 		/// <summary>Running: a service or component that is added starts running (the column's default).</summary>
 		public bool CurrentStatus = true;
 
@@ -258,7 +259,8 @@ namespace Minonex.WVH
 		public bool CurrentStatus = true;
 		public bool CurrentServiceStatus;
 
-		public VirtualServiceComponentData() {}
+		/// <summary>Enabled: a component that is added starts so (the Status column's default).</summary>
+		public VirtualServiceComponentData() { Status = true; }
 		public VirtualServiceComponentData(Hashtable row) : base(row) {}
 
 		public override Key PK { get { return VirtualServiceComponentID; } }

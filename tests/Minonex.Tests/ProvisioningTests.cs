@@ -141,13 +141,17 @@ namespace Minonex.Tests
 			return plan;
 		}
 
-		// A site plan is applied as its callers (007 CreateSite, 003) do: each of its services, by name
-		// and version, with its components, in the default pool.
+		static object ClientUtil(string method, params object[] args)
+		{
+			return typeof(Minonex.Client.Backend).Assembly.GetType("Minonex.Client.Util").GetMethod(method).Invoke(null, args);
+		}
+
+		// A site plan is applied as 003's SiteObject does, through 003's Util: each of its services,
+		// by name and version, with its components, in the default pool.
 		static VirtualServiceInfo[] Apply(SitePlanInfo plan)
 		{
-			return plan.ServicePlanConfigs.Select(p => new VirtualServiceInfo(
-				new VirtualServiceData { ServiceID = new ServiceKey(p.ServicePlanConfig.Name, p.ServicePlanConfig.Version), PoolID = 1, Status = true, config = p.ServicePlanConfig.config },
-				p.ServiceComponentPlanConfigs.Select(sc => new VirtualServiceComponentData { ServiceComponentID = new ServiceComponentKey(sc.ComponentName, sc.ComponentVersion, p.ServicePlanConfig.Name, p.ServicePlanConfig.Version), Status = true, config = sc.config }).ToArray())).ToArray();
+			return plan.ServicePlanConfigs.Select(p => (VirtualServiceInfo)ClientUtil("CreateVirtualServiceInfo", p.ServicePlanConfig.Name, p.ServicePlanConfig.Version, 1, p.ServicePlanConfig.config,
+				p.ComponentList.Select(sc => (VirtualServiceComponentData)ClientUtil("CreateVirtualServiceComponent", p.ServicePlanConfig.Name, p.ServicePlanConfig.Version, sc.ComponentName, sc.ComponentVersion, sc.config)).ToArray())).ToArray();
 		}
 
 		[Fact]
@@ -173,7 +177,6 @@ namespace Minonex.Tests
 				Assert.False(c.GetSiteInfo(new OUKey("s.ps.test")).Services.Single().VirtualService.Status);
 				c.ResumeSiteServices(new OUKey("s.ps.test"));
 				Assert.True(c.GetSiteInfo(new OUKey("s.ps.test")).Services.Single().VirtualService.Status);
-				c.RefreshSiteInfo(new OUKey("s.ps.test"));
 
 				Assert.StartsWith("OrgAlreadyExistsException", Refusal(() => AddSite("s.ps.test", "ps.test")));
 				// An unknown reseller can't be entered: the engine's host answers InternalErrorException.
