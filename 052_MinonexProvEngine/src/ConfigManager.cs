@@ -463,10 +463,14 @@ namespace Minonex.ProvEngine
 			return new SiteManager(info, SiteManagerMode(mode), this, null, false);
 		}
 
-		/// <summary>Who administers the site may change its services (Edit); a user of it may only use them (Read).</summary>
+		/// <summary>
+		/// The site's parents (its reseller, the provider) may change its services (Edit), its own
+		/// administrator their configuration (Modify: what the plug-ins mark OUModifiable); a user of
+		/// it may only use them (Read).
+		/// </summary>
 		static UpdateMode SiteManagerMode(UpdateMode access)
 		{
-			return access == UpdateMode.write || access == UpdateMode.Read ? UpdateMode.Read : UpdateMode.Edit;
+			return access == UpdateMode.write || access == UpdateMode.Read ? UpdateMode.Read : access == UpdateMode.admin ? UpdateMode.Modify : UpdateMode.Edit;
 		}
 
 		public SiteInfo LoadSiteInfo(OUKey ou, out UpdateMode mode)

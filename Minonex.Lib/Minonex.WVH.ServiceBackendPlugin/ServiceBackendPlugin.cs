@@ -20,7 +20,8 @@ namespace Minonex.WVH.ServiceBackendPlugin
 	}
 
 	/// <summary>
-	/// A plug-in inside a container. Update takes the new data's configuration; unless mode has
+	/// A plug-in inside a container. Update takes the new data's configuration (as far as mode may
+	/// change it: PluginBase.TakeConfig); unless mode has
 	/// OMIT_DELETE or WriteConfig it then applies the configuration items changed since the last
 	/// application.
 	/// </summary>
@@ -241,6 +242,55 @@ namespace Minonex.WVH.ServiceBackendPlugin
 		}
 
 		/// <summary>
+		/// Takes the configuration given into Data.config as far as mode may change it, and returns
+		/// the names changed. As its configuration interfaces mark a value: [SystemGenerated], no
+		/// update sets it; [ParentModifiable], only the OU's parent; [OUModifiable], the OU itself
+		/// and its parent; unmarked (or named by no interface), every update. A change that is not
+		/// taken leaves the value as it was, as the engine leaves what Data.UpdateFrom does not take.
+		/// </summary>
+		internal ArrayList TakeConfig(EDictionary given, UpdateMode mode)
+		{
+			EDictionary own = data.config;
+			ArrayList changed = new ArrayList();
+			Hashtable keys = new Hashtable();
+			foreach (object k in own.Keys) keys[k] = k;
+			foreach (object k in given.Keys) keys[k] = k;
+			foreach (object k in keys.Keys)
+			{
+				if (SameValue(own[k], given[k]) || !MayChange(Convert.ToString(k), mode)) continue;
+				if (given.ContainsKey(k)) own[k] = given[k]; else own.Remove(k);
+				changed.Add(k);
+			}
+			return changed;
+		}
+
+		internal static bool SameValue(object a, object b)
+		{
+			return Equals(a, b) || a != null && b != null && a.ToString() == b.ToString();
+		}
+
+		// The levels (UpdateMode's low byte) of an update by the OU's parent: a reseller or the
+		// provider on a site (SiteManager: Create, Edit; CHILD when it adds one), on a reseller
+		// (CHILD, SELFOWNED), a site's administrator on its user (admin); and by the OU itself: a
+		// site's own administrator on its site (Modify), a reseller on itself (SELF), a user (write).
+		static readonly UpdateMode[] ParentLevels = { UpdateMode.admin, UpdateMode.CHILD, UpdateMode.SELFOWNED, UpdateMode.Create, UpdateMode.Edit };
+		static readonly UpdateMode[] OULevels = { UpdateMode.write, UpdateMode.SELF, UpdateMode.Modify };
+
+		bool MayChange(string name, UpdateMode mode)
+		{
+			UpdateMode level = mode & (UpdateMode)0xFF;
+			foreach (FieldInfo f in Fields())
+			{
+				PropertyInfo p = f.FieldType.IsInterface && typeof(IPluginConfig).IsAssignableFrom(f.FieldType) ? f.FieldType.GetProperty(name) : null;
+				if (p == null) continue;
+				if (Attribute.IsDefined(p, typeof(SystemGeneratedAttribute))) return false;
+				if (Attribute.IsDefined(p, typeof(ParentModifiableAttribute))) return Array.IndexOf(ParentLevels, level) >= 0;
+				if (Attribute.IsDefined(p, typeof(OUModifiableAttribute))) return Array.IndexOf(ParentLevels, level) >= 0 || Array.IndexOf(OULevels, level) >= 0;
+			}
+			return true;
+		}
+
+		/// <summary>
 		/// Binds the [Import] delegate fields: to the method of that name of the source, else (for
 		/// a delegate without parameters) to the source's configuration value of that name.
 		/// </summary>
@@ -300,25 +350,13 @@ namespace Minonex.WVH.ServiceBackendPlugin
 		{
 			EDictionary own = ((IPlugin)this).Data.config;
 			if (data != null && data.config != null && !ReferenceEquals(data.config, own))
-			{
-				Hashtable keys = new Hashtable();
-				foreach (object k in own.Keys) keys[k] = k;
-				foreach (object k in data.config.Keys) keys[k] = k;
-				foreach (object k in keys.Keys)
-					if (!SameValue(own[k], data.config[k]) && !pending.Contains(k)) pending.Add(k);
-				own.Clear();
-				foreach (DictionaryEntry e in data.config) own[e.Key] = e.Value;
-			}
+				foreach (object k in TakeConfig(data.config, mode))
+					if (!pending.Contains(k)) pending.Add(k);
 			if ((mode & (UpdateMode.OMIT_DELETE | UpdateMode.WriteConfig)) != 0 || pending.Count == 0) return;
 			string[] items = new string[pending.Count];
 			for (int i = 0; i < items.Length; i++) items[i] = Convert.ToString(pending[i]);
 			pending.Clear();
 			UpdateItems(items);
-		}
-
-		static bool SameValue(object a, object b)
-		{
-			return Equals(a, b) || a != null && b != null && a.ToString() == b.ToString();
 		}
 
 		/// <summary>Applies the configuration items named (their new values are in the configuration).</summary>
@@ -407,10 +445,7 @@ namespace Minonex.WVH.ServiceBackendPlugin
 		{
 			ConfigData own = ((IPlugin)this).Data;
 			if (update.data != null && update.data != own && update.data.config != null)
-			{
-				own.config.Clear();
-				foreach (DictionaryEntry e in update.data.config) own.config[e.Key] = e.Value;
-			}
+				TakeConfig(update.data.config, mode);
 			foreach (DictionaryEntry e in update.existing)
 			{
 				IComponent c = Find((int)e.Key);

@@ -1,12 +1,16 @@
 using System;
+using System.Collections;
 using System.Linq;
 using Microsoft.Win32;
 using Minonex.Lib.DataBase;
 using Minonex.Lib.WVH;
 using Minonex.PEConnection;
 using Minonex.ProvEngine.WWP;
+using Minonex.ProvEngine;
 using Minonex.ResourceManager;
+using Minonex.Services.w3svc;
 using Minonex.WVH;
+using Minonex.WVH.ServiceBackendPlugin;
 using Xunit;
 
 namespace Minonex.Tests
@@ -234,6 +238,92 @@ namespace Minonex.Tests
 			});
 		}
 
+		// A service "W3Test", installed as scripts/setup installs Plain (on Plain's quota group and
+		// types), whose site plug-in reads 031's W3SvcConfig: no back end that is built and reaches
+		// a site holds a configuration with access levels, so this plug-in is the test's own
+		// (W3TestVirtualService below); what the body leaves is removed.
+		static void WithW3TestService(Action<ServiceComponentKey> body)
+		{
+			using (DBManager db = new DBManager(MinonexProvengine.sqlserver, Constants.WVHDB))
+			{
+				db.connect();
+				Hashtable plain = db.singleSelect("ServiceComponent", new[] { "ServiceComponentID", "QuotaGroupID", "InstanceQuotaTypeID" }, new object[] { "Name", "Plain" });
+				DBManager.SaveInsert service = new DBManager.SaveInsert("Service", new Hashtable { { "Name", "W3Test" }, { "Version", "1.0" }, { "DisplayName", "W3Test" }, { "DisplayVersion", "1.0" } });
+				db.ExecuteBatch(service);
+				object sid = service.var.Var;
+				DBManager.SaveInsert component = new DBManager.SaveInsert("ServiceComponent", new Hashtable { { "ServiceID", sid }, { "Name", "W3Test" }, { "Version", "1.0" }, { "DisplayName", "W3Test" },
+					{ "DisplayVersion", "1.0" }, { "IsStartable", true }, { "IsMandatory", true }, { "QuotaGroupID", plain["QuotaGroupID"] }, { "InstanceQuotaTypeID", plain["InstanceQuotaTypeID"] } });
+				db.ExecuteBatch(component);
+				object cid = component.var.Var;
+				db.ExecuteBatch(new DBManager.Insert("ServiceQuota", new Hashtable { { "ServiceID", sid }, { "QuotaGroupID", plain["QuotaGroupID"] } }));
+				foreach (Hashtable t in db.select("ServiceComponentTypeQuotaType", new[] { "QuotaTypeID" }, new object[] { "ServiceComponentID", plain["ServiceComponentID"] }))
+					db.ExecuteBatch(new DBManager.Insert("ServiceComponentTypeQuotaType", new Hashtable { { "ServiceComponentID", cid }, { "QuotaTypeID", t["QuotaTypeID"] } }));
+				DBManager.SaveInsert grant = new DBManager.SaveInsert("ResellerService", new Hashtable { { "OUID", 1 }, { "ServiceID", sid } });
+				db.ExecuteBatch(grant);
+				db.ExecuteBatch(new DBManager.Insert("ResellerServiceComponent", new Hashtable { { "ResellerServiceID", grant.var.Var }, { "ServiceComponentID", cid }, { "IsMandatory", true }, { "QuotaGroupID", plain["QuotaGroupID"] } }));
+				foreach (string key in new[] { Constants.SVCKEY, Constants.SVCCOMPKEY })
+					using (RegistryKey k = Registry.LocalMachine.CreateSubKey(key + @"\W3Test\backend"))
+					{
+						k.SetValue("assembly", typeof(W3TestVirtualService).Assembly.Location);
+						k.SetValue("handler", "Minonex.Tests.W3Test");
+					}
+				try { body(new ServiceComponentKey(Convert.ToInt32(cid))); }
+				finally
+				{
+					foreach (string key in new[] { Constants.SVCKEY, Constants.SVCCOMPKEY })
+						Registry.LocalMachine.DeleteSubKeyTree(key + @"\W3Test", false);
+					db.delete("ResellerServiceComponent", new object[] { "ServiceComponentID", cid });
+					db.delete("ResellerService", new object[] { "ServiceID", sid });
+					db.delete("ServiceComponentTypeQuotaType", new object[] { "ServiceComponentID", cid });
+					db.delete("ServiceQuota", new object[] { "ServiceID", sid });
+					db.delete("ServiceComponent", new object[] { "ServiceComponentID", cid });
+					db.delete("Service", new object[] { "ServiceID", sid });
+				}
+			}
+		}
+
+		[Fact]
+		public void ASitesAdministratorChangesWhatItsServiceMarksOUModifiableAndItsParentsAlsoWhatIsParentModifiable()
+		{
+			WithW3TestService(component =>
+			{
+				ProvEngineConn c = SignIn(admin, password);
+				ResourceData server = c.RegisterServer(new ResourceData { name = "w3", poolId = 1, quotaGroupId = PlainGroup }, new[] { component }, new[] { new EDictionary() },
+					new[] { Quota(PlainInstances, 10), Quota(PlainSpace, 100) });
+				try
+				{
+					ServiceKey w3 = new ServiceKey("W3Test", "1.0");
+					AddReseller(c, "pw.test", new CreateResellerServiceInfo { Service = w3, Pool = new PoolData(1), Quotas = new[] { Quota(PlainInstances, 5), Quota(PlainSpace, 20) },
+						ResourceDelegates = new ResourcesToDelegateInfo[0], ServiceComponents = new[] { new CreateResellerServiceComponentInfo { ServiceComponent = component, Quotas = new QuotaData[0] } } });
+					try
+					{
+						EDictionary config = new EDictionary();
+						config["SSI"] = true;
+						config["LogType"] = "a";
+						AddSite("s.pw.test", "pw.test", new VirtualServiceInfo(new VirtualServiceData { ServiceID = w3, PoolID = 1, config = config },
+							new[] { new VirtualServiceComponentData { ServiceComponentID = component, config = new EDictionary() } }));
+						OUKey key = c.GetSiteInfo(new OUKey("s.pw.test")).Site.OUID;
+						Func<ProvEngineConn, bool, string, EDictionary> change = (conn, ssi, logType) =>
+						{
+							VirtualServiceInfo service = conn.GetSiteInfo(key).Services.Single();
+							service.VirtualService.config["SSI"] = ssi;
+							service.VirtualService.config["LogType"] = logType;
+							conn.SiteUpdateServices(key, new[] { service });
+							return c.GetSiteInfo(key).Services.Single().VirtualService.config;
+						};
+						EDictionary bySite = change(SignIn("admin@s.pw.test", "Secret123"), false, "b");
+						Assert.Equal(new object[] { true, "b" }, new[] { bySite["SSI"], bySite["LogType"] });
+						// The site's parents change both: the provider here (a reseller's own SiteUpdateServices
+						// ends in "No database transaction is open.", a fault of its resource update).
+						EDictionary byParent = change(c, false, "c");
+						Assert.Equal(new object[] { false, "c" }, new[] { byParent["SSI"], byParent["LogType"] });
+					}
+					finally { DeleteReseller(c, "pw.test"); }
+				}
+				finally { c.UnregisterServer(server); }
+			});
+		}
+
 		[Fact]
 		public void UsersAreAddedReadEditedSuspendedImportedAndDeleted()
 		{
@@ -400,5 +490,13 @@ namespace Minonex.Tests
 				c.DeleteScope(scope);
 			}
 		}
+	}
+
+	/// <summary>The site plug-in of the test's service "W3Test": a virtual service whose configuration is 031's W3SvcConfig.</summary>
+	public class W3TestVirtualService : VirtualService
+	{
+		internal W3SvcConfig config = null;
+
+		public W3TestVirtualService(VirtualServiceInfo info, SiteData site, VSCInstantiator instantiator) : base(info, site, instantiator) {}
 	}
 }
