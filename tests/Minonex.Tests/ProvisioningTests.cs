@@ -181,6 +181,12 @@ namespace Minonex.Tests
 				Assert.False(c.GetSiteInfo(new OUKey("s.ps.test")).Services.Single().VirtualService.Status);
 				c.ResumeSiteServices(new OUKey("s.ps.test"));
 				Assert.True(c.GetSiteInfo(new OUKey("s.ps.test")).Services.Single().VirtualService.Status);
+				// A refresh asks the site's plug-ins to refresh (Plain's have nothing to) and is logged under the site's name.
+				SearchObject refreshed = new SearchObject();
+				refreshed.AddComparison("Description", "MSGID_3B003084;s.ps.test");
+				int before = c.GetActionLogList(refreshed).totalCount;
+				c.RefreshSiteInfo(new OUKey("s.ps.test"));
+				Assert.Equal(before + 1, c.GetActionLogList(refreshed).totalCount);
 
 				Assert.StartsWith("OrgAlreadyExistsException", Refusal(() => AddSite("s.ps.test", "ps.test")));
 				// An unknown reseller can't be entered: the engine's host answers InternalErrorException.
