@@ -2253,6 +2253,7 @@ namespace Minonex.WebServices
 				throw new InvalidCSVRecordFormatException();
 
 			UserData data = new UserData();
+			data.OUID = oukey;
 
 			data.UserName = userarray[0].Trim();
 			data.Password = userarray[1].Trim();

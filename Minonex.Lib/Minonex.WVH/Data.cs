@@ -97,7 +97,9 @@ namespace Minonex.WVH
 		}
 
 		/// <summary>
-		/// Takes over the fields other sets (not null; arrays and the key field are kept) and returns
+		/// Takes over the fields other sets (not null, a number not 0: callers such as 003's ResellerObject
+		/// send a new object with the fields they edit, so IDs like RoleID are not theirs; arrays and the
+		/// key field are kept) and returns
 		/// the changed ones by name with their new values, or null when nothing changed. Every access
 		/// mode may change every field here.
 		/// </summary>
@@ -110,7 +112,7 @@ namespace Minonex.WVH
 					string.Equals(f.Name, PrimaryKeyOf(GetType()), StringComparison.OrdinalIgnoreCase))
 					continue;
 				object v = f.GetValue(other), old = f.GetValue(this);
-				if (v == null || Equals(v, old) || v is EDictionary && old != null && v.ToString() == old.ToString())
+				if (v == null || v is int && (int)v == 0 || Equals(v, old) || v is EDictionary && old != null && v.ToString() == old.ToString())
 					continue;
 				f.SetValue(this, v);
 				changes[f.Name] = v;
@@ -152,7 +154,7 @@ namespace Minonex.WVH
 		public int SuspendCount;
 		public byte[] ObjectTimestamp;
 		public SiteData() { Type = "Site"; }
-		public SiteData(EXMLNode node) : base(node) {}
+		public SiteData(EXMLNode node) : base(node) { if (Type == null) Type = "Site"; }
 	}
 
 	[Serializable]
@@ -160,7 +162,7 @@ namespace Minonex.WVH
 	{
 		public bool EnableSubResellers;
 		public ResellerData() { Type = "Reseller"; }
-		public ResellerData(EXMLNode node) : base(node) {}
+		public ResellerData(EXMLNode node) : base(node) { if (Type == null) Type = "Reseller"; }
 	}
 
 	/// <summary>The values of UserData.Role.</summary>

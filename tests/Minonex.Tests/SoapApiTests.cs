@@ -24,7 +24,7 @@ namespace Minonex.Tests
 		public static readonly string Root = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../.."));
 		public const string Url = "http://127.0.0.1:8088/cp/soapproxy/";
 
-		public WebApp() { Assert.Equal(0, Run("bash", "scripts/start", Root).Item1); }
+		public WebApp() { Run("bash", "scripts/start --stop", Root); Assert.Equal(0, Run("bash", "scripts/start", Root).Item1); }
 		public void Dispose() { Run("bash", "scripts/start --stop", Root); }
 
 		public static Tuple<int, string> Run(string file, string args, string dir)
@@ -48,7 +48,7 @@ namespace Minonex.Tests
 	public class SoapApiTests
 	{
 		const string HostingNs = "http://hosting.example/Provengine/";
-		const string WebHostingGroup = "a053b184-325c-4f0b-9f45-0a3e095667ce";
+		const string WebHostingGroup = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e21";
 
 		// A client for the HostingWS methods used here, as a SOAP client generated from its WSDL would be.
 		[WebServiceBinding(Namespace = HostingNs)]
@@ -93,31 +93,41 @@ namespace Minonex.Tests
 			}
 		}
 
-		// A registered server for the WebHosting service (its components w3svc and powertools) and a site
-		// plan "wh" of the ISP that gives sites the service.
+		// A registered server for the WebHosting service (its components w3svc and powertools) and the ISP's
+		// site plan "wh" that gives sites the service.
 		static void WithWebHostingPlan(Action<ProvEngineConn> body)
 		{
 			ProvEngineConn c = SignIn(admin, password);
 			ServiceInfo wh = c.GetServiceInfoList().Single(s => s.Service.Name == "WebHosting");
 			ResourceData server = c.RegisterServer(new ResourceData { name = "web1", poolId = 1, quotaGroupId = WebHostingGroup }, wh.ServiceComponents.Select(s => s.ServiceComponentID).ToArray(),
 				wh.ServiceComponents.Select(s => new EDictionary()).ToArray(), wh.ServiceComponents.Select(s => new QuotaData { quotaGroupId = WebHostingGroup, quotaTypeId = s.InstanceQuotaTypeID, limit = 10, isFinite = true }).ToArray());
-			ServicePlanConfigInfo config = new ServicePlanConfigInfo { ServiceComponentPlanConfigs = wh.ServiceComponents.Select(s => new ServiceComponentPlanConfigData { ServiceComponentID = s.ServiceComponentID, config = new EDictionary() }).ToArray() };
+			ServicePlanConfigInfo config = new ServicePlanConfigInfo { ServiceComponentPlanConfigs = wh.ServiceComponents.Select(s => new ServiceComponentPlanConfigData { ServiceComponentID = s.ServiceComponentID,
+				config = s.Name == "w3svc" ? new EDictionary { { "Index", 1 } } : new EDictionary { { "PowerToolList", new int[0] } } }).ToArray() };
 			config.ServicePlanConfig.ServiceID = wh.Service.ServiceID;
 			config.ServicePlanConfig.config = new EDictionary { { "homedir", Path.Combine(Path.GetTempPath(), "wh-" + Guid.NewGuid().ToString("N")) } };
 			SitePlanInfo plan = new SitePlanInfo { ServicePlanConfigs = new[] { config } };
 			plan.Plan.Name = "wh";
 			plan.Plan.Enabled = true;
 			PlanDefKey key = c.AddSiteTemplate(plan);
+			// A reseller plan's configs are quotas, "group;type" to limit.
+			ServicePlanConfigInfo quotas = new ServicePlanConfigInfo { ServiceComponentPlanConfigs = wh.ServiceComponents.Select(s => new ServiceComponentPlanConfigData { ServiceComponentID = s.ServiceComponentID, config = new EDictionary() }).ToArray() };
+			quotas.ServicePlanConfig.ServiceID = wh.Service.ServiceID;
+			quotas.ServicePlanConfig.config = new EDictionary(wh.ServiceComponents.ToDictionary(s => WebHostingGroup + ";" + s.InstanceQuotaTypeID, s => (object)5.0));
+			ResellerPlanInfo resellerPlan = new ResellerPlanInfo { ServicePlanConfigs = new[] { quotas } };
+			resellerPlan.Plan.Name = "whr";
+			resellerPlan.Plan.Enabled = true;
+			PlanDefKey resellerKey = c.AddResellerTemplate(resellerPlan);
 			try { body(c); }
 			finally
 			{
+				c.DeleteResellerTemplate(resellerKey);
 				c.DeleteSiteTemplate(key);
 				c.UnregisterServer(server);
 			}
 		}
 
 		[Fact]
-		public void HostingServiceAddsReadsAndDeletesASiteOnAPlan()
+		public void HostingServiceAddsASiteOnAPlanItsUserAndAReseller()
 		{
 			WithWebHostingPlan(c =>
 			{
@@ -126,6 +136,12 @@ namespace Minonex.Tests
 					AdminUserName = "admin", AdminPassword = "Secret123", AdminEmail = "a@ws.test", IpBased = false }, admin, password);
 				try
 				{
+					UserPlanInfo userPlan = new UserPlanInfo { ServicePlanConfigs = new ServicePlanConfigInfo[0] };
+					userPlan.Plan.Name = "basic";
+					userPlan.Plan.Enabled = true;
+					SignIn("admin@ws.test", "Secret123").AddUserTemplate(userPlan);
+					ws.AddUser(new User { Username = "carol", Password = "Secret123", Template = "basic", FirstName = "Carol", Email = "carol@ws.test" }, "admin@ws.test", "Secret123");
+					Assert.Equal(LoginRole.User, SignIn("carol@ws.test", "Secret123").Login.role);
 					Assert.Equal("WS", ws.GetSiteInfo("ws.test", admin, password).DisplayName);
 					VirtualServiceInfo web = c.GetSiteInfo(new OUKey("ws.test")).Services.Single();
 					Assert.Equal("WebHosting", web.VirtualService.ServiceName);
@@ -133,6 +149,9 @@ namespace Minonex.Tests
 				}
 				finally { ws.DeleteSite("ws.test", admin, password); }
 				Assert.Equal("No row matches.", Refusal(() => c.GetSiteInfo(new OUKey("ws.test"))));
+				ws.AddReseller(new Reseller { Name = "wr.test", ShortName = "wr.test", DisplayName = "WR", TemplateName = "whr", ContactEmail = "a@wr.test", FullName = "Admin", UserName = "admin", Password = "Secret123", Email = "a@wr.test" }, admin, password);
+				try { Assert.Equal("WR", c.GetResellerInfo(new OUKey("wr.test")).Reseller.DisplayName); }
+				finally { DeleteReseller(c, "wr.test"); }
 			});
 		}
 
@@ -213,22 +232,28 @@ namespace Minonex.Tests
 				new UserData { UserName = "admin", Password = "Secret123", FullName = "Admin", Email = "a@os.test", Enabled = true }).Save();
 			try
 			{
-				new UserObject(new UserData { UserName = "bob@os.test", Password = "Secret123", FullName = "Bob", Email = "bob@os.test", Enabled = true, OUID = new OUKey("os.test") }).Save();
+				// Users are the site administrator's: the client takes their site from the login's domain.
+				Backend.LogIn("admin@os.test", "Secret123", new[] { LoginRole.SiteAdmin });
+				new UserObject(new UserData { UserName = "bob", Password = "Secret123", FullName = "Bob", Email = "bob@os.test", Enabled = true, OUID = new OUKey("os.test") }).Save();
 				UserObject user = new UserObject("bob@os.test");
 				user.ChangeUserPassword("Changed123");
-				user.Save();
-				Assert.Equal(LoginRole.NoRole, SignIn("bob@os.test", "Changed123").Login.role);
+				Assert.Equal(LoginRole.User, SignIn("bob@os.test", "Changed123").Login.role);
 				user.RemoveUser();
 				user.Save();
 				Assert.Equal("BadUserPasswordException", Refusal(() => SignIn("bob@os.test", "Changed123")));
+				Backend.LogIn(admin, password, new[] { LoginRole.Administrator });
 				SiteObject site = new SiteObject("os.test");
 				site.SuspendAllServices();
 				site.Save();
 				site.RemoveSite();
 				site.Save();
+				Assert.Equal("No row matches.", Refusal(() => c.GetSiteInfo(new OUKey("os.test"))));
 			}
-			finally { Backend.LogOut(); }
-			Assert.Equal("No row matches.", Refusal(() => c.GetSiteInfo(new OUKey("os.test"))));
+			finally
+			{
+				Backend.LogOut();
+				if (c.GetSiteInfoList(null, false).sites.Any(x => x.Site.Name == "os.test")) c.DeleteSite(new OUKey("os.test"), true);
+			}
 		}
 	}
 }
