@@ -74,6 +74,29 @@ namespace Minonex.Lib.UI
 			Session[SessionErrorKey] = exc == null ? msg : msg + ": " + exc.Message;
 		}
 
+		/// <summary>Keeps a value for this page across its requests (in the session, by page path).</summary>
+		public void AddToCache(string key, object value)
+		{
+			Session[Request.FilePath + "#" + key] = value;
+		}
+
+		public object GetFromCache(string key)
+		{
+			return Session[Request.FilePath + "#" + key];
+		}
+
+		/// <summary>Where the page goes back to: the ReturnUrl query value, else the page it was opened from.</summary>
+		public string ReturnUrl
+		{
+			get
+			{
+				if (Request.QueryString["ReturnUrl"] != null) return Request.QueryString["ReturnUrl"];
+				if (ViewState["ReturnUrl"] == null)
+					ViewState["ReturnUrl"] = Request.UrlReferrer == null ? GetApplicationPath() + "/" : Request.UrlReferrer.PathAndQuery;
+				return (string)ViewState["ReturnUrl"];
+			}
+		}
+
 		public virtual void SetStatusMessage(string msg)
 		{
 			_status.Add(msg);
@@ -270,7 +293,7 @@ namespace Minonex.Lib.UI
 	/// <summary>Shows the error and status messages the page (a BaseWebForm) collected.</summary>
 	public class BackendMsgSummary : WebControl
 	{
-		private Table _table = new Table();
+		private System.Web.UI.WebControls.Table _table = new System.Web.UI.WebControls.Table();
 
 		public BackendMsgSummary()
 		{
@@ -281,7 +304,7 @@ namespace Minonex.Lib.UI
 			_table.Width = width;
 		}
 
-		public Table Table
+		public System.Web.UI.WebControls.Table Table
 		{
 			get { return _table; }
 		}
@@ -317,6 +340,32 @@ namespace Minonex.Lib.UI
 		public enum Position { Left, Top }
 
 		public Position MenuPosition = Position.Top;
+		public bool NeedSeparator;
+		/// <summary>Raised by the items added with AddItem(text, command).</summary>
+		public event CommandEventHandler ToolbarCommand;
+
+		public IEToolbar()
+		{
+		}
+
+		public IEToolbar(Position position)
+		{
+			MenuPosition = position;
+		}
+
+		/// <summary>An item that posts back and raises ToolbarCommand with the command name.</summary>
+		public void AddItem(string text, string command)
+		{
+			Button button = new Button();
+			button.Text = HttpUtility.HtmlEncode(text);
+			button.CommandName = command;
+			button.ID = "tb_" + command;
+			button.CssClass = "toolbar-item";
+			button.Command += delegate(object sender, CommandEventArgs e) { if (ToolbarCommand != null) ToolbarCommand(this, e); };
+			if (NeedSeparator && Controls.Count > 0) Controls.Add(new LiteralControl("| "));
+			Controls.Add(button);
+			Controls.Add(new LiteralControl(" "));
+		}
 
 		public void AddItem(string text, string url, string id)
 		{

@@ -12,7 +12,8 @@ namespace Minonex.Lib.UI.FormTable
 	{
 		Add = 0, ADD = Add, AddNonRepeating = 1,
 		Edit = 2, EDIT = Edit, Modify = Edit,
-		Overview = 3, Display = Overview, RO = Overview
+		Overview = 3, Display = Overview, RO = Overview, View = Overview,
+		UserView = Edit
 	}
 
 	[Flags]
@@ -25,12 +26,12 @@ namespace Minonex.Lib.UI.FormTable
 
 	public enum FormTableRowStyle
 	{
-		Standard = 0, ViewOnly = 1, Hidden = 2, ClearText = 3
+		Standard = 0, ViewOnly = 1, Hidden = 2, ClearText = 3, Edit = Standard, Overview = ViewOnly
 	}
 
 	/// <summary>
-	/// A two-column form (label, field) built from rows; in Add/Edit modes it ends with Submit and
-	/// Cancel buttons (and any added with AddButton) that raise Command. A button other than Cancel
+	/// A two-column form (label, field) built from rows; in Add/Edit modes it ends with Add (Add mode) or Save and
+	/// Cancel buttons (commands add, save, cancel) (and any added with AddButton) that raise Command. A button other than cancel
 	/// raises it only when every mandatory row has a value and confirmation rows match.
 	/// </summary>
 	public class FormTable : WebControl, INamingContainer, IGlobalization
@@ -107,8 +108,11 @@ namespace Minonex.Lib.UI.FormTable
 			ArrayList buttons = new ArrayList(_buttons);
 			if (HasButtons && !ReadOnly)
 			{
-				buttons.Add(new object[] { "Submit", _("MSGID_SUBMIT"), true });
-				buttons.Add(new object[] { "Cancel", _("MSGID_CANCEL"), false });
+				if (Mode == FormTableMode.Add || Mode == FormTableMode.AddNonRepeating)
+					buttons.Add(new object[] { "add", _("MSGID_ADD"), true });
+				else
+					buttons.Add(new object[] { "save", _("MSGID_SAVE"), true });
+				buttons.Add(new object[] { "cancel", _("MSGID_CANCEL"), false });
 			}
 			if (buttons.Count > 0)
 			{
@@ -214,14 +218,42 @@ namespace Minonex.Lib.UI.FormTable
 			FormTableRowStyle style = StyleIn(table);
 			if (style == FormTableRowStyle.Hidden) return;
 			table.Controls.Add(new LiteralControl("<tr><td class=\"formtable-label\">" + HttpUtility.HtmlEncode(Label)
-				+ (Required && style != FormTableRowStyle.ViewOnly ? " *" : "") + "</td><td class=\"formtable-field\">"));
-			_field = style == FormTableRowStyle.ViewOnly ? CreateViewControl() : CreateEditControl();
-			_field.ID = "f_" + Key;
-			table.Controls.Add(_field);
+				+ (Required && style != FormTableRowStyle.ViewOnly ? " *" : "") + "</td>"));
+			TableCell cell = new TableCell();
+			cell.CssClass = "formtable-field";
+			table.Controls.Add(cell);
+			if (style == FormTableRowStyle.ViewOnly) CreateRightOverviewColumn(cell);
+			else CreateRightEditColumn(cell);
 			OnDataItem(_dataItem);
 			if (EmbeddedHelpMsg != null && style != FormTableRowStyle.ViewOnly)
-				table.Controls.Add(new LiteralControl("<div class=\"formtable-help\">" + HttpUtility.HtmlEncode(EmbeddedHelpMsg) + "</div>"));
-			table.Controls.Add(new LiteralControl("</td></tr>"));
+				cell.Controls.Add(new LiteralControl("<div class=\"formtable-help\">" + HttpUtility.HtmlEncode(EmbeddedHelpMsg) + "</div>"));
+			table.Controls.Add(new LiteralControl("</tr>"));
+		}
+
+		public string ID
+		{
+			get { return Key; }
+		}
+
+		protected string _(string str)
+		{
+			return GlobalStrings.GetString(str);
+		}
+
+		/// <summary>Fills the field cell of a row that is edited.</summary>
+		public virtual void CreateRightEditColumn(TableCell cell)
+		{
+			_field = CreateEditControl();
+			_field.ID = "f_" + Key;
+			cell.Controls.Add(_field);
+		}
+
+		/// <summary>Fills the field cell of a row that is only shown.</summary>
+		public virtual void CreateRightOverviewColumn(TableCell cell)
+		{
+			_field = CreateViewControl();
+			_field.ID = "f_" + Key;
+			cell.Controls.Add(_field);
 		}
 
 		protected virtual Control CreateViewControl()
@@ -268,6 +300,10 @@ namespace Minonex.Lib.UI.FormTable
 		public int StringLenMax;
 
 		public TextBoxRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
+		{
+		}
+
+		public TextBoxRow(string key, string label) : base(key, label, FormTableFlags.Editable)
 		{
 		}
 
@@ -364,6 +400,10 @@ namespace Minonex.Lib.UI.FormTable
 		{
 		}
 
+		public SubtitleRow(string text, int columns) : this(text)
+		{
+		}
+
 		internal override void Build(FormTable table)
 		{
 			table.Controls.Add(new LiteralControl("<tr><td class=\"formtable-subtitle\" colspan=\"2\">" + HttpUtility.HtmlEncode(Label) + "</td></tr>"));
@@ -429,6 +469,33 @@ namespace Minonex.Lib.UI.FormTable
 		{
 			FileUpload upload = _field as FileUpload;
 			return upload == null || !upload.HasFile ? null : upload.PostedFile;
+		}
+	}
+
+	/// <summary>A yes/no row: its value is a bool.</summary>
+	public class CheckBoxRow : FormTableRow
+	{
+		public CheckBoxRow(string key, string label) : base(key, label, FormTableFlags.Editable)
+		{
+		}
+
+		protected override Control CreateEditControl()
+		{
+			return new CheckBox();
+		}
+
+		protected override void OnDataItem(object value)
+		{
+			bool on = value is bool && (bool)value || value is string && String.Equals((string)value, "true", StringComparison.OrdinalIgnoreCase);
+			CheckBox box = _field as CheckBox;
+			if (box != null) { if (box.Page == null || !box.Page.IsPostBack) box.Checked = on; }
+			else base.OnDataItem(value == null ? null : GlobalStrings.GetString(on ? "MSGID_YES" : "MSGID_NO"));
+		}
+
+		protected override object GetDataItem()
+		{
+			CheckBox box = _field as CheckBox;
+			return box == null ? _dataItem : box.Checked;
 		}
 	}
 }

@@ -36,7 +36,7 @@ namespace Minonex.Lib.UI.Navigation
 	}
 
 	/// <summary>The top navigation: one cell per link, then any custom cells.</summary>
-	public class TopLevelNavigationBar : Table
+	public class TopLevelNavigationBar : System.Web.UI.WebControls.Table
 	{
 		private TableRow _row = new TableRow();
 

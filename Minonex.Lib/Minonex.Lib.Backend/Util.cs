@@ -45,6 +45,11 @@ namespace Minonex.Lib.Backend
 			return aes;
 		}
 
+		public static string Run(string cmd, string args)
+		{
+			return Run(cmd, args, 0);
+		}
+
 		public static string Run(string cmd, string args, int timeout)
 		{
 			return Run(cmd, args, null, null, timeout);

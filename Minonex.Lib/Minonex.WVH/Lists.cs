@@ -10,6 +10,7 @@ namespace Minonex.WVH
 	[Serializable] public class UserInfoList { public UserInfo[] users; public int totalcount; }
 	[Serializable] public class UserPlanInfoList { public UserPlanInfo[] plans; public int totalCount; }
 	[Serializable] public class SitePlanInfoList { public SitePlanInfo[] plans; public int totalCount; }
+	[Serializable] public class PlanInfoList { public ServiceBundle[] plans; public int totalCount; }
 	[Serializable] public class ResellerPlanInfoList { public ResellerPlanInfo[] plans; public int totalCount; }
 	[Serializable] public class SystemServerList { public SystemServerData[] servers; public int totalCount; }
 	[Serializable] public class ActionLogList { public ActionLogEntryData[] entries; public int totalCount; }

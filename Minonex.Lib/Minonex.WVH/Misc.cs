@@ -147,6 +147,8 @@ namespace Minonex.WVH
 		public MonitorInstanceKey MonitorInstanceID;
 		public DateTime LogTime;
 		public int LogStatus;
+		public string Name;
+		public string ServerName;
 	}
 
 	/// <summary>Tables that have no row class of their own.</summary>

@@ -8,9 +8,7 @@ using Minonex.WVH;
 using Minonex.Lib.UI;
 using Minonex.CP;
 using Minonex.CP.Lib;
-using Minonex.CP.ispadmin.rm.utils;
-using ProvProxyManager = Minonex.CP.Lib.ProvProxyManager;
-using Minonex.CP.ispadmin.osUser;
+using Table = Minonex.Lib.UI.Table;
 
 
 namespace Minonex.CP.ispadmin.reseller

@@ -5,7 +5,6 @@ using Minonex.WVH.ServiceFrontendPlugin;
 using Minonex.ResourceManager;
 
 using Minonex.Lib.UI;
-using Minonex.CP.usermanagement;
 
 namespace Minonex.CP.ispadmin.rm
 {

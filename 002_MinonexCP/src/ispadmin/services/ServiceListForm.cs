@@ -7,7 +7,6 @@ using Minonex.CP;
 using Minonex.CP.Lib;
 using Minonex.Lib.UI;
 using Minonex.Lib.UI.FormTable;
-using Minonex.Lib.HttpApp.TreeView;
 using Minonex.CP.services;
 using Table = Minonex.Lib.UI.Table;
 

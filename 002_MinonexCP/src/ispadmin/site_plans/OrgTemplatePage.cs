@@ -3,7 +3,6 @@ namespace Minonex.CP.ispadmin.site_plans
     using System;
     using Minonex;
     using Minonex.CP.Lib;
-    using Minonex.UI.HTML;
     using Minonex.WVH;
     using Minonex.Lib.UI;
     using System.Web.UI;

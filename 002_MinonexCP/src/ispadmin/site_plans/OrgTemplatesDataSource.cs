@@ -1,12 +1,10 @@
 using System;
 using Minonex.CP.common.widgets.plans;
 using Minonex.CP.Lib;
-using Minonex.CP.Lib.Interface;
 using Minonex.CP.services;
-using Minonex.CP.services.user;
 using Minonex.Lib.DataBase;
 using Minonex.WVH;
-using Minonex.WVH.UI;
+using ServiceFrontendPlugin = Minonex.WVH.ServiceFrontendPlugin;
 
 namespace Minonex.CP.ispadmin.site_plans
 {

@@ -5,10 +5,7 @@ using Minonex.Lib.UI;
 using Minonex.Lib.UI.FormTable;
 using Minonex.Lib.UI.Fliplist;
 using Minonex.Lib.DataBase;
-using Minonex.Lib.DataSchemaInfo;
 using Minonex.WVH;
-using Minonex.CP.Lib.Interface;
-using Minonex.CP.roles;
 using Minonex.CP.common.widgets.plans;
 
 namespace Minonex.CP.ispadmin.site_plans

@@ -7,7 +7,6 @@ namespace Minonex.CP.ispadmin.site_plans
 	using Minonex.Lib.UI;
 	using Minonex.Lib.UI.FormTable;
 	using Minonex.Lib.UI.Fliplist;
-	using Minonex.UI.HTML;
 	using Minonex.WVH;
 
 	using System.Collections;

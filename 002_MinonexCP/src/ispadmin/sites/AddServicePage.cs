@@ -6,13 +6,9 @@ using Minonex.WVH;
 using Minonex.CP;
 using Minonex.CP.Lib;
 using Minonex.Lib.DataBase;
-using Minonex.Lib.HttpApp;
-using Minonex.Lib.HttpApp.TreeView;
 using Minonex.Lib.UI;
 using Minonex.Lib.UI.FormTable;
-using Minonex.Lib.UI.HttpApp.Urlizer;
 using Minonex.Lib.UI.Wizard;
-using Minonex.Lib.Wizard;
 using Minonex.CP.services;
 
 namespace Minonex.CP.ispadmin.sites

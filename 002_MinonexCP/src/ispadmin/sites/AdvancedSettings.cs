@@ -4,10 +4,7 @@ using Minonex.WVH;
 using Minonex.WVH.ServiceFrontendPlugin;
 using Minonex.Lib.UI;
 using Minonex.Lib.UI.ShortCut;
-using Minonex.Lib.UI.HttpApp.Urlizer;
 using Minonex.CP.Lib;
-using Minonex.PageParameters;
-using Minonex.CP.Mail;
 using Minonex.CP.services;
 
 namespace Minonex.CP.ispadmin.sites

@@ -12,8 +12,6 @@ namespace Minonex.CP.ispadmin.sites
 	using Minonex.Lib.WVH;
 	using Minonex.WVH;
 	using Minonex.Lib.DataBase;
-	using Minonex.Lib.DataBase.Exceptions;
-    using Minonex.Lib.UI.Suggestion;
 	/// <summary>
 	/// Summary description for EditSite.
 	/// </summary>

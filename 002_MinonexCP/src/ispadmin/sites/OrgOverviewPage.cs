@@ -3,7 +3,6 @@ using System.Web.UI;
 using System.Web.UI.WebControls;
 
 using Minonex.CP.Lib;
-using Minonex.CP.Lib.Interface;
 using Minonex.Lib;
 using Minonex.Lib.UI;
 using Minonex.Lib.UI.Fliplist;

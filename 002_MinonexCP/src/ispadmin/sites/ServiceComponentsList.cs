@@ -4,7 +4,6 @@ namespace Minonex.CP.ispadmin.sites
 	
 	using Minonex;
 	using Minonex.CP.Lib;
-	using Minonex.CP.Lib.StatusString;
 	using Minonex.Lib;
 	using Minonex.Lib.UI;
 	using Minonex.Lib.UI.Fliplist;

@@ -5,7 +5,6 @@ namespace Minonex.CP.ispadmin.sites
     using Minonex.CP.Lib;
     using Minonex.Lib;
     using Minonex.Lib.UI;
-    using Minonex.UI.HTML;
     using Minonex.WVH;
 
     using System.Collections;

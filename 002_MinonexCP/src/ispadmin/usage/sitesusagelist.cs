@@ -6,7 +6,6 @@ namespace Minonex.CP.ispadmin.usage
 	using Minonex.CP.Lib;
 	using Minonex.Lib.UI;
 	using Minonex.WVH;
-	using Minonex.Lib.I18N;
 	using Minonex.Lib.WVH;
 	using Minonex.Lib;
 	using System.Collections;

@@ -9,6 +9,7 @@ namespace Minonex.CP.Lib {
     using Minonex.Lib.UI;
     using Minonex.Lib.UI.I18N;
     using Minonex.Lib.UI.Controls;
+    using Table = System.Web.UI.WebControls.Table;
 
 
     /// <summary>

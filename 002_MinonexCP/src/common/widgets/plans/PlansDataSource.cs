@@ -1,13 +1,13 @@
 using System;
 using System.Data;
 using Minonex.CP.Lib;
-using Minonex.CP.Lib.Interface;
 using Minonex.CP.services;
 using Minonex.Lib;
 using Minonex.Lib.DataBase;
 using Minonex.Lib.UI.I18N;
 using Minonex.Lib.UI.Fliplist;
 using Minonex.WVH;
+using ServiceFrontendPlugin = Minonex.WVH.ServiceFrontendPlugin;
 
 namespace Minonex.CP.common.widgets.plans
 {

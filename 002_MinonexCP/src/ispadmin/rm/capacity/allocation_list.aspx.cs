@@ -8,14 +8,12 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
 using System.Web.UI.WebControls.WebParts;
 using System.Xml.Linq;
-using Microsoft.Web.UI.WebControls;
 
 using Minonex.Lib;
 using Minonex.Lib.DataBase;
 using Minonex.CP.ispadmin.rm;
 using Minonex.CP.Lib;
 using Minonex.Lib.UI;
-using Minonex.Lib.UI.GridTable;
 using Minonex.ResourceManager;
 
 namespace Minonex.CP.ispadmin.rm.capacity

@@ -8,6 +8,7 @@ namespace Minonex.CP.Lib.Controls {
     using Minonex.Lib.UI;
     using Minonex.Lib.UI.Controls;
     using Minonex.Lib.UI.I18N;
+    using Table = System.Web.UI.WebControls.Table;
 
     /// <summary>
     /// Sidebar box that shows the signed-in account, the autologin target when there is one, and a

@@ -17,6 +17,7 @@ using Minonex.CP.Lib;
 using Minonex.CP.Lib.Controls;
 
 using Minonex.WVH;
+using Table = System.Web.UI.WebControls.Table;
 
 namespace Minonex.CP.Lib.Pages
 {
@@ -55,6 +56,7 @@ namespace Minonex.CP.Lib.Pages
             HasTopToolBar    = false;
             HasBottomToolBar = false;
 
+            Init += new EventHandler( NavBaseForm_Page_Load );
             Load += new EventHandler( NavBaseForm_Page_Load );
 		}
         

@@ -1,0 +1,94 @@
+using System;
+using System.Data;
+using System.Web;
+using Minonex.Lib.DataBase;
+using Minonex.Lib.UI;
+using Minonex.Lib.UI.I18N;
+
+namespace Minonex.Lib
+{
+	/// <summary>
+	/// The rows a Fliplist shows, one page at a time: GetPage(n) gives page n (m_PageSize rows, from
+	/// 0), ItemCount the number of rows in all pages. SetSortBy and SetFilter set what the next
+	/// GetPage sorts and filters by.
+	/// </summary>
+	public abstract class DataSource : IGlobalization
+	{
+		protected object m_DataSource;
+		protected int m_PageSize = 20;
+		protected string m_SortBy;
+		protected bool m_SortAscending = true;
+		protected string m_FilterField;
+		protected string m_FilterValue;
+
+		public int PageSize
+		{
+			get { return m_PageSize; }
+			set { m_PageSize = value; }
+		}
+
+		/// <summary>Called when m_DataSource was set from outside: turns it into the form GetPage reads.</summary>
+		public virtual void SetActualDataSource()
+		{
+		}
+
+		public abstract int ItemCount { get; }
+
+		public abstract DataView GetPage(int page);
+
+		public virtual void SetSortBy(string field, bool ascending)
+		{
+			m_SortBy = field;
+			m_SortAscending = ascending;
+		}
+
+		public virtual void SetFilter(string field, string value)
+		{
+			m_FilterField = field;
+			m_FilterValue = value;
+		}
+
+		/// <summary>Shows the message on the page the list is on.</summary>
+		public void SetErrorMessage(string msg, Exception ex)
+		{
+			BaseWebForm page = HttpContext.Current == null ? null : HttpContext.Current.Handler as BaseWebForm;
+			if (page != null) page.SetErrorMessage(msg, ex);
+			LocalLog.Error("{0}: {1}", msg, ex);
+		}
+
+		public string _(string str)
+		{
+			return GlobalStrings.GetString(str);
+		}
+	}
+
+	/// <summary>
+	/// A DataSource over an engine list: GetData(search) loads the rows for a SearchObject (with the
+	/// sort and filter set) and sets itemCount; GetPage cuts the page out of them.
+	/// </summary>
+	public abstract class DBDataSource : DataSource
+	{
+		protected int itemCount;
+
+		protected abstract DataView GetData(SearchObject search);
+
+		public override int ItemCount
+		{
+			get { return itemCount; }
+		}
+
+		public override DataView GetPage(int page)
+		{
+			SearchObject search = new SearchObject();
+			if (m_SortBy != null) search.OrderBy.Add(new SearchOrder(m_SortBy, m_SortAscending));
+			if (m_FilterField != null && m_FilterValue != null && m_FilterValue != "")
+				search.AddComparison(new Comparison(m_FilterField, CompareType.Like, "%" + m_FilterValue + "%"));
+			DataView all = GetData(search);
+			DataTable table = all.Table.Clone();
+			int first = Math.Max(0, page * m_PageSize);
+			for (int i = first; i < all.Count && i < first + m_PageSize; i++)
+				table.ImportRow(all[i].Row);
+			return table.DefaultView;
+		}
+	}
+}
