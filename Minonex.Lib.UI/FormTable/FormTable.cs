@@ -224,7 +224,8 @@ namespace Minonex.Lib.UI.FormTable
 			table.Controls.Add(cell);
 			if (style == FormTableRowStyle.ViewOnly) CreateRightOverviewColumn(cell);
 			else CreateRightEditColumn(cell);
-			OnDataItem(_dataItem);
+			// On a post back a shown value comes back with the field's view state, unless set again.
+			if (_dataItem != null || table.Page == null || !table.Page.IsPostBack) OnDataItem(_dataItem);
 			if (EmbeddedHelpMsg != null && style != FormTableRowStyle.ViewOnly)
 				cell.Controls.Add(new LiteralControl("<div class=\"formtable-help\">" + HttpUtility.HtmlEncode(EmbeddedHelpMsg) + "</div>"));
 			table.Controls.Add(new LiteralControl("</tr>"));
@@ -277,6 +278,7 @@ namespace Minonex.Lib.UI.FormTable
 		protected virtual object GetDataItem()
 		{
 			if (_field is TextBox) return ((TextBox)_field).Text;
+			if (_field is Label && _dataItem == null) return ((Label)_field).Text;
 			return _dataItem;
 		}
 
@@ -496,6 +498,22 @@ namespace Minonex.Lib.UI.FormTable
 		{
 			CheckBox box = _field as CheckBox;
 			return box == null ? _dataItem : box.Checked;
+		}
+	}
+
+	/// <summary>A text row whose value must be an IPv4 address.</summary>
+	public class IPRow : TextBoxRow
+	{
+		public IPRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
+		{
+		}
+
+		internal override string Validate(FormTable table)
+		{
+			string error = base.Validate(table);
+			if (error == null && _field is TextBox && DataItem.ToString() != "" && !Minonex.Lib.UI.Controls.IPAddressValidator.IsIPv4(DataItem.ToString()))
+				return String.Format(table._("MSGID_INVALID_IP") + ": {0}", Label);
+			return error;
 		}
 	}
 }

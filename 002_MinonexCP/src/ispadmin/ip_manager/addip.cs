@@ -242,6 +242,7 @@ namespace Minonex.CP.ispadmin.ip_manager
 					return;
 					
 				case "add":
+				case "save":
 					// IPs are created only when every validator on the page passes.
 					if(Page.IsValid)
 					{

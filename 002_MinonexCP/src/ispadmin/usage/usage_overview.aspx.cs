@@ -77,7 +77,7 @@ namespace Minonex.CP.ispadmin.usage
 				else
 					Globals.LoginLevelData["RoleName"] = _("MSGID_38787464") + " (" + myData.Name + ")";
 									
-				ResourceManager.RoleData roleData = new ResourceManager.RoleData(roleid);
+				RoleData roleData = new RoleData(roleid);
 
 				roleKey = myData.OUID;
 				roleName = myData.Name;
