@@ -556,6 +556,14 @@ namespace Minonex.ResourceManager
 
 		public PoolData GetPool(PoolData pool)
 		{
+			// The default pool (asked for by isDefault alone, as the control panel does) is the first one made.
+			if (pool != null && pool.id == 0 && pool.name == null && pool.isDefault)
+			{
+				SearchObject first = new SearchObject();
+				first.OrderBy.Add(new SearchOrder("ID", true));
+				first.Limit = 1;
+				pool = new PoolData(L(db.select("Pool", first)[0]["ID"]));
+			}
 			Hashtable row = Row("Pool", "ID", PoolId(pool));
 			PoolData p = new PoolData(L(row["ID"]));
 			p.name = (string)row["Name"];
