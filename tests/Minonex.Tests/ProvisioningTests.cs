@@ -47,14 +47,14 @@ namespace Minonex.Tests
 			return new QuotaData { quotaGroupId = PlainGroup, quotaTypeId = type, limit = limit, isFinite = true };
 		}
 
-		static void AddReseller(ProvEngineConn c, string name, params CreateResellerServiceInfo[] services)
+		internal static void AddReseller(ProvEngineConn c, string name, params CreateResellerServiceInfo[] services)
 		{
 			c.AddReseller(new CreateResellerInfo { Reseller = new ResellerData { Name = name, ShortName = name, DisplayName = name, ContactEmail = "a@" + name, EnableServices = true, AdministrativeAccess = true }, Services = services },
 				new UserData { UserName = "admin", Password = "Secret123", FullName = "Admin", Email = "a@" + name, Enabled = true, IsAdmin = true });
 		}
 
 		// A site is added under the OU signed in to: the administrator enters the reseller (child login).
-		static void AddSite(string name, string reseller, params VirtualServiceInfo[] services)
+		internal static void AddSite(string name, string reseller, params VirtualServiceInfo[] services)
 		{
 			SignIn(admin, password, reseller).AddSite(new SiteInfo(new SiteData { Name = name, ShortName = name, DisplayName = name, ParentOUID = new OUKey(reseller), ContactEmail = "a@" + name, EnableServices = true, AdministrativeAccess = true }, services),
 				new UserData { UserName = "admin", Password = "Secret123", FullName = "Site Admin", Email = "a@" + name, Enabled = true });
@@ -67,7 +67,7 @@ namespace Minonex.Tests
 
 		// DeleteReseller finds the reseller's sites by its key's ID (ResellerConfigManager.ListSiteData),
 		// so the key is given as the control panel has it, with its ID.
-		static void DeleteReseller(ProvEngineConn c, string name)
+		internal static void DeleteReseller(ProvEngineConn c, string name)
 		{
 			c.DeleteReseller(c.GetResellerInfo(new OUKey(name)).Reseller.OUID, true);
 		}
@@ -77,7 +77,7 @@ namespace Minonex.Tests
 			return c.GetServiceInfoList().Single(s => s.Service.Name == "Plain");
 		}
 
-		static ResourceData RegisterPlainServer(ProvEngineConn c, ServiceInfo plain)
+		internal static ResourceData RegisterPlainServer(ProvEngineConn c, ServiceInfo plain)
 		{
 			return c.RegisterServer(new ResourceData { name = "vm", poolId = 1, quotaGroupId = PlainGroup }, new[] { plain.ServiceComponents[0].ServiceComponentID },
 				new[] { new EDictionary() }, new[] { Quota(PlainInstances, 10), Quota(PlainSpace, 100) });
@@ -130,7 +130,7 @@ namespace Minonex.Tests
 			}
 		}
 
-		static T PlanOf<T>(ServiceInfo plain, string name) where T : PlanDefInfo, new()
+		internal static T PlanOf<T>(ServiceInfo plain, string name) where T : PlanDefInfo, new()
 		{
 			ServicePlanConfigInfo config = new ServicePlanConfigInfo { ServiceComponentPlanConfigs = new[] { new ServiceComponentPlanConfigData { ServiceComponentID = plain.ServiceComponents[0].ServiceComponentID, config = new EDictionary() } } };
 			config.ServicePlanConfig.ServiceID = plain.Service.ServiceID;
@@ -143,7 +143,7 @@ namespace Minonex.Tests
 
 		// A site plan is applied as its callers (007 CreateSite, 003) do: each of its services, by name
 		// and version, with its components, in the default pool.
-		static VirtualServiceInfo[] Apply(SitePlanInfo plan)
+		internal static VirtualServiceInfo[] Apply(SitePlanInfo plan)
 		{
 			return plan.ServicePlanConfigs.Select(p => new VirtualServiceInfo(
 				new VirtualServiceData { ServiceID = new ServiceKey(p.ServicePlanConfig.Name, p.ServicePlanConfig.Version), PoolID = 1, Status = true, config = p.ServicePlanConfig.config },
