@@ -27,7 +27,7 @@ namespace Minonex.Tests
 		{
 			public readonly WebHost Host;
 			public readonly ResourceData Server;
-			public readonly int PlainID, ScopeID;
+			public readonly int PlainID, ScopeID, SitePlanID, ResellerPlanID;
 
 			public Data()
 			{
@@ -40,6 +40,10 @@ namespace Minonex.Tests
 				ProvEngineConn reseller = SignIn(admin, password, "pg.test");
 				AddSite("s.pg.test", "pg.test", Apply(reseller.GetSiteTemplateInfo(reseller.AddSiteTemplate(PlanOf<SitePlanInfo>(plain, "pgweb")))));
 				AddSite("e.pg.test", "pg.test");
+				AddReseller(c, "pgdel.test");
+				PlanDefKey sitePlan = c.AddSiteTemplate(PlanOf<SitePlanInfo>(plain, "pgisp"));
+				SitePlanID = sitePlan.ID;
+				ResellerPlanID = c.AddResellerTemplate(PlanOf<ResellerPlanInfo>(plain, "pgres")).ID;
 				c.AddScope(new ScopeInfo { scope = new ScopeData { Name = "pgscope", SubnetMaskIPAddress = "255.255.255.0", StartIPAddress = "127.0.15.1", EndIPAddress = "127.0.15.3" } }, false, false);
 				ScopeID = c.GetScopeInfoList(null, false).scopes.Single(s => s.scope.Name == "pgscope").scope.ID;
 
@@ -57,6 +61,8 @@ namespace Minonex.Tests
 			{
 				ProvEngineConn c = SignIn(admin, password);
 				DeleteReseller(c, "pg.test");
+				c.DeleteSiteTemplate(new PlanDefKey(SitePlanID));
+				c.DeleteResellerTemplate(new PlanDefKey(ResellerPlanID));
 				c.DeleteScope(new ScopeKey(ScopeID));
 				c.UnregisterServer(Server);
 			}
@@ -260,6 +266,44 @@ namespace Minonex.Tests
 			Assert.Contains(">Plain instances<", Get("ispadmin/usage/overview.aspx"));
 			Assert.Contains("<th>MSGID_SERVER</th>", Get("ispadmin/monitor/monitor.aspx"));
 			Assert.Contains(">Plain<", Get("ispadmin/services/list.aspx"));
+		}
+	
+		[Fact]
+		public void TheServicesListSuspendsAndResumesAService()
+		{
+			string url = "ispadmin/services/list.aspx";
+			Func<bool> on = () => Plain(SignIn(admin, password)).Service.ServiceStatus;
+			Assert.True(on());
+			string page = Post(url, Get(url), ButtonIn(Get(url), "Plain", "MSGID_552"));
+			Assert.False(on());
+			Post(url, page, ButtonIn(page, "Plain", "MSGID_EE6B"));
+			Assert.True(on());
+		}
+
+		[Fact]
+		public void TheSitePlansAreListedAndOneIsShown()
+		{
+			Assert.Contains("overview_org_template.aspx?planDefID=" + data.SitePlanID + "\">pgisp<", Get("ispadmin/site-plans/list_org_templates.aspx"));
+			Assert.Matches("f_name\">pgisp<", Get("ispadmin/site-plans/overview_org_template.aspx?planDefID=" + data.SitePlanID));
+		}
+
+		[Fact]
+		public void AResellerPlanIsEditedThroughItsWizard()
+		{
+			string url = "ispadmin/reseller-plans/edit_reseller_template.aspx?planDefID=" + data.ResellerPlanID;
+			string page = Post(url, Get(url), "wz_next", "f_description", "Edited");
+			Post(url, page, "wz_finish");
+			Assert.Equal("Edited", SignIn(admin, password).GetResellerTemplateInfo(new PlanDefKey(data.ResellerPlanID)).Plan.Description);
+		}
+
+		[Fact]
+		public void AResellerIsForceDeleted()
+		{
+			string url = "ispadmin/reseller/force_delete.aspx?resellerName=pgdel.test";
+			string page = Get(url);
+			Assert.Contains("<b>'pgdel.test'</b>", page);
+			Post(url, page, "ctl18");
+			Assert.StartsWith("No row", Refusal(() => SignIn(admin, password).GetResellerInfo(new OUKey("pgdel.test"))));
 		}
 	}
 }
