@@ -28,6 +28,34 @@ namespace Minonex.Lib.UI
 		}
 	}
 
+	public enum Severity
+	{
+		Error, ErrorMessage
+	}
+
+	/// <summary>
+	/// The text shown for a failure: the message alone (ErrorMessage), or followed by the
+	/// exception's message (Error).
+	/// </summary>
+	public class ErrorHandler
+	{
+		private Severity _severity;
+		private string _message;
+		private Exception _exception;
+
+		public ErrorHandler(Severity severity, string message, Exception exception)
+		{
+			_severity = severity;
+			_message = message;
+			_exception = exception;
+		}
+
+		public string getMessage()
+		{
+			return _severity == Severity.Error && _exception != null ? _message + ": " + _exception.Message : _message;
+		}
+	}
+
 	/// <summary>A link of a toolbar or a list's global actions.</summary>
 	public class ToolbarLink : HyperLink
 	{

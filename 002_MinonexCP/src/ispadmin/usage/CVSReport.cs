@@ -13,7 +13,6 @@ namespace Minonex.CP.ispadmin.usage
 	using Minonex.Lib.UI.Fliplist;
 	using Minonex.Lib.UI.FormTable;
 	using Minonex.WVH;
-	using Minonex.Lib.UI.Tables.TableData;
 	using Minonex.ResourceManager;
 
 	/// <summary>
