@@ -25,11 +25,17 @@ namespace Minonex.Tests
 	{
 		public class Data : IDisposable
 		{
-			public readonly WebHost Host;
-			public readonly ResourceData Server;
-			public readonly int PlainID, ScopeID, SitePlanID, ResellerPlanID;
+			public WebHost Host;
+			public ResourceData Server;
+			public int PlainID, ScopeID, SitePlanID, ResellerPlanID;
 
 			public Data()
+			{
+				try { Make(); }
+				catch { Dispose(); throw; }
+			}
+
+			void Make()
 			{
 				ProvEngineConn c = SignIn(admin, password);
 				ServiceInfo plain = Plain(c);
@@ -57,14 +63,15 @@ namespace Minonex.Tests
 				Assert.StartsWith("302 /cp/ispadmin/default.aspx", Host.Send("GET", "login/Login.aspx", "username=" + admin + "&password=" + HttpUtility.UrlEncode(password), null));
 			}
 
+			// Removes what was made (also after a failed start, so each step may find nothing).
 			public void Dispose()
 			{
 				ProvEngineConn c = SignIn(admin, password);
-				DeleteReseller(c, "pg.test");
-				c.DeleteSiteTemplate(new PlanDefKey(SitePlanID));
-				c.DeleteResellerTemplate(new PlanDefKey(ResellerPlanID));
-				c.DeleteScope(new ScopeKey(ScopeID));
-				c.UnregisterServer(Server);
+				foreach (Action step in new Action[] {
+					() => DeleteReseller(c, "pg.test"), () => DeleteReseller(c, "pgdel.test"),
+					() => c.DeleteSiteTemplate(new PlanDefKey(SitePlanID)), () => c.DeleteResellerTemplate(new PlanDefKey(ResellerPlanID)),
+					() => c.DeleteScope(new ScopeKey(ScopeID)), () => c.UnregisterServer(Server) })
+					try { step(); } catch (Exception) { }
 			}
 		}
 
@@ -274,10 +281,17 @@ namespace Minonex.Tests
 			string url = "ispadmin/services/list.aspx";
 			Func<bool> on = () => Plain(SignIn(admin, password)).Service.ServiceStatus;
 			Assert.True(on());
-			string page = Post(url, Get(url), ButtonIn(Get(url), "Plain", "MSGID_552"));
-			Assert.False(on());
-			Post(url, page, ButtonIn(page, "Plain", "MSGID_EE6B"));
-			Assert.True(on());
+			try
+			{
+				string page = Post(url, Get(url), ButtonIn(Get(url), "Plain", "MSGID_552"));
+				Assert.False(on());
+				Post(url, page, ButtonIn(page, "Plain", "MSGID_EE6B"));
+				Assert.True(on());
+			}
+			finally
+			{
+				if (!on()) SignIn(admin, password).ResumeService(Plain(SignIn(admin, password)).Service.ServiceID);
+			}
 		}
 
 		[Fact]
