@@ -52,7 +52,12 @@ namespace Minonex.CP.ispadmin.services
 		{
 			get
 			{
-				if (_services == null) _services = ConnectionManager.CurrentProvEngine().GetServiceInfoList();
+				if (_services == null)
+				{
+					// In the order of their IDs: a post back finds each row (and its buttons) where the page showed it.
+					_services = ConnectionManager.CurrentProvEngine().GetServiceInfoList();
+					Array.Sort(_services, delegate(ServiceInfo a, ServiceInfo b) { return a.Service.ServiceID.ID.CompareTo(b.Service.ServiceID.ID); });
+				}
 				return _services;
 			}
 		}
