@@ -81,7 +81,7 @@ namespace Minonex.Tests
 			return c.GetServiceInfoList().Single(s => s.Service.Name == "Plain");
 		}
 
-		static ResourceData RegisterPlainServer(ProvEngineConn c, ServiceInfo plain)
+		internal static ResourceData RegisterPlainServer(ProvEngineConn c, ServiceInfo plain)
 		{
 			return c.RegisterServer(new ResourceData { name = "vm", poolId = 1, quotaGroupId = PlainGroup }, new[] { plain.ServiceComponents[0].ServiceComponentID },
 				new[] { new EDictionary() }, new[] { Quota(PlainInstances, 10), Quota(PlainSpace, 100) });
@@ -134,7 +134,7 @@ namespace Minonex.Tests
 			}
 		}
 
-		static T PlanOf<T>(ServiceInfo plain, string name) where T : PlanDefInfo, new()
+		internal static T PlanOf<T>(ServiceInfo plain, string name) where T : PlanDefInfo, new()
 		{
 			ServicePlanConfigInfo config = new ServicePlanConfigInfo { ServiceComponentPlanConfigs = new[] { new ServiceComponentPlanConfigData { ServiceComponentID = plain.ServiceComponents[0].ServiceComponentID, config = new EDictionary() } } };
 			config.ServicePlanConfig.ServiceID = plain.Service.ServiceID;
@@ -152,7 +152,7 @@ namespace Minonex.Tests
 
 		// A site plan is applied as 003's SiteObject does, through 003's Util: each of its services,
 		// by name and version, with its components, in the default pool.
-		static VirtualServiceInfo[] Apply(SitePlanInfo plan)
+		internal static VirtualServiceInfo[] Apply(SitePlanInfo plan)
 		{
 			return plan.ServicePlanConfigs.Select(p => (VirtualServiceInfo)ClientUtil("CreateVirtualServiceInfo", p.ServicePlanConfig.Name, p.ServicePlanConfig.Version, 1, p.ServicePlanConfig.config,
 				p.ComponentList.Select(sc => (VirtualServiceComponentData)ClientUtil("CreateVirtualServiceComponent", p.ServicePlanConfig.Name, p.ServicePlanConfig.Version, sc.ComponentName, sc.ComponentVersion, sc.config)).ToArray())).ToArray();
