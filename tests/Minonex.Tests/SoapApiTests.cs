@@ -112,6 +112,7 @@ namespace Minonex.Tests
 			// A reseller plan's configs are quotas, "group;type" to limit.
 			ServicePlanConfigInfo quotas = new ServicePlanConfigInfo { ServiceComponentPlanConfigs = wh.ServiceComponents.Select(s => new ServiceComponentPlanConfigData { ServiceComponentID = s.ServiceComponentID, config = new EDictionary() }).ToArray() };
 			quotas.ServicePlanConfig.ServiceID = wh.Service.ServiceID;
+			quotas.ServicePlanConfig.DefaultPoolName = "Base Pool";
 			quotas.ServicePlanConfig.config = new EDictionary(wh.ServiceComponents.ToDictionary(s => WebHostingGroup + ";" + s.InstanceQuotaTypeID, s => (object)5.0));
 			ResellerPlanInfo resellerPlan = new ResellerPlanInfo { ServicePlanConfigs = new[] { quotas } };
 			resellerPlan.Plan.Name = "whr";
