@@ -246,7 +246,11 @@ namespace Minonex.Tests
 			page = Post("ispadmin/sites/add_service.aspx", page, "wz_next", box, "on");
 			Assert.Contains("value=\"Plain\"", page);
 			Post("ispadmin/sites/add_service.aspx", page, "wz_finish");
-			Assert.Equal("Plain", SignIn(admin, password).GetSiteInfo(new OUKey("e.pg.test")).Services.Single().VirtualService.ServiceName);
+			// The wizard adds the service asynchronously (the async status page waits for it).
+			VirtualServiceInfo[] services = new VirtualServiceInfo[0];
+			for (int i = 0; i < 100 && services.Length == 0; i++, System.Threading.Thread.Sleep(200))
+				services = SignIn(admin, password).GetSiteInfo(new OUKey("e.pg.test")).Services;
+			Assert.Equal("Plain", services.Single().VirtualService.ServiceName);
 		}
 
 		[Fact]
