@@ -34,27 +34,27 @@ namespace Minonex.Services.ODBC
 
 		public override ServiceComponentForm CreateSitePlan()
 		{
-			return new AdvancedODBCServiceComponent(ServiceComponentForm.Modes.Add, ContextObject.Operation.CREATESITE);
+			return new AdvancedODBCServiceComponent(ServiceComponentForm.Modes.Add, ContextObject.Operation.CreateSitePlan);
 		}
 		public override ServiceComponentForm EditSitePlan()
 		{
-			return new AdvancedODBCServiceComponent(ServiceComponentForm.Modes.Edit, ContextObject.Operation.EDITSITE);
+			return new AdvancedODBCServiceComponent(ServiceComponentForm.Modes.Edit, ContextObject.Operation.EditSitePlan);
 		}
 		public override ServiceComponentForm OverviewSitePlan()
 		{
-			return new AdvancedODBCServiceComponent(ServiceComponentForm.Modes.Overview, ContextObject.Operation.OVERVIEWSITE);
+			return new AdvancedODBCServiceComponent(ServiceComponentForm.Modes.Overview, ContextObject.Operation.OverviewSitePlan);
 		}
 		public override ServiceComponentForm CreateForm()
 		{
-			return new AdvancedODBCServiceComponent(ServiceComponentForm.Modes.Add, ContextObject.Operation.CREATE);
+			return new AdvancedODBCServiceComponent(ServiceComponentForm.Modes.Add, ContextObject.Operation.CreateSite);
 		}
 		public override ServiceComponentForm EditForm()
 		{
-			return new AdvancedODBCServiceComponent(ServiceComponentForm.Modes.Edit, ContextObject.Operation.EDIT);
+			return new AdvancedODBCServiceComponent(ServiceComponentForm.Modes.Edit, ContextObject.Operation.EditSite);
 		}
 		public override ServiceComponentForm OverviewForm()
 		{
-			return new AdvancedODBCServiceComponent(ServiceComponentForm.Modes.Overview, ContextObject.Operation.OVERVIEW);
+			return new AdvancedODBCServiceComponent(ServiceComponentForm.Modes.Overview, ContextObject.Operation.OverviewSite);
 		}
        
 		public override string Icon
@@ -130,9 +130,9 @@ namespace Minonex.Services.ODBC
 			switch (InvocationContext)
 			{
 			
-				case ContextObject.Operation.CREATESITE:
-				case ContextObject.Operation.EDITSITE:
-				case ContextObject.Operation.OVERVIEWSITE:
+				case ContextObject.Operation.CreateSitePlan:
+				case ContextObject.Operation.EditSitePlan:
+				case ContextObject.Operation.OverviewSitePlan:
 					return true;
 				default:
 					return false;

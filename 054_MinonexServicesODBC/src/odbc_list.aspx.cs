@@ -69,7 +69,7 @@ internal class DataSourceList : Fliplist {
     actions.Actions += new OverviewActionLink(ActionType.Overview, "overview.aspx?datasource_info={0}");
     actions.Actions += new EditActionLink(ActionType.Edit, "edit.aspx?datasource_info={0}");
     // Removal asks for no confirmation; a click deletes at once.
-    actions.Actions += new Action(ActionType.Remove, /*confirmation=*/false);
+    actions.Actions += new Minonex.Lib.UI.Fliplist.Action(ActionType.Remove, /*confirmation=*/false);
     actions.Command += new CommandEventHandler(this.ParentCommandHandler);
     AddColumn(actions);
 

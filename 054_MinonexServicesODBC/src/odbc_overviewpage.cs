@@ -3,7 +3,6 @@ using Minonex.WVH;
 using Minonex.Lib.UI;
 using Minonex.Lib.UI.FormTable;
 
-using Minonex.VSCBackend;
 
 namespace Minonex.Services.ODBC
 {

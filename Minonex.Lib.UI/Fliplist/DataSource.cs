@@ -32,9 +32,35 @@ namespace Minonex.Lib
 		{
 		}
 
-		public abstract int ItemCount { get; }
+		private int _itemCount;
 
-		public abstract DataView GetPage(int page);
+		/// <summary>All the rows at once, for a list that loads them so; GetPage sorts them and cuts its page out.</summary>
+		protected virtual DataView GetData()
+		{
+			throw new NotImplementedException();
+		}
+
+		public virtual int ItemCount
+		{
+			get { return _itemCount; }
+		}
+
+		public virtual DataView GetPage(int page)
+		{
+			DataView all = GetData();
+			if (m_SortBy != null) all.Sort = m_SortBy + (m_SortAscending ? " ASC" : " DESC");
+			_itemCount = all.Count;
+			return Page(all, page);
+		}
+
+		protected DataView Page(DataView all, int page)
+		{
+			DataTable table = all.Table.Clone();
+			int first = Math.Max(0, page * m_PageSize);
+			for (int i = first; i < all.Count && i < first + m_PageSize; i++)
+				table.ImportRow(all[i].Row);
+			return table.DefaultView;
+		}
 
 		public virtual void SetSortBy(string field, bool ascending)
 		{
@@ -83,12 +109,7 @@ namespace Minonex.Lib
 			if (m_SortBy != null) search.OrderBy.Add(new SearchOrder(m_SortBy, m_SortAscending));
 			if (m_FilterField != null && m_FilterValue != null && m_FilterValue != "")
 				search.AddComparison(new Comparison(m_FilterField, CompareType.Like, "%" + m_FilterValue + "%"));
-			DataView all = GetData(search);
-			DataTable table = all.Table.Clone();
-			int first = Math.Max(0, page * m_PageSize);
-			for (int i = first; i < all.Count && i < first + m_PageSize; i++)
-				table.ImportRow(all[i].Row);
-			return table.DefaultView;
+			return Page(GetData(search), page);
 		}
 	}
 }

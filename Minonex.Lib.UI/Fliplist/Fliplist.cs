@@ -68,6 +68,13 @@ namespace Minonex.Lib.UI.Fliplist
 			AddColumn(new FliplistColumn(field, header));
 		}
 
+		public void AddColumn(string field, string header, bool sortable, bool ishtml, bool isurl)
+		{
+			FliplistColumn column = new FliplistColumn(field, header);
+			column.Sortable = sortable;
+			AddColumn(column);
+		}
+
 		public void AddColumn(FliplistColumn column, bool sortable, bool filterable, bool hidden)
 		{
 			column.Sortable = sortable;
@@ -284,7 +291,7 @@ namespace Minonex.Lib.UI.Fliplist
 
 	/// <summary>
 	/// A command on a row, posted back: its CommandName is the type's name in lower case (overview,
-	/// edit, remove), its argument the value of the ActionsColumn's field. With an enable field the
+	/// edit, remove), its argument the value of the ActionsColumn's field (that object). With an enable field the
 	/// action is offered only where that boolean column is true. BooleanStatus switches between
 	/// two commands by the status column: "suspendresume?suspend" where it is true,
 	/// "suspendresume?resume" where it is false.
@@ -303,6 +310,11 @@ namespace Minonex.Lib.UI.Fliplist
 		{
 			Type = type;
 			Text = GlobalStrings.GetString("MSGID_" + type.ToString().ToUpper());
+		}
+
+		/// <summary>confirmation: whether the click is to be confirmed first (the list asks for none).</summary>
+		public Action(ActionType type, bool confirmation) : this(type)
+		{
 		}
 
 		public Action(string enableField, ActionType type) : this(type)
@@ -334,7 +346,12 @@ namespace Minonex.Lib.UI.Fliplist
 				button.CommandName = Type.ToString().ToLower();
 				button.Text = HttpUtility.HtmlEncode(Text);
 			}
-			button.Command += new CommandEventHandler(column.OnCommand);
+			// The command's argument is the row's value itself (as the list has it now) where it is still the one written.
+			object value = row[column.DataField];
+			button.Command += delegate(object sender, CommandEventArgs e)
+			{
+				column.OnCommand(sender, new CommandEventArgs(e.CommandName, value != null && value.ToString() == (string)e.CommandArgument ? value : e.CommandArgument));
+			};
 			return button;
 		}
 	}
@@ -359,11 +376,23 @@ namespace Minonex.Lib.UI.Fliplist
 			_encode = encode;
 		}
 
+		/// <summary>A link of the type's text to the URL format.</summary>
+		public ActionLink(ActionType type, string urlFormat) : base(type)
+		{
+			NavigateUrl = urlFormat;
+		}
+
+		/// <summary>The link's URL for the row: NavigateUrl with the value in {0}.</summary>
+		public virtual string RenderJavascriptValue(Control commandHandler, string val, DataRowView datarowview)
+		{
+			return String.Format(NavigateUrl, _encode ? HttpUtility.UrlEncode(val) : val);
+		}
+
 		internal override Control Create(DataRowView row, string argument, ActionsColumn column)
 		{
 			HyperLink link = new HyperLink();
 			link.Text = HttpUtility.HtmlEncode(Text);
-			link.NavigateUrl = String.Format(NavigateUrl, _encode ? HttpUtility.UrlEncode(argument) : argument);
+			link.NavigateUrl = RenderJavascriptValue(column.List, argument, row);
 			if (TargetFrame != null) link.Target = TargetFrame;
 			return link;
 		}
@@ -386,6 +415,10 @@ namespace Minonex.Lib.UI.Fliplist
 		public event CommandEventHandler Command;
 
 		public ActionsColumn(string field, string header) : base(field, header)
+		{
+		}
+
+		public ActionsColumn(string field) : base(field, "")
 		{
 		}
 

@@ -300,6 +300,8 @@ namespace Minonex.Lib.UI.FormTable
 		public bool StringLenValidationRequired;
 		public int StringLenMin;
 		public int StringLenMax;
+		/// <summary>Lines of the text box (more than one: a multi-line box).</summary>
+		public int Rows = 1;
 
 		public TextBoxRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
 		{
@@ -307,6 +309,13 @@ namespace Minonex.Lib.UI.FormTable
 
 		public TextBoxRow(string key, string label) : base(key, label, FormTableFlags.Editable)
 		{
+		}
+
+		protected override Control CreateEditControl()
+		{
+			TextBox box = new TextBox();
+			if (Rows > 1) { box.TextMode = TextBoxMode.MultiLine; box.Rows = Rows; }
+			return box;
 		}
 
 		internal override string Validate(FormTable table)
@@ -342,6 +351,10 @@ namespace Minonex.Lib.UI.FormTable
 
 	public class PasswordRow : TextBoxRow
 	{
+		public PasswordRow(string key, string label) : base(key, label, FormTableFlags.Editable)
+		{
+		}
+
 		public PasswordRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
 		{
 		}
@@ -353,9 +366,11 @@ namespace Minonex.Lib.UI.FormTable
 			return box;
 		}
 
+		/// <summary>A password box keeps no value: the one there is written in, unless the row shows it in clear (ClearText).</summary>
 		protected override void OnDataItem(object value)
 		{
 			if (_field is Label) ((Label)_field).Text = value == null ? "" : "********";
+			else if (_field is TextBox && ((TextBox)_field).TextMode == TextBoxMode.Password) ((TextBox)_field).Attributes["value"] = value == null ? "" : value.ToString();
 		}
 	}
 
@@ -513,6 +528,112 @@ namespace Minonex.Lib.UI.FormTable
 			string error = base.Validate(table);
 			if (error == null && _field is TextBox && DataItem.ToString() != "" && !Minonex.Lib.UI.Controls.IPAddressValidator.IsIPv4(DataItem.ToString()))
 				return String.Format(table._("MSGID_INVALID_IP") + ": {0}", Label);
+			return error;
+		}
+	}
+
+	public enum Units
+	{
+		None, Kb, Mb, Gb
+	}
+
+	/// <summary>A text row whose value must be a whole number (shown with its unit and any text after it).</summary>
+	public class NumericRow : TextBoxRow
+	{
+		public Units Unit = Units.None;
+		public string ExtraRightColumnText;
+
+		public NumericRow(string key, string label) : base(key, label, FormTableFlags.Editable)
+		{
+		}
+
+		public NumericRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
+		{
+		}
+
+		private void After(TableCell cell)
+		{
+			string text = (Unit == Units.None ? "" : " " + Unit) + (ExtraRightColumnText == null ? "" : " " + ExtraRightColumnText);
+			if (text != "") cell.Controls.Add(new LiteralControl(HttpUtility.HtmlEncode(text)));
+		}
+
+		public override void CreateRightEditColumn(TableCell cell)
+		{
+			base.CreateRightEditColumn(cell);
+			After(cell);
+		}
+
+		public override void CreateRightOverviewColumn(TableCell cell)
+		{
+			base.CreateRightOverviewColumn(cell);
+			After(cell);
+		}
+
+		/// <summary>Null when the text is a whole number within the row's bounds, else the message.</summary>
+		protected virtual string Check(FormTable table, long value)
+		{
+			return null;
+		}
+
+		internal override string Validate(FormTable table)
+		{
+			string error = base.Validate(table);
+			long value;
+			if (error == null && _field is TextBox && DataItem.ToString().Trim() != "")
+			{
+				if (!long.TryParse(DataItem.ToString().Trim(), out value))
+					return String.Format(table._("MSGID_FIELD_NUMERIC") + ": {0}", Label);
+				return Check(table, value);
+			}
+			return error;
+		}
+	}
+
+	/// <summary>A whole number from min to max.</summary>
+	public class RangeNumericRow : NumericRow
+	{
+		public long Min, Max;
+
+		public RangeNumericRow(string key, string label, long min, long max) : base(key, label)
+		{
+			Min = min;
+			Max = max;
+		}
+
+		protected override string Check(FormTable table, long value)
+		{
+			return value < Min || value > Max ? String.Format(table._("MSGID_FIELD_RANGE") + ": {0} ({1}-{2})", Label, Min, Max) : null;
+		}
+	}
+
+	/// <summary>A whole number, or a negative one for no limit (shown as such).</summary>
+	public class InfiniteNumericRow : NumericRow
+	{
+		public InfiniteNumericRow(string key, string label) : base(key, label)
+		{
+			EmbeddedHelpMsg = GlobalStrings.GetString("MSGID_NEGATIVE_INFINITE");
+		}
+
+		protected override void OnDataItem(object value)
+		{
+			long n;
+			if (_field is Label && value != null && long.TryParse(value.ToString(), out n) && n < 0) value = GlobalStrings.GetString("MSGID_INFINITE");
+			base.OnDataItem(value);
+		}
+	}
+
+	/// <summary>A text row whose value must be a host name (letters, digits, '-', dot-separated labels).</summary>
+	public class FQDNRow : TextBoxRow
+	{
+		public FQDNRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
+		{
+		}
+
+		internal override string Validate(FormTable table)
+		{
+			string error = base.Validate(table);
+			if (error == null && _field is TextBox && DataItem.ToString() != "" && Uri.CheckHostName(DataItem.ToString()) != UriHostNameType.Dns)
+				return String.Format(table._("MSGID_INVALID_FQDN") + ": {0}", Label);
 			return error;
 		}
 	}

@@ -88,6 +88,12 @@ namespace Minonex.Lib.WVH
 			return table;
 		}
 
+		/// <summary>An object's public fields by name, as an EDictionary.</summary>
+		public static EDictionary Class2EDictionary(object obj)
+		{
+			return new EDictionary(Class2Hashtable(obj));
+		}
+
 		/// <summary>Sets the object's public fields named in the table.</summary>
 		public static void Hashtable2Class(Hashtable table, object obj)
 		{
