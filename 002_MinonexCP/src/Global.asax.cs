@@ -15,6 +15,8 @@ namespace Minonex.CP
 		{
 			ConnectionManager.ProvEngineType = typeof(Minonex.PEConnection.ProvEngineConn);
 			new Minonex.ProvEngine.WWP.MinonexProvEngineService().Startup(null);
+			// The service plug-ins' front ends (the registry's "frontend" keys) are loaded before any of their pages is asked for.
+			var plugins = Minonex.CP.services.PluginManager.Instance;
 		}
 	}
 }
