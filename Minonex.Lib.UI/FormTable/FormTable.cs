@@ -216,7 +216,15 @@ namespace Minonex.Lib.UI.FormTable
 		internal virtual void Build(FormTable table)
 		{
 			FormTableRowStyle style = StyleIn(table);
-			if (style == FormTableRowStyle.Hidden) return;
+			if (style == FormTableRowStyle.Hidden)
+			{
+				// Not shown, but its value goes with the form (a post back keeps it).
+				_field = new HiddenField();
+				_field.ID = "f_" + Key;
+				table.Controls.Add(_field);
+				if (_dataItem != null || table.Page == null || !table.Page.IsPostBack) OnDataItem(_dataItem);
+				return;
+			}
 			table.Controls.Add(new LiteralControl("<tr><td class=\"formtable-label\">" + HttpUtility.HtmlEncode(Label)
 				+ (Required && style != FormTableRowStyle.ViewOnly ? " *" : "") + "</td>"));
 			TableCell cell = new TableCell();
@@ -272,12 +280,14 @@ namespace Minonex.Lib.UI.FormTable
 		{
 			if (_field is Label) ((Label)_field).Text = value == null ? "" : value.ToString();
 			else if (_field is TextBox && (_field.Page == null || !_field.Page.IsPostBack)) ((TextBox)_field).Text = value == null ? "" : value.ToString();
+			else if (_field is HiddenField) ((HiddenField)_field).Value = value == null ? "" : value.ToString();
 		}
 
 		/// <summary>The value in the field.</summary>
 		protected virtual object GetDataItem()
 		{
 			if (_field is TextBox) return ((TextBox)_field).Text;
+			if (_field is HiddenField) return ((HiddenField)_field).Value;
 			if (_field is Label && _dataItem == null) return ((Label)_field).Text;
 			return _dataItem;
 		}
@@ -285,7 +295,7 @@ namespace Minonex.Lib.UI.FormTable
 		/// <summary>Null when the row's value is acceptable, else the message.</summary>
 		internal virtual string Validate(FormTable table)
 		{
-			if (Required && _field != null && !(_field is Label))
+			if (Required && _field != null && !(_field is Label) && !(_field is HiddenField))
 			{
 				object v = DataItem;
 				if (v == null || v.ToString().Trim() == "")
@@ -314,8 +324,19 @@ namespace Minonex.Lib.UI.FormTable
 		protected override Control CreateEditControl()
 		{
 			TextBox box = new TextBox();
-			if (Rows > 1) { box.TextMode = TextBoxMode.MultiLine; box.Rows = Rows; }
+			if (Rows > 1) { box = new TextArea(); box.TextMode = TextBoxMode.MultiLine; box.Rows = Rows; }
 			return box;
+		}
+
+		/// <summary>A multi-line box written without the page's indentation, which would become part of its text.</summary>
+		class TextArea : TextBox
+		{
+			protected override void Render(HtmlTextWriter writer)
+			{
+				System.IO.StringWriter text = new System.IO.StringWriter();
+				base.Render(new HtmlTextWriter(text, ""));
+				writer.Write(text.ToString());
+			}
 		}
 
 		internal override string Validate(FormTable table)
