@@ -85,6 +85,7 @@ namespace Minonex.Tests
 			string page = host.Get("login/Login.aspx", "", "1");
 			Assert.StartsWith("200", page);
 			Assert.Contains("value=\"MSGID_AGREE\"", page);
+			Assert.DoesNotContain("type=\"password\"", page);
 		}
 
 		[Fact]

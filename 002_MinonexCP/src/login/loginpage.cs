@@ -63,9 +63,10 @@ namespace Minonex.CP.login
                 {
 					// The first-login flag is only checked when licensing is on; Server.Transfer
 					// ends the request with a ThreadAbortException, which the catch below
-					// swallows.
+					// swallows; under Mono the request may go on, so the login page itself renders nothing.
 					if( IsFirstTimeLogin() )
 					{
+						Visible = false;
 						Server.Transfer("EULAForm.aspx",false);		
 					}
                 }
