@@ -32,9 +32,33 @@ namespace Minonex.Lib
 		{
 		}
 
-		public abstract int ItemCount { get; }
+		/// <summary>A source that loads all its rows at once (the pages' skin and tool lists) gives them here.</summary>
+		protected virtual DataView GetData()
+		{
+			throw new NotSupportedException();
+		}
 
-		public abstract DataView GetPage(int page);
+		public virtual int ItemCount
+		{
+			get { return GetData().Count; }
+		}
+
+		public virtual DataView GetPage(int page)
+		{
+			DataView all = GetData();
+			if (m_SortBy != null && all.Table.Columns.Contains(m_SortBy)) all.Sort = m_SortBy + (m_SortAscending ? "" : " DESC");
+			return Page(all, page);
+		}
+
+		/// <summary>Page n (from 0) of the rows.</summary>
+		protected DataView Page(DataView all, int page)
+		{
+			DataTable table = all.Table.Clone();
+			int first = Math.Max(0, page * m_PageSize);
+			for (int i = first; i < all.Count && i < first + m_PageSize; i++)
+				table.ImportRow(all[i].Row);
+			return table.DefaultView;
+		}
 
 		public virtual void SetSortBy(string field, bool ascending)
 		{
@@ -83,12 +107,7 @@ namespace Minonex.Lib
 			if (m_SortBy != null) search.OrderBy.Add(new SearchOrder(m_SortBy, m_SortAscending));
 			if (m_FilterField != null && m_FilterValue != null && m_FilterValue != "")
 				search.AddComparison(new Comparison(m_FilterField, CompareType.Like, "%" + m_FilterValue + "%"));
-			DataView all = GetData(search);
-			DataTable table = all.Table.Clone();
-			int first = Math.Max(0, page * m_PageSize);
-			for (int i = first; i < all.Count && i < first + m_PageSize; i++)
-				table.ImportRow(all[i].Row);
-			return table.DefaultView;
+			return Page(GetData(search), page);
 		}
 	}
 }

@@ -68,6 +68,11 @@ namespace Minonex.Lib.UI.Fliplist
 			AddColumn(new FliplistColumn(field, header));
 		}
 
+		public void AddColumn(string field, string header, bool sortable, bool filterable, bool hidden)
+		{
+			AddColumn(new FliplistColumn(field, header), sortable, filterable, hidden);
+		}
+
 		public void AddColumn(FliplistColumn column, bool sortable, bool filterable, bool hidden)
 		{
 			column.Sortable = sortable;
@@ -386,6 +391,10 @@ namespace Minonex.Lib.UI.Fliplist
 		public event CommandEventHandler Command;
 
 		public ActionsColumn(string field, string header) : base(field, header)
+		{
+		}
+
+		public ActionsColumn(string field) : this(field, "")
 		{
 		}
 

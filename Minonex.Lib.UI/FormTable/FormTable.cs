@@ -11,7 +11,7 @@ namespace Minonex.Lib.UI.FormTable
 	public enum FormTableMode
 	{
 		Add = 0, ADD = Add, AddNonRepeating = 1,
-		Edit = 2, EDIT = Edit, Modify = Edit,
+		Edit = 2, EDIT = Edit, Modify = Edit, ReadWrite = Edit,
 		Overview = 3, Display = Overview, RO = Overview, View = Overview,
 		UserView = Edit
 	}
@@ -417,6 +417,10 @@ namespace Minonex.Lib.UI.FormTable
 		private ListItemCollection _items = new ListItemCollection();
 
 		public DropDownListRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
+		{
+		}
+
+		public DropDownListRow(string key, string label) : this(key, label, FormTableFlags.Editable)
 		{
 		}
 

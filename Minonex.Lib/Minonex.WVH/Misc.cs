@@ -12,6 +12,14 @@ namespace Minonex.WVH
 	}
 
 	[Serializable]
+	public class DatabaseToolsKey : Key
+	{
+		public DatabaseToolsKey() {}
+		public DatabaseToolsKey(int id) : base(id) {}
+		protected override string PrimaryKey { get { return "ID"; } }
+	}
+
+	[Serializable]
 	public class SkinsData : Data
 	{
 		public SkinsKey ID;

@@ -21,7 +21,7 @@ namespace Minonex.Tests
 	// form posted back with the fields and view state the page wrote. The data (a reseller selling
 	// "Plain", a site on its site plan, a site without services, an IP scope) is made through the
 	// engine and removed at the end.
-	public class IspAdminPagesTests : IClassFixture<IspAdminPagesTests.Data>
+	public partial class IspAdminPagesTests : IClassFixture<IspAdminPagesTests.Data>
 	{
 		public class Data : IDisposable
 		{

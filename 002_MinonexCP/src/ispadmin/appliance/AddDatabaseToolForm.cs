@@ -2,7 +2,7 @@ using System;
 using System.Collections;
 using System.Web.UI;
 using Minonex.Lib.UI.FormTable;
-using Minonex.Lib.UI.FormTable.Validation;
+using Minonex.Lib.UI.FormTable;
 using System.Data;
 using Minonex.WVH;
 using Minonex.Lib.DataBase;

@@ -10,7 +10,7 @@ using System.Web.UI.HtmlControls;
 using System.Web.UI;
 
 using Minonex.Lib.UI;
-using Minonex.Lib.Data.XmlSchema;
+using Minonex.Lib.UI.FormTable;
 
 using Minonex.WVH;
 using Minonex.CP;
