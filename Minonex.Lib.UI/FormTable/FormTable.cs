@@ -64,9 +64,24 @@ namespace Minonex.Lib.UI.FormTable
 			get { return Mode == FormTableMode.Overview; }
 		}
 
-		public void AddButton(string commandName, string text, bool validate)
+		/// <summary>Adds a button below the rows; the caller may set more on it (such as an onclick).</summary>
+		public Button AddButton(string commandName, string text, bool validate)
 		{
-			_buttons.Add(new object[] { commandName, text, validate });
+			Button button = NewButton(commandName, text, validate);
+			_buttons.Add(button);
+			return button;
+		}
+
+		Button NewButton(string commandName, string text, bool validate)
+		{
+			Button button = new Button();
+			button.ID = "btn_" + commandName;
+			button.CommandName = commandName;
+			button.Text = text;
+			button.CausesValidation = validate;
+			button.CommandArgument = validate.ToString();
+			button.Command += new CommandEventHandler(ButtonCommand);
+			return button;
 		}
 
 		public virtual void SetFormProperties(IDictionary properties)
@@ -109,23 +124,16 @@ namespace Minonex.Lib.UI.FormTable
 			if (HasButtons && !ReadOnly)
 			{
 				if (Mode == FormTableMode.Add || Mode == FormTableMode.AddNonRepeating)
-					buttons.Add(new object[] { "add", _("MSGID_ADD"), true });
+					buttons.Add(NewButton("add", _("MSGID_ADD"), true));
 				else
-					buttons.Add(new object[] { "save", _("MSGID_SAVE"), true });
-				buttons.Add(new object[] { "cancel", _("MSGID_CANCEL"), false });
+					buttons.Add(NewButton("save", _("MSGID_SAVE"), true));
+				buttons.Add(NewButton("cancel", _("MSGID_CANCEL"), false));
 			}
 			if (buttons.Count > 0)
 			{
 				Controls.Add(new LiteralControl("<tr><td></td><td class=\"formtable-buttons\">"));
-				foreach (object[] b in buttons)
+				foreach (Button button in buttons)
 				{
-					Button button = new Button();
-					button.ID = "btn_" + b[0];
-					button.CommandName = (string)b[0];
-					button.Text = (string)b[1];
-					button.CausesValidation = (bool)b[2];
-					button.CommandArgument = ((bool)b[2]).ToString();
-					button.Command += new CommandEventHandler(ButtonCommand);
 					Controls.Add(button);
 					Controls.Add(new LiteralControl(" "));
 				}

@@ -33,5 +33,11 @@ namespace Minonex.Tests
 			Post("ispadmin/appliance/overview_databasetool.aspx?toolid=" + id, Get("ispadmin/appliance/overview_databasetool.aspx?toolid=" + id), "Remove");
 			Assert.Empty(tools());
 		}
+
+		[Fact]
+		public void TheSystemTimeIsShown()
+		{
+			Assert.Contains(TimeZone.CurrentTimeZone.StandardName, Get("ispadmin/appliance/system_time.aspx"));
+		}
 	}
 }

@@ -11,7 +11,7 @@ using Minonex.CP;
 using Minonex.Lib;
 using Minonex.Lib.Backend;
 using ISPAdminGlobals = Minonex.CP.Lib.ISPAdminGlobals;
-using Minonex.Lib.Data.XmlSchema;
+using Minonex.Lib.UI.FormTable;
 
 
 namespace Minonex.CP.ispadmin.appliance
