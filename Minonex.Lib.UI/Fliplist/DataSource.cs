@@ -32,27 +32,25 @@ namespace Minonex.Lib
 		{
 		}
 
-		private int _itemCount;
-
-		/// <summary>All the rows at once, for a list that loads them so; GetPage sorts them and cuts its page out.</summary>
+		/// <summary>A source that loads all its rows at once (the pages' skin and tool lists) gives them here.</summary>
 		protected virtual DataView GetData()
 		{
-			throw new NotImplementedException();
+			throw new NotSupportedException();
 		}
 
 		public virtual int ItemCount
 		{
-			get { return _itemCount; }
+			get { return GetData().Count; }
 		}
 
 		public virtual DataView GetPage(int page)
 		{
 			DataView all = GetData();
-			if (m_SortBy != null) all.Sort = m_SortBy + (m_SortAscending ? " ASC" : " DESC");
-			_itemCount = all.Count;
+			if (m_SortBy != null && all.Table.Columns.Contains(m_SortBy)) all.Sort = m_SortBy + (m_SortAscending ? "" : " DESC");
 			return Page(all, page);
 		}
 
+		/// <summary>Page n (from 0) of the rows.</summary>
 		protected DataView Page(DataView all, int page)
 		{
 			DataTable table = all.Table.Clone();

@@ -68,11 +68,9 @@ namespace Minonex.Lib.UI.Fliplist
 			AddColumn(new FliplistColumn(field, header));
 		}
 
-		public void AddColumn(string field, string header, bool sortable, bool ishtml, bool isurl)
+		public void AddColumn(string field, string header, bool sortable, bool filterable, bool hidden)
 		{
-			FliplistColumn column = new FliplistColumn(field, header);
-			column.Sortable = sortable;
-			AddColumn(column);
+			AddColumn(new FliplistColumn(field, header), sortable, filterable, hidden);
 		}
 
 		public void AddColumn(FliplistColumn column, bool sortable, bool filterable, bool hidden)
@@ -418,7 +416,7 @@ namespace Minonex.Lib.UI.Fliplist
 		{
 		}
 
-		public ActionsColumn(string field) : base(field, "")
+		public ActionsColumn(string field) : this(field, "")
 		{
 		}
 
