@@ -231,8 +231,10 @@ namespace Minonex.Tests
 			string page = Get("ispadmin/sites/svc_component_list.aspx");
 			Func<bool> running = () => SignIn(admin, password).GetSiteInfo(new OUKey("s.pg.test")).Services.Single().VirtualServiceComponents.Single().CurrentStatus;
 			bool was = running();
-			page = Post("ispadmin/sites/svc_component_list.aspx", page, ButtonIn(page, "Plain", was ? "MSGID_552" : "MSGID_EE6B"));
+			// Each click's list is read anew, as a person's next look at the page would be.
+			Post("ispadmin/sites/svc_component_list.aspx", page, ButtonIn(page, "Plain", was ? "MSGID_552" : "MSGID_EE6B"));
 			Assert.Equal(!was, running());
+			page = Get("ispadmin/sites/svc_component_list.aspx");
 			Post("ispadmin/sites/svc_component_list.aspx", page, ButtonIn(page, "Plain", was ? "MSGID_EE6B" : "MSGID_552"));
 			Assert.Equal(was, running());
 		}
