@@ -936,11 +936,10 @@ namespace Minonex.WebServices
                 hash = (Hashtable)res.Data.config;
                 for (int i = 0; i < res.Quotas.Length; i++)
                 {
-                    // An infinite quota is shown as "Unlimited" instead of its numeric limit.
-
                     // A missing subAllocated value is shown as "0".
                     if (res.Quotas[i].subAllocated == null) res.Quotas[i].subAllocated = 0;
 
+                    // An infinite quota is shown as "Unlimited" instead of its numeric limit.
                     MapQuotaValues(ref resl, res.Quotas[i].quotaTypeData.name.ToString(), res.Quotas[i].subAllocated.ToString(), (res.Quotas[i].isFinite ? res.Quotas[i].limit.ToString() : "Unlimited"), res.Quotas[i].usage.ToString());
                 }
                 
@@ -951,7 +950,6 @@ namespace Minonex.WebServices
                     compHash = (Hashtable)res.ServiceComponents[i].config;
                     for (int j = 0; j < res.ServiceComponents[i].Quotas.Length; j++)
                     {
-
                         if (res.ServiceComponents[i].Quotas[j].subAllocated == null) res.ServiceComponents[i].Quotas[j].subAllocated = 0;
 
                         MapQuotaValues(ref resl, res.ServiceComponents[i].Quotas[j].quotaTypeData.name.ToString(), res.ServiceComponents[i].Quotas[j].subAllocated.ToString(), (res.ServiceComponents[i].Quotas[j].isFinite ? res.ServiceComponents[i].Quotas[j].limit.ToString() : "Unlimited"), res.ServiceComponents[i].Quotas[j].usage.ToString() );
