@@ -216,7 +216,13 @@ namespace Minonex.Lib.UI.Fliplist
 
 		protected object Value(DataRowView row)
 		{
-			return row.DataView.Table.Columns.Contains(DataField) ? row[DataField] : null;
+			return Field(row, DataField);
+		}
+
+		/// <summary>The row's value of field; null where the list's data has no such column.</summary>
+		internal static object Field(DataRowView row, string field)
+		{
+			return row.DataView.Table.Columns.Contains(field) ? row[field] : null;
 		}
 
 		public virtual void FillCell(TableCell cell, DataRowView row, int index)
@@ -246,11 +252,12 @@ namespace Minonex.Lib.UI.Fliplist
 		}
 	}
 
-	/// <summary>The row's DataField value as a link to DataNavigateUrlFormatString with DataNavigateUrlField's value in {0}.</summary>
+	/// <summary>The row's DataField value as a link to DataNavigateUrlFormatString with DataNavigateUrlField's value in {0} (URL-encoded unless EncodeUrl is false).</summary>
 	public class HLinkColumn : FliplistColumn
 	{
 		public string DataNavigateUrlField;
 		public string DataNavigateUrlFormatString = "{0}";
+		public bool EncodeUrl = true;
 
 		public HLinkColumn(string field, string header) : base(field, header)
 		{
@@ -261,8 +268,9 @@ namespace Minonex.Lib.UI.Fliplist
 			HyperLink link = new HyperLink();
 			object v = Value(row);
 			link.Text = v == null ? "" : HttpUtility.HtmlEncode(v.ToString());
-			object u = DataNavigateUrlField == null ? v : row[DataNavigateUrlField];
-			link.NavigateUrl = String.Format(DataNavigateUrlFormatString, HttpUtility.UrlEncode(u == null ? "" : u.ToString()));
+			object u = DataNavigateUrlField == null ? v : Field(row, DataNavigateUrlField);
+			string url = u == null ? "" : u.ToString();
+			link.NavigateUrl = String.Format(DataNavigateUrlFormatString, EncodeUrl ? HttpUtility.UrlEncode(url) : url);
 			cell.Controls.Add(link);
 		}
 	}
@@ -284,7 +292,7 @@ namespace Minonex.Lib.UI.Fliplist
 
 	public enum ActionType
 	{
-		Overview, Edit, Remove, BooleanStatus
+		Overview, Edit, Remove, BooleanStatus, OPTIONAL
 	}
 
 	/// <summary>
@@ -329,7 +337,7 @@ namespace Minonex.Lib.UI.Fliplist
 
 		internal virtual Control Create(DataRowView row, string argument, ActionsColumn column)
 		{
-			if (EnableField != null && !(row[EnableField] is bool && (bool)row[EnableField]))
+			if (EnableField != null && !(FliplistColumn.Field(row, EnableField) is bool && (bool)row[EnableField]))
 				return null;
 			Button button = new Button();
 			button.CommandArgument = argument;

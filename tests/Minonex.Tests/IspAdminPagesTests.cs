@@ -162,6 +162,18 @@ namespace Minonex.Tests
 		// fields: name suffix → value, null to leave a field out) with the submit button named by its suffix.
 		string Post(string url, string page, string button, params string[] fields)
 		{
+			string body = FormBody(page, button, fields);
+			string answer = data.Host.Send("POST", url.Split('?')[0], url.Contains('?') ? url.Substring(url.IndexOf('?') + 1) : "", body);
+			if (answer.StartsWith("302 "))
+			{
+				string location = HttpUtility.UrlDecode(answer.Split(' ')[1]);
+				return Get(location.Substring(location.IndexOf("/cp/") + 4));
+			}
+			return answer;
+		}
+
+		internal static string FormBody(string page, string button, params string[] fields)
+		{
 			var form = new List<KeyValuePair<string, string>>();
 			foreach (Match m in Regex.Matches(page, "<input\\b[^>]*>"))
 			{
@@ -183,14 +195,7 @@ namespace Minonex.Tests
 			Match b = Regex.Match(page, "<input type=\"submit\" name=\"([^\"]*" + Regex.Escape(button) + ")\" value=\"([^\"]*)\"");
 			Assert.True(b.Success, "no button " + button);
 			form.Add(new KeyValuePair<string, string>(b.Groups[1].Value, HttpUtility.HtmlDecode(b.Groups[2].Value)));
-			string body = string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value)));
-			string answer = data.Host.Send("POST", url.Split('?')[0], url.Contains('?') ? url.Substring(url.IndexOf('?') + 1) : "", body);
-			if (answer.StartsWith("302 "))
-			{
-				string location = HttpUtility.UrlDecode(answer.Split(' ')[1]);
-				return Get(location.Substring(location.IndexOf("/cp/") + 4));
-			}
-			return answer;
+			return string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value)));
 		}
 
 		static string Attr(string tag, string name)

@@ -17,7 +17,7 @@ namespace Minonex.CP.ispadmin.sites
 	/// <summary>
 	/// Holds the components of one service on one site, loaded once in the constructor.
 	/// </summary>
-	class ServiceComponentsListData : DataSource
+	public class ServiceComponentsListData : DataSource
 	{
         private VirtualServiceComponentData[] m_serviceList=null;
         private string  siteName;

@@ -17,7 +17,7 @@ namespace Minonex.CP.siteadmin.services
 	/// <summary>
 	/// Summary description for serviceoverview.
 	/// </summary>
-	public class service_overview : Minonex.CP.SiteAdminPage
+	public class service_overview : SiteAdminPage
 	{
 		public ServiceComponentsList list;
 
@@ -37,8 +37,8 @@ namespace Minonex.CP.siteadmin.services
 			
 			this.list = new ServiceComponentsList();
 			this.HelpId = "list_service_components";
-			this.list.DataSource = new ServiceComponentsListData(domain, service.ID);
-			this.list.Command += new CommandEventHandler(this.ActionHandler);
+			this.list.DataSource = new Minonex.CP.ispadmin.sites.ServiceComponentsListData(domain, service.ID);
+			this.list.Command += new CommandEventHandler(this.Action_Handler);
 			html += this.list;
 			SetHtml(html);
 		}
@@ -68,7 +68,7 @@ namespace Minonex.CP.siteadmin.services
 			statusColumn.StatusOffToolTip = _("MSGID_1177");
 			this.AddColumn(statusColumn);
 
-			HLinkColumn linkColumn = new HLinkColumn("hasoverview", "ServiceComponentName", _("MSGID_1035"));
+			HLinkColumn linkColumn = new HLinkColumn("ServiceComponentName", _("MSGID_1035"));
 			linkColumn.DataNavigateUrlField = "overviewurl";
 			linkColumn.EncodeUrl = false;
 			linkColumn.DataNavigateUrlFormatString = "{0}";

@@ -4,12 +4,8 @@ using Minonex.Lib.UI.Fliplist;
 using Minonex.Lib.UI;
 using Minonex.Lib.DataBase;
 using Minonex.WVH;
-using Minonex.CP.UIGroup.DisplayPolicy;
-using Minonex.Lib.DataSource;
 using Minonex.Lib;
 using Minonex.CP.Lib;
-
-using Minonex.WVH.Fliplist;
 
 namespace Minonex.CP.siteadmin.users
 {

@@ -7,14 +7,11 @@ using System.Web.UI.HtmlControls;
 using Minonex.CP;
 using Minonex.CP.Lib;
 using Minonex.Lib.Backend;
-using Minonex.Lib.DataSource;
 using Minonex.Lib.UI;
 using Minonex.Lib.UI.FormTable;
 using Minonex.Lib.UI.Fliplist;
 using Minonex.Lib.WVH;
-using Minonex.WVH.Fliplist;
 using Minonex.WVH;
-using Minonex.WVH.PropertyDescriptions;
 
 namespace Minonex.CP.useradmin.summary
 {
@@ -34,6 +31,16 @@ namespace Minonex.CP.useradmin.summary
 			}
 		}
 		
+		public override void RenderForm()
+		{
+			Html html = new Html();
+			m_password_form = new Minonex.CP.PasswordForm();
+			m_password_form.VerifyRow = true;
+			m_password_form.Command += new CommandEventHandler(this.Action_Handler);
+			html += m_password_form;
+			SetHtml(html);
+		}
+
 		public override void Action_Handler(object sender, System.Web.UI.WebControls.CommandEventArgs e)
 		{
 			switch(e.CommandName)

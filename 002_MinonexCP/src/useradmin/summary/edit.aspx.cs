@@ -34,6 +34,15 @@ namespace Minonex.CP.useradmin.summary
 			}
 		}
 
+		public override void RenderForm()
+		{
+			Html html = new Html();
+			m_user_form = new UsersForm();
+			m_user_form.Command += new CommandEventHandler(this.Action_Handler);
+			html += m_user_form;
+			SetHtml(html);
+		}
+
 		public override void Action_Handler(object sender, System.Web.UI.WebControls.CommandEventArgs e)
 		{
 			switch(e.CommandName)
