@@ -14,7 +14,7 @@ namespace Minonex.CP
 	{
 		protected override void OnInit(EventArgs e)
 		{
-			Rows.Add(new TextBoxRow("FullName", _("MSGID_1035"), FormTableFlags.Required));
+			Rows.Add(new TextBoxRow("FullName", _("MSGID_1035")));
 			Rows.Add(new EmailRow("Email", _("MSGID_EMAIL"), FormTableFlags.Editable));
 			base.OnInit(e);
 		}

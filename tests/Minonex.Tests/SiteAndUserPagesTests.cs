@@ -47,8 +47,9 @@ namespace Minonex.Tests
 			}
 		}
 
-		// One signed-in session over HTTP: its cookies kept, redirects followed.
-		class Session
+		// One signed-in session over HTTP (its cookies kept, redirects followed), also for other tests of
+		// the web collection that need a role signed in.
+		internal class Session
 		{
 			readonly CookieContainer cookies = new CookieContainer();
 			public string Path;
