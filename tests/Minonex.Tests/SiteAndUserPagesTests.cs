@@ -112,10 +112,9 @@ namespace Minonex.Tests
 		{
 			Session s = new Session("admin@s.su.test", "Secret123");
 			Assert.Equal("/cp/siteadmin/default.aspx", s.Path);
-			string component = SignIn(admin, password).GetSiteInfo(new OUKey("s.su.test")).Services.Single().VirtualServiceComponents.Single().DisplayName;
+			VirtualServiceComponentData component = SignIn(admin, password).GetSiteInfo(new OUKey("s.su.test")).Services.Single().VirtualServiceComponents.Single();
 			string page = s.Get("siteadmin/services/serviceoverview.aspx?serviceID=" + data.PlainID);
-			Assert.StartsWith("200 ", page);
-			Assert.Contains(">" + component + "<", page);
+			Assert.Contains("<a>" + component.DisplayName + "</a></td><td>" + component.Version + "</td>", page);
 		}
 
 		[Fact]

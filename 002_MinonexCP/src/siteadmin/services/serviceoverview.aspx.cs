@@ -74,7 +74,7 @@ namespace Minonex.CP.siteadmin.services
 			linkColumn.DataNavigateUrlFormatString = "{0}";
 			base.AddColumn( linkColumn, true, false, false );
 
-			this.AddColumn("ServiceComponentVersion", _("MSGID_537"));
+			this.AddColumn("Version", _("MSGID_537"));
 		}
 	}
 
