@@ -481,11 +481,11 @@ namespace Minonex.ProvEngine
 			return _LoadSiteInfo(ou, out mode, false);
 		}
 
-		/// <summary>The site with its services and their components; mode is the caller's access to it.</summary>
+		/// <summary>The site (null: the login's own) with its services and their components; mode is the caller's access to it.</summary>
 		protected SiteInfo _LoadSiteInfo(OUKey ou, out UpdateMode mode, bool forUpdate)
 		{
 			SiteData site = new SiteData();
-			getData(ou, site, forUpdate);
+			getData(ou ?? Site.OUID, site, forUpdate);
 			mode = AccessMode(site.OUID);
 			return new SiteInfo(site, LoadVirtualServices(new object[] { OUData.PRIMARY_KEY, site.OUID }, true));
 		}

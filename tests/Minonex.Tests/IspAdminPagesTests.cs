@@ -205,7 +205,7 @@ namespace Minonex.Tests
 		}
 
 		// The name of the button with this value in the table row holding text.
-		static string ButtonIn(string page, string text, string value)
+		internal static string ButtonIn(string page, string text, string value)
 		{
 			foreach (Match row in Regex.Matches(page, "<tr>.*?</tr>", RegexOptions.Singleline))
 				if (row.Value.Contains(">" + text + "<"))

@@ -36,7 +36,7 @@ namespace Minonex.Tests
 
 		// A registered web server of the service and the reseller "pw.test", who sells it; the site
 		// "s.pw.test" gets the service with its components, of the configurations given (by name).
-		static void WithSite(string service, string component, EDictionary config, Action<ProvEngineConn, OUKey> body)
+		internal static void WithSite(string service, string component, EDictionary config, Action<ProvEngineConn, OUKey> body)
 		{
 			ProvEngineConn c = SignIn(admin, password);
 			ServiceInfo web = c.GetServiceInfoList().Single(s => s.Service.Name == service);
