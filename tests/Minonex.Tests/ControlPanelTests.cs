@@ -82,7 +82,8 @@ namespace Minonex.Tests
 		[Fact]
 		public void TheEULAComesBeforeTheFirstLogin()
 		{
-			string page = host.Get("login/Login.aspx", "", "1");
+			// Even a single sign-on request, which carries the credentials, gets the EULA alone.
+			string page = host.Get("login/Login.aspx", "username=" + admin + "&password=" + HttpUtility.UrlEncode(password), "1");
 			Assert.StartsWith("200", page);
 			Assert.Contains("value=\"MSGID_AGREE\"", page);
 			Assert.DoesNotContain("type=\"password\"", page);

@@ -72,8 +72,9 @@ namespace Minonex.CP.login
                 }
                 catch (System.Threading.ThreadAbortException )
 				{
-                    // Dont need to do anything as it is a forced redirection
-                    // that we intentionall did!
+                    // A forced redirection that we intentionall did: the EULA is shown, and no
+                    // single sign-on follows it.
+                    return;
                 }
 
 			}
