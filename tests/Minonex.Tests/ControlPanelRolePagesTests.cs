@@ -8,7 +8,7 @@ using static Minonex.Tests.ProvisioningTests;
 namespace Minonex.Tests
 {
 	// Issue 15's pages, in the same signed-in session as the ISP administrator's pages: about, the
-	// database tools, and the site administrator's home.
+	// database tools, the system time and a restart (which the HostControl stand-in records).
 	public partial class IspAdminPagesTests
 	{
 		[Fact]
@@ -38,6 +38,20 @@ namespace Minonex.Tests
 		public void TheSystemTimeIsShown()
 		{
 			Assert.Contains(TimeZone.CurrentTimeZone.StandardName, Get("ispadmin/appliance/system_time.aspx"));
+		}
+
+		[Fact]
+		public void ARestartReachesTheHostControl()
+		{
+			string log = System.IO.Path.GetTempFileName();
+			Environment.SetEnvironmentVariable("HOSTCONTROL_LOG", log);
+			try
+			{
+				string url = "ispadmin/appliance/restart_server.aspx";
+				Post(url, Get(url), "yes");
+				Assert.Contains("\tRebootServer\t", System.IO.File.ReadAllText(log));
+			}
+			finally { Environment.SetEnvironmentVariable("HOSTCONTROL_LOG", null); }
 		}
 	}
 }
