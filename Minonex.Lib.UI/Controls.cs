@@ -56,9 +56,18 @@ namespace Minonex.Lib.UI
 		}
 	}
 
+	/// <summary>A table of the page's own rows and cells.</summary>
+	public class MinonexTable : System.Web.UI.WebControls.Table
+	{
+	}
+
 	/// <summary>A link of a toolbar or a list's global actions.</summary>
 	public class ToolbarLink : HyperLink
 	{
+		public ToolbarLink() : this("", "")
+		{
+		}
+
 		public ToolbarLink(string text, string url)
 		{
 			Text = HttpUtility.HtmlEncode(text);

@@ -20,6 +20,7 @@ namespace Minonex.Lib
 		protected bool m_SortAscending = true;
 		protected string m_FilterField;
 		protected string m_FilterValue;
+		protected Comparison m_Filter;
 
 		public int PageSize
 		{
@@ -46,6 +47,7 @@ namespace Minonex.Lib
 		public virtual DataView GetPage(int page)
 		{
 			DataView all = GetData();
+			if (m_Filter != null) all.RowFilter = String.Format("{0} = '{1}'", m_Filter.Field, m_Filter.Value);
 			if (m_SortBy != null && all.Table.Columns.Contains(m_SortBy)) all.Sort = m_SortBy + (m_SortAscending ? "" : " DESC");
 			return Page(all, page);
 		}
@@ -64,6 +66,17 @@ namespace Minonex.Lib
 		{
 			m_SortBy = field;
 			m_SortAscending = ascending;
+		}
+
+		/// <summary>The next GetPage keeps the rows whose field equals the comparison's value (update: unused, the list loads anew when shown).</summary>
+		public virtual void SetFilter(Comparison filter, bool update)
+		{
+			m_Filter = filter;
+		}
+
+		public virtual void SetSortBy(string field, bool ascending, bool update)
+		{
+			SetSortBy(field, ascending);
 		}
 
 		public virtual void SetFilter(string field, string value)

@@ -284,7 +284,7 @@ namespace Minonex.Lib.UI.Fliplist
 
 	public enum ActionType
 	{
-		Overview, Edit, Remove, BooleanStatus
+		Overview, Edit, Remove, BooleanStatus, POSTBACK, OPTIONAL, EDIT = Edit, REMOVE = Remove
 	}
 
 	/// <summary>
@@ -378,6 +378,12 @@ namespace Minonex.Lib.UI.Fliplist
 		public ActionLink(ActionType type, string urlFormat) : base(type)
 		{
 			NavigateUrl = urlFormat;
+		}
+
+		public void Init(string name, string text)
+		{
+			Name = name;
+			Text = text;
 		}
 
 		/// <summary>The link's URL for the row: NavigateUrl with the value in {0}.</summary>

@@ -13,7 +13,7 @@ namespace Minonex.Lib.UI.FormTable
 		Add = 0, ADD = Add, AddNonRepeating = 1,
 		Edit = 2, EDIT = Edit, Modify = Edit, ReadWrite = Edit,
 		Overview = 3, Display = Overview, RO = Overview, View = Overview,
-		UserView = Edit
+		UserView = Edit, StandAlone = Edit
 	}
 
 	[Flags]
@@ -329,6 +329,10 @@ namespace Minonex.Lib.UI.FormTable
 		{
 		}
 
+		public TextBoxRow(string key, string label, FormTableFlags flags, bool editable) : base(key, label, editable ? flags | FormTableFlags.Editable : flags)
+		{
+		}
+
 		protected override Control CreateEditControl()
 		{
 			TextBox box = new TextBox();
@@ -507,6 +511,12 @@ namespace Minonex.Lib.UI.FormTable
 
 		public InputFileRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
 		{
+		}
+
+		public InputFileRow(string key, string label, string fileName, string[] extensions) : base(key, label, FormTableFlags.Editable)
+		{
+			FileName = fileName;
+			Extensions = extensions;
 		}
 
 		protected override Control CreateEditControl()

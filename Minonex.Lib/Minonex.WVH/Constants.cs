@@ -10,6 +10,8 @@ namespace Minonex.WVH
 		public const bool UNIFY_MODE = false;
 		/// <summary>The skin (common/css/styles/&lt;skin&gt;/) of pages shown before a login chose one.</summary>
 		public const string SYSTEMS_DEFAULT_SKIN = "blue";
+		/// <summary>The OU "Settings" values of the applied and the default skin, and the Session value of the one previewed.</summary>
+		public const string SKIN_CONFIG_CURRENT = "CurrentSkin", SKIN_CONFIG_DEFAULT = "DefaultSkin", SKIN_CONFIG_PREVIEW = "PreviewSkin";
 
 		/// <summary>HKLM key of the product's settings (InstallPath, ServerFQDN, LicenseKey…).</summary>
 		public const string SDPKEY = @"SOFTWARE\Minonex\WEBppliance";

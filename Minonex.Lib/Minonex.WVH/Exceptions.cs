@@ -166,6 +166,7 @@ namespace Minonex.WVH
 	[Serializable] public class ServiceDoesNotExistException : SDPException { public ServiceDoesNotExistException(params object[] args) : base("ServiceDoesNotExistException", args) {} }
 	[Serializable] public class ServiceProvisionErrorException : SDPException { public ServiceProvisionErrorException(params object[] args) : base("ServiceProvisionErrorException", args) {} }
 	[Serializable] public class ServiceUpdateErrorException : SDPException { public ServiceUpdateErrorException(params object[] args) : base("ServiceUpdateErrorException", args) {} }
+	[Serializable] public class SkinAddnDirs : SDPException { public SkinAddnDirs(params object[] args) : base("SkinAddnDirs", args) {} }
 	[Serializable] public class SkinInvalidCSSFileException : SDPException { public SkinInvalidCSSFileException(params object[] args) : base("SkinInvalidCSSFileException", args) {} }
 	[Serializable] public class SkinInvalidZipContentsException : SDPException { public SkinInvalidZipContentsException(params object[] args) : base("SkinInvalidZipContentsException", args) {} }
 	[Serializable] public class SkinInvalidZipFileException : SDPException { public SkinInvalidZipFileException(params object[] args) : base("SkinInvalidZipFileException", args) {} }

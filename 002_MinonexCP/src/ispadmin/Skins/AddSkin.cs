@@ -9,11 +9,9 @@ using Minonex.WVH;
 using Minonex.CP;
 using Minonex.CP.Lib;
 using Minonex.CP.SkinUploadFiles;
-using Minonex.Lib.Utility;
 using Minonex.Lib.DataBase;
 using Minonex.Lib.UI;
 using Minonex.Lib.UI.FormTable;
-using Minonex.Security;
 using Minonex.Lib.WVH;
 
 namespace Minonex.CP.ispadmin.Skins
@@ -50,7 +48,7 @@ namespace Minonex.CP.ispadmin.Skins
 			m_Addskin = new AddSkinForm();
 
 			
-			m_Addskin.Mode = FormTable.FormTableMode.StandAlone;
+			m_Addskin.Mode = FormTableMode.StandAlone;
 			
 			m_Addskin.Command += new CommandEventHandler(OnClick);
             
@@ -205,17 +203,17 @@ namespace Minonex.CP.ispadmin.Skins
 	public class AddSkinForm : FormTable
 	{
 
-		protected FormTable.TextBoxRow txt;
+		protected TextBoxRow txt;
 		
 		/// <summary>
 		/// Index 0 holds the stylesheet row and index 1 the image archive row; UploadFiles reads
 		/// them by these positions.
 		/// </summary>
-		protected FormTable.InputFileRow[] RInputFileRow = new FormTable.InputFileRow[2];
+		protected InputFileRow[] RInputFileRow = new InputFileRow[2];
 
 		protected override void OnInit(EventArgs e)
 		{
-			txt = new TextBoxRow("skinname", _("MSGID_175F4829"/*Skin Name*/), FormTable.FormTableFlags.NotEmpty, true);
+			txt = new TextBoxRow("skinname", _("MSGID_175F4829"/*Skin Name*/), FormTableFlags.NotEmpty, true);
 			// The skin name must be 1 to 256 characters long.
 			txt.StringLenMax = 256;
 			txt.StringLenMin = 1;

@@ -14,7 +14,7 @@ namespace Minonex.CP.siteadmin.Skins
 	/// <summary>
 	/// Summary description for addskin.aspx.
 	/// </summary>
-	public class AddSkin : Minonex.CP.SiteAdminPage
+	public class AddSkin : Minonex.CP.siteadmin.SiteAdminPage
 	{
 	
 		AddSkinForm m_Addskin ;

@@ -12,7 +12,6 @@ namespace Minonex.CP.siteadmin.Skins
 	using Minonex.Lib.UI.Controls;
 	using Minonex.Lib.WVH;
 	using Minonex.Lib.UI.Fliplist;
-	using Security;
 
 	using Minonex.WVH;
 	using Minonex.CP.Lib;

@@ -7,7 +7,7 @@ namespace Minonex.CP.useradmin.Skins
 	/// <summary>
 	/// Summary description for skinlist.aspx.
 	/// </summary>
-	public class UASkinList : Minonex.CP.UserAdminPage
+	public class UASkinList : Minonex.CP.useradmin.UserAdminPage
 	{
 		SkinListData m_skinlistdata = new SkinListData();
 		private SkinList m_skinlist;
