@@ -344,11 +344,12 @@ namespace Minonex.Lib.UI.Fliplist
 				button.CommandName = Type.ToString().ToLower();
 				button.Text = HttpUtility.HtmlEncode(Text);
 			}
-			// The command's argument is the row's value itself (as the list has it now) where it is still the one written.
+			// The command's argument is the row's value itself (as the list has it now) where it is still the one written,
+			// unless the value is a plain one (a number, a string): then it is its text, as a button's argument is.
 			object value = row[column.DataField];
 			button.Command += delegate(object sender, CommandEventArgs e)
 			{
-				column.OnCommand(sender, new CommandEventArgs(e.CommandName, value != null && value.ToString() == (string)e.CommandArgument ? value : e.CommandArgument));
+				column.OnCommand(sender, new CommandEventArgs(e.CommandName, value != null && !(value is IConvertible) && value.ToString() == (string)e.CommandArgument ? value : e.CommandArgument));
 			};
 			return button;
 		}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using System.Web;
 using System.Web.UI;
 using System.Web.UI.WebControls;
@@ -123,11 +124,10 @@ namespace Minonex.Lib.UI.FormTable
 			ArrayList buttons = new ArrayList(_buttons);
 			if (HasButtons && !ReadOnly)
 			{
-				if (Mode == FormTableMode.Add || Mode == FormTableMode.AddNonRepeating)
-					buttons.Add(NewButton("add", _("MSGID_ADD"), true));
-				else
-					buttons.Add(NewButton("save", _("MSGID_SAVE"), true));
-				buttons.Add(NewButton("cancel", _("MSGID_CANCEL"), false));
+				// A button added with AddButton stands in place of the built-in one of its command.
+				foreach (Button button in new Button[] { Mode == FormTableMode.Add || Mode == FormTableMode.AddNonRepeating
+					? NewButton("add", _("MSGID_ADD"), true) : NewButton("save", _("MSGID_SAVE"), true), NewButton("cancel", _("MSGID_CANCEL"), false) })
+					if (!_buttons.Cast<Button>().Any(b => b.CommandName == button.CommandName)) buttons.Add(button);
 			}
 			if (buttons.Count > 0)
 			{

@@ -28,11 +28,11 @@ namespace Minonex.CP.SkinUploadFiles
 			{
 				string FileExt = Path.GetExtension(filename.FileName);
 				CheckSkinDirectory(directoryname);
-				if (! (Directory.Exists(Globals.ExactApplicationPath  + "\\common\\css\\styles\\" +directoryname)))
+				if (! (Directory.Exists(Globals.ExactApplicationPath  + "/common/css/styles/" +directoryname)))
 				{
-					Directory.CreateDirectory(Globals.ExactApplicationPath  + "\\common\\css\\styles\\" +directoryname);
+					Directory.CreateDirectory(Globals.ExactApplicationPath  + "/common/css/styles/" +directoryname);
 				}
-				FileSave = Globals.ExactApplicationPath  + "\\common\\css\\styles\\"+directoryname+"\\styles.css";
+				FileSave = Globals.ExactApplicationPath  + "/common/css/styles/"+directoryname+"/styles.css";
 					
 				try
 				{
@@ -68,9 +68,9 @@ namespace Minonex.CP.SkinUploadFiles
 			try
 			{
 				CheckSkinDirectory(sdir);
-				if (Directory.Exists(Globals.ExactApplicationPath  + "\\common\\css\\styles\\" + sdir))
+				if (Directory.Exists(Globals.ExactApplicationPath  + "/common/css/styles/" + sdir))
 				{
-					Directory.Delete(Globals.ExactApplicationPath  + "\\common\\css\\styles\\" + sdir , true);
+					Directory.Delete(Globals.ExactApplicationPath  + "/common/css/styles/" + sdir , true);
 				}
 			}
 			catch (Exception ex)
@@ -86,7 +86,7 @@ namespace Minonex.CP.SkinUploadFiles
 
 		private static void CheckSkinDirectory(string name)
 		{
-			string baseDir = Path.GetFullPath(Globals.ExactApplicationPath  + "\\common\\css\\styles\\");
+			string baseDir = Path.GetFullPath(Globals.ExactApplicationPath  + "/common/css/styles/");
 			string dir = Path.GetFullPath(baseDir + name);
 			if (!dir.StartsWith(baseDir, StringComparison.OrdinalIgnoreCase))
 			{
@@ -163,7 +163,7 @@ namespace Minonex.CP.SkinUploadFiles
 
 				CheckSkinDirectory(strSkinName);
 
-				string destinationpath = Globals.ExactApplicationPath  + "\\common\\css\\styles\\"+strSkinName;
+				string destinationpath = Globals.ExactApplicationPath  + "/common/css/styles/"+strSkinName;
 
 				string unzip_arguments = String.Format(" -o -qq \"{0}\" -d \"{1}\"", filename, destinationpath);
 				Minonex.Lib.Backend.Util.Run("unzip", unzip_arguments, 0);

@@ -316,13 +316,13 @@ namespace Minonex.CP.ispadmin.Skins
 
                 // A single fixed temp folder is shared by every request, and the finally block
                 // deletes it.
-                Directory.CreateDirectory(Minonex.CP.Lib.Globals.ExactApplicationPath + @"\skintemp");
+                Directory.CreateDirectory(Minonex.CP.Lib.Globals.ExactApplicationPath + "/skintemp");
 
-                hpfZip.SaveAs(Minonex.CP.Lib.Globals.ExactApplicationPath + @"\skintemp\images.zip");
+                hpfZip.SaveAs(Minonex.CP.Lib.Globals.ExactApplicationPath + "/skintemp/images.zip");
 
                 SkinFilesValidator sv = new SkinFilesValidator();
 
-                if (sv.ZipContainsOnlyImages(Minonex.CP.Lib.Globals.ExactApplicationPath + @"\skintemp\images.zip") == false)
+                if (sv.ZipContainsOnlyImages(Minonex.CP.Lib.Globals.ExactApplicationPath + "/skintemp/images.zip") == false)
                 {
                     throw new SkinInvalidZipContentsException();
                 }
@@ -349,7 +349,7 @@ namespace Minonex.CP.ispadmin.Skins
                     try
                     {
                         uf.SaveFile(hpfCss, pskinid.ToString());
-                        uf.ExtractArchive(Minonex.CP.Lib.Globals.ExactApplicationPath + @"\skintemp\images.zip", pskinid.ToString());
+                        uf.ExtractArchive(Minonex.CP.Lib.Globals.ExactApplicationPath + "/skintemp/images.zip", pskinid.ToString());
                     }
                     catch (Exception ex)
                     {
@@ -386,7 +386,7 @@ namespace Minonex.CP.ispadmin.Skins
                 try
                 {
                     // Temp cleanup is best effort; a failed delete must not hide the real outcome.
-                    Directory.Delete(Minonex.CP.Lib.Globals.ExactApplicationPath + @"\skintemp", true);
+                    Directory.Delete(Minonex.CP.Lib.Globals.ExactApplicationPath + "/skintemp", true);
                 }
                 catch (Exception)
                 {

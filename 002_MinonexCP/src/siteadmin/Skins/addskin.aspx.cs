@@ -262,11 +262,11 @@ namespace Minonex.CP.siteadmin.Skins
 					{
 						throw new SkinInvalidZipFileException();
 					}
-					System.IO.Directory.CreateDirectory(Minonex.CP.Lib.Globals.ExactApplicationPath + "\\" + "skintemp");
-					skinImages.SaveAs(Minonex.CP.Lib.Globals.ExactApplicationPath + "\\" + "skintemp" + "\\" + "images.zip");
+					System.IO.Directory.CreateDirectory(Minonex.CP.Lib.Globals.ExactApplicationPath + "/" + "skintemp");
+					skinImages.SaveAs(Minonex.CP.Lib.Globals.ExactApplicationPath + "/" + "skintemp" + "/" + "images.zip");
 
 					Minonex.Lib.WVH.SkinFilesValidator obj1 = new Minonex.Lib.WVH.SkinFilesValidator();
-					if (!obj1.ZipContainsOnlyImages(Minonex.CP.Lib.Globals.ExactApplicationPath + "\\" + "skintemp" + "\\" + "images.zip"))
+					if (!obj1.ZipContainsOnlyImages(Minonex.CP.Lib.Globals.ExactApplicationPath + "/" + "skintemp" + "/" + "images.zip"))
 					{
 						throw new SkinInvalidZipContentsException();
 					}
@@ -291,7 +291,7 @@ namespace Minonex.CP.siteadmin.Skins
 					try
 					{	
 						obj.SaveFile(csstheme,pskinid.ToString());
-						obj.ExtractArchive(Minonex.CP.Lib.Globals.ExactApplicationPath + "\\" + "skintemp" + "\\" + "images.zip",pskinid.ToString());		
+						obj.ExtractArchive(Minonex.CP.Lib.Globals.ExactApplicationPath + "/" + "skintemp" + "/" + "images.zip",pskinid.ToString());		
 					}
 					catch(System.Exception ex1)
 					{
@@ -318,7 +318,7 @@ namespace Minonex.CP.siteadmin.Skins
 			{
 				try
 				{
-					System.IO.Directory.Delete(Minonex.CP.Lib.Globals.ExactApplicationPath + "\\" + "skintemp",true);
+					System.IO.Directory.Delete(Minonex.CP.Lib.Globals.ExactApplicationPath + "/" + "skintemp",true);
 				}
 				catch{}
 			}
