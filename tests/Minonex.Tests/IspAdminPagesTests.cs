@@ -80,10 +80,12 @@ namespace Minonex.Tests
 		{
 			readonly Dictionary<string, string> cookies = new Dictionary<string, string>();
 
-			public string Send(string verb, string page, string query, string body)
+			// A body of another content type (multipart) is sent as its bytes (each char one byte).
+			public string Send(string verb, string page, string query, string body, string contentType = null)
 			{
 				StringWriter output = new StringWriter();
-				Request request = new Request(page, query, output, verb, body == null ? null : Encoding.UTF8.GetBytes(body), string.Join("; ", cookies.Select(c => c.Key + "=" + c.Value)));
+				Request request = new Request(page, query, output, verb, body == null ? null : (contentType == null ? Encoding.UTF8 : Encoding.GetEncoding(28591)).GetBytes(body), string.Join("; ", cookies.Select(c => c.Key + "=" + c.Value)));
+				request.ContentType = contentType ?? request.ContentType;
 				HttpRuntime.ProcessRequest(request);
 				request.Done.WaitOne();
 				foreach (string c in request.SetCookies)
@@ -103,6 +105,7 @@ namespace Minonex.Tests
 			public string Location = "";
 			public readonly List<string> SetCookies = new List<string>();
 			public readonly System.Threading.ManualResetEvent Done = new System.Threading.ManualResetEvent(false);
+			public string ContentType = "application/x-www-form-urlencoded";
 			readonly string path, verb, cookie;
 			readonly byte[] body;
 			public Request(string page, string query, TextWriter output, string verb, byte[] body, string cookie) : base(page, query, output)
@@ -119,7 +122,7 @@ namespace Minonex.Tests
 			public override string GetKnownRequestHeader(int index)
 			{
 				if (index == HeaderCookie) return cookie;
-				if (index == HeaderContentType && body != null) return "application/x-www-form-urlencoded";
+				if (index == HeaderContentType && body != null) return ContentType;
 				if (index == HeaderContentLength && body != null) return body.Length.ToString();
 				return base.GetKnownRequestHeader(index);
 			}
@@ -162,6 +165,11 @@ namespace Minonex.Tests
 		// fields: name suffix → value, null to leave a field out) with the submit button named by its suffix.
 		string Post(string url, string page, string button, params string[] fields)
 		{
+			return Send(url, string.Join("&", Form(page, button, fields).Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value))), null);
+		}
+
+		static List<KeyValuePair<string, string>> Form(string page, string button, string[] fields)
+		{
 			var form = new List<KeyValuePair<string, string>>();
 			foreach (Match m in Regex.Matches(page, "<input\\b[^>]*>"))
 			{
@@ -183,8 +191,13 @@ namespace Minonex.Tests
 			Match b = Regex.Match(page, "<input type=\"submit\" name=\"([^\"]*" + Regex.Escape(button) + ")\" value=\"([^\"]*)\"");
 			Assert.True(b.Success, "no button " + button);
 			form.Add(new KeyValuePair<string, string>(b.Groups[1].Value, HttpUtility.HtmlDecode(b.Groups[2].Value)));
-			string body = string.Join("&", form.Select(f => HttpUtility.UrlEncode(f.Key) + "=" + HttpUtility.UrlEncode(f.Value)));
-			string answer = data.Host.Send("POST", url.Split('?')[0], url.Contains('?') ? url.Substring(url.IndexOf('?') + 1) : "", body);
+			return form;
+		}
+
+		// Posts body; a redirect is followed.
+		string Send(string url, string body, string contentType)
+		{
+			string answer = data.Host.Send("POST", url.Split('?')[0], url.Contains('?') ? url.Substring(url.IndexOf('?') + 1) : "", body, contentType);
 			if (answer.StartsWith("302 "))
 			{
 				string location = HttpUtility.UrlDecode(answer.Split(' ')[1]);
