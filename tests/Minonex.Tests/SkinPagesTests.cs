@@ -22,9 +22,9 @@ namespace Minonex.Tests
 		const string SkinForm = "ispadmin/skins/editskin.aspx?ID=0";
 
 		// Posts the skin form (name, styles.css, the zip of the named files) as the browser sends it.
-		string PostSkin(string name, params string[] zipped)
+		string PostSkin(string url, string name, params string[] zipped)
 		{
-			string page = Get(SkinForm), boundary = "--skinpart";
+			string page = Get(url), boundary = "--skinpart";
 			MemoryStream zip = new MemoryStream();
 			using (ZipArchive archive = new ZipArchive(zip, ZipArchiveMode.Create))
 				foreach (string file in zipped)
@@ -35,7 +35,7 @@ namespace Minonex.Tests
 			foreach (string[] p in parts)
 				body.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + (p[1] == null ? p[0] : Regex.Match(page, "name=\"([^\"]*" + p[0] + ")\"").Groups[1].Value)
 					+ "\"" + (p[1] == null ? "" : "; filename=\"" + p[1] + "\"\r\nContent-Type: application/octet-stream") + "\r\n\r\n" + p[2] + "\r\n");
-			return Send(SkinForm, body + "--" + boundary + "--\r\n", "multipart/form-data; boundary=" + boundary);
+			return Send(url, body + "--" + boundary + "--\r\n", "multipart/form-data; boundary=" + boundary);
 		}
 
 		static DataRow Skin(string name)
@@ -52,7 +52,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void ASkinIsAddedFromACssAndAZipOfImages()
 		{
-			string list = PostSkin("pgskin", "logo.gif", "b.png");
+			string list = PostSkin(SkinForm, "pgskin", "logo.gif", "b.png");
 			string id = Skin("pgskin")["ID"].ToString();
 			try
 			{
@@ -67,7 +67,7 @@ namespace Minonex.Tests
 		[Fact]
 		public void AZipHoldingANonImageIsRefused()
 		{
-			Assert.Contains("class=\"error-message\">SkinInvalidZipContentsException<", PostSkin("pgbadskin", "logo.gif", "run.sh"));
+			Assert.Contains("class=\"error-message\">SkinInvalidZipContentsException<", PostSkin(SkinForm, "pgbadskin", "logo.gif", "run.sh"));
 			Assert.Null(Skin("pgbadskin"));
 		}
 
@@ -95,6 +95,20 @@ namespace Minonex.Tests
 				c.SetOUConfig("Settings", "None", settings);
 				c.DeleteSkin(id);
 			}
+		}
+
+		[Fact]
+		public void ASkinIsEditedFromTheList()
+		{
+			string id = NewSkin("pgedited");
+			try
+			{
+				string list = Get("ispadmin/skins/list.aspx");
+				Assert.Contains("value=\"pgedited\"", Post("ispadmin/skins/list.aspx", list, ButtonIn(list, "pgedited", "MSGID_EDIT")));
+				PostSkin("ispadmin/skins/editskin.aspx?ID=" + id, "pgedited2", "logo.gif");
+				Assert.NotNull(Skin("pgedited2"));
+			}
+			finally { SignIn(admin, password).DeleteSkin(id); }
 		}
 
 		[Fact]

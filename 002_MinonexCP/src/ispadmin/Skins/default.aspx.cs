@@ -34,9 +34,7 @@ namespace Minonex.CP.ispadmin.Skins
 		{
 			if (ddshowskin.SelectedIndex == 1)
 			{
-				SiteInfo si = new SiteInfo();
-				si = Globals.WorkingSiteInfo();
-				int SiteID = si.Site.OUID.ID;
+				int SiteID = ConnectionManager.CurrentProvEngine().Login.OUID;
 					
 				Comparison c = new Comparison("OUID", SiteID);
 				m_skinlistdata.SetFilter(c, false);
@@ -130,9 +128,7 @@ namespace Minonex.CP.ispadmin.Skins
 					so.AddComparison("ID", id);
 					DataTable dt = ipec.GetSkinsList(so);
 					
-					SiteInfo si = new SiteInfo();
-					si = Globals.WorkingSiteInfo();
-					int SiteID = si.Site.OUID.ID;
+					int SiteID = ipec.Login.OUID;
 
 					if (int.Parse(dt.Rows[0]["systemgenerated"].ToString()) == 1)
 					{
