@@ -292,7 +292,7 @@ namespace Minonex.Lib.UI.Fliplist
 
 	public enum ActionType
 	{
-		Overview, Edit, Remove, BooleanStatus, OPTIONAL
+		Overview, Edit, Remove, BooleanStatus, POSTBACK, OPTIONAL, EDIT = Edit, REMOVE = Remove
 	}
 
 	/// <summary>
@@ -352,11 +352,12 @@ namespace Minonex.Lib.UI.Fliplist
 				button.CommandName = Type.ToString().ToLower();
 				button.Text = HttpUtility.HtmlEncode(Text);
 			}
-			// The command's argument is the row's value itself (as the list has it now) where it is still the one written.
+			// The command's argument is the row's value itself (as the list has it now) where it is still the one written,
+			// unless the value is a plain one (a number, a string): then it is its text, as a button's argument is.
 			object value = row[column.DataField];
 			button.Command += delegate(object sender, CommandEventArgs e)
 			{
-				column.OnCommand(sender, new CommandEventArgs(e.CommandName, value != null && value.ToString() == (string)e.CommandArgument ? value : e.CommandArgument));
+				column.OnCommand(sender, new CommandEventArgs(e.CommandName, value != null && !(value is IConvertible) && value.ToString() == (string)e.CommandArgument ? value : e.CommandArgument));
 			};
 			return button;
 		}
@@ -386,6 +387,12 @@ namespace Minonex.Lib.UI.Fliplist
 		public ActionLink(ActionType type, string urlFormat) : base(type)
 		{
 			NavigateUrl = urlFormat;
+		}
+
+		public void Init(string name, string text)
+		{
+			Name = name;
+			Text = text;
 		}
 
 		/// <summary>The link's URL for the row: NavigateUrl with the value in {0}.</summary>

@@ -9,11 +9,9 @@ using Minonex.WVH;
 using Minonex.CP;
 using Minonex.CP.Lib;
 using Minonex.CP.SkinUploadFiles;
-using Minonex.Lib.Utility;
 using Minonex.Lib.DataBase;
 using Minonex.Lib.UI;
 using Minonex.Lib.UI.FormTable;
-using Minonex.Security;
 using Minonex.Lib.WVH;
 
 namespace Minonex.CP.ispadmin.Skins
@@ -50,7 +48,7 @@ namespace Minonex.CP.ispadmin.Skins
 			m_Addskin = new AddSkinForm();
 
 			
-			m_Addskin.Mode = FormTable.FormTableMode.StandAlone;
+			m_Addskin.Mode = FormTableMode.StandAlone;
 			
 			m_Addskin.Command += new CommandEventHandler(OnClick);
             
@@ -205,17 +203,17 @@ namespace Minonex.CP.ispadmin.Skins
 	public class AddSkinForm : FormTable
 	{
 
-		protected FormTable.TextBoxRow txt;
+		protected TextBoxRow txt;
 		
 		/// <summary>
 		/// Index 0 holds the stylesheet row and index 1 the image archive row; UploadFiles reads
 		/// them by these positions.
 		/// </summary>
-		protected FormTable.InputFileRow[] RInputFileRow = new FormTable.InputFileRow[2];
+		protected InputFileRow[] RInputFileRow = new InputFileRow[2];
 
 		protected override void OnInit(EventArgs e)
 		{
-			txt = new TextBoxRow("skinname", _("MSGID_175F4829"/*Skin Name*/), FormTable.FormTableFlags.NotEmpty, true);
+			txt = new TextBoxRow("skinname", _("MSGID_175F4829"/*Skin Name*/), FormTableFlags.NotEmpty, true);
 			// The skin name must be 1 to 256 characters long.
 			txt.StringLenMax = 256;
 			txt.StringLenMin = 1;
@@ -318,13 +316,13 @@ namespace Minonex.CP.ispadmin.Skins
 
                 // A single fixed temp folder is shared by every request, and the finally block
                 // deletes it.
-                Directory.CreateDirectory(Minonex.CP.Lib.Globals.ExactApplicationPath + @"\skintemp");
+                Directory.CreateDirectory(Minonex.CP.Lib.Globals.ExactApplicationPath + "/skintemp");
 
-                hpfZip.SaveAs(Minonex.CP.Lib.Globals.ExactApplicationPath + @"\skintemp\images.zip");
+                hpfZip.SaveAs(Minonex.CP.Lib.Globals.ExactApplicationPath + "/skintemp/images.zip");
 
                 SkinFilesValidator sv = new SkinFilesValidator();
 
-                if (sv.ZipContainsOnlyImages(Minonex.CP.Lib.Globals.ExactApplicationPath + @"\skintemp\images.zip") == false)
+                if (sv.ZipContainsOnlyImages(Minonex.CP.Lib.Globals.ExactApplicationPath + "/skintemp/images.zip") == false)
                 {
                     throw new SkinInvalidZipContentsException();
                 }
@@ -351,7 +349,7 @@ namespace Minonex.CP.ispadmin.Skins
                     try
                     {
                         uf.SaveFile(hpfCss, pskinid.ToString());
-                        uf.ExtractArchive(Minonex.CP.Lib.Globals.ExactApplicationPath + @"\skintemp\images.zip", pskinid.ToString());
+                        uf.ExtractArchive(Minonex.CP.Lib.Globals.ExactApplicationPath + "/skintemp/images.zip", pskinid.ToString());
                     }
                     catch (Exception ex)
                     {
@@ -388,7 +386,7 @@ namespace Minonex.CP.ispadmin.Skins
                 try
                 {
                     // Temp cleanup is best effort; a failed delete must not hide the real outcome.
-                    Directory.Delete(Minonex.CP.Lib.Globals.ExactApplicationPath + @"\skintemp", true);
+                    Directory.Delete(Minonex.CP.Lib.Globals.ExactApplicationPath + "/skintemp", true);
                 }
                 catch (Exception)
                 {
