@@ -98,6 +98,30 @@ namespace Minonex.Lib.UI
 			_status.Add(msg);
 		}
 
+		private static int _requestCount, _sessionCount;
+		private int _requestID;
+
+		/// <summary>This request's number in the process (from 1), as the trace shows it.</summary>
+		public int RequestID
+		{
+			get
+			{
+				if (_requestID == 0) _requestID = System.Threading.Interlocked.Increment(ref _requestCount);
+				return _requestID;
+			}
+		}
+
+		/// <summary>The session's number in the process (from 1, given on its first request that asks), as the trace shows it; 0 without a session.</summary>
+		public int SessionID
+		{
+			get
+			{
+				if (Context.Session == null) return 0;
+				if (Session["Minonex.Lib.UI.SessionID"] == null) Session["Minonex.Lib.UI.SessionID"] = System.Threading.Interlocked.Increment(ref _sessionCount);
+				return (int)Session["Minonex.Lib.UI.SessionID"];
+			}
+		}
+
 		protected override void OnLoad(EventArgs e)
 		{
 			// A message kept by SetSessionErrorMessage on an earlier request is shown once.
@@ -372,6 +396,12 @@ namespace Minonex.Lib.UI
 			link.CssClass = "toolbar-item";
 			Controls.Add(link);
 			Controls.Add(new LiteralControl(" "));
+		}
+
+		/// <summary>The page the toolbar is on (its messages show there).</summary>
+		public new BaseWebForm Page
+		{
+			get { return base.Page as BaseWebForm; }
 		}
 
 		public string _(string str)

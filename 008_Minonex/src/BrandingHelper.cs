@@ -132,6 +132,7 @@ public class BrandingHelper
         arrayNorms = brandingData.Length;
 
         // FileMode.Create overwrites any earlier file for this key.
+        callFilePath = callFilePath.Replace('\\', Path.DirectorySeparatorChar);
         FileStream fileStream = new FileStream(callFilePath, FileMode.Create, FileAccess.Write);
         fileStream.Write(brandingData, 0, arrayNorms);
         fileStream.Close();

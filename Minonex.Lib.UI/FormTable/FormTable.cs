@@ -26,7 +26,7 @@ namespace Minonex.Lib.UI.FormTable
 
 	public enum FormTableRowStyle
 	{
-		Standard = 0, ViewOnly = 1, Hidden = 2, ClearText = 3, Edit = Standard, Overview = ViewOnly
+		Standard = 0, ViewOnly = 1, Hidden = 2, ClearText = 3, Edit = Standard, Overview = ViewOnly, ReadOnly = ViewOnly
 	}
 
 	/// <summary>
@@ -41,7 +41,11 @@ namespace Minonex.Lib.UI.FormTable
 		public FormTableMode Mode = FormTableMode.Edit;
 		public string Title;
 		public bool HasButtons = true;
+		/// <summary>Whether the default buttons end with Cancel.</summary>
+		public bool HasReset = true;
 		public event CommandEventHandler Command;
+		/// <summary>Raised by the default Add or Save button (after Command).</summary>
+		public event EventHandler Submit;
 
 		public FormTable() : base(HtmlTextWriterTag.Table)
 		{
@@ -95,13 +99,18 @@ namespace Minonex.Lib.UI.FormTable
 
 		public virtual IDictionary GetFormProperties()
 		{
-			EnsureChildControls();
 			Hashtable result = new Hashtable();
+			GetFormProperties(result);
+			return result;
+		}
+
+		public virtual void GetFormProperties(IDictionary properties)
+		{
+			EnsureChildControls();
 			foreach (FormTableRow row in _rows)
 			{
-				if (row.Key != null) result[row.Key] = row.DataItem;
+				if (row.Key != null) properties[row.Key] = row.DataItem;
 			}
-			return result;
 		}
 
 		internal FormTableRow FindRow(string key)
@@ -127,7 +136,7 @@ namespace Minonex.Lib.UI.FormTable
 					buttons.Add(NewButton("add", _("MSGID_ADD"), true));
 				else
 					buttons.Add(NewButton("save", _("MSGID_SAVE"), true));
-				buttons.Add(NewButton("cancel", _("MSGID_CANCEL"), false));
+				if (HasReset) buttons.Add(NewButton("cancel", _("MSGID_CANCEL"), false));
 			}
 			if (buttons.Count > 0)
 			{
@@ -151,6 +160,7 @@ namespace Minonex.Lib.UI.FormTable
 		protected virtual void OnCommand(CommandEventArgs e)
 		{
 			if (Command != null) Command(this, e);
+			if (Submit != null && (e.CommandName == "add" || e.CommandName == "save")) Submit(this, EventArgs.Empty);
 		}
 
 		/// <summary>Checks every row; the failures go to the page's error messages.</summary>
@@ -456,6 +466,43 @@ namespace Minonex.Lib.UI.FormTable
 		}
 	}
 
+	/// <summary>A heading over the rows that follow.</summary>
+	public class TitleRow : FormTableRow
+	{
+		public TitleRow(string text) : base(null, text, FormTableFlags.None)
+		{
+		}
+
+		internal override void Build(FormTable table)
+		{
+			table.Controls.Add(new LiteralControl("<tr><th class=\"formtable-title\" colspan=\"2\">" + HttpUtility.HtmlEncode(Label) + "</th></tr>"));
+		}
+	}
+
+	/// <summary>A row of several lines of text; EncodeHtml false shows its value as markup.</summary>
+	public class TextAreaRow : TextBoxRow
+	{
+		public bool EncodeHtml = true;
+
+		public TextAreaRow(string key, string label) : base(key, label)
+		{
+			Rows = 5;
+		}
+
+		protected override Control CreateViewControl()
+		{
+			return EncodeHtml ? base.CreateViewControl() : new Label();
+		}
+	}
+
+	/// <summary>A row that holds a value of the form (as against a title or subtitle).</summary>
+	public class FormTableDataRow : FormTableRow
+	{
+		public FormTableDataRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
+		{
+		}
+	}
+
 	public class DropDownListRow : FormTableRow
 	{
 		private ListItemCollection _items = new ListItemCollection();
@@ -507,6 +554,13 @@ namespace Minonex.Lib.UI.FormTable
 
 		public InputFileRow(string key, string label, FormTableFlags flags) : base(key, label, flags)
 		{
+		}
+
+		/// <summary>A row for a file whose name should end in one of extensions; fileName names it when sent on ("" keeps its own).</summary>
+		public InputFileRow(string key, string label, string fileName, string[] extensions) : base(key, label, FormTableFlags.Editable)
+		{
+			FileName = fileName;
+			Extensions = extensions;
 		}
 
 		protected override Control CreateEditControl()

@@ -12,6 +12,12 @@ namespace Minonex.CP.common
     {
     }
 
+    // The constructor web.config's listener entry calls (initializeData: the file).
+    public CPTraceListener(string fileName)
+		:base(fileName)
+    {
+    }
+
     public override void WriteLine(string message)
     {
       HttpContext current = HttpContext.Current;

@@ -12,7 +12,6 @@ using Minonex.CP.Lib;
 using Minonex.WVH;
 using Minonex.Lib.UI;
 using Minonex.Lib.UI.FormTable;
-using Minonex.Lib.Data.XmlSchema;
 
 
 using CP = Minonex.CP;
@@ -244,6 +243,8 @@ namespace Minonex.CP.ispadmin.branding
 					filebytes = new byte[file.ContentLength];
 					// Read is called once and its return value is not checked, so the buffer may
 					// be only partly filled.
+					// UploadAllFiles runs twice a post: each read starts at the file's beginning.
+					file.InputStream.Position = 0;
 					file.InputStream.Read(filebytes, 0, file.ContentLength);
 					fileuploaded = true;
 				}

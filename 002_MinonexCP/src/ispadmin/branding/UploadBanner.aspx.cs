@@ -18,7 +18,7 @@ namespace Minonex.CP.ispadmin.branding
 	/// <summary>
 	/// Summary description for UploadBanner.
 	/// </summary>
-	[ISPAdminGlobals.OperationsSecRoleAccess(2)]
+	[SecRoleAccess((SecondaryLoginRole)2)]
 	public class UploadBanner : BrandingPage
 	{
 		UploadBannerForm _BannerForm;
@@ -73,7 +73,7 @@ namespace Minonex.CP.ispadmin.branding
 				// text is not empty.
 				if((!err) && StatusMessage!="")
 				{
-					ProvEngine.SetBrandingFilesInfo(_branding);
+					foreach (DictionaryEntry file in _branding.Files) ProvEngine.UploadBrandingBlob(file.Key + ".gif", 1, (string)file.Key, (byte[])file.Value);
 					StatusMessage = "The following " + StatusMessage + " uploading completed Successfully" + PlatformSpecific.NewLine + " and the files are being used for branding. ";
 				}
 				SetStatusMessage(StatusMessage);

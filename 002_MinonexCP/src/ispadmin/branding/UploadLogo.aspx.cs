@@ -13,14 +13,13 @@ using Minonex.WVH;
 using Minonex.Lib.UI;
 
 using Minonex.Lib.UI.FormTable;
-using Minonex.Lib.Data.XmlSchema;
 
 namespace Minonex.CP.ispadmin.branding
 {
 	/// <summary>
 	/// Summary description for UploadLogo.
 	/// </summary>
-	[ISPAdminGlobals.OperationsSecRoleAccess(2)]
+	[SecRoleAccess((SecondaryLoginRole)2)]
 	public class UploadLogo : BrandingPage
 	{
 		UploadLogoForm _LogoForm;
@@ -72,7 +71,7 @@ namespace Minonex.CP.ispadmin.branding
 				// status text.
 				if((!err) && StatusMessage!="")
 				{
-					ProvEngine.SetBrandingFilesInfo(_branding);
+					foreach (DictionaryEntry file in _branding.Files) ProvEngine.UploadBrandingBlob(file.Key + ".gif", 1, (string)file.Key, (byte[])file.Value);
 					StatusMessage = "The following " + StatusMessage + " uploading completed Successfully" + PlatformSpecific.NewLine + " and the files are being used for branding. ";
 				}
 				SetStatusMessage(StatusMessage);
