@@ -119,7 +119,8 @@ namespace Minonex.Tests
 			public override string GetKnownRequestHeader(int index)
 			{
 				if (index == HeaderCookie) return cookie;
-				if (index == HeaderContentType && body != null) return "application/x-www-form-urlencoded";
+				// A body that starts with its boundary ("--…") is multipart (a form with files).
+				if (index == HeaderContentType && body != null) return body[0] == '-' ? "multipart/form-data; boundary=" + Encoding.UTF8.GetString(body, 2, Array.IndexOf(body, (byte)'\r') - 2) : "application/x-www-form-urlencoded";
 				if (index == HeaderContentLength && body != null) return body.Length.ToString();
 				return base.GetKnownRequestHeader(index);
 			}

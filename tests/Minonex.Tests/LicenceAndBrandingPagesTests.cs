@@ -1,0 +1,69 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Text.RegularExpressions;
+using Microsoft.Win32;
+using Minonex.WVH;
+using Xunit;
+using static Minonex.Tests.ProvisioningTests;
+
+namespace Minonex.Tests
+{
+	// Issue 15's licence and branding pages, in the ISP administrator's signed-in session.
+	public partial class IspAdminPagesTests
+	{
+		[Fact]
+		public void TheLicencePageShowsTheEnginesLicenceState()
+		{
+			string page = Get("ispadmin/appliance/view_license.aspx");
+			// No key and no licence file here: the engine answers "no licence data found".
+			Assert.Contains("class=\"status-message\">MSGID_2FT0F7B<", page);
+			Assert.Contains(">MSGID_D99BFDB<", page);
+			Assert.Contains("href=\"update_license.aspx\"", page);
+		}
+
+		[Fact]
+		public void AnUpdatedLicenceKeyIsRefused()
+		{
+			string url = "ispadmin/appliance/update_license.aspx";
+			string page = Get(url);
+			string refused = Post(url, page, "btn_register", Enumerable.Range(0, 5).SelectMany(i => new[] { "f_LicenseControl" + i, "ABCDE" }).ToArray());
+			Assert.Contains("class=\"error-message\">MSGID_9035A07<", refused);
+			Assert.Null(Registry.LocalMachine.OpenSubKey(Constants.SDPKEY).GetValue("LicenseKey"));
+		}
+
+		[Fact]
+		public void AnUploadedBannerShowsInTheSitesBranding()
+		{
+			try
+			{
+				string page = PostFile("ispadmin/branding/UploadBanner.aspx", Get("ispadmin/branding/UploadBanner.aspx"), "f_sitebannerfile", "GIF89a pg banner");
+				Assert.Contains("class=\"status-message\">The following File(s) Uploaded Successfully", page);
+				// The site's pages draw their banner from the branding that applies to the site, as its
+				// administrator's connection reads it. (Signing in as the site's administrator in this
+				// session meets the first-login EULA, whose Server.Transfer Mono ends only at times.)
+				Assert.Equal("GIF89a pg banner", Encoding.ASCII.GetString(SignIn("admin@s.pg.test", "Secret123").ReadBrandingBlob("OrganizationBanner")));
+			}
+			finally
+			{
+				try { SignIn(admin, password).DeleteBrandingBlob("OrganizationBanner"); } catch (Exception) { }
+			}
+		}
+
+		// Posts the page's form as multipart with one file (its field named by suffix) and the Save button.
+		string PostFile(string url, string page, string field, string content)
+		{
+			string boundary = "pg" + Guid.NewGuid().ToString("N");
+			StringBuilder body = new StringBuilder();
+			Action<string, string> part = (disposition, value) => body.Append("--" + boundary + "\r\nContent-Disposition: form-data; " + disposition + "\r\n\r\n" + value + "\r\n");
+			foreach (Match m in Regex.Matches(page, "<input type=\"hidden\"[^>]*>"))
+				part("name=\"" + Attr(m.Value, "name") + "\"", Attr(m.Value, "value"));
+			Match save = Regex.Match(page, "<input type=\"submit\" name=\"([^\"]*btn_save)\" value=\"([^\"]*)\"");
+			part("name=\"" + save.Groups[1].Value + "\"", save.Groups[2].Value);
+			part("name=\"" + Regex.Match(page, "name=\"([^\"]*" + field + ")\"").Groups[1].Value + "\"; filename=\"pg.gif\"\r\nContent-Type: image/gif", content);
+			body.Append("--" + boundary + "--\r\n");
+			return data.Host.Send("POST", url, "", body.ToString());
+		}
+	}
+}
