@@ -24,15 +24,22 @@ namespace Minonex.Tests
 		// Posts the skin form (name, styles.css, the zip of the named files) as the browser sends it.
 		string PostSkin(string url, string name, params string[] zipped)
 		{
-			string page = Get(url), boundary = "--skinpart";
+			string page = Get(url);
 			MemoryStream zip = new MemoryStream();
 			using (ZipArchive archive = new ZipArchive(zip, ZipArchiveMode.Create))
 				foreach (string file in zipped)
 					using (Stream s = archive.CreateEntry(file).Open()) s.Write(new byte[] { 71, 73, 70 }, 0, 3);
+			return PostFiles(url, page, "btn_save", new[] { "f_skinname", name, "f_stylesheet", null, "f_images", null },
+				new[] { "f_stylesheet", "styles.css", "body { color: #123; }" }, new[] { "f_images", "images.zip", Encoding.GetEncoding(28591).GetString(zip.ToArray()) });
+		}
+
+		// Posts the page's form (fields as Post takes them) as multipart, as the browser sends a form
+		// with files, each file given as its field's name suffix, its file name and its content.
+		string PostFiles(string url, string page, string button, string[] fields, params string[][] files)
+		{
+			string boundary = "--pgpart";
 			StringBuilder body = new StringBuilder();
-			var parts = Form(page, "btn_save", new[] { "f_skinname", name, "f_stylesheet", null, "f_images", null }).Select(f => new[] { f.Key, null, f.Value })
-				.Concat(new[] { new[] { "f_stylesheet", "styles.css", "body { color: #123; }" }, new[] { "f_images", "images.zip", Encoding.GetEncoding(28591).GetString(zip.ToArray()) } });
-			foreach (string[] p in parts)
+			foreach (string[] p in Form(page, button, fields).Select(f => new[] { f.Key, null, f.Value }).Concat(files))
 				body.Append("--" + boundary + "\r\nContent-Disposition: form-data; name=\"" + (p[1] == null ? p[0] : Regex.Match(page, "name=\"([^\"]*" + p[0] + ")\"").Groups[1].Value)
 					+ "\"" + (p[1] == null ? "" : "; filename=\"" + p[1] + "\"\r\nContent-Type: application/octet-stream") + "\r\n\r\n" + p[2] + "\r\n");
 			return Send(url, body + "--" + boundary + "--\r\n", "multipart/form-data; boundary=" + boundary);

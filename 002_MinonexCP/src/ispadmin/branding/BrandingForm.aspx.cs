@@ -12,7 +12,6 @@ using Minonex.CP.Lib;
 using Minonex.WVH;
 using Minonex.Lib.UI;
 using Minonex.Lib.UI.FormTable;
-using Minonex.Lib.Data.XmlSchema;
 
 
 using CP = Minonex.CP;
@@ -242,6 +241,8 @@ namespace Minonex.CP.ispadmin.branding
 				else
 				{
 					filebytes = new byte[file.ContentLength];
+					// UploadAllFiles runs twice a post: each read starts at the file's beginning.
+					file.InputStream.Position = 0;
 					// Read is called once and its return value is not checked, so the buffer may
 					// be only partly filled.
 					file.InputStream.Read(filebytes, 0, file.ContentLength);
