@@ -59,7 +59,7 @@ namespace Minonex.Tests
 		{
 			AsSiteAdmin(s =>
 			{
-				Add(s, "add_mssql_dsn.aspx", "f_DataSourceName", "qshop", "f_Server", "db.example.com", "f_Database", "shop");
+				Assert.Contains("<td>qshop</td>", Add(s, "add_mssql_dsn.aspx", "f_DataSourceName", "qshop", "f_Server", "db.example.com", "f_Database", "shop"));
 				Assert.Contains("class=\"error-message\">MSGID_WVH_161597FC: The site&#39;s quota of SQL Server data sources (1) is used up<",
 					Add(s, "add_mssql_dsn.aspx", "f_DataSourceName", "qshop2", "f_Server", "db.example.com", "f_Database", "shop"));
 				Assert.Contains("class=\"error-message\">MSGID_FIELD_REQUIRED: MSGID_WVH_28490022<", Add(s, "add_access_dsn.aspx", "f_DataSourceName", "", "f_DBQ", "/data/x.mdb", "f_PWD", "pw"));
