@@ -61,6 +61,7 @@ namespace Minonex.Lib.DataBase
 			object v = null;
 			try
 			{
+				lock (Minonex.Lib.Backend.RegistryManager.Sync)
 				using (RegistryKey k = Registry.LocalMachine.OpenSubKey(Constants.SDPKEY))
 					if (k != null) v = k.GetValue(name);
 			}
