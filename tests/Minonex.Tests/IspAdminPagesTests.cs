@@ -248,13 +248,15 @@ namespace Minonex.Tests
 			Get("ispadmin/sites/advanced_settings.aspx?siteName=s.pg.test&serviceID=" + data.PlainID);
 			string page = Get("ispadmin/sites/svc_component_list.aspx");
 			Func<bool> running = () => SignIn(admin, password).GetSiteInfo(new OUKey("s.pg.test")).Services.Single().VirtualServiceComponents.Single().CurrentStatus;
+			// Each click runs asynchronously (the async status page waits for it).
+			Func<bool, bool> after = want => { for (int i = 0; i < 100 && running() != want; i++) System.Threading.Thread.Sleep(200); return running(); };
 			bool was = running();
 			// Each click's list is read anew, as a person's next look at the page would be.
 			Post("ispadmin/sites/svc_component_list.aspx", page, ButtonIn(page, "Plain", was ? "MSGID_552" : "MSGID_EE6B"));
-			Assert.Equal(!was, running());
+			Assert.Equal(!was, after(!was));
 			page = Get("ispadmin/sites/svc_component_list.aspx");
 			Post("ispadmin/sites/svc_component_list.aspx", page, ButtonIn(page, "Plain", was ? "MSGID_EE6B" : "MSGID_552"));
-			Assert.Equal(was, running());
+			Assert.Equal(was, after(was));
 		}
 
 		[Fact]
