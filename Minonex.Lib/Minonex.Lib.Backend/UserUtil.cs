@@ -2,11 +2,15 @@ using System;
 using System.Collections;
 using System.DirectoryServices;
 using System.Linq;
+using System.Reflection;
 using System.Security.Cryptography;
 using System.Text;
 using Microsoft.Win32;
 using Minonex.WVH;
+using LdapConnection = Novell.Directory.Ldap.LdapConnection;
 using LdapException = Novell.Directory.Ldap.LdapException;
+using LdapSearchResults = Novell.Directory.Ldap.LdapSearchResults;
+using LdapUrl = Novell.Directory.Ldap.LdapUrl;
 
 namespace Minonex.Lib.Backend
 {
@@ -45,15 +49,44 @@ namespace Minonex.Lib.Backend
 
 		// Mono 6.8's LDAP client faults when it closes a connection: Novell's Connection.shutdown throws
 		// (NullReferenceException), also from a finalizer, and the abort of its reader thread now and then
-		// brings Mono itself down (an assertion creating the ThreadAbortException). So the entries and
-		// searches made here are kept for the life of the process and their connections are never closed.
-		static readonly ArrayList kept = ArrayList.Synchronized(new ArrayList());
+		// brings Mono itself down (an assertion creating the ThreadAbortException). So no call opens a
+		// connection of its own: every entry made here goes over one connection per process, bound as the
+		// directory's administrator (Mono's internal DirectoryEntry.conn), and password checks rebind one
+		// more. Neither is ever closed; the entries' Dispose leaves them be.
+		static LdapConnection admin, check;
+		static readonly object adminLock = new object(), checkLock = new object();
+		static readonly PropertyInfo EntryConnection = typeof(DirectoryEntry).GetProperty("conn", BindingFlags.NonPublic | BindingFlags.Instance);
+
+		/// <summary>A connection to the server, bound as dn (none binds it anonymously).</summary>
+		static LdapConnection Connect(string dn, string password)
+		{
+			LdapUrl url = new LdapUrl("LDAP://" + Server + "/");
+			LdapConnection c = new LdapConnection();
+			c.Connect(url.Host, url.Port);
+			if (dn != null)
+				c.Bind(dn, password);
+			return c;
+		}
+
+		/// <summary>The administrator's connection, made anew when it dropped.</summary>
+		static LdapConnection Admin
+		{
+			get
+			{
+				lock (adminLock)
+				{
+					if (admin == null || !admin.Connected)
+						admin = Connect(Setting("LdapAdminDN"), Setting("LdapAdminPassword"));
+					return admin;
+				}
+			}
+		}
 
 		sealed class LdapEntry : DirectoryEntry
 		{
 			internal LdapEntry(string path, string user, string password, AuthenticationTypes type) : base(path, user, password, type)
 			{
-				kept.Add(this);
+				EntryConnection.SetValue(this, Admin);
 			}
 
 			protected override void Dispose(bool disposing) {}
@@ -67,16 +100,6 @@ namespace Minonex.Lib.Backend
 		{
 			try { entry.RefreshCache(); return true; }
 			catch (LdapException ex) when (ex.ResultCode == LdapException.NO_SUCH_OBJECT) { return false; }
-		}
-
-		sealed class LdapSearcher : DirectorySearcher
-		{
-			internal LdapSearcher(DirectoryEntry root, string filter, string[] properties, SearchScope scope) : base(root, filter, properties, scope)
-			{
-				kept.Add(this);
-			}
-
-			protected override void Dispose(bool disposing) {}
 		}
 
 		static DirectoryEntry Entry(string dn)
@@ -101,10 +124,9 @@ namespace Minonex.Lib.Backend
 			using (DirectoryEntry old = Entry(UserDN(name)))
 				if (Exists(old))
 					throw new ObjectAlreadyExistsException(name);
-			// The entry Children.Add makes is Mono's own (its Dispose closes the connection): it is kept,
-			// and the caller gets one of ours.
+			// The entry Children.Add makes is Mono's own over the same connection (its Dispose would close
+			// it): it is left undisposed, and the caller gets one of ours.
 			DirectoryEntry user = Entry(Users).Children.Add(UserRDN(name), "inetOrgPerson");
-			kept.Add(user);
 			user.Properties["objectClass"].Add("inetOrgPerson");
 			user.Properties["objectClass"].Add("shadowAccount");
 			user.Properties["uid"].Value = name;
@@ -155,7 +177,6 @@ namespace Minonex.Lib.Backend
 				if (Exists(old))
 					throw new ObjectAlreadyExistsException(name);
 			DirectoryEntry group = Entry(Groups).Children.Add(GroupRDN(name), "groupOfNames");
-			kept.Add(group);
 			group.Properties["objectClass"].Add("groupOfNames");
 			group.Properties["cn"].Value = name;
 			group.Properties["member"].Add("");
@@ -188,25 +209,23 @@ namespace Minonex.Lib.Backend
 		/// <summary>The names of the groups the user is a member of.</summary>
 		internal static string[] GetGroups(string name)
 		{
-			using (DirectoryEntry groups = Entry(Groups))
-			using (DirectorySearcher search = new LdapSearcher(groups, "(member=" + UserDN(name) + ")",
-				new string[] { "cn" }, SearchScope.OneLevel))
-			{
-				ArrayList names = new ArrayList();
-				foreach (SearchResult r in search.FindAll())
-					names.Add((string)r.Properties["cn"][0]);
-				return (string[])names.ToArray(typeof(string));
-			}
+			LdapSearchResults found = Admin.Search(Groups, LdapConnection.SCOPE_ONE, "(member=" + UserDN(name) + ")",
+				new string[] { "cn" }, false);
+			ArrayList names = new ArrayList();
+			while (found.hasMore())
+				names.Add(found.next().getAttribute("cn").StringValue);
+			return (string[])names.ToArray(typeof(string));
 		}
 
 		static bool Bind(string dn, string password)
 		{
-			using (DirectoryEntry e = new LdapEntry("LDAP://" + Server + "/" + dn, dn, password,
-				AuthenticationTypes.ServerBind))
+			lock (checkLock)
 			{
 				try
 				{
-					e.RefreshCache();
+					if (check == null || !check.Connected)
+						check = Connect(null, null);
+					check.Bind(dn, password);
 					return true;
 				}
 				catch (LdapException ex) when (ex.ResultCode == LdapException.INVALID_CREDENTIALS)

@@ -37,8 +37,9 @@ namespace ActiveDs
 
 	public static class ADsNativeObject
 	{
-		/// <summary>Entries read here stay referenced: Mono's LDAP client faults when their connections are finalized (see UserUtil).</summary>
-		internal static readonly System.Collections.ArrayList Kept = System.Collections.ArrayList.Synchronized(new System.Collections.ArrayList());
+		/// <summary>Mono's internal DirectoryEntry.conn: entries read here go over the connection of the entry they come from (see UserUtil).</summary>
+		internal static readonly System.Reflection.PropertyInfo Connection = typeof(DirectoryEntry).GetProperty("conn",
+			System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
 
 		/// <summary>
 		/// The entry's ADSI object (DirectoryEntry.NativeObject on Windows), read afresh: an
@@ -137,7 +138,7 @@ namespace ActiveDs
 
 		public object Filter { get; set; }
 
-		/// <summary>The members as they are now (read anonymously, as the directory lets anyone read).</summary>
+		/// <summary>The members as they are now, read over the group's connection.</summary>
 		public IEnumerator GetEnumerator()
 		{
 			string server = group.Path.Substring(0, group.Path.IndexOf('/', group.Path.IndexOf("//") + 2) + 1);
@@ -147,7 +148,7 @@ namespace ActiveDs
 				if (member.Length == 0)
 					continue;
 				DirectoryEntry e = new DirectoryEntry(server + member);
-				ADsNativeObject.Kept.Add(e);
+				ADsNativeObject.Connection.SetValue(e, ADsNativeObject.Connection.GetValue(group));
 				object o = e.NativeObject();
 				string cls = o is IADsGroup ? "group" : "user";
 				if (Filter == null || Array.IndexOf((object[])Filter, cls) >= 0)

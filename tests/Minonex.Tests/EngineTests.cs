@@ -1,6 +1,9 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
+using System.Runtime.InteropServices;
+using System.Text;
 using Microsoft.Win32;
 using Minonex.Lib.WVH;
 using Minonex.PEConnection;
@@ -41,6 +44,30 @@ namespace Minonex.Tests
 			{
 				conn.DeleteReseller(new OUKey("refused.test"), false);
 			}
+		}
+
+		[DllImport("libc")]
+		static extern int readlink(string path, byte[] buffer, int size);
+
+		/// <summary>The process's threads and its open sockets.</summary>
+		static int[] Held()
+		{
+			byte[] link = new byte[64];
+			return new[] { Directory.GetDirectories("/proc/self/task").Length,
+				Directory.GetFiles("/proc/self/fd").Count(fd => readlink(fd, link, link.Length) > 7 && Encoding.ASCII.GetString(link, 0, 7) == "socket:") };
+		}
+
+		/// <summary>Each call gives back the directory connections and threads it used (issue 22).</summary>
+		[Fact]
+		public void ManyEngineCallsHoldAFixedNumberOfThreadsAndConnections()
+		{
+			SignIn(admin, password).GetOUConfig("Settings", "None");
+			int[] before = Held();
+			for (int i = 0; i < 200; i++)
+				SignIn(admin, password).GetOUConfig("Settings", "None");
+			int[] after = Held();
+			Assert.InRange(after[0], 0, before[0] + 40);
+			Assert.InRange(after[1], 0, before[1] + 20);
 		}
 
 		[Fact]
