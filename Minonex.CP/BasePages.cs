@@ -62,6 +62,7 @@ namespace Minonex.CP.ispadmin.sites
 			{
 				_siteInfo = null;
 				SetErrorMessage(ex);
+				SetHtml(new Html());
 			}
 		}
 
@@ -121,6 +122,7 @@ namespace Minonex.CP.ispadmin.reseller
 			catch (Exception ex)
 			{
 				SetErrorMessage(ex);
+				SetHtml(new Html());
 			}
 		}
 
@@ -152,6 +154,7 @@ namespace Minonex.CP.ispadmin.reseller_plans
 			catch (Exception ex)
 			{
 				SetErrorMessage(ex);
+				SetHtml(new Html());
 			}
 		}
 

@@ -187,6 +187,7 @@ namespace Minonex.CP.ispadmin.ip_manager
 			{
 				_scopeInfo = null;
 				SetErrorMessage(ex);
+				SetHtml(new Html());
 			}
 		}
 

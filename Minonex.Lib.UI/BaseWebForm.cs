@@ -70,15 +70,31 @@ namespace Minonex.Lib.UI
 			Session[SessionErrorKey] = exc == null ? msg : msg + ": " + exc.Message;
 		}
 
-		/// <summary>Keeps a value for this page across its requests (in the session, by page path).</summary>
+		private Hashtable _cache;
+
+		/// <summary>Keeps a value for this page across its post-backs (in the session, by page path); opening the page anew begins it empty.</summary>
 		public void AddToCache(string key, object value)
 		{
-			Session[Request.FilePath + "#" + key] = value;
+			PageCache[key] = value;
 		}
 
 		public object GetFromCache(string key)
 		{
-			return Session[Request.FilePath + "#" + key];
+			return PageCache[key];
+		}
+
+		private Hashtable PageCache
+		{
+			get
+			{
+				if (_cache == null)
+				{
+					string key = Request.FilePath + "#cache";
+					_cache = IsPostBack ? Session[key] as Hashtable : null;
+					if (_cache == null) Session[key] = _cache = new Hashtable();
+				}
+				return _cache;
+			}
 		}
 
 		/// <summary>Where the page goes back to: the ReturnUrl query value, else the page it was opened from.</summary>

@@ -85,6 +85,20 @@ namespace Minonex.Lib
 			m_FilterValue = value;
 		}
 
+		/// <summary>What GetPage sorts and filters by, as the Fliplist keeps it in its view state.</summary>
+		internal System.Collections.ArrayList State
+		{
+			get { return new System.Collections.ArrayList(new object[] { m_SortBy, m_SortAscending, m_Filter == null ? null : m_Filter.Field, m_Filter == null ? null : m_Filter.Value, m_FilterField, m_FilterValue }); }
+			set
+			{
+				m_SortBy = (string)value[0];
+				m_SortAscending = (bool)value[1];
+				m_Filter = value[2] == null ? null : new Comparison((string)value[2], value[3]);
+				m_FilterField = (string)value[4];
+				m_FilterValue = (string)value[5];
+			}
+		}
+
 		/// <summary>Shows the message on the page the list is on.</summary>
 		public void SetErrorMessage(string msg, Exception ex)
 		{

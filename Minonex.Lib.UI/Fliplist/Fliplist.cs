@@ -98,14 +98,29 @@ namespace Minonex.Lib.UI.Fliplist
 			UpdateData();
 		}
 
+		private ArrayList _drawn;
+
+		protected override void LoadViewState(object savedState)
+		{
+			base.LoadViewState(savedState);
+			_drawn = (ArrayList)ViewState["source"];
+			Page.LoadComplete += delegate { _drawn = null; };
+		}
+
 		protected override void CreateChildControls()
 		{
 			Controls.Clear();
 			if (_dataSource == null) return;
 			if (ShowAlwaysAllItems) _dataSource.PageSize = 100000;
 			if (SortBy != null) _dataSource.SetSortBy(SortBy, SortAscending);
+			// Until a post-back's events are raised the rows are the ones drawn (sorted and filtered
+			// as then, whatever the page sets later), so a row's button acts on the row it showed.
+			ArrayList own = _drawn == null ? null : _dataSource.State;
+			if (own != null) _dataSource.State = _drawn;
 			DataView view = _dataSource.GetPage(CurrentPage);
 			int count = _dataSource.ItemCount;
+			if (own != null) _dataSource.State = own;
+			else ViewState["source"] = _dataSource.State;
 
 			if (Title != null && Title != "")
 				Controls.Add(new LiteralControl("<div class=\"fliplist-title\">" + HttpUtility.HtmlEncode(Title) + "</div>"));

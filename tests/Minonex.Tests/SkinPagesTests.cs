@@ -45,12 +45,12 @@ namespace Minonex.Tests
 			return Send(url, body + "--" + boundary + "--\r\n", "multipart/form-data; boundary=" + boundary);
 		}
 
-		static DataRow Skin(string name)
+		internal static DataRow Skin(string name)
 		{
 			return SignIn(admin, password).GetSkinsList(null).Select("SkinName = '" + name + "'").SingleOrDefault();
 		}
 
-		static string NewSkin(string name)
+		internal static string NewSkin(string name)
 		{
 			ProvEngineConn c = SignIn(admin, password);
 			return c.EditSkin(new SkinsData { OUID = c.Login.OUID, SkinName = name }, "add").ToString();

@@ -61,8 +61,8 @@ namespace Minonex.CP.ispadmin.site_plans
             {
                 if (_PlanInfo == null)
                 {
-                    // The cache key is the fixed "planID", so a cached plan is reused even if
-                    // PlanID has changed.
+                    // The cache key is the fixed "planID": the plan is kept for the page's post-backs
+                    // and read again when the page is opened anew.
                     object o = GetFromCache("planID");
                     if (o != null)
                         _PlanInfo = (SitePlanInfo)o;
