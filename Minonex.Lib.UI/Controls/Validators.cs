@@ -1,5 +1,4 @@
 using System;
-using System.Net;
 using System.Web.UI;
 using System.Web.UI.HtmlControls;
 using System.Web.UI.WebControls;
@@ -26,13 +25,7 @@ namespace Minonex.Lib.UI.Controls
 
 		protected override bool EvaluateIsValid()
 		{
-			return _box.Text == "" || IsIPv4(_box.Text);
-		}
-
-		public static bool IsIPv4(string text)
-		{
-			IPAddress ip;
-			return text.Split('.').Length == 4 && IPAddress.TryParse(text, out ip);
+			return _box.Text == "" || Minonex.Lib.UI.FormTable.Validation.ValueCheck.IsIPv4(_box.Text);
 		}
 	}
 

@@ -617,7 +617,7 @@ namespace Minonex.Lib.UI.FormTable
 		internal override string Validate(FormTable table)
 		{
 			string error = base.Validate(table);
-			if (error == null && _field is TextBox && DataItem.ToString() != "" && !Minonex.Lib.UI.Controls.IPAddressValidator.IsIPv4(DataItem.ToString()))
+			if (error == null && _field is TextBox && DataItem.ToString() != "" && !Validation.ValueCheck.IsIPv4(DataItem.ToString()))
 				return String.Format(table._("MSGID_INVALID_IP") + ": {0}", Label);
 			return error;
 		}
