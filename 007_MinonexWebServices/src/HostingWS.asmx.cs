@@ -1207,7 +1207,7 @@ namespace Minonex.WebServices
                    }
                    // The component config is replaced with the request values. Settings not sent
                    // in the request are not kept.
-                   vscud.config = (EDictionary)comps;
+                   vscud.config = new EDictionary(comps);
                    al.Add(vscud);
                 }
                 // The user's existing service entry with the same name gets the new component
@@ -1316,7 +1316,7 @@ namespace Minonex.WebServices
                     compconfigdata.ServiceID = component.ServiceID;
                     compconfigdata.ServiceName = component.ServiceName;
                     compconfigdata.ServiceVersion = component.ServiceVersion;
-                    compconfigdata.config = (EDictionary)comps;
+                    compconfigdata.config = new EDictionary(comps);
                     svccomponents[svcci++] = compconfigdata;
                 }
                 svcplanconfiginfo.ServiceComponentPlanConfigs = svccomponents;
@@ -2464,9 +2464,7 @@ namespace Minonex.WebServices
 				case "# of SubDomains":
                     resl.NumberOfSubDomains = sold + "," + limit + "," + usage;
 					break;
-				// This case reads "wsvc". GetServiceComponentsXMLNodes uses "w3svc" for the same
-				// field.
-				case "Number of Installations of wsvc":
+				case "Number of Installations of w3svc":
                     resl.NumberOfInstallationsOfW3Svc = sold + "," + limit + "," + usage;
 					break;
 				case "Number of Installations of msftpsvc":

@@ -2,13 +2,14 @@ using System;
 using System.Reflection;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
+using Minonex.WVH.ServicePlugin;
 
 namespace Minonex.Lib.WVH
 {
 	/// <summary>
 	/// The proxy behind EDictionary.GetMapper: a plug-in config interface (IPluginConfig) over the
-	/// dictionary. get_X reads entry "X" converted to the property type (its default when absent);
-	/// set_X writes it.
+	/// dictionary. get_X reads entry "X" converted to the property type (when absent, the property's
+	/// [Default], else the type's default); set_X writes it.
 	/// </summary>
 	internal class EDictionaryMapper : RealProxy
 	{
@@ -25,7 +26,10 @@ namespace Minonex.Lib.WVH
 			MethodInfo method = (MethodInfo)call.MethodBase;
 			object ret = null;
 			if (method.Name.StartsWith("get_"))
-				ret = Convert(_dict[method.Name.Substring(4)], method.ReturnType);
+			{
+				DefaultAttribute d = (DefaultAttribute)Attribute.GetCustomAttribute(method.DeclaringType.GetProperty(method.Name.Substring(4)), typeof(DefaultAttribute));
+				ret = Convert(_dict[method.Name.Substring(4)] ?? (d == null ? null : d.Value), method.ReturnType);
+			}
 			else if (method.Name.StartsWith("set_"))
 				_dict[method.Name.Substring(4)] = call.InArgs[0];
 			else if (method.DeclaringType == typeof(object))

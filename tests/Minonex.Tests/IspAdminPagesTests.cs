@@ -193,6 +193,7 @@ namespace Minonex.Tests
 				form.RemoveAll(f => f.Key.EndsWith(fields[i]));
 				if (fields[i + 1] != null) form.Add(new KeyValuePair<string, string>(Regex.Match(page, "name=\"([^\"]*" + Regex.Escape(fields[i]) + ")\"").Groups[1].Value is string n && n != "" ? n : fields[i], fields[i + 1]));
 			}
+			if (button == null) return form;
 			Match b = Regex.Match(page, "<input type=\"submit\" name=\"([^\"]*" + Regex.Escape(button) + ")\" value=\"([^\"]*)\"");
 			Assert.True(b.Success, "no button " + button);
 			form.Add(new KeyValuePair<string, string>(b.Groups[1].Value, HttpUtility.HtmlDecode(b.Groups[2].Value)));

@@ -38,6 +38,10 @@ namespace Minonex.Tests
 		{
 			AsSiteAdmin(s =>
 			{
+				// The overview's quotas: the site's SQL Server one, and the back end's [Default] (5) for the MyODBC one it lacks.
+				string overview = s.Get("siteadmin/odbc/ODBCOverview.aspx");
+				Assert.Contains("f_MaxSQLSources\">1<", overview);
+				Assert.Contains("f_MaxMyODBCSources\">5<", overview);
 				Add(s, "add_mssql_dsn.aspx", "f_DataSourceName", "pshop", "f_Server", "db.example.com", "f_Database", "shop");
 				string list = Add(s, "add_access_dsn.aspx", "f_DataSourceName", "pbooks", "f_DBQ", "/data/books.mdb", "f_PWD", "pw");
 				Assert.Contains("<td>pshop</td><td>SQL Server</td>", list);

@@ -189,6 +189,14 @@ namespace Minonex.Tests
 				Assert.Equal(before + 1, c.GetActionLogList(refreshed).totalCount);
 
 				Assert.StartsWith("OrgAlreadyExistsException", Refusal(() => AddSite("s.ps.test", "ps.test")));
+				// A refused call's row keeps the refusal (the engine's log thread writes it).
+				SearchObject refused = new SearchObject();
+				refused.AddComparison(new Comparison("Description", CompareType.Like, "%;ps.test"));
+				refused.AddComparison(new Comparison("Exception", CompareType.Like, "%ResellerAlreadyExistsException%"));
+				int count = c.GetActionLogList(refused).totalCount;
+				Assert.StartsWith("ResellerAlreadyExistsException", Refusal(() => AddReseller(c, "ps.test")));
+				for (int i = 0; i < 50 && c.GetActionLogList(refused).totalCount == count; i++) System.Threading.Thread.Sleep(200);
+				Assert.Equal(count + 1, c.GetActionLogList(refused).totalCount);
 				// An unknown reseller can't be entered: the engine's host answers InternalErrorException.
 				Assert.StartsWith("InternalErrorException", Refusal(() => AddSite("s2.ps.test", "nosuch.test")));
 				c.DeleteSite(new OUKey("s.ps.test"), false);

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Text;
+using System.Text.RegularExpressions;
 using Minonex.Lib.WVH;
 using Minonex.PEConnection;
 using Minonex.ResourceManager;
@@ -55,8 +56,10 @@ namespace Minonex.Tests
 			public string Path;
 
 			// While the EULA stands unaccepted (registry FirstLogin "1") the login page shows it: it is accepted first.
+			// A null user: no one signs in.
 			public Session(string user, string pw)
 			{
+				if (user == null) return;
 				string login = "login/Login.aspx?username=" + Uri.EscapeDataString(user) + "&password=" + Uri.EscapeDataString(pw), page = Get(login);
 				if (page.Contains("btn_agree"))
 				{
@@ -140,8 +143,10 @@ namespace Minonex.Tests
 			Assert.Equal(LoginRole.User, SignIn("pw@s.su.test", "Changed123").Login.role);
 		}
 
+		// The password hint set here then gets the forgotten password mailed on its right answer (the pages
+		// read the provider's settings, OUConfig "Settings", for the number of wrong answers allowed).
 		[Fact]
-		public void TheEndUserEditsTheProfileAndIsMailed()
+		public void TheEndUserEditsTheProfileAndIsMailedAndTheHintGetsTheForgottenPasswordMailed()
 		{
 			UserKey user = AddUser("eu");
 			Session s = new Session("eu@s.su.test", "Secret123");
@@ -156,6 +161,22 @@ namespace Minonex.Tests
 			string mails = File.ReadAllText(log).Substring((int)sent);
 			Assert.Contains("Password Hint details changed", mails);
 			Assert.Contains("eve@su.example", mails);
+
+			ProvEngineConn isp = SignIn(admin, password);
+			EDictionary settings;
+			try { settings = isp.GetOUConfig("Settings", "None"); } catch (Exception) { settings = new EDictionary(); }
+			settings["PasswordRetrievalThreshold"] = 3;
+			isp.SetOUConfig("Settings", "None", settings);
+			Session anyone = new Session(null, null);
+			string login = anyone.Get("login/Login.aspx");
+			string hint = anyone.Post("login/Login.aspx", login, null, "__EVENTTARGET", Regex.Match(login, "[\\w$]*\\$forgot").Value, "username", "eu@s.su.test");
+			Assert.Equal("/cp/login/ValidatePasswordHintAnswer.aspx", anyone.Path);
+			url = "login/ValidatePasswordHintAnswer.aspx?UserName=eu%40s.su.test";
+			Assert.Contains("Hint Answer entered is not correct", anyone.Post(url, hint, "btn_EmailMePassword", "SecretAnswer", "Max"));
+			sent = new FileInfo(log).Length;
+			anyone.Post(url, hint, "btn_EmailMePassword", "SecretAnswer", "rex");
+			Assert.Equal("/cp/login/PasswordSentConfirmation.aspx", anyone.Path);
+			Assert.Contains("To: eve@su.example'\nb'Subject: Your password", File.ReadAllText(log).Substring((int)sent));
 		}
 	}
 }

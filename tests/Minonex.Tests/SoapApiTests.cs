@@ -65,6 +65,12 @@ namespace Minonex.Tests
 			public void AddReseller(Reseller reseller, string username, string password) { Invoke("AddReseller", new object[] { reseller, username, password }); }
 			[SoapDocumentMethod(HostingNs + "AddUser", RequestNamespace = HostingNs, ResponseNamespace = HostingNs)]
 			public void AddUser(User user, string username, string password) { Invoke("AddUser", new object[] { user, username, password }); }
+			[SoapDocumentMethod(HostingNs + "AddUserTemplate", RequestNamespace = HostingNs, ResponseNamespace = HostingNs)]
+			public void AddUserTemplate(UserTemplate userTemplate, string username, string password) { Invoke("AddUserTemplate", new object[] { userTemplate, username, password }); }
+			[SoapDocumentMethod(HostingNs + "UpdateUser", RequestNamespace = HostingNs, ResponseNamespace = HostingNs)]
+			public void UpdateUser(UserForUpdate user, string username, string password) { Invoke("UpdateUser", new object[] { user, username, password }); }
+			[SoapDocumentMethod(HostingNs + "GetResellerInfo", RequestNamespace = HostingNs, ResponseNamespace = HostingNs)]
+			public ResellerForUpdate GetResellerInfo(string resellershortname, string username, string password) { return (ResellerForUpdate)Invoke("GetResellerInfo", new object[] { resellershortname, username, password })[0]; }
 		}
 
 		static string Program(string folder, string exe, string type, string xml, string pw = null)
@@ -137,12 +143,14 @@ namespace Minonex.Tests
 					AdminUserName = "admin", AdminPassword = "Secret123", AdminEmail = "a@ws.test", IpBased = false }, admin, password);
 				try
 				{
-					UserPlanInfo userPlan = new UserPlanInfo { ServicePlanConfigs = new ServicePlanConfigInfo[0] };
-					userPlan.Plan.Name = "basic";
-					userPlan.Plan.Enabled = true;
-					SignIn("admin@ws.test", "Secret123").AddUserTemplate(userPlan);
+					// A user plan with the web component, a user on it, and the user's component set again.
+					ws.AddUserTemplate(new UserTemplate { Name = "basic", Enabled = true, w3svc = new User_W3SVC() }, "admin@ws.test", "Secret123");
 					ws.AddUser(new User { Username = "carol", Password = "Secret123", Template = "basic", FirstName = "Carol", Email = "carol@ws.test" }, "admin@ws.test", "Secret123");
 					Assert.Equal(LoginRole.User, SignIn("carol@ws.test", "Secret123").Login.role);
+					ws.UpdateUser(new UserForUpdate { Username = "carol@ws.test", FirstName = "Carol", MiddleName = "", LastName = "Lee", Email = "carol@ws.test", Enabled = true, w3svc = new User_W3SVC() }, "admin@ws.test", "Secret123");
+					UserInfo carol = c.GetUserInfo(new UserKey("carol@ws.test"));
+					Assert.Equal("Carol Lee", carol.User.FullName);
+					Assert.Equal("w3svc", carol.Services.Single().Components.Single().Name);
 					Assert.Equal("WS", ws.GetSiteInfo("ws.test", admin, password).DisplayName);
 					VirtualServiceInfo web = c.GetSiteInfo(new OUKey("ws.test")).Services.Single();
 					Assert.Equal("WebHosting", web.VirtualService.ServiceName);
@@ -151,7 +159,13 @@ namespace Minonex.Tests
 				finally { ws.DeleteSite("ws.test", admin, password); }
 				Assert.Equal("No row matches.", Refusal(() => c.GetSiteInfo(new OUKey("ws.test"))));
 				ws.AddReseller(new Reseller { Name = "wr.test", ShortName = "wr.test", DisplayName = "WR", TemplateName = "whr", ContactEmail = "a@wr.test", FullName = "Admin", UserName = "admin", Password = "Secret123", Email = "a@wr.test" }, admin, password);
-				try { Assert.Equal("WR", c.GetResellerInfo(new OUKey("wr.test")).Reseller.DisplayName); }
+				try
+				{
+					Assert.Equal("WR", c.GetResellerInfo(new OUKey("wr.test")).Reseller.DisplayName);
+					// Each quota as sold, limit, usage.
+					ResellerForUpdate wr = ws.GetResellerInfo("wr.test", admin, password);
+					Assert.Equal(new[] { "0,5,0", "0,5,0" }, new[] { wr.NumberOfInstallationsOfW3Svc, wr.NumberOfInstallationsOfPowerTools });
+				}
 				finally { DeleteReseller(c, "wr.test"); }
 			});
 		}

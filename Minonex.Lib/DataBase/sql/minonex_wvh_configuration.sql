@@ -405,7 +405,7 @@ CREATE TABLE PowerToolInstance (
 CREATE FOREIGN TABLE ActionLog (
 	ID integer, RootID integer, ParentID integer, UserName varchar(255), Description text,
 	StartTime timestamp, EndTime timestamp, LogLevel integer NOT NULL DEFAULT 0, OUID integer,
-	WorkingOUID integer, TransactionID uuid
+	WorkingOUID integer, TransactionID uuid, Exception text
 ) SERVER logdb OPTIONS (table_name 'actionlog');
 
 CREATE FOREIGN TABLE rm_RoleResource (RoleID bigint, ResourceID bigint)

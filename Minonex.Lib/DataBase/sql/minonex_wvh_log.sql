@@ -13,7 +13,8 @@ CREATE TABLE ActionLog (
 	LogLevel integer NOT NULL DEFAULT 0,
 	OUID integer,
 	WorkingOUID integer,
-	TransactionID uuid
+	TransactionID uuid,
+	Exception text
 );
 CREATE INDEX ActionLog_OUID ON ActionLog (OUID);
 CREATE INDEX ActionLog_WorkingOUID ON ActionLog (WorkingOUID);
