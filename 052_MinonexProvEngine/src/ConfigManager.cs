@@ -58,6 +58,8 @@ namespace Minonex.ProvEngine
 					Site = new SiteData();
 					getData(new OUKey(contextName), Site);
 					context = OU = Site;
+					// The site's user, whose OU UserConfigManager measures access against, is its main administrator.
+					User = GetMainAdminData(Site.OUID);
 					break;
 				case LoginRole.User:
 					User = new UserData();
@@ -95,12 +97,12 @@ namespace Minonex.ProvEngine
 		#endregion
 
 		#region Rows
-		/// <summary>The ID of the row the key names (DBNoMatchException if none).</summary>
+		/// <summary>The ID of the row the key names (DBNoMatchException if none), kept in the key for its callers.</summary>
 		public int getID(Key key)
 		{
-			if (key.isIDSet())
-				return key.ID;
-			return Convert.ToInt32(dbm.singleSelect(key.KeyTable, key.KeyColumn, key.WhereClause));
+			if (!key.isIDSet())
+				key.ID = Convert.ToInt32(dbm.singleSelect(key.KeyTable, key.KeyColumn, key.WhereClause));
+			return key.ID;
 		}
 
 		public void RequestID(Key key)
@@ -776,9 +778,12 @@ namespace Minonex.ProvEngine
 			return infos;
 		}
 
+		/// <summary>A plan named by name is the worked-on OU's, as ListPlans lists them.</summary>
 		protected PlanDefInfo GetPlan(PlanDefKey key, ListInfo kind)
 		{
 			PlanDefData plan = new PlanDefData();
+			if (!key.isIDSet())
+				key.ID = Convert.ToInt32(dbm.singleSelect(key.KeyTable, key.KeyColumn, new object[] { key.KeyColumn, key, "OUID", OU.OUID }));
 			getData(key, plan);
 			return PlanInfo(plan, kind);
 		}

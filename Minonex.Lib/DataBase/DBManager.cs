@@ -31,6 +31,7 @@ namespace Minonex.Lib.DataBase
 		NpgsqlConnection conn;
 		NpgsqlTransaction tx;
 		int depth;
+		bool failed;
 		object lastInsertID;
 		readonly ArrayList queue = new ArrayList();
 
@@ -89,11 +90,16 @@ namespace Minonex.Lib.DataBase
 
 		public void Dispose() { close(); }
 
-		/// <summary>Transactions nest as on SQL Server: only the outermost commit commits; a rollback at any depth rolls all back.</summary>
+		/// <summary>
+		/// Transactions nest: only the outermost commit commits; a nested rollback undoes its own level,
+		/// unless a statement has failed (which aborts the whole transaction): then all is rolled back,
+		/// as at the outermost level. What a call leaves open ends with its connection (close).
+		/// </summary>
 		public void beginTransaction()
 		{
 			connect();
-			if (depth++ == 0) tx = conn.BeginTransaction();
+			if (depth++ == 0) { tx = conn.BeginTransaction(); failed = false; }
+			else tx.Save("level" + depth);
 		}
 
 		/// <summary>Runs the queued requests, then commits (at the outermost level).</summary>
@@ -106,10 +112,11 @@ namespace Minonex.Lib.DataBase
 			tx = null;
 		}
 
-		/// <summary>Drops the queued requests and rolls the whole transaction back.</summary>
+		/// <summary>Drops the queued requests and rolls the level (or the whole transaction) back.</summary>
 		public void rollbackTransaction()
 		{
 			queue.Clear();
+			if (depth > 1 && !failed) { tx.Rollback("level" + depth--); return; }
 			depth = 0;
 			if (tx == null) return;
 			NpgsqlTransaction t = tx;
@@ -184,9 +191,11 @@ namespace Minonex.Lib.DataBase
 						else using (NpgsqlDataReader r = cmd.ExecuteReader()) s.Read(r);
 						if (s is Insert) lastInsertID = ((Insert)s).id;
 					}
-					catch (PostgresException e) when (e.SqlState == "23505")
+					catch (PostgresException e)
 					{
-						throw new DBDuplicateKeyException(e.MessageText, e);
+						failed = tx != null;
+						if (e.SqlState == "23505") throw new DBDuplicateKeyException(e.MessageText, e);
+						throw;
 					}
 				}
 			}

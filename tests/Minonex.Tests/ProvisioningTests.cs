@@ -116,7 +116,7 @@ namespace Minonex.Tests
 		}
 
 		// A registered "Plain" server and the reseller "ps.test", who sells the service, for the body.
-		static void WithPlainReseller(Action<ProvEngineConn, ServiceInfo> body)
+		internal static void WithPlainReseller(Action<ProvEngineConn, ServiceInfo> body)
 		{
 			ProvEngineConn c = SignIn(admin, password);
 			ServiceInfo plain = Plain(c);
@@ -244,6 +244,42 @@ namespace Minonex.Tests
 			});
 		}
 
+		// The reseller signed in as itself adds a site and then a service to it; a failed add (its
+		// name is the reseller's) leaves nothing behind, so the add then succeeds under another name.
+		[Fact]
+		public void AResellerSignedInAsItselfAddsASiteAndAServiceToItAndAFailedAddLeavesNothing()
+		{
+			WithPlainReseller((c, plain) =>
+			{
+				ProvEngineConn reseller = SignIn("admin@ps.test", "Secret123");
+				Func<string, SiteInfo> site = name => new SiteInfo(new SiteData { Name = name, ShortName = "r.ps.test", DisplayName = "r", ContactEmail = "a@r.ps.test", EnableServices = true, AdministrativeAccess = true });
+				UserData siteAdmin = new UserData { UserName = "admin", Password = "Secret123", FullName = "Site Admin", Email = "a@r.ps.test", Enabled = true };
+				Assert.Equal("DuplicateOrgException: ps.test", Refusal(() => reseller.AddSite(site("ps.test"), siteAdmin)));
+				reseller.AddSite(site("r.ps.test"), siteAdmin);
+				reseller.SiteAddServices(new OUKey("r.ps.test"), Apply(reseller.GetSiteTemplateInfo(reseller.AddSiteTemplate(PlanOf<SitePlanInfo>(plain, "web")))));
+				Assert.Equal("Plain", c.GetSiteInfo(new OUKey("r.ps.test")).Services.Single().VirtualService.ServiceName);
+			});
+		}
+
+		// A force delete of a reseller named by name removes its sites; a site's administrator reaching
+		// another site is refused.
+		[Fact]
+		public void AForceDeleteByNameRemovesTheSitesAndASiteAdministratorIsRefusedAnotherSite()
+		{
+			WithPlainReseller((c, plain) =>
+			{
+				AddSite("s.ps.test", "ps.test", Apply(SignIn(admin, password, "ps.test").GetSiteTemplateInfo(SignIn(admin, password, "ps.test").AddSiteTemplate(PlanOf<SitePlanInfo>(plain, "web")))));
+				AddReseller(c, "fd.test");
+				AddSite("s.fd.test", "fd.test");
+				ProvEngineConn other = SignIn("admin@s.fd.test", "Secret123");
+				VirtualServiceComponentKey vsc = c.GetSiteInfo(new OUKey("s.ps.test")).Services.Single().VirtualServiceComponents[0].VirtualServiceComponentID;
+				Assert.StartsWith("OrgAccessForbiddenException", Refusal(() => other.InvokeSvcMethodOnSite(vsc, "Start", new object[0])));
+				Assert.StartsWith("OrgAccessForbiddenException", Refusal(() => other.GetSiteInfo(new OUKey("s.ps.test"))));
+				c.DeleteReseller(new OUKey("fd.test"), true);
+				Assert.Equal("No row matches.", Refusal(() => c.GetSiteInfo(new OUKey("s.fd.test"))));
+			});
+		}
+
 		// A service "W3Test", installed as scripts/setup installs Plain (on Plain's quota group and
 		// types), whose site plug-in reads 031's W3SvcConfig: no back end that is built and reaches
 		// a site holds a configuration with access levels, so this plug-in is the test's own
@@ -319,9 +355,8 @@ namespace Minonex.Tests
 						};
 						EDictionary bySite = change(SignIn("admin@s.pw.test", "Secret123"), false, "b");
 						Assert.Equal(new object[] { true, "b" }, new[] { bySite["SSI"], bySite["LogType"] });
-						// The site's parents change both: the provider here (a reseller's own SiteUpdateServices
-						// ends in "No database transaction is open.", a fault of its resource update).
-						EDictionary byParent = change(c, false, "c");
+						// The site's parents change both: its reseller here.
+						EDictionary byParent = change(SignIn("admin@pw.test", "Secret123"), false, "c");
 						Assert.Equal(new object[] { false, "c" }, new[] { byParent["SSI"], byParent["LogType"] });
 					}
 					finally { DeleteReseller(c, "pw.test"); }

@@ -204,6 +204,40 @@ namespace Minonex.Tests
 			Assert.Contains("BadUserPasswordException", output);
 		}
 
+		// The reseller "ps.test" signed in as itself adds sites on its own "Default Template", through
+		// HostingWS and 003, while another reseller holds a plan of that name; a user comes in on its
+		// site's own "Default user template", which each site holds. 003 loads the reseller with its service.
+		[Fact]
+		public void AResellerAddsSitesOnItsOwnPlanAndUsersComeInOnTheirSitesUserPlanWhereOthersHoldTheseNames()
+		{
+			WithPlainReseller((c, plain) =>
+			{
+				SignIn("admin@ps.test", "Secret123").AddSiteTemplate(PlanOf<SitePlanInfo>(plain, "Default Template"));
+				AddReseller(c, "dt.test");
+				try
+				{
+					HostingClient ws = new HostingClient();
+					ws.AddSite(new Site { Name = "ws.ps.test", ShortName = "ws.ps.test", DisplayName = "WS", TemplateName = "Default Template", ContactEmail = "a@ws.ps.test", AdminDisplayName = "Admin",
+						AdminUserName = "admin", AdminPassword = "Secret123", AdminEmail = "a@ws.ps.test", IpBased = false }, "admin@ps.test", "Secret123");
+					Backend.ProvEngine.Url = WebApp.Url + "default.asmx";
+					Backend.LogIn("admin@ps.test", "Secret123", new[] { LoginRole.Reseller });
+					new SiteObject("Default Template", new SiteData { Name = "os.ps.test", ShortName = "os.ps.test", DisplayName = "os", ContactEmail = "a@os.ps.test", EnableServices = true, AdministrativeAccess = true },
+						new UserData { UserName = "admin", Password = "Secret123", FullName = "Admin", Email = "a@os.ps.test", Enabled = true }).Save();
+					foreach (string site in new[] { "ws.ps.test", "os.ps.test" })
+						Assert.Equal("Plain", c.GetSiteInfo(new OUKey(site)).Services.Single().VirtualService.ServiceName);
+					ws.AddUser(new User { Username = "carol", Password = "Secret123", Template = "Default user template", FirstName = "Carol", Email = "carol@ws.ps.test", Enabled = true }, "admin@ws.ps.test", "Secret123");
+					Assert.Equal("Plain", SignIn(admin, password, "ws.ps.test").GetUserInfo(new UserKey("carol@ws.ps.test")).Services.Single().User.ServiceName);
+					Backend.LogIn(admin, password, new[] { LoginRole.Administrator });
+					Assert.True(new ResellerObject("ps.test").EnableReseller);
+				}
+				finally
+				{
+					Backend.LogOut();
+					DeleteReseller(c, "dt.test");
+				}
+			});
+		}
+
 		// 003's objects, signed in through Backend.LogIn as the command-line programs are (whose config
 		// gives the client's URL; here it is set on the client).
 		[Fact]
