@@ -58,8 +58,8 @@ namespace Minonex.ProvEngine
 					Site = new SiteData();
 					getData(new OUKey(contextName), Site);
 					context = OU = Site;
-					// The site's user, whose OU UserConfigManager measures access against, is its main administrator.
-					User = GetMainAdminData(Site.OUID);
+					// The signed-in site administrator is a user of the site, whose OU UserConfigManager measures access from.
+					User = new UserData { OUID = Site.OUID };
 					break;
 				case LoginRole.User:
 					User = new UserData();
@@ -101,7 +101,10 @@ namespace Minonex.ProvEngine
 		public int getID(Key key)
 		{
 			if (!key.isIDSet())
+			{
 				key.ID = Convert.ToInt32(dbm.singleSelect(key.KeyTable, key.KeyColumn, key.WhereClause));
+				key.IDSet = true;
+			}
 			return key.ID;
 		}
 
@@ -783,7 +786,10 @@ namespace Minonex.ProvEngine
 		{
 			PlanDefData plan = new PlanDefData();
 			if (!key.isIDSet())
+			{
 				key.ID = Convert.ToInt32(dbm.singleSelect(key.KeyTable, key.KeyColumn, new object[] { key.KeyColumn, key, "OUID", OU.OUID }));
+				key.IDSet = true;
+			}
 			getData(key, plan);
 			return PlanInfo(plan, kind);
 		}

@@ -63,6 +63,7 @@ namespace Minonex.Lib.DataBase
 				if (m is FieldInfo) ((FieldInfo)m).SetValue(target, To(v, ((FieldInfo)m).FieldType));
 				else ((PropertyInfo)m).SetValue(target, To(v, ((PropertyInfo)m).PropertyType), null);
 			}
+			if (target is Minonex.WVH.Data) ((Minonex.WVH.Data)target).Filled();
 			return target;
 		}
 

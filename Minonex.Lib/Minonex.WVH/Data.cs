@@ -35,6 +35,9 @@ namespace Minonex.WVH
 			return f == null ? null : (string)f.GetValue(null);
 		}
 
+		/// <summary>Called when a DataSelect has filled the row from its columns.</summary>
+		protected internal virtual void Filled() {}
+
 		public static string TableOf(Type type) { return Const(type, "TABLE_NAME"); }
 		public static string ViewOf(Type type) { return Const(type, "VIEW_NAME") ?? TableOf(type); }
 		public static string PrimaryKeyOf(Type type) { return Const(type, "PRIMARY_KEY"); }

@@ -21,7 +21,10 @@ namespace Minonex.WVH
 		protected virtual string PrimaryKey { get { return "ID"; } }
 		protected virtual string Table { get { return null; } }
 
-		/// <summary>A key given its ID (also by assigning ID, as callers that resolved it do) names the row by it.</summary>
+		/// <summary>
+		/// A key given its ID (also by assigning ID, as callers that resolved it do) names the row by it;
+		/// WhereClause keeps a name the key also has unless IDSet says the ID is what names it.
+		/// </summary>
 		public bool isIDSet() { return IDSet || ID != 0; }
 
 		/// <summary>The table (or view) of the row the key names, and the column its ID is in.</summary>
@@ -34,7 +37,7 @@ namespace Minonex.WVH
 		{
 			get
 			{
-				if (isIDSet() || Columns == null) return new object[] { PrimaryKey, ID };
+				if (IDSet || Columns == null) return new object[] { PrimaryKey, ID };
 				object[] w = (object[])Columns.Clone();
 				for (int i = 1; i < w.Length; i += 2)
 					if (w[i] is Key) { Key k = (Key)w[i]; w[i] = new DBManager.MultiSubSelect(k.Table, (string)w[i - 1], k.WhereClause); }
@@ -100,10 +103,11 @@ namespace Minonex.WVH
 	{
 		public ServiceKey() {}
 		public ServiceKey(int id) : base(id) {}
-		public ServiceKey(string name, string version) { Name("Name", name, "Version", version); }
+		/// <summary>Named as the views of a service's rows (v_ServiceComponent, v_ResellerService …) name it.</summary>
+		public ServiceKey(string name, string version) { Name("ServiceName", name, "ServiceVersion", version); }
 		public ServiceKey(ServiceKey key) { ID = key.ID; IDSet = key.IDSet; Columns = key.Columns; }
 		protected override string PrimaryKey { get { return "ServiceID"; } }
-		protected override string Table { get { return "Service"; } }
+		protected override string Table { get { return "v_Service"; } }
 	}
 
 	[Serializable]

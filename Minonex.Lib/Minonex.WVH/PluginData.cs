@@ -193,6 +193,9 @@ namespace Minonex.WVH
 		public bool ServiceStatus;
 
 		public override Key PK { get { return ResellerServiceID; } }
+
+		/// <summary>The service keeps what names it, as clients read it (WhereClause: name, version), with its ID.</summary>
+		protected internal override void Filled() { ServiceID = new ServiceKey(ServiceName, ServiceVersion) { ID = ServiceID.ID }; }
 	}
 
 	[Serializable]

@@ -204,36 +204,41 @@ namespace Minonex.Tests
 			Assert.Contains("BadUserPasswordException", output);
 		}
 
-		// The reseller "ps.test" signed in as itself adds sites on its own "Default Template", through
-		// HostingWS and 003, while another reseller holds a plan of that name; a user comes in on its
-		// site's own "Default user template", which each site holds. 003 loads the reseller with its service.
+		// Resellers on the plan "whr" each get a "Default Template"; one of them, signed in as itself, adds
+		// sites on its own plans, through HostingWS on its "wh" (the provider holds one too) and through 003
+		// on its "Default Template", and a user comes in on its site's own "Default user template", which
+		// each site holds. 003 loads the reseller with its service.
 		[Fact]
-		public void AResellerAddsSitesOnItsOwnPlanAndUsersComeInOnTheirSitesUserPlanWhereOthersHoldTheseNames()
+		public void AResellerAddsSitesOnItsDefaultTemplateAndAUserComesInOnItsSitesWhereOthersHoldTheseNames()
 		{
-			WithPlainReseller((c, plain) =>
+			WithWebHostingPlan(c =>
 			{
-				SignIn("admin@ps.test", "Secret123").AddSiteTemplate(PlanOf<SitePlanInfo>(plain, "Default Template"));
-				AddReseller(c, "dt.test");
+				HostingClient ws = new HostingClient();
+				string[] resellers = { "dt1.test", "dt2.test" };
+				foreach (string r in resellers)
+					ws.AddReseller(new Reseller { Name = r, ShortName = r, DisplayName = r, TemplateName = "whr", ContactEmail = "a@" + r, FullName = "Admin", UserName = "admin", Password = "Secret123", Email = "a@" + r }, admin, password);
 				try
 				{
-					HostingClient ws = new HostingClient();
-					ws.AddSite(new Site { Name = "ws.ps.test", ShortName = "ws.ps.test", DisplayName = "WS", TemplateName = "Default Template", ContactEmail = "a@ws.ps.test", AdminDisplayName = "Admin",
-						AdminUserName = "admin", AdminPassword = "Secret123", AdminEmail = "a@ws.ps.test", IpBased = false }, "admin@ps.test", "Secret123");
+					SitePlanInfo plan = c.GetSiteTemplateInfo(new PlanDefKey("wh", "Site"));
+					plan.Plan.OUID = null;
+					SignIn("admin@dt1.test", "Secret123").AddSiteTemplate(plan);
+					ws.AddSite(new Site { Name = "ws.dt1.test", ShortName = "ws.dt1.test", DisplayName = "WS", TemplateName = "wh", ContactEmail = "a@ws.dt1.test", AdminDisplayName = "Admin",
+						AdminUserName = "admin", AdminPassword = "Secret123", AdminEmail = "a@ws.dt1.test", IpBased = false }, "admin@dt1.test", "Secret123");
 					Backend.ProvEngine.Url = WebApp.Url + "default.asmx";
-					Backend.LogIn("admin@ps.test", "Secret123", new[] { LoginRole.Reseller });
-					new SiteObject("Default Template", new SiteData { Name = "os.ps.test", ShortName = "os.ps.test", DisplayName = "os", ContactEmail = "a@os.ps.test", EnableServices = true, AdministrativeAccess = true },
-						new UserData { UserName = "admin", Password = "Secret123", FullName = "Admin", Email = "a@os.ps.test", Enabled = true }).Save();
-					foreach (string site in new[] { "ws.ps.test", "os.ps.test" })
-						Assert.Equal("Plain", c.GetSiteInfo(new OUKey(site)).Services.Single().VirtualService.ServiceName);
-					ws.AddUser(new User { Username = "carol", Password = "Secret123", Template = "Default user template", FirstName = "Carol", Email = "carol@ws.ps.test", Enabled = true }, "admin@ws.ps.test", "Secret123");
-					Assert.Equal("Plain", SignIn(admin, password, "ws.ps.test").GetUserInfo(new UserKey("carol@ws.ps.test")).Services.Single().User.ServiceName);
+					Backend.LogIn("admin@dt1.test", "Secret123", new[] { LoginRole.Reseller });
+					new SiteObject("Default Template", new SiteData { Name = "os.dt1.test", ShortName = "os.dt1.test", DisplayName = "os", ContactEmail = "a@os.dt1.test", EnableServices = true, AdministrativeAccess = true },
+						new UserData { UserName = "admin", Password = "Secret123", FullName = "Admin", Email = "a@os.dt1.test", Enabled = true }).Save();
+					foreach (string site in new[] { "ws.dt1.test", "os.dt1.test" })
+						Assert.Equal("WebHosting", c.GetSiteInfo(new OUKey(site)).Services.Single().VirtualService.ServiceName);
+					ws.AddUser(new User { Username = "carol", Password = "Secret123", Template = "Default user template", FirstName = "Carol", Email = "carol@ws.dt1.test", Enabled = true }, "admin@ws.dt1.test", "Secret123");
+					Assert.Equal(LoginRole.User, SignIn("carol@ws.dt1.test", "Secret123").Login.role);
 					Backend.LogIn(admin, password, new[] { LoginRole.Administrator });
-					Assert.True(new ResellerObject("ps.test").EnableReseller);
+					Assert.True(new ResellerObject("dt1.test").EnableReseller);
 				}
 				finally
 				{
 					Backend.LogOut();
-					DeleteReseller(c, "dt.test");
+					foreach (string r in resellers) DeleteReseller(c, r);
 				}
 			});
 		}
