@@ -218,6 +218,45 @@ namespace Minonex.Tests
 			Assert.Contains("BadUserPasswordException", output);
 		}
 
+		// Resellers on the plan "whr" each get a "Default Template"; one of them, signed in as itself, adds
+		// sites on its own plans, through HostingWS on its "wh" (the provider holds one too) and through 003
+		// on its "Default Template", and a user comes in on its site's own "Default user template", which
+		// each site holds. 003 loads the reseller with its service.
+		[Fact]
+		public void AResellerAddsSitesOnItsDefaultTemplateAndAUserComesInOnItsSitesWhereOthersHoldTheseNames()
+		{
+			WithWebHostingPlan(c =>
+			{
+				HostingClient ws = new HostingClient();
+				string[] resellers = { "dt1.test", "dt2.test" };
+				foreach (string r in resellers)
+					ws.AddReseller(new Reseller { Name = r, ShortName = r, DisplayName = r, TemplateName = "whr", ContactEmail = "a@" + r, FullName = "Admin", UserName = "admin", Password = "Secret123", Email = "a@" + r }, admin, password);
+				try
+				{
+					SitePlanInfo plan = c.GetSiteTemplateInfo(new PlanDefKey("wh", "Site"));
+					plan.Plan.OUID = null;
+					SignIn("admin@dt1.test", "Secret123").AddSiteTemplate(plan);
+					ws.AddSite(new Site { Name = "ws.dt1.test", ShortName = "ws.dt1.test", DisplayName = "WS", TemplateName = "wh", ContactEmail = "a@ws.dt1.test", AdminDisplayName = "Admin",
+						AdminUserName = "admin", AdminPassword = "Secret123", AdminEmail = "a@ws.dt1.test", IpBased = false }, "admin@dt1.test", "Secret123");
+					Backend.ProvEngine.Url = WebApp.Url + "default.asmx";
+					Backend.LogIn("admin@dt1.test", "Secret123", new[] { LoginRole.Reseller });
+					new SiteObject("Default Template", new SiteData { Name = "os.dt1.test", ShortName = "os.dt1.test", DisplayName = "os", ContactEmail = "a@os.dt1.test", EnableServices = true, AdministrativeAccess = true },
+						new UserData { UserName = "admin", Password = "Secret123", FullName = "Admin", Email = "a@os.dt1.test", Enabled = true }).Save();
+					foreach (string site in new[] { "ws.dt1.test", "os.dt1.test" })
+						Assert.Equal("WebHosting", c.GetSiteInfo(new OUKey(site)).Services.Single().VirtualService.ServiceName);
+					ws.AddUser(new User { Username = "carol", Password = "Secret123", Template = "Default user template", FirstName = "Carol", Email = "carol@ws.dt1.test", Enabled = true }, "admin@ws.dt1.test", "Secret123");
+					Assert.Equal(LoginRole.User, SignIn("carol@ws.dt1.test", "Secret123").Login.role);
+					Backend.LogIn(admin, password, new[] { LoginRole.Administrator });
+					Assert.True(new ResellerObject("dt1.test").EnableReseller);
+				}
+				finally
+				{
+					Backend.LogOut();
+					foreach (string r in resellers) DeleteReseller(c, r);
+				}
+			});
+		}
+
 		// 003's objects, signed in through Backend.LogIn as the command-line programs are (whose config
 		// gives the client's URL; here it is set on the client).
 		[Fact]
