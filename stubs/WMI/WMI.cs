@@ -2,8 +2,8 @@
 // the members the control panel calls. It answers the WQL "select * from <class> [where <property>=<value>
 // and ...]" from this machine: class Win32_NetworkAdapterConfiguration, one instance per network interface
 // (IPAddress, IPEnabled, DHCPEnabled from a DHCP lease of the interface, DefaultIPGateway from /proc/net/route,
-// DNSServerSearchOrder from /etc/resolv.conf), the loopback aside as in WMI. An object path names no other
-// class: Get finds nothing there.
+// DNSServerSearchOrder from /etc/resolv.conf), the loopback aside as in WMI. An object got by its path
+// (win32_logicaldisk, Windows' drives) is none of these: Get finds nothing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -35,24 +35,20 @@ namespace System.Management
 	public class ManagementObject
 	{
 		readonly Hashtable properties = new Hashtable(StringComparer.OrdinalIgnoreCase);
-		readonly string path;
 
 		internal ManagementObject() { }
 
-		/// <summary>The object at a path such as <c>class.key="value"</c>, read by Get.</summary>
-		public ManagementObject(string path) { this.path = path; }
+		public ManagementObject(string path) { }
 
 		public object this[string name]
 		{
 			get { return properties[name]; }
 		}
 
+		/// <summary>The object at a path: the only class held here is searched, never got by path, so none is found.</summary>
 		public void Get()
 		{
-			Match m = Regex.Match(path, "^(\\w+)\\.(\\w+)=\"?(.*?)\"?$");
-			ManagementObject found = m.Success ? Instances(m.Groups[1].Value).FirstOrDefault(o => Convert.ToString(o[m.Groups[2].Value]) == m.Groups[3].Value) : null;
-			if (found == null) throw new ManagementException("Not found");
-			foreach (DictionaryEntry e in found.properties) properties[e.Key] = e.Value;
+			throw new ManagementException("Not found");
 		}
 
 		internal static IEnumerable<ManagementObject> Instances(string className)
@@ -71,8 +67,6 @@ namespace System.Management
 					.Select(r => new IPAddress(long.Parse(r[2], Globalization.NumberStyles.HexNumber)).ToString()).ToArray();
 				int index = ip.GetIPv4Properties() == null ? 0 : ip.GetIPv4Properties().Index;
 				ManagementObject o = new ManagementObject();
-				o.properties["Index"] = index;
-				o.properties["Description"] = nic.Name;
 				o.properties["IPEnabled"] = addresses.Length > 0;
 				o.properties["DHCPEnabled"] = File.Exists("/run/systemd/netif/leases/" + index) || File.Exists("/var/lib/dhcp/dhclient." + nic.Name + ".leases");
 				o.properties["IPAddress"] = addresses.Length > 0 ? addresses.Select(a => a.ToString()).ToArray() : null;
