@@ -418,7 +418,7 @@ namespace Minonex.Client
             {
                 for (int j = 0; j < sinfolist.Length; j++)
                 {
-                    if (sinfolist[j].Service.ServiceID.ID == int.Parse((string)((Key)resinfo.Services[i].Service).WhereClause[1]) && sinfolist[j].Service.Name == ServiceName && sinfolist[j].Service.Version == ServiceVer)
+                    if (sinfolist[j].Service.ServiceID.ID == ((Key)resinfo.Services[i].Service).ID && sinfolist[j].Service.Name == ServiceName && sinfolist[j].Service.Version == ServiceVer)
                     {
                         flg = true;
                         a.RemoveAt(i);
@@ -881,6 +881,8 @@ namespace Minonex.Client
                     //This Reseller is already in place. So just apply the changes. 
 
                     ResellerData reselledit = new ResellerData();
+                    reselledit.EnableServices = resinfo.Reseller.EnableServices;
+                    reselledit.IsSuspended = resinfo.Reseller.IsSuspended;
                     //if EnableReseller is changed reset the data
                     if (flagEnableResellerOrignal != flagEnableReseller)
                     {
@@ -949,7 +951,7 @@ namespace Minonex.Client
                                 {
                                     for (int k = 0; k < this.sinfolist.Length && flagin == false; k++)
                                     {
-                                        if (sinfolist[k].Service.ServiceID.ID == int.Parse((string)((Key)resinfo.Services[i].Service).WhereClause[1]) && sinfolist[k].Service.Name + "A" == (string)resellerservicesstatus[i])
+                                        if (sinfolist[k].Service.ServiceID.ID == ((Key)resinfo.Services[i].Service).ID && sinfolist[k].Service.Name + "A" == (string)resellerservicesstatus[i])
                                         {
                                             servicetoadd.Add(resinfo.Services[i]);
                                             flagin = true;

@@ -4334,6 +4334,8 @@ namespace Minonex.WebServices
                     else
                     {
                         ResellerData tresellerData = new ResellerData();
+                        tresellerData.EnableServices = resinfo.Reseller.EnableServices;
+                        tresellerData.IsSuspended = resinfo.Reseller.IsSuspended;
 
                         // Suspend or resume is called only when the enabled state changed since
                         // loading.
