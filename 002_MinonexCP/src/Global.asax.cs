@@ -13,6 +13,7 @@ namespace Minonex.CP
 	{
 		protected void Application_Start(object sender, EventArgs e)
 		{
+			Minonex.Lib.Backend.RegistryManager.KeepOpenKeysReadable();
 			ConnectionManager.ProvEngineType = typeof(Minonex.PEConnection.ProvEngineConn);
 			new Minonex.ProvEngine.WWP.MinonexProvEngineService().Startup(null);
 			// The service plug-ins' front ends (the registry's "frontend" keys) are loaded before any of their pages is asked for.

@@ -8,7 +8,8 @@ namespace Minonex.Lib.WVH
 {
 	/// <summary>
 	/// One plain-text mail, sent by SMTP to the host and port of the registry values SmtpServer and
-	/// SmtpPort under HKLM\SOFTWARE\Minonex\WEBppliance (127.0.0.1:25 without them).
+	/// SmtpPort under HKLM\SOFTWARE\Minonex\WEBppliance (127.0.0.1:25 without them). To and CC hold one
+	/// address or several, separated by ';' (as the engine joins them) or ','.
 	/// </summary>
 	public class SendMail
 	{
@@ -26,7 +27,7 @@ namespace Minonex.Lib.WVH
 			this.encoding = encoding;
 		}
 
-		/// <summary>Copies go to these addresses too (comma-separated).</summary>
+		/// <summary>Copies go to these addresses too.</summary>
 		public void SetCC(string addresses)
 		{
 			cc = addresses;
@@ -35,10 +36,11 @@ namespace Minonex.Lib.WVH
 		public void Send()
 		{
 			Encoding enc = string.IsNullOrEmpty(encoding) ? Encoding.UTF8 : Encoding.GetEncoding(encoding);
-			using (MailMessage message = new MailMessage(new MailAddress(from), new MailAddress(to)))
+			using (MailMessage message = new MailMessage { From = new MailAddress(from) })
 			{
+				message.To.Add(to.Replace(';', ','));
 				if (!string.IsNullOrEmpty(cc))
-					message.CC.Add(cc);
+					message.CC.Add(cc.Replace(';', ','));
 				message.Subject = subject;
 				message.SubjectEncoding = enc;
 				message.Body = body;

@@ -178,5 +178,45 @@ namespace Minonex.Tests
 			Assert.Equal("/cp/login/PasswordSentConfirmation.aspx", anyone.Path);
 			Assert.Contains("To: eve@su.example'\nb'Subject: Your password", File.ReadAllText(log).Substring((int)sent));
 		}
+
+		// The engine's template mails (TemplateLib, which looks the settings up as "settings") go out in the
+		// charset the ISP set: here a reseller's new site is announced.
+		[Fact]
+		public void ATemplateMailGoesOutInTheCharsetTheIspSet()
+		{
+			ProvEngineConn isp = SignIn(admin, password);
+			EDictionary settings = isp.GetOUConfig("Settings", "None");
+			object was = settings["encodingType"];
+			settings["encodingType"] = "iso-8859-1";
+			isp.SetOUConfig("Settings", "None", settings);
+			AddReseller(isp, "em.test");
+			try
+			{
+				string log = System.IO.Path.Combine(WebApp.Root, "Logs/web/smtp.log");
+				long sent = new FileInfo(log).Length;
+				AddSite("s.em.test", "em.test");
+				string mail = File.ReadAllText(log).Substring((int)sent);
+				Assert.Contains("Subject: New Site Activated", mail);
+				Assert.Contains("charset=iso-8859-1", mail);
+			}
+			finally
+			{
+				settings["encodingType"] = was;
+				isp.SetOUConfig("Settings", "None", settings);
+				DeleteReseller(isp, "em.test");
+			}
+		}
+
+		// Clients signing in at once each reach the home page: the web app's registry reads give the stored
+		// values while other requests open and close the same keys.
+		[Fact]
+		public void SignInsAtOnceEachReachTheHomePage()
+		{
+			new Session(admin, password);
+			ServicePointManager.FindServicePoint(new Uri("http://127.0.0.1:8088/")).ConnectionLimit = 4;
+			string[] homes = Enumerable.Range(0, 4).Select(c => System.Threading.Tasks.Task.Run(() => Enumerable.Range(0, 15).Select(i => new Session(admin, password).Path).ToArray()))
+				.ToArray().SelectMany(t => t.Result).ToArray();
+			Assert.Equal(Enumerable.Repeat("/cp/ispadmin/default.aspx", 60), homes);
+		}
 	}
 }

@@ -257,6 +257,47 @@ namespace Minonex.Tests
 			});
 		}
 
+		// 003 as the ISP gives a loaded reseller a service and takes it away; its edits, and HostingWS
+		// UpdateReseller's, change the reseller's data and leave what they do not set.
+		[Fact]
+		public void ClientObjectsChangeALoadedResellersServicesAndEditsKeepWhatTheyDoNotSet()
+		{
+			WithWebHostingPlan(c =>
+			{
+				HostingClient ws = new HostingClient();
+				ws.AddReseller(new Reseller { Name = "ed.test", ShortName = "ed.test", DisplayName = "ed", TemplateName = "whr", ContactEmail = "a@ed.test", FullName = "Admin", UserName = "admin", Password = "Secret123", Email = "a@ed.test" }, admin, password);
+				Func<ResellerInfo> stored = () => c.GetResellerInfo(new OUKey("ed.test"));
+				try
+				{
+					Backend.ProvEngine.Url = WebApp.Url + "default.asmx";
+					Backend.LogIn(admin, password, new[] { LoginRole.Administrator });
+					ResellerObject reseller = new ResellerObject("ed.test");
+					reseller.AddService("Plain", "1.0", new Hashtable(), new Hashtable(), "Base Pool");
+					reseller.Save();
+					Assert.Equal(new[] { "Plain", "WebHosting" }, stored().Services.Select(s => s.Service.ServiceName).OrderBy(n => n));
+					reseller = new ResellerObject("ed.test");
+					Assert.Equal("Either Service Name or Service Version is wrong", Assert.Throws<Exception>(() => reseller.RemoveService("nosuch", "1.0")).Message);
+					reseller.RemoveService("Plain", "1.0");
+					reseller.Save();
+					Assert.Equal("WebHosting", stored().Services.Single().Service.ServiceName);
+
+					reseller = new ResellerObject("ed.test");
+					reseller.EnableReseller = false;
+					reseller.Save();
+					reseller = new ResellerObject("ed.test");
+					reseller.resellerdata.DisplayName = "ed changed";
+					reseller.Save();
+					ResellerData data = stored().Reseller;
+					Assert.Equal(new object[] { "ed changed", true, true }, new object[] { data.DisplayName, data.EnableServices, data.IsSuspended });
+				}
+				finally
+				{
+					Backend.LogOut();
+					DeleteReseller(c, "ed.test");
+				}
+			});
+		}
+
 		// 003's objects, signed in through Backend.LogIn as the command-line programs are (whose config
 		// gives the client's URL; here it is set on the client).
 		[Fact]
