@@ -4122,7 +4122,7 @@ namespace Minonex.WebServices
             /// <summary>
             /// Returns the effective limit of each quota, which is initial plus revoked plus
             /// delegated. For example, 100 + 0 + 20 = 120. An unlimited quota is given as the
-            /// string "-1".
+            /// string "-1". A quota listed both for the service and for its component is given once.
             /// </summary>
             public Hashtable GetCapacity(string ServiceName, string ServiceVer, string PoolName)
             {
@@ -4137,9 +4137,9 @@ namespace Minonex.WebServices
                         if (c.ServiceName == ServiceName && c.ServiceVer == ServiceVer)
                         {
                             if ((bool)c.quotadata.isFinite)
-                                ht.Add(c.quota, c.initvalue + c.revokevalue + c.delegatevalue);
+                                ht[c.quota] = c.initvalue + c.revokevalue + c.delegatevalue;
                             else
-                                ht.Add(c.quota, "-1");
+                                ht[c.quota] = "-1";
 
                         }
                     }

@@ -1,6 +1,7 @@
 using System;
 using Minonex.Lib;
 using Minonex.Lib.WVH;
+using Minonex.Services.ODBC;
 
 
 namespace Minonex.WebServices
@@ -42,17 +43,18 @@ namespace Minonex.WebServices
         protected internal override void SetConfig(EDictionary config)
         {
             // Each current/total pair is read separately and nothing checks current ≤ total, so
-            // either can be supplied alone.
+            // either can be supplied alone. The totals are read as the ODBC back end reads them
+            // (odbcVSCConfig), so a total the config lacks is its [Default].
+            odbcVSCConfig typed = (odbcVSCConfig)config.GetMapper(typeof(odbcVSCConfig));
             if (config["CurrentMyODBCDSNCount"] != null)
                 this.CurrentMyODBCDSNCount = Int32.Parse(config["CurrentMyODBCDSNCount"].ToString());
 
             if (config["CurrentAccessDSNCount"] != null)
                 this.CurrentAccessDSNCount = Int32.Parse(config["CurrentAccessDSNCount"].ToString());
 
-            // Counts go through ToString and Int32.Parse, so strings of digits are accepted too;
-            // other text throws FormatException.
-            if (config["TotalSQLDSNCount"] != null)
-                this.TotalSQLDSNCount = Int32.Parse(config["TotalSQLDSNCount"].ToString());
+            // The current counts go through ToString and Int32.Parse, so strings of digits are
+            // accepted too; other text throws FormatException.
+            this.TotalSQLDSNCount = typed.TotalSQLDSNCount;
 
             if (config["CurrentSQLDSNCount"] != null)
                 this.CurrentSQLDSNCount = Int32.Parse(config["CurrentSQLDSNCount"].ToString());
@@ -61,11 +63,9 @@ namespace Minonex.WebServices
             if (config["DSNList"] != null)
                 this.DSNList = (string)config["DSNList"];
 
-            if (config["TotalAccessDSNCount"] != null)
-                this.TotalAccessDSNCount = Int32.Parse(config["TotalAccessDSNCount"].ToString());
+            this.TotalAccessDSNCount = typed.TotalAccessDSNCount;
 
-            if (config["TotalMyODBCDSNCount"] != null)
-                this.TotalMyODBCDSNCount = Int32.Parse(config["TotalMyODBCDSNCount"].ToString());
+            this.TotalMyODBCDSNCount = typed.TotalMyODBCDSNCount;
         }
         #endregion
     }

@@ -311,6 +311,7 @@ namespace Minonex.ProvEngine {
         int i=0;
         ServicePlanConfigInfo spci = new ServicePlanConfigInfo();
         spci.ServicePlanConfig.ServiceID = si.Service;
+        spci.ServicePlanConfig.config = new EDictionary();
 
         bool noMailstyleXPowertools = false;
         foreach(CreateResellerServiceComponentInfo servCompType in si.ServiceComponents) {

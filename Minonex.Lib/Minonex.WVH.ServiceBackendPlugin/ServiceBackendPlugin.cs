@@ -440,7 +440,8 @@ namespace Minonex.WVH.ServiceBackendPlugin
 
 		/// <summary>
 		/// Passes the kept components their new data; unless mode has OMIT_DELETE or WriteConfig,
-		/// then provisions the added components and destroys the dead ones.
+		/// then provisions the added components and destroys the dead ones (which Info keeps: the
+		/// engine then releases their quotas, found there, and leaves them out when it saves).
 		/// </summary>
 		public virtual void Update(UpdateInfo update, UpdateMode mode, OuterRollbackList rollback)
 		{
@@ -473,7 +474,6 @@ namespace Minonex.WVH.ServiceBackendPlugin
 				if (c == null) continue;
 				c.Destroy();
 				components.Remove(c);
-				SetInfoList((ComponentData)c.Data, false);
 			}
 		}
 
@@ -518,6 +518,9 @@ namespace Minonex.WVH.ServiceBackendPlugin
 		{
 			ArrayList quotas = new ArrayList();
 			Hashtable seen = new Hashtable();
+			// A component's quota types are its own, counted when the site holds the component.
+			foreach (ServiceComponentData s in Info.ServiceComponents ?? new ServiceComponentData[0])
+				foreach (QuotaTypeData t in s.QuotaTypes ?? new QuotaTypeData[0]) seen[t.id.ToLower()] = null;
 			foreach (VirtualServiceComponentData vsc in vs.VirtualServiceComponents ?? new VirtualServiceComponentData[0])
 			{
 				ServiceComponentData sc = null;

@@ -10,8 +10,8 @@ using static Minonex.Tests.ProvisioningTests;
 
 namespace Minonex.Tests
 {
-	// 054's DSN pages as scripts/start serves them, to the administrator of a site given the "odbc"
-	// service (one SQL Server DSN allowed), who opens them from the site's menu.
+	// 054's DSN pages as scripts/start serves them, to the administrator of a site given WebHosting's
+	// "odbc" component (one SQL Server DSN allowed), who opens them from the site's menu.
 	[Collection("web")]
 	public class ODBCPagesTests
 	{
@@ -22,10 +22,16 @@ namespace Minonex.Tests
 			PluginsTests.WithSite("odbc", "odbc", oneSQL, (c, site) =>
 			{
 				SiteAndUserPagesTests.Session s = new SiteAndUserPagesTests.Session("admin@s.pw.test", "Secret123");
-				string menu = s.Get("siteadmin/services/serviceoverview.aspx?serviceID=" + c.GetServiceInfoList().Single(i => i.Service.Name == "odbc").Service.ServiceID.ID);
-				Assert.Contains("MSGID_NO_ITEMS", s.Get(HttpUtility.HtmlDecode(Regex.Match(menu, "/cp/(siteadmin/odbc/list.aspx[^\"]*)").Groups[1].Value)));
+				Assert.Contains("MSGID_NO_ITEMS", OpenList(s, c));
 				body(s);
 			});
+		}
+
+		// The site's ODBC list, opened from its WebHosting service's overview, as the menu leads there.
+		internal static string OpenList(SiteAndUserPagesTests.Session s, ProvEngineConn c)
+		{
+			string menu = s.Get("siteadmin/services/serviceoverview.aspx?serviceID=" + c.GetServiceInfoList().Single(i => i.Service.Name == "WebHosting").Service.ServiceID.ID);
+			return s.Get(HttpUtility.HtmlDecode(Regex.Match(menu, "/cp/(siteadmin/odbc/list.aspx[^\"]*)").Groups[1].Value));
 		}
 
 		static string Add(SiteAndUserPagesTests.Session s, string page, params string[] fields)

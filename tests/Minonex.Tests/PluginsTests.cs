@@ -16,7 +16,7 @@ using static Minonex.Tests.ProvisioningTests;
 namespace Minonex.Tests
 {
 	// The "WebHosting" service's plug-ins that scripts/setup installs, through the engine as the
-	// control panel calls it: ColdFusion (001, on the ColdFusion stand-in, whose folder is set here)
+	// control panel calls it (each on a site with the service's w3svc beside it): ColdFusion (001, on the ColdFusion stand-in, whose folder is set here)
 	// and ODBC (the ODBC back end, reached through 054's ODBCVSCBackend in a control-panel session).
 	public class PluginsTests
 	{
@@ -34,12 +34,13 @@ namespace Minonex.Tests
 			return service.QuotaGroups.SelectMany(g => g.quotaTypes).Select(t => new QuotaData { quotaGroupId = Group, quotaTypeId = t.id, limit = limit, isFinite = true }).ToArray();
 		}
 
-		// A registered web server of the service and the reseller "pw.test", who sells it; the site
-		// "s.pw.test" gets the service with its components, of the configurations given (by name).
-		internal static void WithSite(string service, string component, EDictionary config, Action<ProvEngineConn, OUKey> body)
+		// A registered web server of the WebHosting service and the reseller "pw.test", who sells it; the
+		// site "s.pw.test" gets the service with its components w3svc and the one named, the component
+		// configured of the configuration given.
+		internal static void WithSite(string named, string component, EDictionary config, Action<ProvEngineConn, OUKey> body)
 		{
 			ProvEngineConn c = SignIn(admin, password);
-			ServiceInfo web = c.GetServiceInfoList().Single(s => s.Service.Name == service);
+			ServiceInfo web = c.GetServiceInfoList().Single(s => s.Service.Name == "WebHosting");
 			ServiceComponentData[] ours = web.ServiceComponents;
 			ResourceData server = c.RegisterServer(new ResourceData { name = "web", poolId = 1, quotaGroupId = Group }, ours.Select(s => s.ServiceComponentID).ToArray(),
 				ours.Select(s => new EDictionary()).ToArray(), Quotas(web, 10000));
@@ -49,8 +50,8 @@ namespace Minonex.Tests
 					ServiceComponents = ours.Select(s => new CreateResellerServiceComponentInfo { ServiceComponent = s.ServiceComponentID, Quotas = new QuotaData[0] }).ToArray() });
 				try
 				{
-					AddSite("s.pw.test", "pw.test", new VirtualServiceInfo(new VirtualServiceData { ServiceID = new ServiceKey(service, web.Service.Version), PoolID = 1, Status = true, config = new EDictionary() },
-						ours.Select(s => new VirtualServiceComponentData { ServiceComponentID = new ServiceComponentKey(s.Name, s.Version, service, web.Service.Version), Status = true, config = s.Name == component ? config : new EDictionary() }).ToArray()));
+					AddSite("s.pw.test", "pw.test", new VirtualServiceInfo(new VirtualServiceData { ServiceID = web.Service.ServiceID, PoolID = 1, Status = true, config = new EDictionary() },
+						ours.Where(s => s.Name == "w3svc" || s.Name == named).Select(s => new VirtualServiceComponentData { ServiceComponentID = new ServiceComponentKey(s.Name, s.Version, "WebHosting", web.Service.Version), Status = true, config = s.Name == component ? config : new EDictionary() }).ToArray()));
 					body(c, c.GetSiteInfo(new OUKey("s.pw.test")).Site.OUID);
 				}
 				finally { DeleteReseller(c, "pw.test"); }
@@ -107,7 +108,7 @@ namespace Minonex.Tests
 			oneSQL["TotalSQLDSNCount"] = 1;
 			WithSite("odbc", "odbc", oneSQL, (c, site) =>
 			{
-				ODBCVSCBackend odbc = Backend(c.GetSiteInfo(site).Services.Single().VirtualServiceComponents.Single());
+				ODBCVSCBackend odbc = Backend(c.GetSiteInfo(site).Services.Single().VirtualServiceComponents.Single(x => x.Name == "odbc"));
 				try
 				{
 					Assert.Empty(odbc.GetAllDataSource());

@@ -16,7 +16,7 @@ namespace Minonex.Tests
 	// service, its components w3svc and powertools and the tool "guestbook" that scripts/setup installs.
 	public class PowerToolsTests
 	{
-		const string Group = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e21", W3svcInstances = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e22",
+		const string Group = "a053b184-325c-4f0b-9f45-0a3e095667ce", W3svcInstances = "8514373b-846e-4469-9808-8a4e913b1181",
 			PowerToolsInstances = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e23";
 
 		static QuotaData Q(string type, double limit) { return new QuotaData { quotaGroupId = Group, quotaTypeId = type, limit = limit, isFinite = true }; }

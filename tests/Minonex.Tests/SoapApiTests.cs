@@ -48,7 +48,7 @@ namespace Minonex.Tests
 	public class SoapApiTests
 	{
 		const string HostingNs = "http://hosting.example/Provengine/";
-		const string WebHostingGroup = "3f6b1d20-7c4e-4a8b-9e21-5d0a6c7b8e21";
+		const string WebHostingGroup = "a053b184-325c-4f0b-9f45-0a3e095667ce";
 
 		// A client for the HostingWS methods used here, as a SOAP client generated from its WSDL would be.
 		[WebServiceBinding(Namespace = HostingNs)]
@@ -71,6 +71,10 @@ namespace Minonex.Tests
 			public void UpdateUser(UserForUpdate user, string username, string password) { Invoke("UpdateUser", new object[] { user, username, password }); }
 			[SoapDocumentMethod(HostingNs + "GetResellerInfo", RequestNamespace = HostingNs, ResponseNamespace = HostingNs)]
 			public ResellerForUpdate GetResellerInfo(string resellershortname, string username, string password) { return (ResellerForUpdate)Invoke("GetResellerInfo", new object[] { resellershortname, username, password })[0]; }
+			[SoapDocumentMethod(HostingNs + "UpdateSite", RequestNamespace = HostingNs, ResponseNamespace = HostingNs)]
+			public void UpdateSite(SiteForUpdate site, string username, string password) { Invoke("UpdateSite", new object[] { site, username, password }); }
+			[SoapDocumentMethod(HostingNs + "UpdateReseller", RequestNamespace = HostingNs, ResponseNamespace = HostingNs)]
+			public void UpdateReseller(ResellerForUpdate reseller, string username, string password) { Invoke("UpdateReseller", new object[] { reseller, username, password }); }
 		}
 
 		static string Program(string folder, string exe, string type, string xml, string pw = null)
@@ -99,27 +103,33 @@ namespace Minonex.Tests
 			}
 		}
 
-		// A registered server for the WebHosting service (its components w3svc and powertools) and the ISP's
-		// site plan "wh" that gives sites the service.
+		// A registered server for the WebHosting service (its components w3svc, powertools, odbc, coldfusion), the
+		// ISP's site plans "wh" (w3svc and powertools) and "who" (and odbc, its quotas as its back end's
+		// defaults) that give sites the service with a DiskQuota of 40, and the reseller plan "whr" (5 of
+		// each component, 10 of each DSN kind).
 		static void WithWebHostingPlan(Action<ProvEngineConn> body)
 		{
 			ProvEngineConn c = SignIn(admin, password);
 			ServiceInfo wh = c.GetServiceInfoList().Single(s => s.Service.Name == "WebHosting");
-			ResourceData server = c.RegisterServer(new ResourceData { name = "web1", poolId = 1, quotaGroupId = WebHostingGroup }, wh.ServiceComponents.Select(s => s.ServiceComponentID).ToArray(),
-				wh.ServiceComponents.Select(s => new EDictionary()).ToArray(), wh.ServiceComponents.Select(s => new QuotaData { quotaGroupId = WebHostingGroup, quotaTypeId = s.InstanceQuotaTypeID, limit = 10, isFinite = true }).ToArray());
-			ServicePlanConfigInfo config = new ServicePlanConfigInfo { ServiceComponentPlanConfigs = wh.ServiceComponents.Select(s => new ServiceComponentPlanConfigData { ServiceComponentID = s.ServiceComponentID,
-				config = s.Name == "w3svc" ? new EDictionary { { "Index", 1 } } : new EDictionary { { "PowerToolList", new int[0] } } }).ToArray() };
-			config.ServicePlanConfig.ServiceID = wh.Service.ServiceID;
-			config.ServicePlanConfig.config = new EDictionary { { "homedir", Path.Combine(Path.GetTempPath(), "wh-" + Guid.NewGuid().ToString("N")) } };
-			SitePlanInfo plan = new SitePlanInfo { ServicePlanConfigs = new[] { config } };
-			plan.Plan.Name = "wh";
-			plan.Plan.Enabled = true;
-			PlanDefKey key = c.AddSiteTemplate(plan);
+			ServiceComponentData[] ours = wh.ServiceComponents;
+			ResourceData server = c.RegisterServer(new ResourceData { name = "web1", poolId = 1, quotaGroupId = WebHostingGroup }, ours.Select(s => s.ServiceComponentID).ToArray(),
+				ours.Select(s => new EDictionary()).ToArray(), ours.Select(s => new QuotaData { quotaGroupId = WebHostingGroup, quotaTypeId = s.InstanceQuotaTypeID, limit = 10, isFinite = true }).ToArray());
+			PlanDefKey[] keys = new[] { "wh", "who" }.Select(name =>
+			{
+				ServicePlanConfigInfo config = new ServicePlanConfigInfo { ServiceComponentPlanConfigs = ours.Where(s => s.Name != "coldfusion" && (s.Name != "odbc" || name == "who")).Select(s => new ServiceComponentPlanConfigData { ServiceComponentID = s.ServiceComponentID,
+					config = s.Name == "w3svc" ? new EDictionary { { "Index", 1 } } : s.Name == "odbc" ? new EDictionary() : new EDictionary { { "PowerToolList", new int[0] } } }).ToArray() };
+				config.ServicePlanConfig.ServiceID = wh.Service.ServiceID;
+				config.ServicePlanConfig.config = new EDictionary { { "homedir", Path.Combine(Path.GetTempPath(), "wh-" + Guid.NewGuid().ToString("N")) }, { "DiskQuota", 40 } };
+				SitePlanInfo plan = new SitePlanInfo { ServicePlanConfigs = new[] { config } };
+				plan.Plan.Name = name;
+				plan.Plan.Enabled = true;
+				return c.AddSiteTemplate(plan);
+			}).ToArray();
 			// A reseller plan's configs are quotas, "group;type" to limit.
-			ServicePlanConfigInfo quotas = new ServicePlanConfigInfo { ServiceComponentPlanConfigs = wh.ServiceComponents.Select(s => new ServiceComponentPlanConfigData { ServiceComponentID = s.ServiceComponentID, config = new EDictionary() }).ToArray() };
+			ServicePlanConfigInfo quotas = new ServicePlanConfigInfo { ServiceComponentPlanConfigs = ours.Select(s => new ServiceComponentPlanConfigData { ServiceComponentID = s.ServiceComponentID, config = new EDictionary() }).ToArray() };
 			quotas.ServicePlanConfig.ServiceID = wh.Service.ServiceID;
 			quotas.ServicePlanConfig.DefaultPoolName = "Base Pool";
-			quotas.ServicePlanConfig.config = new EDictionary(wh.ServiceComponents.ToDictionary(s => WebHostingGroup + ";" + s.InstanceQuotaTypeID, s => (object)5.0));
+			quotas.ServicePlanConfig.config = new EDictionary(ours.SelectMany(s => s.QuotaTypes).ToDictionary(t => WebHostingGroup + ";" + t.id, t => (object)(ours.Any(s => s.InstanceQuotaTypeID == t.id) ? 5.0 : 10.0)));
 			ResellerPlanInfo resellerPlan = new ResellerPlanInfo { ServicePlanConfigs = new[] { quotas } };
 			resellerPlan.Plan.Name = "whr";
 			resellerPlan.Plan.Enabled = true;
@@ -128,7 +138,7 @@ namespace Minonex.Tests
 			finally
 			{
 				c.DeleteResellerTemplate(resellerKey);
-				c.DeleteSiteTemplate(key);
+				foreach (PlanDefKey key in keys) c.DeleteSiteTemplate(key);
 				c.UnregisterServer(server);
 			}
 		}
@@ -167,6 +177,75 @@ namespace Minonex.Tests
 					Assert.Equal(new[] { "0,5,0", "0,5,0" }, new[] { wr.NumberOfInstallationsOfW3Svc, wr.NumberOfInstallationsOfPowerTools });
 				}
 				finally { DeleteReseller(c, "wr.test"); }
+			});
+		}
+
+		static Site NewSite(string name, string plan)
+		{
+			return new Site { Name = name, ShortName = name, DisplayName = "WS", TemplateName = plan, ContactEmail = "a@" + name, AdminDisplayName = "Admin",
+				AdminUserName = "admin", AdminPassword = "Secret123", AdminEmail = "a@" + name, IpBased = false };
+		}
+
+		// The site named, added by HostingWS on the plan named, and removed afterwards.
+		static void WithHostingSite(string name, string plan, Action<ProvEngineConn, HostingClient> body)
+		{
+			WithWebHostingPlan(c =>
+			{
+				HostingClient ws = new HostingClient();
+				ws.AddSite(NewSite(name, plan), admin, password);
+				try { body(c, ws); }
+				finally { ws.DeleteSite(name, admin, password); }
+			});
+		}
+
+		// The site's "webhosting" part is its WebHosting service's, with the odbc component's quotas as its
+		// back end reads them (ODBCPagesTests: the pages show the same).
+		[Fact]
+		public void GetSiteInfoGivesTheWebHostingServiceWithItsODBCQuotas()
+		{
+			WithHostingSite("wo.test", "who", (c, ws) =>
+			{
+				WebHostingInfo web = ws.GetSiteInfo("wo.test", admin, password).webhosting;
+				Assert.Equal(new object[] { "WebHosting", 40, 5, 5, 5 }, new object[] { web.Name, web.DiskQuota, web._odbcinfo.TotalSQLDSNCount, web._odbcinfo.TotalAccessDSNCount, web._odbcinfo.TotalMyODBCDSNCount });
+			});
+		}
+
+		[Fact]
+		public void UpdateSiteAddsTheODBCComponentWhosePagesOpenAndRemovesIt()
+		{
+			WithHostingSite("wu.test", "wh", (c, ws) =>
+			{
+				foreach (bool enabled in new[] { true, false })
+				{
+					ws.UpdateSite(new SiteForUpdate { ShortName = "wu.test", DisplayName = "WS", ContactEmail = "a@wu.test", AdminDisplayName = "Admin", AdminUserName = "admin@wu.test",
+						AdminPassword = "Secret123", AdminEmail = "a@wu.test", webhosting = new WebHosting { _odbc = new odbc { Enabled = enabled } } }, admin, password);
+					Assert.Equal(enabled, c.GetSiteInfo(new OUKey("wu.test")).Services.Single().VirtualServiceComponents.Any(x => x.Name == "odbc"));
+					if (enabled) Assert.Contains("MSGID_NO_ITEMS", ODBCPagesTests.OpenList(new SiteAndUserPagesTests.Session("admin@wu.test", "Secret123"), c));
+				}
+			});
+		}
+
+		// Every quota given (0) but the SQL DSNs' (3), added to the reseller's capacity.
+		[Fact]
+		public void UpdateResellerAddsToTheODBCComponentsQuota()
+		{
+			WithWebHostingPlan(c =>
+			{
+				HostingClient ws = new HostingClient();
+				ws.AddReseller(new Reseller { Name = "wq.test", ShortName = "wq.test", DisplayName = "WQ", TemplateName = "whr", ContactEmail = "a@wq.test", FullName = "Admin", UserName = "admin", Password = "Secret123", Email = "a@wq.test" }, admin, password);
+				try
+				{
+					ResellerForUpdate update = new ResellerForUpdate();
+					foreach (System.Reflection.FieldInfo f in typeof(ResellerForUpdate).GetFields().Where(f => f.FieldType == typeof(string))) f.SetValue(update, "0");
+					update.Add = 1;
+					update.ShortName = "wq.test";
+					update.DisplayName = "WQ";
+					update.NumberOfSQLDSNs = "3";
+					string before = ws.GetResellerInfo("wq.test", admin, password).NumberOfSQLDSNs;
+					ws.UpdateReseller(update, admin, password);
+					Assert.Equal(new[] { "0,10,0", "0,13,0" }, new[] { before, ws.GetResellerInfo("wq.test", admin, password).NumberOfSQLDSNs });
+				}
+				finally { DeleteReseller(c, "wq.test"); }
 			});
 		}
 
@@ -219,8 +298,8 @@ namespace Minonex.Tests
 		}
 
 		// Resellers on the plan "whr" each get a "Default Template"; one of them, signed in as itself, adds
-		// sites on its own plans, through HostingWS on its "wh" (the provider holds one too) and through 003
-		// on its "Default Template", and a user comes in on its site's own "Default user template", which
+		// sites on its own plans, through HostingWS on its "Default Template" and through 003 on its "wh"
+		// (the provider holds one too), and a user comes in on its site's own "Default user template", which
 		// each site holds. 003 loads the reseller with its service.
 		[Fact]
 		public void AResellerAddsSitesOnItsDefaultTemplateAndAUserComesInOnItsSitesWhereOthersHoldTheseNames()
@@ -236,11 +315,10 @@ namespace Minonex.Tests
 					SitePlanInfo plan = c.GetSiteTemplateInfo(new PlanDefKey("wh", "Site"));
 					plan.Plan.OUID = null;
 					SignIn("admin@dt1.test", "Secret123").AddSiteTemplate(plan);
-					ws.AddSite(new Site { Name = "ws.dt1.test", ShortName = "ws.dt1.test", DisplayName = "WS", TemplateName = "wh", ContactEmail = "a@ws.dt1.test", AdminDisplayName = "Admin",
-						AdminUserName = "admin", AdminPassword = "Secret123", AdminEmail = "a@ws.dt1.test", IpBased = false }, "admin@dt1.test", "Secret123");
+					ws.AddSite(NewSite("ws.dt1.test", "Default Template"), "admin@dt1.test", "Secret123");
 					Backend.ProvEngine.Url = WebApp.Url + "default.asmx";
 					Backend.LogIn("admin@dt1.test", "Secret123", new[] { LoginRole.Reseller });
-					new SiteObject("Default Template", new SiteData { Name = "os.dt1.test", ShortName = "os.dt1.test", DisplayName = "os", ContactEmail = "a@os.dt1.test", EnableServices = true, AdministrativeAccess = true },
+					new SiteObject("wh", new SiteData { Name = "os.dt1.test", ShortName = "os.dt1.test", DisplayName = "os", ContactEmail = "a@os.dt1.test", EnableServices = true, AdministrativeAccess = true },
 						new UserData { UserName = "admin", Password = "Secret123", FullName = "Admin", Email = "a@os.dt1.test", Enabled = true }).Save();
 					foreach (string site in new[] { "ws.dt1.test", "os.dt1.test" })
 						Assert.Equal("WebHosting", c.GetSiteInfo(new OUKey(site)).Services.Single().VirtualService.ServiceName);
