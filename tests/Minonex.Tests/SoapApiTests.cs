@@ -367,6 +367,13 @@ namespace Minonex.Tests
 					reseller.Save();
 					ResellerData data = stored().Reseller;
 					Assert.Equal(new object[] { "ed changed", true, true }, new object[] { data.DisplayName, data.EnableServices, data.IsSuspended });
+					ResellerForUpdate update = new ResellerForUpdate { Add = 1 };
+					foreach (System.Reflection.FieldInfo f in typeof(ResellerForUpdate).GetFields().Where(f => f.FieldType == typeof(string))) f.SetValue(update, "0");
+					update.ShortName = "ed.test";
+					update.DisplayName = "ed changed again";
+					ws.UpdateReseller(update, admin, password);
+					data = stored().Reseller;
+					Assert.Equal(new object[] { "ed changed again", true, true }, new object[] { data.DisplayName, data.EnableServices, data.IsSuspended });
 				}
 				finally
 				{
