@@ -36,10 +36,15 @@ namespace Minonex.Lib.Backend
 
 			public OpenKeys(Hashtable open) { foreach (DictionaryEntry e in open) this[e.Key] = e.Value; }
 
-			int IndexOf(object key)
+			void Purge()
 			{
 				for (int i = keys.Count - 1; i >= 0; i--)
 					if (!((WeakReference)keys[i]).IsAlive) { keys.RemoveAt(i); handlers.RemoveAt(i); }
+			}
+
+			int IndexOf(object key)
+			{
+				Purge();
 				for (int i = 0; i < keys.Count; i++)
 					if (((WeakReference)keys[i]).Target == key) return i;
 				return -1;
@@ -56,7 +61,7 @@ namespace Minonex.Lib.Backend
 			public override IDictionaryEnumerator GetEnumerator()
 			{
 				Hashtable open = new Hashtable();
-				IndexOf(null);
+				Purge();
 				for (int i = 0; i < keys.Count; i++) { object key = ((WeakReference)keys[i]).Target; if (key != null) open[key] = handlers[i]; }
 				return open.GetEnumerator();
 			}

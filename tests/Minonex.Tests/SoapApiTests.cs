@@ -225,9 +225,10 @@ namespace Minonex.Tests
 			});
 		}
 
-		// Every quota given (0) but the SQL DSNs' (3), added to the reseller's capacity.
+		// Every quota given (0) but the SQL DSNs' (3), added to the reseller's capacity; the suspended
+		// reseller's data that the update does not give is kept.
 		[Fact]
-		public void UpdateResellerAddsToTheODBCComponentsQuota()
+		public void UpdateResellerAddsToTheODBCComponentsQuotaAndKeepsWhatItDoesNotGive()
 		{
 			WithWebHostingPlan(c =>
 			{
@@ -242,8 +243,11 @@ namespace Minonex.Tests
 					update.DisplayName = "WQ";
 					update.NumberOfSQLDSNs = "3";
 					string before = ws.GetResellerInfo("wq.test", admin, password).NumberOfSQLDSNs;
+					c.SuspendReseller(new OUKey("wq.test"));
 					ws.UpdateReseller(update, admin, password);
 					Assert.Equal(new[] { "0,10,0", "0,13,0" }, new[] { before, ws.GetResellerInfo("wq.test", admin, password).NumberOfSQLDSNs });
+					ResellerData data = c.GetResellerInfo(new OUKey("wq.test")).Reseller;
+					Assert.Equal(new[] { true, true }, new[] { data.EnableServices, data.IsSuspended });
 				}
 				finally { DeleteReseller(c, "wq.test"); }
 			});
@@ -335,8 +339,8 @@ namespace Minonex.Tests
 			});
 		}
 
-		// 003 as the ISP gives a loaded reseller a service and takes it away; its edits, and HostingWS
-		// UpdateReseller's, change the reseller's data and leave what they do not set.
+		// 003 as the ISP gives a loaded reseller a service and takes it away; its edits change the
+		// reseller's data and leave what they do not set.
 		[Fact]
 		public void ClientObjectsChangeALoadedResellersServicesAndEditsKeepWhatTheyDoNotSet()
 		{
@@ -367,13 +371,6 @@ namespace Minonex.Tests
 					reseller.Save();
 					ResellerData data = stored().Reseller;
 					Assert.Equal(new object[] { "ed changed", true, true }, new object[] { data.DisplayName, data.EnableServices, data.IsSuspended });
-					ResellerForUpdate update = new ResellerForUpdate { Add = 1 };
-					foreach (System.Reflection.FieldInfo f in typeof(ResellerForUpdate).GetFields().Where(f => f.FieldType == typeof(string))) f.SetValue(update, "0");
-					update.ShortName = "ed.test";
-					update.DisplayName = "ed changed again";
-					ws.UpdateReseller(update, admin, password);
-					data = stored().Reseller;
-					Assert.Equal(new object[] { "ed changed again", true, true }, new object[] { data.DisplayName, data.EnableServices, data.IsSuspended });
 				}
 				finally
 				{
