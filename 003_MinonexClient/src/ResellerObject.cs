@@ -171,6 +171,10 @@ namespace Minonex.Client
             flagSiteCreated = true;
             flagEnableReseller = !resinfo.Reseller.IsSuspended;
             flagEnableResellerOrignal = !resinfo.Reseller.IsSuspended;
+            flagAdminAcess = resinfo.Reseller.AdministrativeAccess;
+            flagAdminAcessOrignal = resinfo.Reseller.AdministrativeAccess;
+            flagEnableSubResellerOrignal = resinfo.Reseller.EnableSubResellers;
+            flagEnableSubReseller = resinfo.Reseller.EnableSubResellers;
             ServiceInfo[] ssd = Backend.ProvEngine.GetServiceInfoList();
             resellerservicesstatus = new ArrayList();
             for (int i = 0; i < resinfo.Services.Length; i++)

@@ -110,6 +110,17 @@ namespace Minonex.Tests
 			this.data = data;
 		}
 
+		// A reseller's administrator's pages take the provider's default "ResellerCss" branding; a page that
+		// sends it to its role's folder gets the folder's default.aspx.
+		[Fact]
+		public void AResellersAdministratorLandsOnItsHomeAndIsSentBackThereFromASitesEditPage()
+		{
+			Session s = new Session("admin@su.test", "Secret123");
+			Assert.Equal("/cp/ispadmin/default.aspx", s.Path);
+			Assert.StartsWith("200 ", s.Get("ispadmin/sites/edit.aspx?siteName=s.su.test"));
+			Assert.Equal("/cp/ispadmin/", s.Path);
+		}
+
 		[Fact]
 		public void TheSiteAdministratorLandsOnHisHomeAndSeesAServicesComponents()
 		{

@@ -370,7 +370,7 @@ namespace Minonex.Tests
 					reseller.resellerdata.DisplayName = "ed changed";
 					reseller.Save();
 					ResellerData data = stored().Reseller;
-					Assert.Equal(new object[] { "ed changed", true, true }, new object[] { data.DisplayName, data.EnableServices, data.IsSuspended });
+					Assert.Equal(new object[] { "ed changed", true, true, true }, new object[] { data.DisplayName, data.EnableServices, data.IsSuspended, data.AdministrativeAccess });
 				}
 				finally
 				{
