@@ -114,9 +114,9 @@ namespace Minonex.CP.ispadmin.appliance
                     if(flag)
                     {
                          string[] strGateway = (string[])mo["DefaultIPGateway"];
-                         // If the adapter has no gateway, indexing here throws, and there is no
-                         // handler around it.
-                         defaultgateway = strGateway[0];
+                         // If the adapter has no gateway, the default gateway stays empty.
+                         if (strGateway != null && strGateway.Length > 0)
+                             defaultgateway = strGateway[0];
                          try
                          {
                                string[] strDNS = (string[]) mo["DNSServerSearchOrder"];
