@@ -241,8 +241,6 @@ namespace Minonex.CP.ispadmin.branding
 				else
 				{
 					filebytes = new byte[file.ContentLength];
-					// UploadAllFiles runs twice a post: each read starts at the file's beginning.
-					file.InputStream.Position = 0;
 					// Read is called once and its return value is not checked, so the buffer may
 					// be only partly filled.
 					file.InputStream.Read(filebytes, 0, file.ContentLength);

@@ -44,32 +44,32 @@ namespace Minonex.CP.ispadmin.branding
 
 			try
 			{
-				// Every call to UploadAllFiles inserts into vectors again, so after the second
-				// call below, the slots also hold entries from this first call.
-				if(_BannerForm.UploadAllFiles() == "")
+				// Every call to UploadAllFiles inserts into vectors again, so it is called only once.
+				StatusMessage = _BannerForm.UploadAllFiles();
+				if(StatusMessage == "")
 					Response.Redirect(System.Web.HttpUtility.UrlDecode(ReturnUrl.ToString()));
 
 				err = _BannerForm.err;
-				StatusMessage = _BannerForm.UploadAllFiles();
 				ArrayList _BannerFiles = _BannerForm.UploadBrandingFiles();
 
 				_branding = new BrandingInfo();
-				// Fixed indexes 0, 1 and 2 are used as reseller, site and user, but the form
+				// Indexes 0, 1 and 2 are used as reseller, site and user; the form
 				// shifts its rows down when the reseller row is hidden.
-				if(((byte[]) _BannerFiles[0]).Length !=0 )
+				int shift = (Globals.IsISP || (Globals.IsOperations && Context.Items["EnableSubResellers"] != null)) ? 0 : 1;
+				if(shift == 0 && ((byte[]) _BannerFiles[0]).Length !=0 )
 				{
 					_branding.ResellerBannerFile = (byte[]) _BannerFiles[0];
 				}
-				if(((byte[]) _BannerFiles[1]).Length !=0)
+				if(((byte[]) _BannerFiles[1 - shift]).Length !=0)
 				{
-					_branding.SiteBannerFile = (byte[]) _BannerFiles[1];
+					_branding.SiteBannerFile = (byte[]) _BannerFiles[1 - shift];
 				}
-				if(((byte[]) _BannerFiles[2]).Length !=0)
+				if(((byte[]) _BannerFiles[2 - shift]).Length !=0)
 				{
-					_branding.UserBannerFile = (byte[]) _BannerFiles[2];
+					_branding.UserBannerFile = (byte[]) _BannerFiles[2 - shift];
 				}
 
-				// The files are saved only when the first call reported no error and the status
+				// The files are saved only when the upload call reported no error and the status
 				// text is not empty.
 				if((!err) && StatusMessage!="")
 				{
