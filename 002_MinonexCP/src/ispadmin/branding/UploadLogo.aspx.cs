@@ -42,32 +42,34 @@ namespace Minonex.CP.ispadmin.branding
 
 			try
 			{
-				// This first call inserts into vectors. The second call below inserts again, so
-				// the list holds both sets of entries.
-				if(_LogoForm.UploadAllFiles() == "")
+				// This call inserts into vectors once; its result is kept for the status text.
+				StatusMessage = _LogoForm.UploadAllFiles();
+				if(StatusMessage == "")
 					Response.Redirect(System.Web.HttpUtility.UrlDecode(ReturnUrl.ToString()));
 
 				err = _LogoForm.err;
-				StatusMessage = _LogoForm.UploadAllFiles();
 				ArrayList _LogoFiles = _LogoForm.UploadBrandingFiles();
 		
 				_branding = new BrandingInfo();
-				// Slot 0 is taken as the reseller logo, but when the reseller row is hidden, slot
-				// 0 holds the site file.
-				if(((byte[]) _LogoFiles[0]).Length !=0 )
+				// Slot 0 is the reseller logo only when the reseller row is shown; otherwise
+				// slot 0 holds the site file.
+				bool hasResellerRow = Globals.IsISP ||
+					(Globals.IsOperations && Context.Items["EnableSubResellers"] != null);
+				int slot = hasResellerRow ? 1 : 0;
+				if(hasResellerRow && ((byte[]) _LogoFiles[0]).Length !=0 )
 				{
 					_branding.ResellerLogoFile = (byte[]) _LogoFiles[0];
 				}
-				if(((byte[]) _LogoFiles[1]).Length !=0)
+				if(((byte[]) _LogoFiles[slot]).Length !=0)
 				{
-					_branding.SiteLogoFile = (byte[]) _LogoFiles[1];
+					_branding.SiteLogoFile = (byte[]) _LogoFiles[slot];
 				}
-				if(((byte[]) _LogoFiles[2]).Length !=0)
+				if(((byte[]) _LogoFiles[slot + 1]).Length !=0)
 				{
-					_branding.UserLogoFile = (byte[]) _LogoFiles[2];
+					_branding.UserLogoFile = (byte[]) _LogoFiles[slot + 1];
 				}
 				
-				// The engine is updated only when the first call reported no error and there is a
+				// The engine is updated only when the upload reported no error and there is a
 				// status text.
 				if((!err) && StatusMessage!="")
 				{
