@@ -126,8 +126,8 @@ namespace Minonex.CP.ispadmin.resellersettings
 		}
 		
 		/// <summary>
-		/// Any failure here is swallowed, so an invalid archive path only shows the message set by
-		/// the validator, and the page stays open.
+		/// Any failure here is passed on to the caller, which reports it; an invalid archive path
+		/// only shows the message set by the validator, and the page stays open.
 		/// </summary>
 		private void SaveISPAdminData(EDictionary data)
 		{
@@ -141,6 +141,7 @@ namespace Minonex.CP.ispadmin.resellersettings
 			}
 			catch(Exception)
 			{
+				throw;
 			}
 		}
 		
