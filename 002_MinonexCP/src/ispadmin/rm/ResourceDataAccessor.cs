@@ -55,8 +55,12 @@ namespace Minonex.CP.ispadmin.rm
       }
       set
       {
-        // float.Parse throws on an empty or non-numeric string, so an empty entry cannot clear the
-        // level.
+        // An empty entry clears the level; float.Parse throws on any other non-numeric string.
+        if (string.IsNullOrEmpty(value))
+        {
+          Source.warningLevel = null;
+          return;
+        }
         Source.warningLevel = float.Parse(value);
       }
     }
