@@ -123,17 +123,19 @@ namespace Minonex.CP.ispadmin.sites
 				//Same for administrative Access if not set to NONE earlier
 				new_siteinfo.Site.AdministrativeAccess = org_siteinfo.Site.AdministrativeAccess;
 				string orgName = new_siteinfo.Site.Name;
-				// These checks only set an error message; the update below still runs.
+				// These checks set an error message and stop before the update below.
 				if (orgName == null || orgName == "") 
 				{
 					UpdateOrgErrorException ex = new UpdateOrgErrorException("Organization Name is unknown");
 					this.SetErrorMessage("Cannot update Organization", ex);
+					return;
 				}
 				
 				if (orgName != org_siteinfo.Site.Name) 
 				{
 					UpdateOrgErrorException ex = new UpdateOrgErrorException("Trying to update: " + orgName + " instead of " + org_siteinfo.Site.Name); 
 					this.SetErrorMessage("Cannot update Organization", ex);
+					return;
 				}
 				
 				// Start the replication
