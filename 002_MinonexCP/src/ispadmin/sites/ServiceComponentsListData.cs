@@ -131,7 +131,7 @@ namespace Minonex.CP.ispadmin.sites
             
                 ComponentIdentifierBundle bundle = new ComponentIdentifierBundle();
 				bundle.serviceID = serviceID.ID;
-				bundle.componentID = cur.ComponentID.ID;
+				bundle.componentID = cur.ServiceComponentID.ID;
 				// Encoded as "serviceID:componentID" and decoded in ActionHandler when an action
 				// is clicked.
 				rd["servicecomp"] = ComponentIdentifierBundle.Serialize(bundle);
