@@ -79,15 +79,29 @@ namespace Minonex.CP.ispadmin.sites
 
             if (e.CommandName == "suspendresume?suspend")
             {				
-                ChangeComponentStatus(false, serviceID, componentID);
-                // The redirects after a status change or removal target svc_component_list.aspx,
-                // not this page's own file name.
-                Response.Redirect("svc_component_list.aspx", false);
+                try
+                {
+                    ChangeComponentStatus(false, serviceID, componentID);
+                    // The redirects after a status change or removal target svc_component_list.aspx,
+                    // not this page's own file name.
+                    Response.Redirect("svc_component_list.aspx", false);
+                }
+                catch (Exception ex)
+                {
+                    SetErrorMessage(ex);
+                }
             }
             else if (e.CommandName == "suspendresume?resume")
             {				
-                ChangeComponentStatus(true, serviceID, componentID);
-                Response.Redirect("svc_component_list.aspx", false);
+                try
+                {
+                    ChangeComponentStatus(true, serviceID, componentID);
+                    Response.Redirect("svc_component_list.aspx", false);
+                }
+                catch (Exception ex)
+                {
+                    SetErrorMessage(ex);
+                }
             }
             else if (e.CommandName == "remove")
             {
@@ -182,6 +196,8 @@ namespace Minonex.CP.ispadmin.sites
 			
 			LocalLog.Log("New status '"+status+"' serviceID=" + serviceid + " componentID="+servicecomponentid);
 			VirtualServiceComponentKey scKey = null;
+			VirtualServiceComponentData changed = null;
+			bool oldStatus = false;
 			
 
 			try
@@ -200,6 +216,8 @@ namespace Minonex.CP.ispadmin.sites
 
 								// The status is set on the cached copy first. scKey stays null
 								// when no component matches, and then nothing is sent.
+								changed = c;
+								oldStatus = c.CurrentStatus;
 								c.CurrentStatus = status;
 								scKey = c.VirtualServiceComponentID;
 							}
@@ -230,9 +248,17 @@ namespace Minonex.CP.ispadmin.sites
 					
 				}
 			}
+			catch (ThreadAbortException)
+			{
+				throw;
+			}
 			catch (Exception e)
 			{
-				SetErrorMessage(_("MSGID_425"),e);
+				if (changed != null)
+				{
+					changed.CurrentStatus = oldStatus;
+				}
+				throw new InternalErrorException(_("MSGID_425"), e);
 			}
 		}
 	}
