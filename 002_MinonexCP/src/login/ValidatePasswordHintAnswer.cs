@@ -28,6 +28,7 @@ namespace Minonex.CP.login
         UserData userdata;
         string m_user_name, UserFullName, UserPassword, UserIPAddress;
         int iThreshold;
+        bool m_mail_send_failed;
         
         public ValidatePasswordHintAnswer()
         {
@@ -172,9 +173,13 @@ namespace Minonex.CP.login
 			    if(bResult)
 			    {
 			       
+			       m_mail_send_failed = false;
 			       GetPasswordCommunicationMailTemplateAndSendMail();
-			       ResetPasswordRetrievalAttempts(m_user_name);
-			       Response.Redirect("PasswordSentConfirmation.aspx");
+			       if (!m_mail_send_failed)
+			       {
+			         ResetPasswordRetrievalAttempts(m_user_name);
+			         Response.Redirect("PasswordSentConfirmation.aspx");
+			       }
 			    }
 			    else
 			    {
@@ -449,7 +454,10 @@ namespace Minonex.CP.login
 		 
 		    string templateData = g[0]["Data"].ToString();
 		    FillTemplateAndSendMail(templateData,emailconfig);
-		    LogMailSentActionToTraceFile(userdata.AlternateEMail);
+		    if (!m_mail_send_failed)
+		    {
+		      LogMailSentActionToTraceFile(userdata.AlternateEMail);
+		    }
 		 }
 	    }
 
@@ -591,6 +599,7 @@ namespace Minonex.CP.login
         {
             string mailStatus = @_(Helper.GetLocalizedMessage(mailsendingException.GetBaseException()));
             SetErrorMessage(mailStatus);
+            m_mail_send_failed = true;
 
         }
         
