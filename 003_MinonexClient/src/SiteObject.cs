@@ -36,7 +36,7 @@ namespace Minonex.Client
 		/// load, "A" for added and "R" for removed. Save reads the letter to decide which services
 		/// to remove, add or update.
 		/// </summary>
-		private static ArrayList siteservicesstatus;
+		private ArrayList siteservicesstatus;
 		/// <summary>
 		/// Maps a VirtualServiceID to the status last requested for it (true resumes, false
 		/// suspends). Save applies it after the update call.
@@ -208,10 +208,10 @@ namespace Minonex.Client
 				bool isFound = false;
 				foreach(string strServiceName in (string[])siteservicesstatus.ToArray(typeof(string)))
 				{
-					// The search stops one character short of the end, so the trailing status
-					// letter is never part of the match. It is a substring test, so any entry that
-					// contains ServiceName counts as a hit. Only the first hit is used.
-					if (strServiceName.IndexOf(ServiceName,0,strServiceName.Length-1) > -1)
+					// The trailing status letter is dropped before comparing, so it is never part
+					// of the match. The rest of the entry must equal ServiceName exactly. Only the
+					// first hit is used.
+					if (strServiceName.Substring(0,strServiceName.Length-1) == ServiceName)
 					{
 						isFound = true;
 						break;
@@ -276,7 +276,7 @@ namespace Minonex.Client
 			i=0;
 			foreach(string strServiceName in siteservicesstatus.ToArray())
 			{
-				if (strServiceName.IndexOf(ServiceName,0,strServiceName.Length-1) > -1)
+				if (strServiceName.Substring(0,strServiceName.Length-1) == ServiceName)
 				{
 					// The removed service keeps its slot and gets an "R" marker. Save looks that
 					// slot up in the snapshot taken at load to find the key to remove. If the
@@ -307,16 +307,16 @@ namespace Minonex.Client
 				{
 					flag = true;
 					svcindex = i;
+					if ((CompName == "powertools") && (CompConfig["PowerToolList"]!=null) && CheckIfDisabledPowertoolSelected((int[])(CompConfig["PowerToolList"])))
+					{
+						throw (new Exception("Disabled Powertool cannot be provisioned"));
+					}
 					for (int j=0; j<siteinfo.Services[i].VirtualServiceComponents.Length; j++)
 					{
 						if ((siteinfo.Services[i].VirtualServiceComponents[j].ComponentName == CompName) && 
 							(siteinfo.Services[i].VirtualServiceComponents[j].ComponentVersion == CompVer))
 						{
 							throw (new Exception("Service component all ready exist"));
-						}
-						if ((CompName == "powertools") && (CompConfig["PowerToolList"]!=null) && CheckIfDisabledPowertoolSelected((int[])(CompConfig["PowerToolList"])))
-						{
-							throw (new Exception("Disabled Powertool cannot be provisioned"));
 						}
 					}
 				}
@@ -659,7 +659,7 @@ namespace Minonex.Client
 			// existing {1,2} and new {2,3,5} build ",3,5", which becomes [3,5]. A null new list
 			// returns null, and a null existing list returns the whole new list.
 			string strintlist = "";
-			if ((NewPowertoolTypeIds == null) && (ExistingPowerToolsTypeIds != null))
+			if (NewPowertoolTypeIds == null)
 			{
 				return null;
 			}
@@ -723,7 +723,7 @@ namespace Minonex.Client
 						// A new site is checked only for this exact service, component and version
 						// pair. Disabled tools in any other component are not checked here.
 						Hashtable comphsh = GetServiceComponentConfig("WebHosting", "2.0.0","powertools","1.0.0");
-						if ((comphsh!=null) && CheckIfDisabledPowertoolSelected((int[])comphsh["PowerToolList"]))
+						if ((comphsh!=null) && (comphsh["PowerToolList"]!=null) && CheckIfDisabledPowertoolSelected((int[])comphsh["PowerToolList"]))
 						{
 							throw (new Exception("Disabled Powertool cannot be provisioned"));
 						}
