@@ -20,11 +20,11 @@ namespace Minonex.Client
 		private bool flagSiteCreated; 
 		private bool removefalg;
 		/// <summary>
-		/// Static, so every UserObject shares one status list, and each constructor replaces it.
+		/// Each UserObject keeps its own status list, and each constructor replaces it.
 		/// Each entry is a service name plus one trailing letter: O for present on the server, A
 		/// for added locally, R for removed locally.
 		/// </summary>
-		static ArrayList userservicesstatus;
+		ArrayList userservicesstatus;
 
 		public UserObject()
 		{
@@ -50,8 +50,7 @@ namespace Minonex.Client
 				}
 			}
 
-			string[] t=UserName.Split('@');
-			userid=t[0];
+			userid=UserName;
 
 			// This clone is the server-side snapshot that Save compares against to find which
 			// services to remove.
@@ -146,10 +145,9 @@ namespace Minonex.Client
 			int index=0;
 			foreach(string t in userservicesstatus.ToArray())
 			{
-				// The search stops before the last character, so the status letter is not matched
-				// as part of the name. A service name that is a substring of another can match the
-				// wrong entry.
-				if(t.IndexOf(ServiceName,0,t.Length-1)>-1)
+				// The last character is the status letter, so only the part before it is compared
+				// with the name.
+				if(t.Substring(0,t.Length-1)==ServiceName)
 				{
 					userservicesstatus[index]=ServiceName+"R";
 					break;
@@ -179,7 +177,7 @@ namespace Minonex.Client
 				bool flagava=false;
 				foreach(string t in (string [])userservicesstatus.ToArray(typeof(string)))
 				{
-					if(t.IndexOf(ServiceName,0,t.Length-1)>-1)
+					if(t.Substring(0,t.Length-1)==ServiceName)
 					{
 						flagava=true;
 						break;
@@ -353,9 +351,9 @@ namespace Minonex.Client
 			{
 				if(removefalg)
 				{
-					// Deletion always uses the login domain, even if the name given to the
-					// constructor had its own.
-					Backend.ProvEngine.DeleteUser(new UserKey(userid+"@"+Backend.login.domain),true);
+					// Deletion uses the login domain unless the name given to the constructor
+					// had its own.
+					Backend.ProvEngine.DeleteUser(new UserKey(userid.IndexOf("@")>0?userid:userid+"@"+Backend.login.domain),true);
 					NullifyThisObject();
 					return ;
 				}

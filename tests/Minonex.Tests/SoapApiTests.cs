@@ -415,10 +415,12 @@ namespace Minonex.Tests
 				UserObject user = new UserObject("bob@os.test");
 				user.ChangeUserPassword("Changed123");
 				Assert.Equal(LoginRole.User, SignIn("bob@os.test", "Changed123").Login.role);
+				// The provider, whose login has another domain, removes the user named with its own.
+				Backend.LogIn(admin, password, new[] { LoginRole.Administrator });
+				user = new UserObject("bob@os.test");
 				user.RemoveUser();
 				user.Save();
 				Assert.Equal("BadUserPasswordException", Refusal(() => SignIn("bob@os.test", "Changed123")));
-				Backend.LogIn(admin, password, new[] { LoginRole.Administrator });
 				SiteObject site = new SiteObject("os.test");
 				site.SuspendAllServices();
 				site.Save();
