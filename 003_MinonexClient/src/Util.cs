@@ -86,7 +86,7 @@ namespace Minonex.Client
 				ResourceManager.QuotaGroupDetails[] quotaGroups = serviceinfo.QuotaGroups;
 
 				// The result array has one slot per key. When a name occurs in several groups,
-				// count goes past quotaHash.Count and the write throws IndexOutOfRangeException.
+				// the array is grown so that each extra record still gets a slot.
 				for (int quotaGroupIndex =0; quotaGroupIndex<quotaGroups.Length; quotaGroupIndex++)
 
 				{
@@ -120,6 +120,12 @@ namespace Minonex.Client
 								quotaData.limit = (double)e.Value;
 							}
 		
+							if(count == data.Length)
+							{
+								ResourceManager.QuotaData[] grown = new ResourceManager.QuotaData[count + 1];
+								data.CopyTo(grown, 0);
+								data = grown;
+							}
 							data[count++] = quotaData;
 						}
 				}
