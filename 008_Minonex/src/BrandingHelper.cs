@@ -262,7 +262,8 @@ public class BrandingHelper
     }
 
     /// <summary>
-    /// Removes every file in the branding folder for all users, but leaves both caches as they are.
+    /// Removes every file in the branding folder for all users and clears the cached file paths;
+    /// the cached uploaded file names stay as they are.
     /// </summary>
     public void deleteBrandingFiles()
     {
@@ -276,6 +277,7 @@ public class BrandingHelper
         string deleteFilePath = exactFilepath + "\\brandingFiles";
         string[] filePaths = Directory.GetFiles(deleteFilePath);
         int filesCount = filePaths.Length;
+        cleanBrandingTable(brandingFileTable);
         int iter;
 
         for (iter = 0; iter < filesCount; iter++)
