@@ -140,6 +140,7 @@ namespace Minonex.CP
             _setMasterUsername(newPair, username);
             _setMasterOUID(newPair.ProvEngine.Login.OUID);
             _setLocaleInfo(newPair, language);
+            ProvEngineStack.Clear();
             push(newPair);
         }
 
