@@ -265,6 +265,10 @@ namespace Minonex.CP.Lib.Controls {
                 {
                     trail = CurrentTrail;
                 }
+                else if (string.IsNullOrEmpty(CurrentTrail))
+                {
+                    trail = node.Name + ";" + node.Url;
+                }
                 else
                 {
                     trail = CurrentTrail + ":" + node.Name + ";" + node.Url;
