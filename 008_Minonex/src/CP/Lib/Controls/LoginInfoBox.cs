@@ -119,7 +119,7 @@ namespace Minonex.CP.Lib.Controls {
             string confirmmsg = _("MSGID_28D08209");
             // The handler always returns false, so the button never posts back. Logout only
             // happens when the user confirms and the top window moves to LogoutPath.
-            string javascript = String.Format("javascript: response=confirm('" + confirmmsg + "');if (response) top.window.location.href='{0}'; return false;", Globals.LogoutPath);
+            string javascript = String.Format("javascript: response=confirm('{1}');if (response) top.window.location.href='{0}'; return false;", Globals.LogoutPath, HttpUtility.JavaScriptStringEncode(confirmmsg));
 
             button.Attributes.Add("onclick", javascript);
         }
