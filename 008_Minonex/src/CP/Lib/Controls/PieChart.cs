@@ -92,7 +92,7 @@ namespace Minonex.CP.Lib.Controls {
         }
 
         /// <summary>
-        /// Only the slice list is restored. _total is not rebuilt from it.
+        /// Only the slice list is restored. _total is rebuilt from it.
         /// </summary>
         protected override void LoadViewState(object savedState)
         {
@@ -100,7 +100,12 @@ namespace Minonex.CP.Lib.Controls {
 
             ArrayList data = this.ViewState["Data"] as ArrayList;
             if (data != null)
+            {
                 _pies = data;
+                _total = 0;
+                foreach (Pie pie in _pies)
+                    _total += pie.val;
+            }
         }
 
         protected override object SaveViewState()
