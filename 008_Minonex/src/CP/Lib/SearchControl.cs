@@ -46,6 +46,8 @@ namespace Minonex.CP.Lib {
             set
             {
                 m_SearchValue = value;
+                if (m_SearchText != null)
+                    m_SearchText.Text = value;
             }
         }
 
