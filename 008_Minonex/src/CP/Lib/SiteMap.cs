@@ -392,7 +392,7 @@ namespace Minonex.CP.Lib
 						currBaseDir = tempBaseDir;
 					}
 					// check to see if the node being ignored in any case should be removed from the parent
-					else if (subNode.NodeType == XmlNodeType.Element)
+					else if (subNode.NodeType == XmlNodeType.Element && subNode.Attributes["url"] != null)
 					{
 						// oops, actually we are supposed to remove the "link" to this node from this tree
 						url = ((XmlNode)subNode.Attributes["url"]).Value.ToLower();
