@@ -62,15 +62,14 @@ namespace Minonex.CP.ispadmin
 			if( !ConnectionManager.IsStackEmpty )
 			{
 				ConnectionManager.Logout();
+				Response.Redirect(Request.RawUrl, true);
 			}
 			else
 			{
-				Response.Redirect(Globals.LogoutPath, false);
+				Response.Redirect(Globals.LogoutPath, true);
 			}
-			// Both redirects pass false so the response is not ended with a ThreadAbortException;
-			// the page keeps running after them, and this second redirect replaces the Location
-			// set by the logout redirect.
-			Response.Redirect(Request.RawUrl, false);
+			// Both redirects pass true so the response is ended and the page does not keep running
+			// after them.
 		}
 		private bool GoodRole
 		{
