@@ -47,13 +47,12 @@ namespace Minonex.CP.services
 						if (_instance == null) 
 						{
 							// LoadRegistry runs before _instance is published to the outer check,
-							// but a thread already holding the lock could in principle see it only
-							// after loading finishes, since assignment happens first inside the
-							// lock.
-							_instance = new PluginManager();
+							// so no thread ever sees a partly loaded manager.
+							PluginManager manager = new PluginManager();
 
 							//initalize registry only once
-							_instance.LoadRegistry();
+							manager.LoadRegistry();
+							_instance = manager;
 						}
 					}
 				}
