@@ -128,8 +128,8 @@ namespace Minonex.CP.services
 		public static IServiceComponent GetServiceComponent
 			(ResellerServiceComponentData scData)
 		{
-			ServiceComponentID id = new ServiceComponentID(scData.Name, 
-				scData.Version);
+			ServiceComponentID id = new ServiceComponentID(scData.ComponentName, 
+				scData.ComponentVersion);
 			
 			return GetServiceComponent(id);
 		}
