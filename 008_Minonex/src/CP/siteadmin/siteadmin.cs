@@ -49,16 +49,15 @@ public class SiteAdminPage : NavBaseForm {
 
     /// <summary>
     /// A non-site-admin login is logged out if a connection stack exists, otherwise sent to the
-    /// logout path; both redirects pass false, so the page keeps executing and the second redirect
-    /// to the same raw URL is the one that goes out.
+    /// logout path; both redirects pass true, so the request ends at the first redirect that runs.
     /// </summary>
     private void VerifyLoginRole(object sender, EventArgs e) {
 		if (this.GoodRole) return;
 		if (!ConnectionManager.IsStackEmpty)
 			ConnectionManager.Logout();
 		else
-			Response.Redirect(Globals.LogoutPath, false);
-		Response.Redirect(Request.RawUrl, false);
+			Response.Redirect(Globals.LogoutPath, true);
+		Response.Redirect(Request.RawUrl, true);
 	}
 
     private bool GoodRole {
