@@ -73,16 +73,17 @@ public class UserAdminPage : NavBaseForm {
     }
 
     /// <summary>
-    /// Same flow as the site admin check: the page keeps executing after the redirects, and the
-    /// last one, to the raw URL, is the one that applies.
+    /// Same flow as the site admin check: the raw URL is loaded again after a logout, else the user
+    /// goes to the logout path; both redirects pass true, so the request ends there.
     /// </summary>
     private void VerifyLoginRole(object sender, EventArgs e) {
 		if (this.GoodRole) return;
-		if (!ConnectionManager.IsStackEmpty)
+		if (!ConnectionManager.IsStackEmpty) {
 			ConnectionManager.Logout();
+			Response.Redirect(Request.RawUrl, true);
+		}
 		else
-			Response.Redirect(Globals.LogoutPath, false);
-		Response.Redirect(Request.RawUrl, false);
+			Response.Redirect(Globals.LogoutPath, true);
 	}
 
     private bool GoodRole {
