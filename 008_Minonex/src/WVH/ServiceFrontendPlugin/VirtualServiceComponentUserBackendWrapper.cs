@@ -39,7 +39,7 @@ namespace Minonex.WVH.ServiceFrontendPlugin
 			}
 
 			// Must run after _UserInfo is set, because _findVSCUData iterates
-			// UserInfo.ServiceOptions.
+			// the components of UserInfo.Services.
 			VirtualServiceComponentUserData _vscudata = 
 				_findVSCUData(VSCUKey);
 			// Only an entry with Status true gets its config mapped.
@@ -88,8 +88,8 @@ namespace Minonex.WVH.ServiceFrontendPlugin
 		private VirtualServiceComponentUserData
 			_findVSCUData(VirtualServiceComponentUserKey vscukey)
 		{
-			foreach (VirtualServiceComponentUserData i in 
-				UserInfo.ServiceOptions)
+			foreach (VirtualServiceUserInfo s in UserInfo.Services)
+			foreach (VirtualServiceComponentUserData i in s.Components)
 			{
 				// This matches on the ID inside each entry's key and returns the first hit, or
 				// null.
