@@ -236,8 +236,8 @@ namespace Minonex.Services.w3svc
 			
 			string m_strErrorType;
 			string m_strErrorCode;
-			// Splits m_ErrorCode on ';'. A single part is written back with ",*" as the subcode.
-			string[] substrs = m_ErrorCode.Split(';');
+			// Splits m_ErrorCode on ','. A single part is written back with ",*" as the subcode.
+			string[] substrs = m_ErrorCode.Split(',');
 			
 			if (substrs.Length == 1)
 			{
