@@ -495,7 +495,6 @@ namespace Minonex.Services.PowerTools {
                 File.Copy(tempFile, destName, true);
                 File.Delete(tempFile);
             }
-            catch { }
             finally
             {
                 ccon.Close();
@@ -687,7 +686,10 @@ namespace Minonex.Services.PowerTools {
             {
                 foreach (string s in inputArray)
                 {
-                    ExecuteSqlScript(root + "\\" + s);
+                    if (!ExecuteSqlScript(root + "\\" + s))
+                    {
+                        throw new Exception(string.Format("Failed to execute SQL script: '{0}'", s));
+                    }
                 }
             }
             else if (sqlQuery != string.Empty)
