@@ -84,6 +84,7 @@ namespace Minonex.Services.MSDE.backend
 				{
 					if(conn != null && conn.State == System.Data.ConnectionState.Open)
 					{
+						conn.ChangeDatabase("master");
 						ExecuteQuery("DROP DATABASE [" + EscapeIdentifier(dbname) + "]", conn);
 					}
 					if(Directory.Exists(homedir +  @"\mssql"))
@@ -369,11 +370,11 @@ namespace Minonex.Services.MSDE.backend
 			foreach(ManagementObject mo in moc)
 			{
 				// If several services match, the last one wins; if none match, the account stays
-				// empty and the permission step still runs.
+				// empty and the permission step is skipped.
 				startAccount = (string)mo["startname"];
 			}
 			
-			if(startAccount != "LocalSystem")
+			if(startAccount != null && startAccount != "" && startAccount != "LocalSystem")
 			{
 				PermissionsInfo[] pInfoArr = new PermissionsInfo[1];
 				FSPermissions fsp = new FSPermissions();
@@ -381,9 +382,10 @@ namespace Minonex.Services.MSDE.backend
 				if(Directory.Exists(filepath))
 				{
 					ActionLog.Info("Setting permissions");
-					// Strips the first two characters of the start name, e.g. ".\sqlsvc" becomes
+					// Strips a local ".\" prefix from the start name, e.g. ".\sqlsvc" becomes
 					// "sqlsvc".
-					startAccount = startAccount.Remove(0, 2);
+					if(startAccount.StartsWith(@".\"))
+						startAccount = startAccount.Remove(0, 2);
 					pInfoArr[0] = new PermissionsInfo(startAccount);
 					fsp.AddFSPermissions(filepath, true, pInfoArr);
 				}
