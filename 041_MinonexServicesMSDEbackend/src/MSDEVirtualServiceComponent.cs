@@ -205,9 +205,9 @@ namespace Minonex.Services.MSDE.backend
 			}
 			catch(Exception e)
 			{
-				// The message has no {0} placeholder, so e.Message is likely dropped. Failures are
-				// not rethrown.
-				ActionLog.Warn("Unable to export file system data. Error: ", e.Message);
+				// Failures are logged and rethrown.
+				ActionLog.Warn("Unable to export file system data. Error: {0}", e.Message);
+				throw;
 			}
 			finally
 			{
@@ -247,7 +247,8 @@ namespace Minonex.Services.MSDE.backend
 			}
 			catch(Exception e)
 			{
-				ActionLog.Warn("Unable to import file system data. Error: ", e.Message);
+				ActionLog.Warn("Unable to import file system data. Error: {0}", e.Message);
+				throw;
 			}
 			finally
 			{
