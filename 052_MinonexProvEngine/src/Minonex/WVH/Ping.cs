@@ -89,7 +89,7 @@ namespace Minonex.WVH
 			int j = 0;
 			for (int i = 0; i < MyUInt16.Length; i++)
 			{
-				MyUInt16[i] = BitConverter.ToUInt16(bytesSendPacket, j);
+				MyUInt16[i] = (j + 1 < iReturn) ? BitConverter.ToUInt16(bytesSendPacket, j) : (UInt16)bytesSendPacket[j];
 				j += 2;
 			}
 			IcmpFormattedPacket.CheckSum = CheckSum(MyUInt16);												// Put into the actual packet
@@ -159,8 +159,9 @@ namespace Minonex.WVH
 						return false;
 					}
 
-					// If some bytes returned then all probably fine
-					if (iReturn > 0)
+					// If an echo reply with our identifier returned then all probably fine
+					int iIcmpOffset = (ReceiveBuffer[0] & 0x0F) * 4;
+					if (iReturn > iIcmpOffset + 5 && ReceiveBuffer[iIcmpOffset] == 0 && BitConverter.ToUInt16(ReceiveBuffer, iIcmpOffset + 4) == IcmpFormattedPacket.Identifier)
 					{
 						blnRecc = true;
 						iTicks = Environment.TickCount - iStartTime;
