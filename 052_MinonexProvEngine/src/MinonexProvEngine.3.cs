@@ -426,9 +426,7 @@ namespace Minonex.ProvEngine
                     ActionLog.ResetMainActionDescription(_("MSGID_23CE13A7"), new String[] { siteName } );
                     ArrayList deadIDs = new ArrayList();
 
-                    // Services are detached from plans before their ids are requested and deleted.
-                    cm.DetachServiceFromPlans(site, deadServices);
-
+                    // Services are detached from plans after their ids are requested and before they are deleted.
                     foreach (VirtualServiceKey key in deadServices)
                     {
                         // Each key is checked with RequestID using false before its id is queued
@@ -436,6 +434,8 @@ namespace Minonex.ProvEngine
                         cm.RequestID(key, false);
                         deadIDs.Add(key.ID);
                     }
+
+                    cm.DetachServiceFromPlans(site, deadServices);
                     siteMgr.UpdateDeleteServices(deadIDs, forced);
                 }
             }
@@ -632,7 +632,7 @@ namespace Minonex.ProvEngine
             // On a move, capacity already held for the first quota group is released first, so the
             // same role can take it again on the requested server. This assumes MapQuota returned
             // at least one entry, otherwise quotaData[0] throws.
-            if (moveToServer != 0)
+            if (moveToServer > 0)
             {
                 // when moving a service, unallocate the resources already allocated
                 // before trying to allocate the capacity from the requested server
