@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Resources;
+using System.Security;
 using System.Security.Cryptography;
 using System.Text;
 using System.Xml;
@@ -183,32 +184,32 @@ namespace Minonex.ProvEngine
 
                     ActionLog.Info("Writing export info of user {0}", UserName);
                     info.Append("<User>\n <UserData>\n");
-                    info.Append("<UserName>" + userInfo.User.UserName + "</UserName>\n");
-                    info.Append("<City>" + userInfo.User.City + "</City>\n");
-                    info.Append("<Company>" + userInfo.User.Company + "</Company>\n");
-                    info.Append("<Country>" + userInfo.User.Country + "</Country>\n");
-                    info.Append("<Department>" + userInfo.User.Department + "</Department>\n");
-                    info.Append("<Description>" + userInfo.User.Description + "</Description>\n");
-                    info.Append("<distinguishedName>" + userInfo.User.distinguishedName + "</distinguishedName>\n");
-                    info.Append("<Email>" + userInfo.User.Email + "</Email>\n");
+                    info.Append("<UserName>" + SecurityElement.Escape(userInfo.User.UserName) + "</UserName>\n");
+                    info.Append("<City>" + SecurityElement.Escape(userInfo.User.City) + "</City>\n");
+                    info.Append("<Company>" + SecurityElement.Escape(userInfo.User.Company) + "</Company>\n");
+                    info.Append("<Country>" + SecurityElement.Escape(userInfo.User.Country) + "</Country>\n");
+                    info.Append("<Department>" + SecurityElement.Escape(userInfo.User.Department) + "</Department>\n");
+                    info.Append("<Description>" + SecurityElement.Escape(userInfo.User.Description) + "</Description>\n");
+                    info.Append("<distinguishedName>" + SecurityElement.Escape(userInfo.User.distinguishedName) + "</distinguishedName>\n");
+                    info.Append("<Email>" + SecurityElement.Escape(userInfo.User.Email) + "</Email>\n");
                     info.Append("<Enabled>" + userInfo.User.Enabled + "</Enabled>\n");
-                    info.Append("<EPassword>" + userInfo.User.EPassword + "</EPassword>\n");
-                    info.Append("<FirstName>" + userInfo.User.FirstName + "</FirstName>\n");
-                    info.Append("<FullName>" + userInfo.User.FullName + "</FullName>\n");
-                    info.Append("<LastName>" + userInfo.User.LastName + "</LastName>\n");
-                    info.Append("<MiddleName>" + userInfo.User.MiddleName + "</MiddleName>\n");
-                    info.Append("<Office>" + userInfo.User.Office + "</Office>\n");
-                    info.Append("<OUName>" + userInfo.User.OUName + "</OUName>\n");
-                    info.Append("<Password>" + userInfo.User.Password + "</Password>\n");
-                    info.Append("<Phone>" + userInfo.User.Phone + "</Phone>\n");
-                    info.Append("<POBox>" + userInfo.User.POBox + "</POBox>\n");
+                    info.Append("<EPassword>" + SecurityElement.Escape(userInfo.User.EPassword) + "</EPassword>\n");
+                    info.Append("<FirstName>" + SecurityElement.Escape(userInfo.User.FirstName) + "</FirstName>\n");
+                    info.Append("<FullName>" + SecurityElement.Escape(userInfo.User.FullName) + "</FullName>\n");
+                    info.Append("<LastName>" + SecurityElement.Escape(userInfo.User.LastName) + "</LastName>\n");
+                    info.Append("<MiddleName>" + SecurityElement.Escape(userInfo.User.MiddleName) + "</MiddleName>\n");
+                    info.Append("<Office>" + SecurityElement.Escape(userInfo.User.Office) + "</Office>\n");
+                    info.Append("<OUName>" + SecurityElement.Escape(Convert.ToString(userInfo.User.OUName)) + "</OUName>\n");
+                    info.Append("<Password>" + SecurityElement.Escape(userInfo.User.Password) + "</Password>\n");
+                    info.Append("<Phone>" + SecurityElement.Escape(userInfo.User.Phone) + "</Phone>\n");
+                    info.Append("<POBox>" + SecurityElement.Escape(userInfo.User.POBox) + "</POBox>\n");
                     info.Append("<Role>" + userInfo.User.Role + "</Role>\n");
-                    info.Append("<sAMAccountName>" + userInfo.User.sAMAccountName + "</sAMAccountName>\n");
-                    info.Append("<State>" + userInfo.User.State + "</State>\n");
-                    info.Append("<Street>" + userInfo.User.Street + "</Street>\n");
+                    info.Append("<sAMAccountName>" + SecurityElement.Escape(userInfo.User.sAMAccountName) + "</sAMAccountName>\n");
+                    info.Append("<State>" + SecurityElement.Escape(userInfo.User.State) + "</State>\n");
+                    info.Append("<Street>" + SecurityElement.Escape(userInfo.User.Street) + "</Street>\n");
                     info.Append("<UserDetails>" + userInfo.User.UserDetails + "</UserDetails>\n");
-                    info.Append("<Zip>" + userInfo.User.Zip + "</Zip>\n");
-                    info.Append("<ADPath>" + userInfo.User.ADPath + "</ADPath>\n");
+                    info.Append("<Zip>" + SecurityElement.Escape(userInfo.User.Zip) + "</Zip>\n");
+                    info.Append("<ADPath>" + SecurityElement.Escape(Convert.ToString(userInfo.User.ADPath)) + "</ADPath>\n");
                     info.Append("<IsAdmin>" + userInfo.User.IsAdmin + "</IsAdmin>\n");
                     info.Append("</UserData>\n\n");
                     info.Append("</User>\n\n");
@@ -243,7 +244,7 @@ namespace Minonex.ProvEngine
                                     //create new XmlDocument
                                     sw = new StreamWriter(vsiloc);
                                     info.Append("<User>\n <UserData>\n");
-                                    info.Append("<Name>" + userInfo.User.UserName + "</Name>\n</UserData>\n");
+                                    info.Append("<Name>" + SecurityElement.Escape(userInfo.User.UserName) + "</Name>\n</UserData>\n");
                                     info.Append("<Services>\n");
                                     info.Append("<VirtualServiceUserInfo>\n");
                                     info.Append("<ServiceName>" + vsiu.User.ServiceName + "</ServiceName>\n");
@@ -289,7 +290,7 @@ namespace Minonex.ProvEngine
                                     usvcoptions[vsicount].ServiceVersion = vsiu.User.ServiceVersion;
                                     if ((exportimportoptions[i].SvcOptions != null) && (exportimportoptions[i].SvcOptions.Length > 0))
                                     {
-                                        usvcoptions[vsicount].ConfigOnly = exportimportoptions[i].SvcOptions[0].ConfigOnly;
+                                        usvcoptions[vsicount].ConfigOnly = exportimportoptions[i].SvcOptions[j].ConfigOnly;
                                     }
                                     else
                                     {
@@ -482,14 +483,15 @@ namespace Minonex.ProvEngine
                             {
                                 vusvcinfo = ImportUserService(folderloc, usvcoptions[j].ServiceName, usvcoptions[j].ServiceVersion, ouid);
                             }
-                            catch
+                            catch (Exception e)
                             {
+                                ActionLog.Err("Importing service {0} {1} failed: {2}", usvcoptions[j] == null ? "" : usvcoptions[j].ServiceName, usvcoptions[j] == null ? "" : usvcoptions[j].ServiceVersion, e.Message);
                                 continue;
                             }
                             vsui[k++] = vusvcinfo;
                         }
 
-                        ui.Services = vsui;
+                        ui.Services = Array.FindAll(vsui, v => v != null);
 
                         try
                         {
