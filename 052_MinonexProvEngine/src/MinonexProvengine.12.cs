@@ -41,6 +41,8 @@ namespace Minonex.ProvEngine
             // Stays null outside appliance mode, so the finally block only calls Undo when an
             // impersonation was actually started.
             WindowsImpersonationContext userImpersonate = null;
+            try
+            {
             if (Constants.APPLIANCE_MODE)
             {
                 ExportObject(Constants.PESERVICEACCOUNT, new WindowsIdentity(systemToken));
@@ -138,7 +140,10 @@ namespace Minonex.ProvEngine
                     // cleared, which is the reverse of the order they were set up in.
                     ActionLog.EndMainAction();
                 }
-
+            }
+            }
+            finally
+            {
                 if (userImpersonate != null)
                 {
                     userImpersonate.Undo();
