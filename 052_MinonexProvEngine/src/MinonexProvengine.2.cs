@@ -175,6 +175,7 @@ namespace Minonex.ProvEngine {
           try {
             resellerKey = cm.AddReseller(resellerInfo);
           } catch(DBDuplicateKeyException e) {
+            gotConfig = false;
             cm.RollbackTransaction();
             throw new DuplicateResellerException(resellerInfo.Reseller.Name,e);
           }
@@ -278,6 +279,8 @@ namespace Minonex.ProvEngine {
               try{
                 if(gotReseller) {
                   cm.RemoveReseller(new OUKey(resellerInfo.Reseller.ShortName));
+                } else {
+                  cm.RollbackTransaction();
                 }
               }catch(Exception f) {
                 exception.AddWarning(f);
