@@ -128,6 +128,7 @@ namespace Minonex.ProvEngine
 			rm.CommitTransaction( true );
 			createdOrgRole = true;
 
+			rcm.BeginTransaction();
 			startedCMTransaction = true;
 
 			try
@@ -152,6 +153,7 @@ namespace Minonex.ProvEngine
 			log.Info(MsgId.LOG_SITE_SAVE);
 			OUKey key = newSiteManager.siteinfo.Site.OUID;
 			newSiteManager.Save();
+			rcm.CommitTransaction();
 			createdSiteInCM = true;
 
 			// now the true CM site is back..
@@ -218,22 +220,23 @@ namespace Minonex.ProvEngine
 			}
 			catch
 			{
-				log.Info(MsgId.POST_TRIGGER_SITE_EVENT);
-				try
-				{
-					// Start of Post-Provision-Org-Event
-					using(PluginImpersonation impersonate = new PluginImpersonation())
-					{
-						TriggerManager.getInstance().invoke( new TriggerEvent("PostProvisionOrgEvent"),
-							this, new TriggerEventArgs(new object[] { newSiteManager.siteinfo.Site }));
-					}
-					// End of Post-Provision-Org-Event
-				}
-				catch(TriggerNotFoundException t)
-				{
-					log.Warn(t.ToString());
-				}
 				log.Warn( MsgId.SEND_CREATE_SITE_NOTIFICATION_FAILED );
+			}
+
+			log.Info(MsgId.POST_TRIGGER_SITE_EVENT);
+			try
+			{
+				// Start of Post-Provision-Org-Event
+				using(PluginImpersonation impersonate = new PluginImpersonation())
+				{
+					TriggerManager.getInstance().invoke( new TriggerEvent("PostProvisionOrgEvent"),
+						this, new TriggerEventArgs(new object[] { newSiteManager.siteinfo.Site }));
+				}
+				// End of Post-Provision-Org-Event
+			}
+			catch(TriggerNotFoundException t)
+			{
+				log.Warn(t.ToString());
 			}
 
 			} // try
@@ -683,10 +686,12 @@ namespace Minonex.ProvEngine
 				{
 					log.ResetMainActionDescription(MsgId.START_SERVICE_COMPONENT_INSTANCE_TO_EVENT_LOG_PARAM,info.DisplayName);
 				}
-			}
-			finally
-			{
 				rcm.CommitTransaction();
+			}
+			catch
+			{
+				rcm.RollbackTransaction();
+				throw;
 			}
 		}
 
