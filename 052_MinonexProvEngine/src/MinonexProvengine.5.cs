@@ -244,7 +244,7 @@ namespace Minonex.ProvEngine
 								user_info.Services[i] = virtuserinfo;
 							}
 						}
-						else {
+						else if(plandefinfo.ServiceList[i].ServiceID.ID == siteinfo.Services[j].ServiceID.ID) {
 							throw new ServiceDisabledException(siteinfo.Services[j].Name);
 						}
 					}
@@ -339,6 +339,7 @@ namespace Minonex.ProvEngine
 					else {
 						userKey = scm.AddUser(userInfo);
 					}
+					cdbUserAdded = true;
 					string pwd = userInfo.User.Password;
 					string  middleName = userInfo.User.MiddleName;
  
