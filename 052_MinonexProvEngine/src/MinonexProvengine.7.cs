@@ -841,6 +841,7 @@ namespace Minonex.ProvEngine
 				 */
 
 				if (t == BandwidthAggregationType.T_site ||
+					t == BandwidthAggregationType.T_reseller ||
 					t == BandwidthAggregationType.T_service ||
 					t == BandwidthAggregationType.T_all )
 				{
