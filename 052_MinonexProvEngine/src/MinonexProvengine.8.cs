@@ -539,7 +539,7 @@ namespace Minonex.ProvEngine
                     
                 ret += ReportManager.INSTANCE.GetResellersCSVReport(rep, isFirstRun);                
                 totalCount -= BatchSize;
-            } while (totalCount > 0);
+            } while (totalCount > 0 && BatchSize > 0);
 
             // The freshly built report overwrites the cached copy, so later calls that try the
             // cache first return it until it is rebuilt.
@@ -620,7 +620,7 @@ namespace Minonex.ProvEngine
                     
                 ret += ReportManager.INSTANCE.GetSitesCSVReport(rep, isFirstRun);                
                 totalCount -= BatchSize;
-            } while (totalCount > 0);
+            } while (totalCount > 0 && BatchSize > 0);
 
             // This caches the site report under its own key, separate from the reseller report.
             cm.SetReportData("SitesUsageStatistics", "CSV", ret);
