@@ -175,9 +175,9 @@ namespace Minonex.ProvEngine
 				// plugin are ignored.
 				if (result.ContainsKey(key))
 				{
-					// This unboxes directly, so a value must be a boxed int here even though the
-					// status check accepted anything that parses as one.
-					value = (int)result[key];
+					// The value is parsed from its string form, as in the status check, so any
+					// value that parses as an int is accepted.
+					value = int.Parse(result[key].ToString());
 					cm.AddMonitorLog(mdata[i].MonitorInstanceID.ID, value);
 				}
 			}
