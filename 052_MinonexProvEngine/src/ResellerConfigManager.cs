@@ -98,9 +98,12 @@ namespace Minonex.ProvEngine
 				deleteDataQ(key);
 			}
 
-			foreach (CreateResellerServiceInfo newservice in newServicesList)
+			foreach (object newservice in newServicesList)
 			{
-				AllowService(oldreseller.OUID, newservice.Service);
+				ServiceKey serviceKey = (newservice is ResellerServiceInfo)
+					? ((ResellerServiceInfo) newservice).Service.ServiceID
+					: ((CreateResellerServiceInfo) newservice).Service;
+				AllowService(oldreseller.OUID, serviceKey);
 			}
 
 		}
@@ -871,13 +874,14 @@ namespace Minonex.ProvEngine
 	{
 		foreach (VirtualServiceComponentData vsc in vsi.VirtualServiceComponents)
 		{
-			// Only queued; the info below is read before the queue is flushed.
+			// Only queued; the queue is flushed before the info below is read.
 			setSingleFieldQ(vsc.VirtualServiceComponentID as VirtualServiceComponentKey,
 					ServiceComponentInstanceData.PRIMARY_KEY,
 					getID(vsc.ServiceComponentInstanceID)
 			    );
 		}
 
+		FlushQueue();
 		return _GetVirtualServiceInfo(vsi.VirtualService.VirtualServiceID);
 	}
 
@@ -1028,7 +1032,7 @@ namespace Minonex.ProvEngine
 		if (search == null)
 			search = new SearchObject();
 
-		int parentid = (ParentOUID == null) ? Reseller.OUID.ID : ParentOUID.ID;
+		int parentid = (ParentOUID == null) ? Reseller.OUID.ID : getID(ParentOUID);
 
 		int _totalCount = 0;
 		SiteDataList siteList = new SiteDataList();
