@@ -127,9 +127,12 @@ namespace Minonex.ProvEngine
             // The reseller tree must be built before collection, because insertStatistic rolls
             // organization values into ResellerMap as it goes.
             GenerateResellerTree(null, null);
-            // Hashtable.Add throws if key 1 is already present, for example when the tree search
-            // filed a reseller with OUID 1 or when this runs a second time on the same instance.
-            ResellerMap.Add(1, new ResellerStatisticInfo((OUKey)null));
+            // Key 1 is added only when absent, as the tree search may have filed a reseller with
+            // OUID 1 or this may run a second time on the same instance.
+            if (!ResellerMap.ContainsKey(1))
+            {
+                ResellerMap.Add(1, new ResellerStatisticInfo((OUKey)null));
+            }
             collectServiceComponentsStatistics(data);
         }
         #endregion        
@@ -732,8 +735,8 @@ namespace Minonex.ProvEngine
                 if (orgStats.Length > 0)
                 {
                     // All organization rows, and then every reseller roll-up row, are written in
-                    // one transaction; a failed organization insert throws before commit, which
-                    // leaves the nesting level raised.
+                    // one transaction; a failed organization insert rolls the transaction back and
+                    // throws.
                     this.BeginTransaction();
                     for (int count = 0; count < orgStats.Length; count++)
                     {
@@ -743,6 +746,7 @@ namespace Minonex.ProvEngine
                         }
                         catch (System.Exception e)
                         {
+                            this.RollbackTransaction();
                             /* rethrow */
                             throw e;
                         }
@@ -761,6 +765,7 @@ namespace Minonex.ProvEngine
                         catch (System.Exception)
                         {
                         }
+                        resellerInfo.StatisticLogs.Clear();
                     }
                     this.CommitTransaction();
                 }
@@ -823,6 +828,7 @@ namespace Minonex.ProvEngine
                         }
                         catch (System.Exception e)
                         {
+                            this.RollbackTransaction();
                             /* rethrow */
                             throw e;
                         }
@@ -993,9 +999,9 @@ namespace Minonex.ProvEngine
                 // recursion would never stop.
                 if (((ResellerStatisticInfo)ResellerMap[ouid]).ParentResellerID == ouid)
                     return;
-                // The summed reseller row is passed on, so each ancestor receives this reseller's
-                // running totals added to its own.
-                updateResellerTreeData(((ResellerStatisticInfo)ResellerMap[ouid]).ParentResellerID, tempSL);
+                // The child row is passed on, so each ancestor adds the same child values to its
+                // own totals.
+                updateResellerTreeData(((ResellerStatisticInfo)ResellerMap[ouid]).ParentResellerID, statisticLog);
             }
         }
 
@@ -1173,15 +1179,15 @@ namespace Minonex.ProvEngine
             }
         }
         /// <summary>
-        /// HOUR uses the 12-hour "hh" format without AM/PM, so 01:00 and 13:00 on the same date
-        /// compare as the same frame.
+        /// HOUR uses the 24-hour "HH" format, so 01:00 and 13:00 on the same date compare as
+        /// different frames.
         /// </summary>
         private bool isSameTimeFrame(DateTime from, DateTime to, StatisticInterval interval)
         {
             IFormatProvider ciFr = new System.Globalization.CultureInfo("en-US", true);
 
             if (interval.Equals(StatisticInterval.HOUR))
-                return from.ToString("yyyy-MM-dd hh", ciFr) == to.ToString("yyyy-MM-dd hh", ciFr);
+                return from.ToString("yyyy-MM-dd HH", ciFr) == to.ToString("yyyy-MM-dd HH", ciFr);
 
             if (interval.Equals(StatisticInterval.DAY))
                 return from.ToString("yyyy-MM-dd", ciFr) == to.ToString("yyyy-MM-dd", ciFr);
@@ -1352,11 +1358,8 @@ namespace Minonex.ProvEngine
             int weeks = (int)Math.Floor(weekFrac);
             double dayFrac = ((to.ToFileTimeUtc() - from.ToFileTimeUtc()) / 10000L / 1000L / 60L / 60L / 24L);
             int days = (int)Math.Floor(dayFrac);
-            // Here the tick count is divided down to units of 10,000 hours, 24 times the day count
-            // is subtracted, and the rest is divided by 10,000; the subtraction happens before
-            // that last division, so the result is not the number of hours left over once the days
-            // are taken out.
-            double hourFrac = ((((to.ToFileTimeUtc() - from.ToFileTimeUtc()) / 1000L / 60L / 60L) - (24 * days)) / 10000L);
+            // Here the tick count is divided down to whole hours, giving the total hour count.
+            double hourFrac = ((to.ToFileTimeUtc() - from.ToFileTimeUtc()) / 10000L / 1000L / 60L / 60L);
             int hours = (int)Math.Floor(hourFrac);
             int yearDiff = to.Year - from.Year;
             int monthDiff = 0;
