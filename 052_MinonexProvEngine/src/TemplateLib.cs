@@ -73,6 +73,8 @@ namespace Minonex.ProvEngine
 
                     DBManager dbm = new DBManager(Environment.MachineName.ToString(), Constants.WVHDB);
                     dbm.connect();
+                    try
+                    {
                     Hashtable search = new Hashtable();
                     search.Add("Name", "settings");
                     search.Add("Category", "None");
@@ -86,6 +88,11 @@ namespace Minonex.ProvEngine
                     encodingType = (string)data["encodingType"];
 
                     return (encodingType);
+                    }
+                    finally
+                    {
+                        dbm.close();
+                    }
                 }
             }
             catch (Exception e)
