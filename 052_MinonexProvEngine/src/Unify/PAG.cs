@@ -65,6 +65,12 @@ namespace Minonex.ProvEngine.Unify
 				try
 				{
 					info = (CachedLoginInfo)table[loginname];
+					// 60 seconds threshold for stale data
+					if (info != null && (DateTime.Now - info.timestamp).TotalSeconds > 60)
+					{
+						table.Remove(loginname);
+						info = null;
+					}
 				}
 				finally
 				{
