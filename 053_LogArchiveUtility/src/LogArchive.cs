@@ -143,9 +143,10 @@ namespace LogArchiveUtility
                                 RemoveFiles(sourcePath);
                             }
 
-                            // This runs after both the move and the delete actions. It prunes only
+                            // This runs after the move action only. It prunes only
                             // when FileCount is above zero.
-                            DeleteArchivedFolders(archivePath + "\\" + sitename);                           
+                            if (Action == MOVE_FILES)
+                                DeleteArchivedFolders(archivePath + "\\" + sitename);                           
                         }
                         // These resets stop one site's values leaking into the next. FileCount 0
                         // turns pruning off, and LogFileSize 0 makes every file eligible.
