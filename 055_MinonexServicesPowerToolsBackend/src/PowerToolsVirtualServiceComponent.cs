@@ -578,7 +578,7 @@ namespace Minonex.Services.PowerTools.Backend
 			ptsptr.insert(dbm);
 
 			//start of ASPdotnet version handling; reconfigure assistant updater.
-			if (ASPDotNetVersion() == "2.0.50727.0")
+			if (ASPDotNetVersion != null && ASPDotNetVersion() == "2.0.50727.0")
 			{
 				_RemoteObject.HandleASPNetVersionChange(powertoolData.Key,siteinfo,instance_conf, false);
 			}
@@ -720,10 +720,9 @@ namespace Minonex.Services.PowerTools.Backend
 					{
 						_RemoteObject.HandleASPNetVersionChange(qdardata.Key,siteInfo,conf,enable);
 						// Recorded only after a successful switch so the rollback loop reverts
-						// just the instances that changed. ht is keyed by InstanceDescription, so
-						// two instances with the same description make Add throw, which lands in
-						// the catch and reverts the ones recorded so far.
-						ht.Add(ptid.InstanceDescription, ptid);
+						// just the instances that changed. ht is keyed by its running count, so
+						// every switched instance gets its own entry.
+						ht[ht.Count] = ptid;
 					}
 					catch (Exception e)
 					{
