@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Text;
+using System.Security;
 using System.Xml.Serialization;
 using Minonex.WVH;
 using System.Diagnostics;
@@ -131,14 +132,14 @@ namespace Minonex.ProvEngine
 
 						sb.Append("<Site>\n <SiteData>\n");
 						sb.Append("<Name>"+siteinfo.Site.Name+"</Name>\n");
-						sb.Append("<DisplayName>"+siteinfo.Site.DisplayName+"</DisplayName>\n");
+						sb.Append("<DisplayName>"+SecurityElement.Escape(siteinfo.Site.DisplayName)+"</DisplayName>\n");
 						sb.Append("<ShortName>"+siteinfo.Site.ShortName+"</ShortName>\n");
 						sb.Append("<ADPath>"+siteinfo.Site.ADPath+"</ADPath>\n");
 						sb.Append("<SuspendCount>"+ siteinfo.Site.SuspendCount+"</SuspendCount>\n");
 						sb.Append("<EnableServices>"+ siteinfo.Site.EnableServices+"</EnableServices>\n");
-						sb.Append("<ContactName>"+siteinfo.Site.ContactName+"</ContactName>\n");
-						sb.Append("<ContactEmail>"+siteinfo.Site.ContactEmail+"</ContactEmail>\n");
-						sb.Append("<ContactPhone>"+siteinfo.Site.ContactPhone+"</ContactPhone>\n");
+						sb.Append("<ContactName>"+SecurityElement.Escape(siteinfo.Site.ContactName)+"</ContactName>\n");
+						sb.Append("<ContactEmail>"+SecurityElement.Escape(siteinfo.Site.ContactEmail)+"</ContactEmail>\n");
+						sb.Append("<ContactPhone>"+SecurityElement.Escape(siteinfo.Site.ContactPhone)+"</ContactPhone>\n");
 						sb.Append("<AdministrativeAccess>"+ siteinfo.Site.AdministrativeAccess+"</AdministrativeAccess>\n");
 						sb.Append("<EnableDNSAccess>"+ siteinfo.Site.EnableDNSAccess+"</EnableDNSAccess>\n");					
 						sb.Append("<AdminUserName>"+siteinfo.Site.AdminUserName.Split('@')[0]+"</AdminUserName>\n");

@@ -131,6 +131,9 @@ namespace Minonex.Tests
 					string location = null;
 					WithSite(conn, "exp.test", () =>
 					{
+						SiteData site = conn.GetSiteInfo(new OUKey("exp.test")).Site;
+						site.DisplayName = "Exp & Co";
+						conn.SetSiteData(site.OUID, site);
 						conn.ExportSites(new[] { new ExportImportOptionsSite { SiteName = "exp.test", Description = "jobs", WithAllServices = true, WithAllUsers = true } });
 						location = conn.GetExportList(new SearchObject()).entries.Single(e => e.OUName == "exp.test").Location;
 						Assert.True(File.Exists(Path.Combine(location, "Services", "Plain_1.0", "info.xml")));
@@ -138,7 +141,10 @@ namespace Minonex.Tests
 					conn.ImportSites(new[] { new ExportImportOptionsSite { SiteName = "exp.test", SiteFolderLocation = location, WithAllServices = true, WithAllUsers = true } });
 					try
 					{
-						Assert.Equal("Plain", conn.GetSiteInfo(new OUKey("exp.test")).Services.Single().VirtualService.ServiceName);
+						SiteInfo imported = conn.GetSiteInfo(new OUKey("exp.test"));
+						Assert.Equal("Plain", imported.Services.Single().VirtualService.ServiceName);
+						// A name with an ampersand goes out escaped and comes back as it was.
+						Assert.Equal("Exp & Co", imported.Site.DisplayName);
 						// The site's administrator comes back with its password.
 						new ProvEngineConn().SetLoginInfo("sa@exp.test", "Secret123", null, true);
 					}
