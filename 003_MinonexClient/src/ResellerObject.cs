@@ -84,10 +84,10 @@ namespace Minonex.Client
         ResellerPlanInfo resellerplaninfo = null;
         public ServiceInfo[] sinfolist = null;
         /// <summary>
-        /// This list is static, so it is shared by every ResellerObject. Each constructor and each
-        /// reload replaces it, which also resets the status list of any other live instance.
+        /// Each ResellerObject keeps its own status list; each constructor and each reload
+        /// replaces it.
         /// </summary>
-        static ArrayList resellerservicesstatus = null;
+        ArrayList resellerservicesstatus = null;
         ArrayList DelegateCapacityList;
         ArrayList RevokeCapacityList;
         bool blnRevokeCapacity = false;
@@ -387,9 +387,8 @@ namespace Minonex.Client
                 bool flag = false; int n = 0;
                 foreach (String s in (String[])resellerservicesstatus.ToArray(Type.GetType("System.String")))
                 {
-                    // The search range stops one character short of the end, so the trailing
-                    // status letter is not matched as part of the name.
-                    if (s.IndexOf(ServiceName, 0, s.Length - 1) > -1)
+                    // The trailing status letter is dropped, and the rest must equal the name.
+                    if (s.Substring(0, s.Length - 1) == ServiceName)
                     {
                         flag = true; break;
                     }
@@ -447,9 +446,9 @@ namespace Minonex.Client
             object[] a1 = resellerservicesstatus.ToArray();
             foreach (String s in a1)
             {
-                // The search stops one character short of the end so the status letter is skipped.
-                // Only the first matching entry is marked "R".
-                if (s.IndexOf(ServiceName, 0, s.Length - 1) > -1)
+                // The status letter is dropped, and the rest must equal the name. Only the first
+                // matching entry is marked "R".
+                if (s.Substring(0, s.Length - 1) == ServiceName)
                 {
                     // Save turns every "R" entry that matches an existing reseller service into a
                     // delete call.
