@@ -2876,10 +2876,9 @@ namespace Minonex.WebServices
             private ArrayList _vsid;
             private ServiceBundle _sb;
             /// <summary>
-            /// The status list is static, so it is shared by every SiteObject in the process. Each
-            /// constructor replaces it.
+            /// Each SiteObject keeps its own status list, and each constructor replaces it.
             /// </summary>
-            static ArrayList siteservicesstatus;
+            ArrayList siteservicesstatus;
             Hashtable verservicesstatus;
             HostingWS host;
             private bool flagSiteCreated = false;
@@ -3024,9 +3023,9 @@ namespace Minonex.WebServices
                     bool flag = false;
                     foreach (string ss in siteservicesstatus.ToArray(typeof(string)))
                     {
-                        // The search excludes the last character, which is the status letter, so
-                        // the name is matched without its marker.
-                        if (ss.IndexOf(ServiceName, 0, ss.Length - 1) > -1)
+                        // The last character, the status letter, is dropped, so the name is
+                        // compared without its marker.
+                        if (ss.Substring(0, ss.Length - 1) == ServiceName)
                         {
                             flag = true;
                             break;
@@ -3075,7 +3074,7 @@ namespace Minonex.WebServices
                 
                 foreach (string ss in servicestatus)
                 {
-                    if (ss.IndexOf(ServiceName, 0, ss.Length - 1) > -1)
+                    if (ss.Substring(0, ss.Length - 1) == ServiceName)
                     { siteservicesstatus[i] = ServiceName + "R"; break; }
                     i++;
                 }
@@ -3841,7 +3840,7 @@ namespace Minonex.WebServices
             ResellerPlanInfo resellerplaninfo;
             public ServiceInfo[] sinfolist;
             private bool flagSiteCreated = false;
-            static ArrayList resellerservicesstatus;
+            ArrayList resellerservicesstatus;
             HostingWS host;
             private string ouid = "";
             private bool del = false;
@@ -4066,7 +4065,7 @@ namespace Minonex.WebServices
                     int j = 0;
                     foreach (string ss in resellerservicesstatus.ToArray(typeof(string)))
                     {
-                        if (ss.IndexOf(ServiceName, 0, ss.Length - 1) > -1)
+                        if (ss.Substring(0, ss.Length - 1) == ServiceName)
                         {
                             flag = true;
                             break;
@@ -4114,7 +4113,7 @@ namespace Minonex.WebServices
                 
                 foreach (string ss in servicestatus)
                 {
-                    if (ss.IndexOf(ServiceName, 0, ss.Length - 1) > -1)
+                    if (ss.Substring(0, ss.Length - 1) == ServiceName)
                     { resellerservicesstatus[i] = ServiceName + "R"; break; }
                     i++;
                 }
