@@ -7,7 +7,7 @@ using static Minonex.Tests.ProvisioningTests;
 
 namespace Minonex.Tests
 {
-	// Issue 15's pages, in the same signed-in session as the ISP administrator's pages: about, the
+	// Pages in the same signed-in session as the ISP administrator's pages: about, the
 	// database tools, the system time and a restart (which the HostControl stand-in records).
 	public partial class IspAdminPagesTests
 	{

@@ -17,7 +17,7 @@ using static Minonex.Tests.ProvisioningTests;
 
 namespace Minonex.Tests
 {
-	// The engine's other jobs (issue 8) through 004 ProvEngineConn, signed in as the ISP administrator.
+	// The engine's other jobs through 004 ProvEngineConn, signed in as the ISP administrator.
 	public class EngineJobsTests
 	{
 		static ProvEngineConn Admin()

@@ -57,7 +57,7 @@ namespace Minonex.Tests
 				Directory.GetFiles("/proc/self/fd").Count(fd => readlink(fd, link, link.Length) > 7 && Encoding.ASCII.GetString(link, 0, 7) == "socket:") };
 		}
 
-		/// <summary>Each call gives back the directory connections and threads it used (issue 22).</summary>
+		/// <summary>Each call gives back the directory connections and threads it used.</summary>
 		[Fact]
 		public void ManyEngineCallsHoldAFixedNumberOfThreadsAndConnections()
 		{

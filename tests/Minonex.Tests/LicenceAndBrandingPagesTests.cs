@@ -10,7 +10,7 @@ using static Minonex.Tests.ProvisioningTests;
 
 namespace Minonex.Tests
 {
-	// Issue 15's licence and branding pages, in the ISP administrator's signed-in session.
+	// The licence and branding pages, in the ISP administrator's signed-in session.
 	public partial class IspAdminPagesTests
 	{
 		[Fact]
