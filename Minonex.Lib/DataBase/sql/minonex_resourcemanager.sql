@@ -104,7 +104,7 @@ CREATE TABLE CapacityQuota (
 -- Seed: the role types the engine asks for by name, the ISP's top role (scripts/setup names it
 -- after this machine, as MinonexProvengine.ISPDomain is), the pool the clients fall back to ("Base
 -- Pool"), and the top quota group with the site and reseller quota types the engine knows by ID
--- (MinonexProvengine.6.cs).
+-- (MinonexProvengine.UserPlansAndQuotas.cs).
 INSERT INTO RoleType (ID, Name, QuotaTypeID) VALUES (1, 'isp', NULL),
 	(2, 'reseller', '874f61ad-6ce0-4773-932d-01f50b0838bc'), (3, 'ou', 'ee492e95-1ec9-4a90-8190-ad1069c303d1');
 ALTER TABLE RoleType ALTER COLUMN ID RESTART WITH 4;
