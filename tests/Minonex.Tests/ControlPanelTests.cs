@@ -9,7 +9,7 @@ using Xunit;
 
 namespace Minonex.Tests
 {
-	// The control panel web app (002_MinonexCP/web) hosted in-process as the web server hosts it
+	// The control panel web app (Minonex.CP/web) hosted in-process as the web server hosts it
 	// (ApplicationHost, at /cp): Global.asax starts the engine and sets ConnectionManager's engine
 	// type, the request runs the login page (002 LoginPage) with session and forms authentication.
 	// The request is the login's single sign-on form (username/password in the query), which goes
@@ -24,7 +24,7 @@ namespace Minonex.Tests
 			RegistryKey k = Registry.LocalMachine.OpenSubKey(Constants.SDPKEY);
 			admin = (string)k.GetValue("AdminUser");
 			password = (string)k.GetValue("AdminPassword");
-			string web = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../002_MinonexCP/web"));
+			string web = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../Minonex.CP/web"));
 			string copy = Path.Combine(Path.GetTempPath(), "minonex-cp-test");
 			if (Directory.Exists(copy)) Directory.Delete(copy, true);
 			Process.Start("cp", "-r \"" + web + "\" \"" + copy + "\"").WaitForExit();

@@ -53,7 +53,7 @@ namespace Minonex.Tests
 				c.AddScope(new ScopeInfo { scope = new ScopeData { Name = "pgscope", SubnetMaskIPAddress = "255.255.255.0", StartIPAddress = "127.0.15.1", EndIPAddress = "127.0.15.3" } }, false, false);
 				ScopeID = c.GetScopeInfoList(null, false).scopes.Single(s => s.scope.Name == "pgscope").scope.ID;
 
-				string web = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../002_MinonexCP/web"));
+				string web = Path.GetFullPath(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "../../../../../Minonex.CP/web"));
 				string copy = Path.Combine(Path.GetTempPath(), "minonex-cp-pages-test");
 				if (Directory.Exists(copy)) Directory.Delete(copy, true);
 				Process.Start("cp", "-r \"" + web + "\" \"" + copy + "\"").WaitForExit();

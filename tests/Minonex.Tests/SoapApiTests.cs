@@ -265,9 +265,9 @@ namespace Minonex.Tests
 			{
 				foreach (bool suspend in new[] { true, false })
 				{
-					Assert.StartsWith("0 ", Program("032_MinonexWinProCLI", "suspendobj.exe", "suspendorg", Props("sitename", "cs.test", "applysettingson", "3", "issuspended", suspend.ToString())));
+					Assert.StartsWith("0 ", Program("Minonex.WinPro.CLI/suspendobj", "suspendobj.exe", "suspendorg", Props("sitename", "cs.test", "applysettingson", "3", "issuspended", suspend.ToString())));
 					Assert.Equal(suspend, c.GetSiteInfo(new OUKey("cs.test")).Site.SuspendCount > 0);
-					Assert.StartsWith("0 ", Program("032_MinonexWinProCLI", "suspendobj.exe", "suspendreseller", Props("resellername", "cr.test", "applysettingson", "2", "issuspended", suspend.ToString())));
+					Assert.StartsWith("0 ", Program("Minonex.WinPro.CLI/suspendobj", "suspendobj.exe", "suspendreseller", Props("resellername", "cr.test", "applysettingson", "2", "issuspended", suspend.ToString())));
 					Assert.Equal(suspend, c.GetResellerInfo(new OUKey("cr.test")).Reseller.IsSuspended);
 				}
 			}
@@ -282,11 +282,11 @@ namespace Minonex.Tests
 		public void SetconfigSetsTheSettingsAndAddsADatabaseTool()
 		{
 			ProvEngineConn c = SignIn(admin, password);
-			string output = Program("014_MinonexWinProCLI", "setconfig.exe", "setconfig", Props("encodingType", "iso-8859-2"));
+			string output = Program("Minonex.WinPro.CLI/setconfig", "setconfig.exe", "setconfig", Props("encodingType", "iso-8859-2"));
 			Assert.StartsWith("0 ", output);
 			Assert.Contains("encodingType[iso-8859-2]", output);
 			Assert.Equal("iso-8859-2", c.GetOUConfig("Settings", "None")["encodingType"]);
-			Assert.StartsWith("0 ", Program("014_MinonexWinProCLI", "setconfig.exe", "dbtool", Props("toolname", "cliadmin", "tooltype", "MySQL", "target", "http://localhost/cliadmin", "helptarget", "")));
+			Assert.StartsWith("0 ", Program("Minonex.WinPro.CLI/setconfig", "setconfig.exe", "dbtool", Props("toolname", "cliadmin", "tooltype", "MySQL", "target", "http://localhost/cliadmin", "helptarget", "")));
 			DatabaseToolsData tool = c.GetDBToolsListForCLI("", null).Single(t => t.ToolName == "cliadmin");
 			c.DeleteDatabaseTool(tool.ID.ID.ToString());
 		}
@@ -294,9 +294,9 @@ namespace Minonex.Tests
 		[Fact]
 		public void UpdatelicensePrintsTheRefusalAndAWrongPasswordFails()
 		{
-			string output = Program("030_MinonexWinProCLI", "updatelicense.exe", "updatelicense", Props("licensekey", "not-a-key"));
+			string output = Program("Minonex.WinPro.CLI/updatelicense", "updatelicense.exe", "updatelicense", Props("licensekey", "not-a-key"));
 			Assert.Contains("MSGID_9035A07", output);
-			output = Program("014_MinonexWinProCLI", "setconfig.exe", "setconfig", Props("encodingType", "utf-8"), "wrong");
+			output = Program("Minonex.WinPro.CLI/setconfig", "setconfig.exe", "setconfig", Props("encodingType", "utf-8"), "wrong");
 			Assert.StartsWith("1 ", output);
 			Assert.Contains("BadUserPasswordException", output);
 		}
