@@ -55,18 +55,20 @@ namespace Minonex.CP.ispadmin.branding
 				_branding = new BrandingInfo();
 				// Indexes 0, 1 and 2 are used as reseller, site and user; the form
 				// shifts its rows down when the reseller row is hidden.
-				int shift = (Globals.IsISP || (Globals.IsOperations && Context.Items["EnableSubResellers"] != null)) ? 0 : 1;
-				if(shift == 0 && ((byte[]) _BannerFiles[0]).Length !=0 )
+				bool hasResellerRow = Globals.IsISP ||
+					(Globals.IsOperations && Context.Items["EnableSubResellers"] != null);
+				int siteSlot = hasResellerRow ? 1 : 0;
+				if(hasResellerRow && ((byte[]) _BannerFiles[0]).Length !=0 )
 				{
 					_branding.ResellerBannerFile = (byte[]) _BannerFiles[0];
 				}
-				if(((byte[]) _BannerFiles[1 - shift]).Length !=0)
+				if(((byte[]) _BannerFiles[siteSlot]).Length !=0)
 				{
-					_branding.SiteBannerFile = (byte[]) _BannerFiles[1 - shift];
+					_branding.SiteBannerFile = (byte[]) _BannerFiles[siteSlot];
 				}
-				if(((byte[]) _BannerFiles[2 - shift]).Length !=0)
+				if(((byte[]) _BannerFiles[siteSlot + 1]).Length !=0)
 				{
-					_branding.UserBannerFile = (byte[]) _BannerFiles[2 - shift];
+					_branding.UserBannerFile = (byte[]) _BannerFiles[siteSlot + 1];
 				}
 
 				// The files are saved only when the upload call reported no error and the status

@@ -55,18 +55,18 @@ namespace Minonex.CP.ispadmin.branding
 				// slot 0 holds the site file.
 				bool hasResellerRow = Globals.IsISP ||
 					(Globals.IsOperations && Context.Items["EnableSubResellers"] != null);
-				int slot = hasResellerRow ? 1 : 0;
+				int siteSlot = hasResellerRow ? 1 : 0;
 				if(hasResellerRow && ((byte[]) _LogoFiles[0]).Length !=0 )
 				{
 					_branding.ResellerLogoFile = (byte[]) _LogoFiles[0];
 				}
-				if(((byte[]) _LogoFiles[slot]).Length !=0)
+				if(((byte[]) _LogoFiles[siteSlot]).Length !=0)
 				{
-					_branding.SiteLogoFile = (byte[]) _LogoFiles[slot];
+					_branding.SiteLogoFile = (byte[]) _LogoFiles[siteSlot];
 				}
-				if(((byte[]) _LogoFiles[slot + 1]).Length !=0)
+				if(((byte[]) _LogoFiles[siteSlot + 1]).Length !=0)
 				{
-					_branding.UserLogoFile = (byte[]) _LogoFiles[slot + 1];
+					_branding.UserLogoFile = (byte[]) _LogoFiles[siteSlot + 1];
 				}
 				
 				// The engine is updated only when the upload reported no error and there is a
