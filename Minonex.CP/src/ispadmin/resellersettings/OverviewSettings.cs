@@ -131,17 +131,10 @@ namespace Minonex.CP.ispadmin.resellersettings
 		/// </summary>
 		private void SaveISPAdminData(EDictionary data)
 		{
-			try
+			if(IsValidLogArchiveData(data) && IsValidAutoDownloadData(data))
 			{
-				if(IsValidLogArchiveData(data) && IsValidAutoDownloadData(data))
-				{
-					UpdateSettings ();
-					Response.Redirect("..\\default.aspx");
-				}
-			}
-			catch(Exception)
-			{
-				throw;
+				UpdateSettings ();
+				Response.Redirect("..\\default.aspx");
 			}
 		}
 		
