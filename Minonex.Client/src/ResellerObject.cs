@@ -57,7 +57,7 @@ namespace Minonex.Client
         private UserData userdata;
         public ResellerData resellerdata;
         private string ouid = "";
-        private bool flagSiteCreated = false;
+        private bool flagResellerCreated = false;
 
         private bool flagEnableSubReseller = false;
         private bool flagEnableSubResellerOrignal = false;
@@ -168,7 +168,7 @@ namespace Minonex.Client
             this.ReadCapacity();
             undel = false;
             del = false;
-            flagSiteCreated = true;
+            flagResellerCreated = true;
             flagEnableReseller = !resinfo.Reseller.IsSuspended;
             flagEnableResellerOrignal = !resinfo.Reseller.IsSuspended;
             flagAdminAcess = resinfo.Reseller.AdministrativeAccess;
@@ -208,7 +208,7 @@ namespace Minonex.Client
             {
                 this.ouid = resellerdata.Name;
             }
-            flagSiteCreated = false;
+            flagResellerCreated = false;
             resellerservicesstatus = new ArrayList();
             sinfolist = Backend.ProvEngine.GetServiceInfoList();
 
@@ -239,7 +239,7 @@ namespace Minonex.Client
             {
                 this.ouid = resellerdata.Name;
             }
-            flagSiteCreated = false;
+            flagResellerCreated = false;
             // The template decides the starting service list. Every service is then marked "O", so
             // Save does not add these again for an existing reseller.
             resinfo.Services = Util.CreateResellerServiceInfo(this.resellerplaninfo);
@@ -382,7 +382,7 @@ namespace Minonex.Client
 
             // For a reseller not yet created, the service list itself is sent to AddReseller, so
             // no status tracking is needed.
-            if (flagSiteCreated)
+            if (flagResellerCreated)
             {
                 bool flag = false; int n = 0;
                 foreach (String s in (String[])resellerservicesstatus.ToArray(Type.GetType("System.String")))
@@ -874,7 +874,7 @@ namespace Minonex.Client
                     throw new Exception("Can't perform operation. This object is Removed");
                 // A reseller built from data or a template is created in one call with its
                 // services and user.
-                if (!flagSiteCreated)
+                if (!flagResellerCreated)
                 {
                     //this reseller object is created by setting the RData using AddReseller to create a new reseller. So go as per plan
                     Backend.ProvEngine.AddReseller(resinfo, userdata);
@@ -1187,7 +1187,7 @@ namespace Minonex.Client
             this.ReadCapacity();
             undel = false;
             del = false;
-            flagSiteCreated = true;
+            flagResellerCreated = true;
             flagEnableReseller = !resinfo.Reseller.IsSuspended;
             flagEnableResellerOrignal = !resinfo.Reseller.IsSuspended;
             flagAdminAcess = resinfo.Reseller.AdministrativeAccess;
@@ -1214,7 +1214,7 @@ namespace Minonex.Client
             this.userdata = new UserData();
             this.resellerdata = new ResellerData();
             this.ouid = "";
-            this.flagSiteCreated = false;
+            this.flagResellerCreated = false;
             resellerservicesstatus = new ArrayList();
             sinfolist = new ServiceInfo[0];
 

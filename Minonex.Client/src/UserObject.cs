@@ -17,7 +17,7 @@ namespace Minonex.Client
 		ServiceBundle vsinf;
 		private SiteInfo si;
 		private ArrayList _vsid;
-		private bool flagSiteCreated; 
+		private bool flagUserCreated; 
 		private bool removefalg;
 		/// <summary>
 		/// Each UserObject keeps its own status list, and each constructor replaces it.
@@ -64,7 +64,7 @@ namespace Minonex.Client
 				_vsid.Add(((Key)userinfo.Services[i].User.VirtualServiceUserID).ID);
 			}
 			userdata=userinfo.User;
-			flagSiteCreated=true;
+			flagUserCreated=true;
 			removefalg=false;
 			userservicesstatus=new ArrayList();
 			for(int j=0;j<userinfo.Services.Length;j++)
@@ -74,7 +74,7 @@ namespace Minonex.Client
 		}
 
 		/// <summary>
-		/// Builds a user that does not exist yet. flagSiteCreated stays false, so Save calls
+		/// Builds a user that does not exist yet. flagUserCreated stays false, so Save calls
 		/// AddUser instead of updating.
 		/// </summary>
 		public UserObject(UserData userdata)
@@ -87,7 +87,7 @@ namespace Minonex.Client
 			si=Backend.ProvEngine.GetSiteInfo(new OUKey(Backend.login.domain));
 			userservicesstatus=new ArrayList();
 			_vsid=new ArrayList();
-			flagSiteCreated=false;
+			flagUserCreated=false;
 		}
 
 		/// <summary>
@@ -108,7 +108,7 @@ namespace Minonex.Client
 
 			userid=userdata.UserName;
 
-			flagSiteCreated=false;
+			flagUserCreated=false;
 			si=Backend.ProvEngine.GetSiteInfo(new OUKey(Backend.login.domain));
 			userinfo.Services=Util.PlanToVirtualServiceUserInfo(p,si);
 			userservicesstatus=new ArrayList();
@@ -171,7 +171,7 @@ namespace Minonex.Client
 			userinfo.Services=tem;
 			// Status is tracked only for users already on the server. A new user's services all go
 			// out with AddUser.
-			if(flagSiteCreated)
+			if(flagUserCreated)
 			{
 				int index=0;
 				bool flagava=false;
@@ -361,7 +361,7 @@ namespace Minonex.Client
 				{
 					throw new Exception("Can't perform operation. This object is Removed");
 				}
-				if(!flagSiteCreated)
+				if(!flagUserCreated)
 				{
 
 					Backend.ProvEngine.AddUser(userinfo);
@@ -477,7 +477,7 @@ namespace Minonex.Client
 				_vsid.Add(((Key)userinfo.Services[i].User.VirtualServiceUserID).ID);
 			}
 			userdata=userinfo.User;
-			flagSiteCreated=true;
+			flagUserCreated=true;
 			userservicesstatus.Clear();
 			for(int i=0;i<userinfo.Services.Length;i++)
 			{

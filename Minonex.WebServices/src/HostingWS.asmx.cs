@@ -3839,7 +3839,7 @@ namespace Minonex.WebServices
             public ArrayList Servers;
             ResellerPlanInfo resellerplaninfo;
             public ServiceInfo[] sinfolist;
-            private bool flagSiteCreated = false;
+            private bool flagResellerCreated = false;
             ArrayList resellerservicesstatus;
             HostingWS host;
             private string ouid = "";
@@ -3923,7 +3923,7 @@ namespace Minonex.WebServices
                 ReadCapacity();
                 undel = false;
                 del = false;
-                this.flagSiteCreated = true;
+                this.flagResellerCreated = true;
 
                 this.flagEnableReseller = !resinfo.Reseller.IsSuspended;
                 this.flagEnableResellerOrignal = !resinfo.Reseller.IsSuspended;
@@ -3953,7 +3953,7 @@ namespace Minonex.WebServices
                 else
                     this.ouid = resellerdata.Name;
 
-                this.flagSiteCreated = false;
+                this.flagResellerCreated = false;
 
                 resellerservicesstatus = new ArrayList();
 
@@ -3979,7 +3979,7 @@ namespace Minonex.WebServices
                 else
                     this.ouid = resellerdata.Name;
 
-                this.flagSiteCreated = false;
+                this.flagResellerCreated = false;
                 resinfo.Services = Util.CreateResellerServiceInfo(resellerplaninfo, host);
                 this.sinfolist = m_host.GetServiceInfoList();
                 ServiceInfo[] sinfos = m_host.GetServiceInfoList();
@@ -4059,7 +4059,7 @@ namespace Minonex.WebServices
                 nsi[resinfo.Services.Length] = Util.ServiceInfoToCreateResellerServiceInfo(sinfo, host.GetPoolId(PoolName), SerConfig, SerCompConfig);
                 resinfo.Services = nsi;
 
-                if (flagSiteCreated)
+                if (flagResellerCreated)
                 {
                     bool flag = false;
                     int j = 0;
@@ -4326,7 +4326,7 @@ namespace Minonex.WebServices
 
                     if (this.removefalg) throw new Exception("Can't perform operation. This object is Removed");
 
-                    if (!flagSiteCreated)
+                    if (!flagResellerCreated)
                     {
                         host.AddReseller(resinfo, this.userdata);
                     }
@@ -4584,7 +4584,7 @@ namespace Minonex.WebServices
                 ReadCapacity();
                 undel = false;
                 del = false;
-                this.flagSiteCreated = true;
+                this.flagResellerCreated = true;
                 this.flagEnableReseller = !informationreseller.Reseller.IsSuspended;
                 this.flagEnableResellerOrignal = !informationreseller.Reseller.IsSuspended;
                 this.flagAdminAcess = informationreseller.Reseller.AdministrativeAccess;
@@ -4606,7 +4606,7 @@ namespace Minonex.WebServices
                 this.userdata = new UserData();
                 this.resellerdata = new ResellerData();
                 this.ouid = "";
-                flagSiteCreated = false;
+                flagResellerCreated = false;
                 resellerservicesstatus = new ArrayList();
                 this.sinfolist = new ServiceInfo[0];
                 capacityList = new ResellerServiceInfo[0];
