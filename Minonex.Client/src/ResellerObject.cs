@@ -14,7 +14,7 @@ namespace Minonex.Client
     public class ResellerObject
     {
         /// <summary>
-        /// This holds one quota of one service in one pool. The effective limit is initvalue +
+        /// This holds one quota of one service in one pool. The effective limit is initvalue -
         /// revokevalue + delegatevalue. For example, a loaded limit of 10 with 5 delegated reports
         /// 15.
         /// </summary>
@@ -475,9 +475,13 @@ namespace Minonex.Client
                     if (c.ServiceName == ServiceName && c.ServiceVer == ServiceVer)
                     {
                         // Unlimited quotas are reported as the string "-1", while limited quotas
-                        // are reported as a double. Callers must handle both types.
+                        // are reported as a double. Callers must handle both types. A quota listed
+                        // both for the service and for its component is given once, as its first
+                        // entry, which the changes act on.
+                        if (ht.Contains(c.quota))
+                            continue;
                         if (c.quotadata.isFinite)
-                            ht.Add(c.quota, c.initvalue + c.revokevalue + c.delegatevalue);
+                            ht.Add(c.quota, c.initvalue - c.revokevalue + c.delegatevalue);
                         else
                             ht.Add(c.quota, "-1");
                     }
@@ -656,7 +660,7 @@ namespace Minonex.Client
 
 
             // Quotas that were not chosen get a limit of 0 in the revoke list, so the per-pool
-            // revoke call leaves them unchanged.
+            // revoke call leaves them unchanged. An unlimited one stays unlimited.
             if (blnRevokeCapacity)
             {
                 for (int n = 0; n < capacitylist.Count; n++)
@@ -664,7 +668,6 @@ namespace Minonex.Client
                     if (!controlHashtable.Contains(n))
                     {
                         Capacity m = (Capacity)RevokeCapacityList[n];
-                        m.quotadata.isFinite = true;
                         m.quotadata.limit = double.Parse("0.0");
                         RevokeCapacityList[n] = m;
                     }
@@ -726,14 +729,12 @@ namespace Minonex.Client
 
             {
                 // Every quota not named in this call gets a limit of 0, so Save's per-pool revoke
-                // leaves it unchanged. This also zeroes the limit GetCapacity would show for those
-                // quotas.
+                // leaves it unchanged. An unlimited one stays unlimited.
                 for (int i = 0; i < capacitylist.Count; i++)
                 {
                     if (!t.Contains(i))
                     {
                         Capacity m = (Capacity)capacitylist[i];
-                        m.quotadata.isFinite = true;
                         m.quotadata.limit = double.Parse("0.0");
                         capacitylist[i] = m;
                     }
@@ -1187,6 +1188,8 @@ namespace Minonex.Client
             this.ReadCapacity();
             undel = false;
             del = false;
+            blnRevokeCapacity = false;
+            blnDelegateCapacity = false;
             flagResellerCreated = true;
             flagEnableReseller = !resinfo.Reseller.IsSuspended;
             flagEnableResellerOrignal = !resinfo.Reseller.IsSuspended;

@@ -252,7 +252,7 @@ namespace Minonex.ProvEngine
 											exportimportoptions[counter].SvcOptions.Length >0
 											)
 										{
-											serviceOptions[j].ConfigOnly = exportimportoptions[counter].SvcOptions[0].ConfigOnly;
+											serviceOptions[j].ConfigOnly = exportimportoptions[counter].SvcOptions[i].ConfigOnly;
 										}
 										else
 										{

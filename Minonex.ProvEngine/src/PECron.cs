@@ -161,6 +161,8 @@ namespace Minonex.ProvEngine
 
         ISPConfigManager cm = null;
         DBManager dbconn = new DBManager(MinonexProvengine.sqlserver, Minonex.WVH.Constants.WVHDB);
+        try 
+        {
         dbconn.connect(); 
         WindowsIdentity svcImperIdentity = new WindowsIdentity(token);
         // The service identity and options go into the call context so that code further down the
@@ -172,8 +174,6 @@ namespace Minonex.ProvEngine
           CallContext.SetData("PDC", ADSIUtil.GetPDC());
         }
         LocalLog.Log("PECron: Successfully initilized {0}:[{1}]", cronJobId, methodName);
-        try 
-        {
           //Shared transaction, first we look up the cron function
           dbconn.beginTransaction();
           //First, take an (update) lock, so that any other instances of this PE can't do this job

@@ -550,6 +550,7 @@ internal abstract class PluginBundleManager {
 		saved = true;
 		// Service creation and deletion each run in a fresh transaction after the previous save.
 		RestartTxn();			// Service creation follows one of these new txns
+		inited = true;
 		
 		foreach (int i in virtualServices.Keys) {
 		    IComponentContainer c = (IComponentContainer)virtualServices[i];
@@ -574,7 +575,6 @@ internal abstract class PluginBundleManager {
 		// Save after creation of resources in the service,
 		// but before deleting resources from the service
 		Save(null, null);
-		inited = true;
 		RestartTxn();   // Destroy in a different txn from the creation
 		
 		foreach (int i in virtualServices.Keys) {
@@ -669,8 +669,8 @@ internal abstract class PluginBundleManager {
 			    }
 			}
 		    }
-		    // The plugin rollback list only holds steps once the provisioning pass has run, so it
-		    // is replayed only after that pass has been saved.
+		    // The plugin rollback list only holds steps once the provisioning pass has begun, so it
+		    // is replayed only from then on, also when a container of that pass fails.
 		    if (inited) {
 			using (new PluginImpersonation()) 
 			{

@@ -27,8 +27,7 @@ namespace Minonex.ProvEngine
 				this.userInfo = userInfo;
 				userId = userInfo.User.UserID;
 				this.cm= cm;
-				// This is null when the config manager is not a SiteConfigManager, and
-				// DetachServices depends on it.
+				// This is null when the config manager is not a SiteConfigManager.
 				scm = cm as SiteConfigManager;
 				Initialise(userInfo);
 			}
@@ -112,7 +111,7 @@ namespace Minonex.ProvEngine
 					VirtualServiceUserKey vsuk = svc_key as VirtualServiceUserKey;
 					// Detaching clears the owner key on the service-user record instead of
 					// deleting the record. Keys of any other type are logged but left untouched.
-					scm.setSingleField(vsuk,UserData.PRIMARY_KEY,null);
+					cm.setSingleField(vsuk,UserData.PRIMARY_KEY,null);
 				}
 			}
 		}

@@ -54,12 +54,12 @@ namespace Minonex.Services.MSDE.backend
 			{
 				try
 				{
-					// The URL embeds the server field, which is still null at this point. The
-					// proxy is only created here; connection errors surface on the first call.
+					// The URL names the component's server. The proxy is only created here;
+					// connection errors surface on the first call.
 					server = (MSDERemoteInterface)Activator.GetObject 
 						(
 						typeof(MSDERemoteInterface), 
-						"tcp://" + server + ":19638/MSDE"
+						"tcp://" + vscData.ServerName + ":19638/MSDE"
 						);
 				}
 				catch(Exception e)

@@ -1913,14 +1913,6 @@ namespace Minonex.WebServices
         /// </summary>
         private ExportImportOptionsSite[] _PrepareOrgEIData(SiteExportImport[] exportimportoptions, bool IsExport)
         {
-            // A single SiteServiceOptions instance and a single one-element array are shared by
-            // every entry built in the loop. Each pass overwrites ConfigOnly, so after the loop
-            // every entry sees the values of the last request entry.
-            SiteServiceOptions[] siteserviceoptions = new SiteServiceOptions[1];
-            SiteServiceOptions siteservicesoptions = new SiteServiceOptions();
-            siteservicesoptions.ServiceName = "WebHosting";
-            siteservicesoptions.ServiceVersion = "2.0.0";
-
             // The result length equals the input length. An empty input gives an empty array, and
             // a null input throws on Length.
             ExportImportOptionsSite[] lo_eios = new ExportImportOptionsSite[exportimportoptions.Length];
@@ -1929,6 +1921,11 @@ namespace Minonex.WebServices
             ExportImportOptionsSite eios;
             foreach (SiteExportImport ce in exportimportoptions)
             {
+                // Each entry gets its own options and its own one-element array.
+                SiteServiceOptions[] siteserviceoptions = new SiteServiceOptions[1];
+                SiteServiceOptions siteservicesoptions = new SiteServiceOptions();
+                siteservicesoptions.ServiceName = "WebHosting";
+                siteservicesoptions.ServiceVersion = "2.0.0";
                 siteservicesoptions.ConfigOnly = ce.ConfigOnly;
                 // Pool 1 and the loopback server are fixed for every site. Only ConfigOnly comes
                 // from the request.
@@ -3927,6 +3924,10 @@ namespace Minonex.WebServices
 
                 this.flagEnableReseller = !resinfo.Reseller.IsSuspended;
                 this.flagEnableResellerOrignal = !resinfo.Reseller.IsSuspended;
+                this.flagAdminAcess = resinfo.Reseller.AdministrativeAccess;
+                this.flagAdminAcessOrignal = resinfo.Reseller.AdministrativeAccess;
+                this.flagEnableSubResellerOrignal = resinfo.Reseller.EnableSubResellers;
+                this.flagEnableSubReseller = resinfo.Reseller.EnableSubResellers;
 
 
                 ServiceInfo[] sinfos = m_host.GetServiceInfoList();
@@ -4119,8 +4120,8 @@ namespace Minonex.WebServices
                 }
             }
             /// <summary>
-            /// Returns the effective limit of each quota, which is initial plus revoked plus
-            /// delegated. For example, 100 + 0 + 20 = 120. An unlimited quota is given as the
+            /// Returns the effective limit of each quota, which is initial minus revoked plus
+            /// delegated. For example, 100 - 0 + 20 = 120. An unlimited quota is given as the
             /// string "-1". A quota listed both for the service and for its component is given once.
             /// </summary>
             public Hashtable GetCapacity(string ServiceName, string ServiceVer, string PoolName)
@@ -4136,7 +4137,7 @@ namespace Minonex.WebServices
                         if (c.ServiceName == ServiceName && c.ServiceVer == ServiceVer)
                         {
                             if ((bool)c.quotadata.isFinite)
-                                ht[c.quota] = c.initvalue + c.revokevalue + c.delegatevalue;
+                                ht[c.quota] = c.initvalue - c.revokevalue + c.delegatevalue;
                             else
                                 ht[c.quota] = "-1";
 

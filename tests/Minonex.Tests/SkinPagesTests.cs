@@ -24,13 +24,18 @@ namespace Minonex.Tests
 		// Posts the skin form (name, styles.css, the zip of the named files) as the browser sends it.
 		string PostSkin(string url, string name, params string[] zipped)
 		{
+			return PostSkin(url, name, "body { color: #123; }", zipped);
+		}
+
+		string PostSkin(string url, string name, string css, string[] zipped)
+		{
 			string page = Get(url);
 			MemoryStream zip = new MemoryStream();
 			using (ZipArchive archive = new ZipArchive(zip, ZipArchiveMode.Create))
 				foreach (string file in zipped)
 					using (Stream s = archive.CreateEntry(file).Open()) s.Write(new byte[] { 71, 73, 70 }, 0, 3);
 			return PostFiles(url, page, "btn_save", new[] { "f_skinname", name, "f_stylesheet", null, "f_images", null },
-				new[] { "f_stylesheet", "styles.css", "body { color: #123; }" }, new[] { "f_images", "images.zip", Encoding.GetEncoding(28591).GetString(zip.ToArray()) });
+				new[] { "f_stylesheet", "styles.css", css }, new[] { "f_images", "images.zip", Encoding.GetEncoding(28591).GetString(zip.ToArray()) });
 		}
 
 		// Posts the page's form (fields as Post takes them) as multipart, as the browser sends a form
@@ -114,6 +119,8 @@ namespace Minonex.Tests
 				Assert.Contains("value=\"pgedited\"", Post("ispadmin/skins/list.aspx", list, ButtonIn(list, "pgedited", "MSGID_EDIT")));
 				PostSkin("ispadmin/skins/editskin.aspx?ID=" + id, "pgedited2", "logo.gif");
 				Assert.NotNull(Skin("pgedited2"));
+				// An empty style sheet is not saved, and the page says so.
+				Assert.Contains("class=\"error-message\">MSGID_2E3EF8FMSGID_WVH_31E9BEE", PostSkin("ispadmin/skins/editskin.aspx?ID=" + id, "pgedited3", "", new[] { "logo.gif" }));
 			}
 			finally { SignIn(admin, password).DeleteSkin(id); }
 		}

@@ -226,7 +226,7 @@ namespace Minonex.Tests
 		}
 
 		// Every quota given (0) but the SQL DSNs' (3), added to the reseller's capacity; the suspended
-		// reseller's data that the update does not give is kept.
+		// reseller's data that the update does not give (its sub-resellers too) is kept.
 		[Fact]
 		public void UpdateResellerAddsToTheODBCComponentsQuotaAndKeepsWhatItDoesNotGive()
 		{
@@ -244,10 +244,13 @@ namespace Minonex.Tests
 					update.NumberOfSQLDSNs = "3";
 					string before = ws.GetResellerInfo("wq.test", admin, password).NumberOfSQLDSNs;
 					c.SuspendReseller(new OUKey("wq.test"));
+					ResellerData given = c.GetResellerInfo(new OUKey("wq.test")).Reseller;
+					given.EnableSubResellers = true;
+					c.SetResellerData(given.OUID, given);
 					ws.UpdateReseller(update, admin, password);
 					Assert.Equal(new[] { "0,10,0", "0,13,0" }, new[] { before, ws.GetResellerInfo("wq.test", admin, password).NumberOfSQLDSNs });
 					ResellerData data = c.GetResellerInfo(new OUKey("wq.test")).Reseller;
-					Assert.Equal(new[] { true, true }, new[] { data.EnableServices, data.IsSuspended });
+					Assert.Equal(new[] { true, true, true }, new[] { data.EnableServices, data.IsSuspended, data.EnableSubResellers });
 				}
 				finally { DeleteReseller(c, "wq.test"); }
 			});
@@ -340,7 +343,7 @@ namespace Minonex.Tests
 		}
 
 		// 003 as the ISP gives a loaded reseller a service and takes it away; its edits change the
-		// reseller's data and leave what they do not set.
+		// reseller's data and leave what they do not set, and its capacities show what is revoked.
 		[Fact]
 		public void ClientObjectsChangeALoadedResellersServicesAndEditsKeepWhatTheyDoNotSet()
 		{
@@ -362,6 +365,19 @@ namespace Minonex.Tests
 					reseller.RemoveService("Plain", "1.0");
 					reseller.Save();
 					Assert.Equal("WebHosting", stored().Services.Single().Service.ServiceName);
+
+					// One quota made unlimited, 2 revoked from another, a third set to 0 and saved twice.
+					c.DelegateCapacity(new PoolData(1), new QuotaGroupData(WebHostingGroup), new OUKey("ed.test"), new[] { new QuotaData { quotaGroupId = WebHostingGroup, quotaTypeId = "2d91be29-ccce-47cd-a620-09bdabce8884", isFinite = false } });
+					reseller = new ResellerObject("ed.test");
+					reseller.RevokeCapacity("WebHosting", "2.0.0", new Hashtable { { "# of Access DSNs", "2" } }, "Base Pool");
+					Func<string, object> capacity = q => reseller.GetCapacity("WebHosting", "2.0.0", "Base Pool")[q];
+					Assert.Equal(new object[] { "-1", 8.0 }, new[] { capacity("# of SQL DSNs"), capacity("# of Access DSNs") });
+					reseller.Save();
+					reseller.SetCapacity("WebHosting", "2.0.0", new Hashtable { { "# of MyODBC DSNs", "0" } }, "Base Pool");
+					reseller.Save();
+					reseller.Save();
+					reseller = new ResellerObject("ed.test");
+					Assert.Equal(new object[] { "-1", 8.0, 0.0 }, new[] { capacity("# of SQL DSNs"), capacity("# of Access DSNs"), capacity("# of MyODBC DSNs") });
 
 					reseller = new ResellerObject("ed.test");
 					reseller.EnableReseller = false;

@@ -356,14 +356,14 @@ namespace Minonex.CP.ispadmin.Skins
                         try
                         {
                             // If the files fail to save on add, the new record and its folder are
-                            // removed. On edit this branch does not rethrow, so the record stays
-                            // as updated.
+                            // removed. On edit the record stays as updated. Either way the error
+                            // is passed on.
                             if (action == "add")
                             {
                                 pec.DeleteSkin(pskinid.ToString());
                                 uf.DeleteDir(pskinid.ToString());
-                                throw ex;
                             }
+                            throw ex;
                         }
                         catch (Exception e)
                         {

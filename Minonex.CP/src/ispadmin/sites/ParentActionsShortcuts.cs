@@ -21,8 +21,7 @@ namespace Minonex.CP.ispadmin.sites
         /// </summary>
         public ParentActionsShortcuts(VirtualServiceInfo vsinfo, EventHandler eventHandler)
         {
-            // The format argument is missing, so the {0} placeholder gets no value.
-            Title = String.Format(_("MSGID_37"/*Online Services for {0}*/));
+            Title = String.Format(_("MSGID_37"/*Online Services for {0}*/), _(vsinfo.VirtualService.ServiceDisplayName));
 
             ShortCutSection section = new ShortCutSection(null);
 

@@ -301,8 +301,8 @@ namespace Minonex.CP.siteadmin.Skins
 							{
 								((IProvEngine)ipconn).DeleteSkin(pskinid.ToString());
 								obj.DeleteDir(pskinid.ToString());
-								throw ex1;
 							}
+							throw ex1;
 						}
 						catch(System.Exception ex2)
 						{
