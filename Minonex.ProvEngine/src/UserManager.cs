@@ -18,7 +18,6 @@ namespace Minonex.ProvEngine
 		public  UserInfo userInfo;
 		private UserKey  userId;
 		private ConfigManager cm;
-		private SiteConfigManager scm;
 
 		public UserManager(UserInfo userInfo, SiteManager siteMgr, 
 			UpdateMode mode, ConfigManager cm) : base(mode)
@@ -27,8 +26,6 @@ namespace Minonex.ProvEngine
 				this.userInfo = userInfo;
 				userId = userInfo.User.UserID;
 				this.cm= cm;
-				// This is null when the config manager is not a SiteConfigManager.
-				scm = cm as SiteConfigManager;
 				Initialise(userInfo);
 			}
 
